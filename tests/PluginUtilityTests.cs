@@ -42,4 +42,11 @@ public class PluginUtilityTests : EngineTest {
 		Assert.True(PluginUtility.instance.LaunchApp("com.example.other"));
 		Assert.Equal(new[] { "com.example.other" }, UtilPlugin.Launched);
 	}
+
+	[Fact]
+	public void TheBundleVersionComesFromThePackageOrTheErrorVersion() {
+		Assert.Equal(UnityEngine.Application.version, PluginUtility.BundleVersion);
+		Host.Reset();
+		Assert.Equal("999.1.0.0", PluginUtility.BundleVersion);
+	}
 }

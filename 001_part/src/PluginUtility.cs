@@ -58,6 +58,22 @@ public class PluginUtility : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// アプリのバージョン名。取得できない時はERROR_BUNDLE_VERSOIN
+	/// </summary>
+	public static string BundleVersion{
+		get{
+			try{
+				AndroidJavaObject context = instance.activity;
+				AndroidJavaObject info = context.Call<AndroidJavaObject>("getPackageManager")
+					.Call<AndroidJavaObject>("getPackageInfo", context.Call<string>("getPackageName"), 0);
+				return info.Get<string>("versionName");
+			}catch(Exception){
+				return ERROR_BUNDLE_VERSOIN;
+			}
+		}
+	}
+
 	public static string GetVendorId()
 	{
 		return string.Empty;

@@ -951,7 +951,7 @@ public class GameContext : MonoBehaviour {
 	public static UnityEngine.GameObject[] sob = new UnityEngine.GameObject[124];
 
 	public static UnityEngine.GameObject roya;
-	public static OSC OscHelper;
+	public static MainController OscHelper;
 	public static UnityEngine.AudioSource osas;
 	public static UnityEngine.GameObject uicame;
 	public static UnityEngine.GameObject macame;
@@ -2931,6 +2931,14 @@ public const int AD_WANTEND		= 0x10000;
 	/// The bits of sw work as follows. 8 uses the local position instead of the world position. 4,
 	/// 2 and 1 replace x, y and z; any coordinate whose bit is not set keeps its current value.
 	/// </summary>
+	/// <summary>
+	/// Anchors for overObjectPos that move one axis alone: MIGIUE sets x, MIGISITA sets y.
+	/// </summary>
+	public static class ZAHYO {
+		public const int MIGIUE = 4;
+		public const int MIGISITA = 2;
+	}
+
 	public void overObjectPos(GameObject obj, int sw, float x, float y, float z) {
 		if (obj == null) return;
 		if ((sw & 8) == 0) {
@@ -3399,7 +3407,7 @@ public const int AD_WANTEND		= 0x10000;
 	/// This closes the current overlay, clears its eight keys and restores the saved state. Nothing
 	/// happens on the base layer.
 	/// </summary>
-	public void skeyOverEnd(bool sw) {
+	public void skeyOverEnd(bool sw = false) {
 		if (sw) ExGraph.resetDialog();
 		if (skeyArea == 0) return;
 		int lv = (skeyArea == RAYKEY_1) ? 0 : 1;
@@ -3622,7 +3630,7 @@ public const int AD_WANTEND		= 0x10000;
 		delayLoop = loop;
 	}
 
-	public void playSE(int num, int tr, int pri) {
+	public void playSE(int num, int tr = 0, int pri = -1) {
 		pri = (pri >= 0) ? pri : DEFPRI_SE;
 		playSELow(num, tr, pri, false, false);
 	}

@@ -79,6 +79,9 @@ public class MainController : GameContext
     // 汎用
     private string snfile;
     private bool debcod;
+    // 調理画面の状態（テスト用）
+    public int tst1;
+    public int tst2;
 
     // FPS検出
     private bool fpsDraw;
@@ -3035,7 +3038,7 @@ public class MainController : GameContext
     public void bannerInit()
     {
         // Banner 0 shows at the top after one step; banner 1 at the bottom stays off.
-        AdConfig.Init("korotan",utilLib.BundleVersion);
+        AdConfig.Init("korotan",PluginUtility.BundleVersion);
         banaActive[0] = banaActive[1] = false;
         adCurrent[0] = AdManager.instance;
         adCurrent[1] = AdManager.GetInstance("zensatra");

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
-public class gameMain : GameContext {
+public partial class gameMain : GameContext {
 
 	/// <summary>
 	/// Per-frame state machine for the shop, storage and prize-machine screens; ph is the current
@@ -44,7 +44,7 @@ public class gameMain : GameContext {
 				// Only the premium shop runs a data update, so only it has to wait for one here.
 				if( shopMode == GSHOP_MAIN && OscHelper.moveDataUpdate() ) return;
 				if( !checkLoad() ) return;
-				OscHelper.banOn ();
+				OscHelper.EnableBanner();
 				sshop_Change = false;
 				CUB[12] = 0;
 				if( shopMode == 10240 ){
@@ -853,7 +853,7 @@ public class gameMain : GameContext {
 				break;
 			case 1:
 				if( !checkLoad() ) return;
-				OscHelper.banOn ();
+				OscHelper.EnableBanner();
 				makeGachaScreen( ix );
 				setFade( 1, 512, 0, -1 );
 				playBGM( BGM_SHOP, 0 );
@@ -1382,13 +1382,13 @@ public class gameMain : GameContext {
 			case 768:			// 出せないアイテム
 			case 784:			// 出せないアイテム（コロガチャ）
 				// Window height grows by 80 for each held item: 3 items give 440.
-				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, this.DialogDroids, this.droDiaIX );
-				this.droDiaIX += 13;
-				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, this.DialogDroids, this.droDiaIX );
+				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, DialogDroids, droDiaIX );
+				droDiaIX += 13;
+				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, DialogDroids, droDiaIX );
 				if( ph == 768 ){
-					ExGraph.drawTextS( "以下のアイテムは\n持ちきれないようです。\nこちらで預かっておきます。", 320, 230, 23, 0, 0x00008002, this.DialogDroids, this.droDiaIX );
+					ExGraph.drawTextS( "以下のアイテムは\n持ちきれないようです。\nこちらで預かっておきます。", 320, 230, 23, 0, 0x00008002, DialogDroids, droDiaIX );
 				}else{
-					ExGraph.drawTextS( "以下のアイテムは\nまだ持ちきれないようです。\n引き続きこちらで預かります。", 320, 230, 23, 0, 0x00008002, this.DialogDroids, this.droDiaIX );
+					ExGraph.drawTextS( "以下のアイテムは\nまだ持ちきれないようです。\n引き続きこちらで預かります。", 320, 230, 23, 0, 0x00008002, DialogDroids, droDiaIX );
 				}
 				for( i=0; i<recordData[16]; i++ ){
 					drawItemIcon( recordData[17+i], 120, 400+i*80, 23, 70, 70, 0x0000808A, macame, droBase, 20+i );
@@ -1409,10 +1409,10 @@ public class gameMain : GameContext {
 				break;
 
 			case 2048:			// 預かってたアイテム表示
-				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, this.DialogDroids, this.droDiaIX );
-				this.droDiaIX += 13;
-				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, this.DialogDroids, this.droDiaIX );
-				ExGraph.drawTextS( "前回のガチャで、以下のアイテムは\n受け取れずに残っていたので、\nこれからお渡しします。", 320, 230, 23, 0, 0x00008002, this.DialogDroids, this.droDiaIX );
+				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, DialogDroids, droDiaIX );
+				droDiaIX += 13;
+				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, DialogDroids, droDiaIX );
+				ExGraph.drawTextS( "前回のガチャで、以下のアイテムは\n受け取れずに残っていたので、\nこれからお渡しします。", 320, 230, 23, 0, 0x00008002, DialogDroids, droDiaIX );
 				for( i=0; i<recordData[16]; i++ ){
 					drawItemIcon( recordData[17+i], 120, 400+i*80, 23, 70, 70, 0x0000808A, macame, droBase, 20+i );
 					tmpstr = getStringItemGacha( recordData[17+i], recordData[20+i] );

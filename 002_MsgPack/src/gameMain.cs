@@ -222,7 +222,7 @@ public partial class gameMain : GameContext
 									playBGM((SEB[16]==0)?BGM_UTA_NV:BGM_UTA,0);
 									if(TESTSW){
 										ExGraph.setupWall(1,1f,0xFFFFFF);
-										ExGraph.drawText("テスト版 Ver"+utilLib.BundleVersion,320.0f,340f+tray,1459.0f,0x12,32.0f,32.0f,0x800000,macame,droBase,7);
+										ExGraph.drawText("テスト版 Ver"+PluginUtility.BundleVersion,320.0f,340f+tray,1459.0f,0x12,32.0f,32.0f,0x800000,macame,droBase,7);
 										}
 									timeCheck=true;
 									renTime=0;
@@ -772,7 +772,7 @@ public partial class gameMain : GameContext
 								AW_PHASE[ix]=64;
 								break;
 			case 64:			if(!checkLoad())	break;
-								OscHelper.banOn();
+								OscHelper.EnableBanner();
 								playBGM(258,0);
 								gticket=getGachaticket();
 								Character.setZukanTime();

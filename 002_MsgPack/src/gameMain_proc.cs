@@ -1164,3 +1164,24 @@ public partial class gameMain : GameContext
 		}
 	}
 }
+
+/// <summary>
+/// The act procSub runs for. The screenshot save answers after procSub has returned, so the
+/// callback keeps the act's index here.
+/// </summary>
+public class DialogContext
+{
+	public int ix;
+
+	/// <summary>
+	/// PluginUtility reports "1" when the image reached the gallery. AW_CHSTS stays 0 otherwise,
+	/// which phase 2052 takes as a failed save.
+	/// </summary>
+	public void OnGotScreenShot(string code)
+	{
+		if (code == "1")
+		{
+			GameContext.AW_CHSTS[ix] = 1;
+		}
+	}
+}

@@ -932,7 +932,7 @@ public partial class player : GameContext
                         }
                         backEffect = 0;
                         gameSave();
-                        OscHelper.banOn();
+                        OscHelper.EnableBanner();
                         AW_PHASE[ix] = 2816;
                         break;
                     }
@@ -1361,7 +1361,7 @@ public partial class player : GameContext
                         // Scoring waits for every plate's flag to go negative.
                         if (siageFlag[i] >= 0) return;
                     }
-                    OscHelper.banOn();
+                    OscHelper.EnableBanner();
                     AW_COUNT1[ix] = 0;
                     AW_COUNT0[ix] = 30;
                     AW_PHASE[ix] = 1110;

@@ -1,5 +1,5 @@
-// Stand-in for the Java side of Unity's Android player: com.unity3d.player.UnityPlayer with its current activity, and
-// the message channel from Java back to the game's objects. Register with
+// Stand-in for the Java side of Unity's Android player: com.unity3d.player.UnityPlayer with its current activity (files
+// folder, package name and version), and the message channel from Java back to the game's objects. Register with
 // UnityEngine.StandIn.Host.RegisterJavaClass(typeof(com.unity3d.player.UnityPlayer)).
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -21,6 +21,27 @@ namespace android.app {
 	public class Activity {
 		/// <summary>The app's private files folder: the engine's persistentDataPath.</summary>
 		public java.io.File getFilesDir() { return new java.io.File(Application.persistentDataPath); }
+
+		public string getPackageName() { return android.content.pm.PackageManager.OwnPackage; }
+
+		public android.content.pm.PackageManager getPackageManager() { return new android.content.pm.PackageManager(); }
+	}
+}
+
+namespace android.content.pm {
+
+	public class PackageManager {
+		internal const string OwnPackage = "com.example.game";
+
+		/// <summary>Only this app's own package is known; its version name is the engine's Application.version.</summary>
+		public PackageInfo getPackageInfo(string packageName, int flags) {
+			if (packageName != OwnPackage) throw new System.InvalidOperationException("NameNotFoundException: " + packageName);
+			return new PackageInfo { versionName = Application.version };
+		}
+	}
+
+	public class PackageInfo {
+		public string versionName;
 	}
 }
 

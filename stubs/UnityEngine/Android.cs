@@ -23,6 +23,12 @@ namespace UnityEngine {
 		public T Call<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(methodName, false, args)); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(methodName, true, args)); }
 
+		public T Get<T>(string fieldName) {
+			FieldInfo f = javaClass.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public);
+			if (f == null) throw new MissingFieldException(javaClass.FullName, fieldName);
+			return Wrap<T>(f.GetValue(instance));
+		}
+
 		public T GetStatic<T>(string fieldName) {
 			const BindingFlags flags = BindingFlags.Static | BindingFlags.Public;
 			FieldInfo f = javaClass.GetField(fieldName, flags);
