@@ -1469,4 +1469,423 @@ public partial class gameMain : GameContext {
 			}
 		}
 	}
+
+	//**********************************************
+	// ショップ・倉庫
+	//**********************************************
+	public int[] RLT_SHOP	= {LOAD_IMAGE|(18<<12)|REM_SHOP1,LOAD_IMAGE|(19<<12)|REM_SHOP2,LOAD_IMAGE|(7<<12)|REM_TENIN};
+	public int[] RLT_GSHOP	= {LOAD_IMAGE|(18<<12)|REM_GSHOP1,LOAD_IMAGE|(19<<12)|REM_GSHOP2,LOAD_IMAGE|(7<<12)|REM_TENIN};
+	public int[] RLT_REFRI	= {LOAD_IMAGE|(18<<12)|REM_REFRI1,LOAD_IMAGE|(19<<12)|REM_REFRI2,LOAD_IMAGE|(7<<12)|REM_TENIN};
+	// 0:もどる 1,2:ほかの店 3,4:一覧のジャンプ 5:買う／売る 6,7:数の－＋ 8,9:はい／いいえ
+	private int[] SOFTBL_POS_SHOP = {70,905, 200,905, 330,905, 450,905, 560,905, 500,478, 390,390, 510,390, 200,740, 440,740};
+	public bool sshop_Change;
+	public int sshop_Result, restoreVolm;
+	private int buyWait;
+
+	// 店を開く。呼んだ側は shopBusy が 256 より下になるのを待つ
+	public void bootShop(int md,int sub){
+		shopBusy=0x0100+sub;
+		int ix=makeAct(md,2,0);
+		AW_PHASE[ix]=0;
+	}
+
+	// md 0:全部作る 1:一覧とキーを作り直す
+	public void makeShopScreen(int md){
+		bool rf=(shopMode==REFRI_MAIN);
+		if(md==0){
+			killDroid(droBase);
+			ExGraph.drawZoomImage(matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
+			makeCounter(matbox[7],GameSub.ANITBL_SHOP[0]>>16,GameSub.ANITBL_SHOP[0]&0xFFFF);
+			initShopList(0);
+		}else{
+			barMax[0]=shopVolm;
+			fillArray(barManag[0],-1);
+			OscHelper.setUnderMega(0,true,megaY[0],0f,0f,0f,0f);
+		}
+		killDroid(droBase,6,2);
+		drawMoneyShop();
+		skeyReset();
+		OscHelper.skeySetVolm(SOFTBL_POS_SHOP,0,-1);
+		for(int i=0 ; i<5 ; ++i)	OscHelper.offsetSkey(i,34,0f,tray,0f);
+		skeySet(0,SKEY_YAN_MODORU);
+		skeySet(1,(shopMode==10240)?SKEY_YAN_GSHOP:SKEY_YAN_SHOP);
+		skeySet(2,rf?SKEY_YAN_GSHOP:SKEY_YAN_MOTI);
+		skeySet(3,SKEY_SH_JUMP1);
+		skeySet(4,SKEY_SH_JUMP2);
+	}
+
+	// 4:カウンター 3:吹き出し 39:登場する看板（5:店の人をのせる。uvは顔の絵の位置）
+	private void makeCounter(Material m,float u,float v){
+		ExGraph.drawZoomImage(matbox[19],0f,312f,1455f,0f,960f,640f,208f,0,640f,208f,macame,droBase,4);
+		ExGraph.makeFreeWindow(DBOX_FUKI_SQ,462f,180f,1450f,346f,230f,138,macame,droBase,3);
+		makeDroid(macame,droBase,39,1);
+		coreSet(droBase,39,1);
+		setObjectPos(droBase[39],170f,398f,1452f);
+		ExGraph.drawZoomImage(m,0f,0f,-1f,u,v,320f,300f,0x408a,240f,225f,droBase[39],droBase,5);
+		zdexStep2=8;
+	}
+
+	public void initShopList(int sw){
+		killDroid(droList);
+		droList=new GameObject[20];
+		if(shopMode==REFRI_MAIN)	initGenList(524f,320f,80f,5,6,recordData,REC_GUZAI,recordData,REC_GUZAIVOL,CUB_SHOP,(sw!=0)?megaY[0]:0f,shopBar,shopHold,droBase);
+		else						initGenList(524f,320f,80f,5,6,shopArray,0,shopVArray,0,CUB_SHOP,(sw!=0)?megaY[0]:0f,shopBar,shopHold,droBase);
+	}
+
+	// 0番のメガパネルに shopVolm 行の縦一覧を作る（行の高さdev、表示の行数dm、押して選ぶまでdetフレーム、sr[45]にスクロールバー）
+	private void initGenList(float y,float h,float dev,int dm,int det,int[] ia,int ip,int[] va,int vp,int cub,float my,barOverF bo,changeHoldF ch,GameObject[] sr){
+		OscHelper.initMegaPanel(0,0f,y,640f,h,1f,60f,0.3f,false);
+		OscHelper.initBarList(0,shopVolm,dm,ia,ip,va,vp,cub);
+		OscHelper.initBarList2(0,dev,0f,dev-4f,12f,det,8);
+		OscHelper.setUnderMega(0,true,my,0f,0f,0f,0f);
+		barOver[0]=bo;
+		changeHold[0]=ch;
+		OscHelper.initScrollBar(0,DBOX_SHOP_SBB,630f,y,1440f,10f,h,0,macame,sr,45);
+		zdexPos1=megaY[0];
+		OscHelper.renewGenList(0);
+	}
+
+	// 一覧の行の土台（dr[st]）。消す時と位置だけの時はfalse、中身を描く時はtrue
+	private bool rowBase(GameObject[] dr,int st,int mo,int ofs){
+		if(mo<0){	eneOff(dr,st,1);	return false;	}
+		float y=megaAreaY[0]+ofs*barDev[0]+megaY[0];
+		if(mo==0){	overObjectPos(dr[st],2,0f,y,0f);	return false;	}
+		ExGraph.makeFreeWindow((ofs==barHold[0])?DBOX_YCOM_RANKBOX:DBOX_YCOM_BOX,10f,y,1450f,610f,barDev[0]-4f,0,macame,dr,st);
+		return true;
+	}
+
+	private void shopBar(int pg,int mo,int ofd,int ofs){
+		if(!rowBase(droBase,40+ofd,mo,ofs))	return;
+		GameObject ro=droBase[40+ofd];
+		int k=ofd*4, at=shopAtr[ofs];
+		int id=(shopMode==REFRI_MAIN)?decoInt(recordData[REC_GUZAI+ofs]):shopArray[ofs];
+		drawItemIcon(id,45f,38f,-1f,64f,64f,0x408a,ro,droList,k);
+		ExGraph.drawText(getItemName(id),90f,10f,-1f,0x4040,26f,26f,30f,DIMO_COLOR,ro,droList,k+1);
+		if(shopMode==REFRI_MAIN){
+			ExGraph.drawText("×"+decoCS(recordData[REC_GUZAIVOL+ofs]),90f,44f,-1f,0x4040,22f,22f,26f,DIMO_COLOR,ro,droList,k+2);
+			ExGraph.drawText("売値 "+getItemPrice(id,PRIM_SEL)+"G",590f,30f,-1f,0x4001,24f,24f,28f,DIMO_COLOR,ro,droList,k+3);
+			return;
+		}
+		ExGraph.drawText(shopVArray[ofs]+((shopMode==GSHOP_MAIN)?"円":"G"),590f,30f,-1f,0x4001,26f,26f,30f,((at&DIPAW_SKEY)!=0)?DIMO_RED:DIMO_COLOR,ro,droList,k+2);
+		if((at&0x00010000)!=0)	ExGraph.drawText("期間限定　のこり"+recordData[REC_GENSHOP_BUF+(at&PHP_ACTEND)*4+2]+"個",90f,44f,-1f,0x4040,20f,20f,24f,DIMO_RED,ro,droList,k+3);
+		else					killDroid(droList,k+3,1);
+	}
+
+	private bool shopHold(int pg,int old,int num,bool sw){
+		if(old!=num){
+			if(num<0)	itemSelOff(true);
+			else		itemSelOn(num,(shopMode==REFRI_MAIN)?decoInt(recordData[REC_GUZAI+num]):shopArray[num],true);
+		}
+		return true;
+	}
+
+	// 店の期間限定の枠（REC_GENSHOP_BUF から4つずつ: 店, 道具, のこり, 終わりの分）を今の販売表に合わせる
+	public void fixGenShop(){
+		int j,k,n=0,now=GameSub.getNowMin();
+		int[] buf=new int[32];
+		for(k=0 ; k<svgenShopVolm && n<8 ; ++k){
+			if(svgenSH_ST[k]>now || svgenSH_EN[k]<=now)	continue;
+			// 前からある枠はのこりの数を引きつぐ
+			for(j=REC_GENSHOP_BUF ; j<REC_GENSHOP_BUF+recordData[REC_GENSHOP]*4 ; j+=4){
+				if(recordData[j]==svgenSH_Type[k] && recordData[j+1]==svgenSH_ID[k] && recordData[j+3]==svgenSH_EN[k])	break;
+			}
+			buf[n*4]=svgenSH_Type[k];
+			buf[n*4+1]=svgenSH_ID[k];
+			buf[n*4+2]=(j<REC_GENSHOP_BUF+recordData[REC_GENSHOP]*4)?recordData[j+2]:svgenSH_Rest[k];
+			buf[n*4+3]=svgenSH_EN[k];
+			svgenSH_Idx[n++]=k;
+		}
+		System.Array.Copy(buf,0,recordData,REC_GENSHOP_BUF,32);
+		recordData[REC_GENSHOP]=n;
+	}
+
+	// cnt は一覧の先頭にある期間限定の数
+	public void shopDefaultTalk(int cnt,bool sw){
+		talkTenin((sw?"いらっしゃいませ！\n":"")+((shopMode==REFRI_MAIN)?"持ち物をあずかったり\n売ったりできますよ。"
+					:(cnt>0)?"期間限定の品が\n"+cnt+"つありますよ！":"ほしい物にさわってね。"),1,0);
+	}
+
+	// 店の人の吹き出しに一文字ずつ出す。ty は話し終えた時の後始末（2,3で選択を外す）
+	public void talkTenin(string str,int pit,int ty){
+		talkType=ty;
+		setupSlide(19f,19f,26f,DIMO_COLOR,0x8040);
+		setSlideText(str,300f,80f,50f,0x8040,pit);
+	}
+
+	public void drawMoneyShop(){
+		drawMoneyAt(droBase,1,0f);
+	}
+
+	// 選んだ数と合計（6,7）。swならキー5～7も合わせる
+	public void drawBuyVolm(bool sw){
+		selshAll=selshPrice*selshVolm;
+		ExGraph.drawText("×"+selshVolm,450f,318f,1440f,2,28f,28f,32f,DIMO_COLOR,macame,droBase,6);
+		ExGraph.drawText("合計 "+selshAll+((shopMode==GSHOP_MAIN)?"円":"G"),625f,318f,1440f,1,24f,24f,28f,DIMO_COLOR,macame,droBase,7);
+		if(!sw)	return;
+		if(selshVolm>0)	skeySetM(5,66,(shopMode==REFRI_MAIN)?"売る":"買う",32f,32f,0x804000,0x8060);
+		else			skeySet(5,0);
+		skeySet(6,(selshStack>0 && selshMax>1)?SKEY_SH_MINUS:0);
+		skeySet(7,(selshStack>0 && selshMax>1)?SKEY_SH_PLUS:0);
+	}
+
+	// pos行の道具idを選ぶ。swなら数を1から
+	public void itemSelOn(int pos,int id,bool sw){
+		int sp=checkHaveSpace(id);
+		selshItem=id;
+		selshStack=(shopMode!=GSHOP_MAIN && id>=GU_BASE && id<KAGU_BASE)?1:0;
+		if(shopMode==REFRI_MAIN){
+			selshPrice=getItemPrice(id,PRIM_SEL);
+			selshMax=decoCS(recordData[REC_GUZAIVOL+pos]);
+		}else{
+			selshPrice=shopVArray[pos];
+			selshMax=(shopMode==GSHOP_MAIN)?1:(selshStack>0)?sp:((sp>0)?1:0);
+			if(shopMode==10240 && selshPrice>0)	selshMax=selMin(selshMax,decoInt(recordData[REC_GOLD])/selshPrice);
+			if((shopAtr[pos]&0x00010000)!=0)	selshMax=selMin(selshMax,recordData[REC_GENSHOP_BUF+(shopAtr[pos]&PHP_ACTEND)*4+2]);
+		}
+		selshMax=clamp(selshMax,0,99);
+		if(sw || selshVolm>selshMax)	selshVolm=(selshMax>0)?1:0;
+		drawBuyVolm(true);
+		if(!sw)	return;
+		if(selshMax>0)	talkTenin(getItemName(id)+((shopMode==REFRI_MAIN)?"を売りますか？":"ですね。"),1,1);
+		else			talkTenin(getItemName(id)+"は\n"+((shopMode==10240 && sp>0)?"GOLDが足りないようです。":"今は買えません。"),1,1);
+	}
+
+	// 選んだ道具の表示とキーを消す。swなら店の人のあいさつにもどす
+	public void itemSelOff(bool sw){
+		skeySet(5,0);
+		skeySet(6,0);
+		skeySet(7,0);
+		killDroid(droBase,6,2);
+		selshRept=selshReptF=0;
+		if(sw)	shopDefaultTalk(0,false);
+	}
+
+	public void cancelShopHold(){
+		if(barHold[0]>=0){
+			if(barManag[0][barHold[0]%barDMax[0]]==barHold[0])	barManag[0][barHold[0]%barDMax[0]]=-1;
+			barHold[0]=-1;
+		}
+		itemSelOff(false);
+		selshItem=-1;
+	}
+
+	public string getStringItemBuy(int id,int vol,int all){
+		if(shopMode==GSHOP_MAIN)	return getItemName(id)+"を\n"+all+"円で買いますか？";
+		return getItemName(id)+"を"+vol+"個、\n"+all+"GOLDで買いますか？";
+	}
+
+	public string getStringItemSell(int id,int vol,int all){
+		return getItemName(id)+"を"+vol+"個、\n"+all+"GOLDで売りますか？";
+	}
+
+	// 課金（md 0: selshItem を買う、1: リストア）の待ちを始める。fl は待ちの窓の種類
+	public void initBuySeq(string str,int fl,int md){
+		sshop_Result=restoreVolm=0;
+		buyWait=3600;
+		makePlaneDialog(str,320f,480f,20f,32f,32f,40f,0,0,fl);
+		if(md==0){
+			buyTid[0]=rcvTID;
+			buyLife++;
+			StartCoroutine(Store.Instance.Buy(selshItem,0,r=>{	buyLife--;	sshop_Result=r?1:-1;	}));
+		}
+		else	StartCoroutine(Store.Instance.Restore(n=>{	restoreVolm=n;	sshop_Result=1;	}));
+	}
+
+	// 待っている間true。結果が出たか時間切れ（sshop_Resultは0のまま）で待ちの窓を閉じ、消えるまで待つ
+	public bool moveBuySeq(){
+		if(sshop_Result==0 && --buyWait>0)	return true;
+		if(dipaAct>0 && AW_ACTNO[dipaAct]!=DIALOG_ERASE)	diaErase(dipaAct);
+		return dipaAct>0;
+	}
+
+	//**********************************************
+	// ガチャ
+	//**********************************************
+	public const float GMACHINE_Y	= 620f;
+	public int[] RLT_GACHA	= {LOAD_IMAGE|(18<<12)|REM_GACHA1,LOAD_IMAGE|(21<<12)|REM_GACHA2,LOAD_IMAGE|(20<<12)|REM_GMACHINE};
+	// 当たりを並べるx（1つ:[0] 2つ:[1..2] 3つ:[3..5]）
+	public float[] TBL_GACHA_ITEM_POS	= {0f, -100f,100f, -160f,0f,160f};
+	// レシピガチャがかぶった回数ごとの値段（%）
+	public int[] TBL_GAPRICE_DOWN	= {100,90,80,70,60,50};
+	// 0:もどる 1:倉庫 2:Sショップ 3,4:台のえらび 5:回す 7,8:台の左右
+	private int[] SOFTBL_POS_GACHA = {70,905, 200,905, 570,905, 170,340, 470,340, 320,880, 0,1500, 110,620, 530,620};
+	public int gachaItem;
+
+	public void makeGachaScreen(int ix){
+		killDroid(droBase);
+		skeyReset();
+		ExGraph.drawZoomImage(matbox[21],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
+		ExGraph.drawZoomImage(matbox[20],320f,GMACHINE_Y+1200f,1458f,(CUB[CUB_GACHA]<4)?0f:200f,0f,200f,360f,138,200f,360f,macame,droBase,19);
+		// 17: 台の上の看板（18: 台の名前）。actionKanbanが下ろす
+		AW_SDY[ix]=-100f;
+		ExGraph.drawZoomImage(matbox[18],320f,AW_SDY[ix],1456f,0f,300f,400f,60f,138,400f,60f,macame,droBase,17);
+		checkGachaMode();
+		drawMoneyGacha();
+		drawTicketGacha(CUB[CUB_GACHA]&4);
+	}
+
+	// ガチャの基本の表: 種類と、千回あたりの累計の組（2つ・3つ出るのは仕込みの数で決まる）
+	public void makeGachaTable(){
+		gachaTable=new int[]{0,850, 3,1000};
+		gachaSer=0;
+	}
+
+	// 群衆ガチャの枠 no（番号 no+1）を登録する。期間中は千回に low の割合で item が当たり、ひとり max 回まで
+	public void setGenGac(int no,int item,ushort low,ushort max,string st,string en){
+		genGac[no]=no+1;
+		genGacItem[no]=item;
+		genGacLow[no]=low;
+		genGacMax[no]=max;
+		genGacTimeS[no]=GameSub.convTime(st,0);
+		genGacTimeE[no]=GameSub.convTime(en,0);
+		if(genGacVolm<=no)	genGacVolm=no+1;
+	}
+
+	// 台の名前と値段を看板に書く
+	public void checkGachaMode(){
+		ExGraph.drawText(((CUB[CUB_GACHA]&4)==0)?"コロガチャ　1回 "+calGaPrice(0)+"G":"妖精レシピガチャ　1回 "+calGaPrice(2)+"G",
+						0f,-14f,-1f,0x4002,26f,26f,30f,0xFFFFFF,droBase[17],droBase,18);
+	}
+
+	// 今回の当たりの種類（0:1つ 1:2つ 2:3つ 3:特別 4:レシピ 10:群衆ガチャの gachaItem）
+	public int checkGachaTable(){
+		int i,k,now=GameSub.getNowMin();
+		if((CUB[CUB_GACHA]&4)!=0)	return 4;
+		// 群衆ガチャの当たった回数は REC_GENGAC_BUF に（番号, 回数）の組で
+		for(i=0 ; i<genGacVolm ; ++i){
+			if(genGac[i]==0 || now<genGacTimeS[i] || now>genGacTimeE[i])	continue;
+			for(k=REC_GENGAC_BUF ; k<REC_GENGEM-1 ; k+=2)	if(recordData[k]==genGac[i])	break;
+			if(k>=REC_GENGEM-1)	for(k=REC_GENGAC_BUF ; k<REC_GENGEM-1 && recordData[k]!=0 ; k+=2);
+			if(k>=REC_GENGEM-1 || (recordData[k]!=0 && recordData[k+1]>=genGacMax[i]) || makeRandomInt(1000)>=genGacLow[i])	continue;
+			gachaItem=genGacItem[i];
+			recordData[k]=genGac[i];
+			recordData[k+1]++;
+			return 10;
+		}
+		// 仕込みの数がつきた回は2つか3つ
+		if(--recordData[REC_SIKOMI]<=0){
+			recordData[REC_SIKOMI]=0;
+			return 1+makeRandomInt(2);
+		}
+		for(i=makeRandomInt(gachaTable[gachaTable.Length-1]),k=0 ; i>=gachaTable[k+1] ; k+=2);
+		return gachaTable[k];
+	}
+
+	// 台に中身のない種類はふつうの1つにする（2つ目からは mGachaPos より前の安くない物から）
+	public int makeGachaItem(int k){
+		if((k==3 && sGachaVolm==0) || (k==4 && yGachaVolm==0) || ((k==1 || k==2) && mGachaPos>=nGachaVolm))	return 0;
+		return k;
+	}
+
+	// st から vol 個のうち、累計の率が r をこえる所
+	public int searchGacha(int st,int vol,int r){
+		int i;
+		for(i=st ; i<st+vol-1 ; ++i)	if(r<gact_RTo[i]+gact_Rate[i])	break;
+		return i;
+	}
+
+	public int volmGacha(int id){
+		return gact_Min[id]+makeRandomInt(gact_Max[id]-gact_Min[id]+1);
+	}
+
+	// 同じ当たりをまとめて、回した数を数える
+	public void sweepGachaItem(){
+		int i,j,n=0;
+		for(i=0 ; i<recordData[REC_GBUFFER] ; ++i){
+			for(j=0 ; j<n ; ++j)	if(recordData[17+j]==recordData[17+i])	break;
+			if(j<n){	recordData[20+j]+=recordData[20+i];	continue;	}
+			recordData[17+n]=recordData[17+i];
+			recordData[20+n++]=recordData[20+i];
+		}
+		recordData[REC_GBUFFER]=n;
+		recordData[REC_GACHACOU]++;
+	}
+
+	// 当たりを持てるだけ渡す。持ちきれない分は recordData[16..] に残る
+	public void moveGachaItem(){
+		int i,s,v,n=0;
+		for(i=0 ; i<recordData[REC_GBUFFER] ; ++i){
+			v=recordData[20+i];
+			s=(recordData[17+i]<GU_BASE)?v:selMin(checkHaveSpace(recordData[17+i]),v);
+			if(s>0)	getItem(recordData[17+i],s);
+			if(s==v)	continue;
+			recordData[17+n]=recordData[17+i];
+			recordData[20+n++]=v-s;
+		}
+		recordData[REC_GBUFFER]=n;
+	}
+
+	// md が2未満ならコロガチャ、ほかはレシピガチャの値段（続けてかぶると安くなる）
+	public int calGaPrice(int md){
+		if(md<2)	return gaprice[0];
+		return gaprice[2]*TBL_GAPRICE_DOWN[selMin(recordData[REC_YGDOUBLE],TBL_GAPRICE_DOWN.Length-1)]/100;
+	}
+
+	public void drawMoneyGacha(){
+		drawMoneyAt(droBase,1,0f);
+	}
+
+	// md 0 はチケットの数、ほかはレシピガチャのかぶりの回数
+	public void drawTicketGacha(int md){
+		if(md==0){
+			drawItemIcon(ITEM_TICKET,40f,40f,1440f,56f,56f,138,macame,droBase,3);
+			ExGraph.drawText("×"+selMax(0,checkItemVolmZero(ITEM_TICKET)),75f,28f,1440f,0x40,28f,28f,32f,DIMO_COLOR,macame,droBase,4);
+		}else{
+			killDroid(droBase,3,1);
+			ExGraph.drawText("かぶり "+recordData[REC_YGDOUBLE]+"回",20f,28f,1440f,0x40,26f,26f,30f,DIMO_COLOR,macame,droBase,4);
+		}
+	}
+
+	public string getStringItemGacha(int id,int vol){
+		return getItemName(id)+"×"+vol;
+	}
+
+	public void setGachaKey(){
+		bool y=(CUB[CUB_GACHA]&4)!=0;
+		skeyReset();
+		OscHelper.skeySetVolm(SOFTBL_POS_GACHA,0,-1);
+		for(int i=0 ; i<9 ; ++i)	OscHelper.offsetSkey(i,34,0f,(i<3||i==5)?tray:0f,0f);
+		skeySet(0,SKEY_YAN_MODORU);
+		skeySet(1,SKEY_YAN_MOTI);
+		skeySet(2,SKEY_YAN_GSHOP);
+		skeySet(3,y?SKEY_GA_NOR:SKEY_GA_NOR2);
+		skeySet(4,y?SKEY_GA_SPE2:SKEY_GA_SPE);
+		skeySet(5,SKEY_GA_GO);
+		skeySet(7,y?SKEY_GA_LEFT:0);
+		skeySet(8,y?0:SKEY_GA_RIGHT);
+	}
+
+	// 看板を AW_DIST[ix] の高さへ下ろす。止まって3フレームで AW_COUNT2 が3になる
+	public void actionKanban(int ix){
+		if(Mathf.Abs(AW_DIST[ix]-AW_SDY[ix])<1f){
+			AW_SDY[ix]=AW_DIST[ix];
+			if(AW_COUNT2[ix]<3)	AW_COUNT2[ix]++;
+		}
+		else	AW_SDY[ix]+=(AW_DIST[ix]-AW_SDY[ix])*0.2f;
+		overObjectPos(droBase[17],2,0f,AW_SDY[ix],0f);
+	}
+
+	// 台の上の宣伝の絵をすべりこませ、5秒ごとに次の絵へ
+	public void actionGban(){
+		int n=((CUB[CUB_GACHA]&4)==0)?getVersion[16]+(isKakera()?1:0):getVersion[17];
+		if(n<=0)	return;
+		if(gbanPhase<512){
+			gbanner%=n;
+			gbanPos=640;
+			gbanTime=0;
+			gbanPhase=512;
+			ExGraph.drawZoomImage(matbox[21],320f+gbanPos,215f,1450f,((CUB[CUB_GACHA]&4)==0)?0f:640f,960f+gbanner*150f,640f,150f,138,640f,150f,macame,droBase,10);
+		}
+		gbanPos=gbanPos*3/4;
+		overObjectPos(droBase[10],4,320f+gbanPos,0f,0f);
+		if(++gbanTime>=300){
+			gbanner++;
+			gbanPhase=256;
+		}
+	}
+
+	public void offGban(){
+		gbanPhase=0;
+		killDroid(droBase,10,1);
+	}
 }

@@ -877,4 +877,387 @@ public partial class gameMain:GameContext {
 			}
 		}
 	}
+
+	//**********************************************
+	// バトルロビーと町
+	//**********************************************
+	public const int PHP_LOBBY_BATTLE	= 2304;		// バトルへ（フェードしてから）
+	public int[] RLT_LOBBY	= {LOAD_IMAGE|(18<<12)|REM_LOBBY1,LOAD_IMAGE|(19<<12)|REM_LOBBY2,LOAD_IMAGE|(20<<12)|REM_ABAT_FACE};
+	// 町の名前と、そこのボスの名前
+	public string[] STB_TOWN_NAME = {
+		"たこやき横丁","横丁の大親分",	"しおかぜ港","港の船長",		"こむぎ村","村のガキ大将",	"あおのり高原","高原の番長",
+		"かつおぶし砦","砦の将軍",		"ソース通り","通りの女王",	"コロ魔王城","コロ魔王",	"紅しょうが町","町の町長",
+		"てんかす岬","岬の海賊",		"ねぎ畑","畑の大地主",		"チーズ山","山の魔女",		"明石の浜","浜の大将",
+		"三原の里","里の長老",			"天の鉄板","鉄板の守護者",	"まぼろしの屋台","屋台の主",	"マヨネーズ谷","谷の仙人"
+	};
+	// 相手の名前: 0..7 町の人 8..11 ほかのユーザー 12..19 ライバル 20..23 手下
+	private string[] STB_ABAT_NAME = {
+		"先生","店員さん","はかせ","ハチロー","たろう","おかみさん","じいや","おじょうさま",
+		"だれか","どこかの人","旅の人","となりの人",
+		"コウタ","ミキ","ゲン","チャコ","マリー","ヨシオ","シノブ","漆黒の貴公子",
+		"子分のチンピラ","子分のごろつき","子分のお嬢","子分の執事"
+	};
+	// 0:もどる 1:Sショップ 3:図鑑 5:決める 6,7:たたかう妖精のえらび
+	private int[] SOFTBL_POS_LOBBY = {70,905, 210,905, 0,1500, 350,905, 0,1500, 530,905, 400,400, 610,400};
+	public int abatAll, abatTime, abatVolTownEne, roAction;
+	public int[] abatList, abatHist;
+	public string[] abatName;
+	public int[][] abatFairy;
+	public string[][] abatFName;
+	public bool townTarget;
+
+	// md 1:土台 2:一覧 4:もどってきた（登場演出と一覧の位置をそのまま）
+	public void makeLobbyScreen(int md){
+		if((md&1)!=0){
+			killDroid(droBase);
+			ExGraph.drawZoomImage((battleMode==512 && matbox[21]!=null)?matbox[21]:matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
+			makeCounter(matbox[20],GameSub.ANITBL_SHOP[0]>>16,GameSub.ANITBL_SHOP[0]&0xFFFF);
+			if((md&4)!=0)	setObjectPos(droBase[39],170f,334f,1452f);
+			ExGraph.drawText((battleMode==512)?STB_TOWN_NAME[townType*2]:((battleMode&BMD_VS_BIT)!=0)?"対戦ロビー":"バトルロビー",20f,26f,1440f,0x40,30f,30f,34f,DIMO_COLOR,macame,droBase,8);
+			drawMoneyAt(droBase,1,0f);
+		}
+		if((md&2)==0)	return;
+		killDroid(droList);
+		droList=new GameObject[20];
+		initGenList(524f,320f,80f,5,6,shopArray,0,shopVArray,0,CUB_SHOP,((md&4)!=0)?megaY[0]:0f,lobbyBar,changeLobbyHold,droBase);
+	}
+
+	private void lobbyBar(int pg,int mo,int ofd,int ofs){
+		if(!rowBase(droBase,40+ofd,mo,ofs))	return;
+		GameObject ro=droBase[40+ofd];
+		int k=ofd*4, e=shopArray[ofs];
+		killDroid(droList,k,4);
+		if(battleMode!=512){
+			e=recordData[REC_ABAT_TOWN+e]&0xFF00;
+			ExGraph.drawText(STB_TOWN_NAME[shopArray[ofs]*2],30f,22f,-1f,0x4040,28f,28f,32f,DIMO_COLOR,ro,droList,k);
+			if(e!=0)	ExGraph.drawText((e==0x300)?"平和になった":STB_TOWN_NAME[shopArray[ofs]*2+1]+"がいる",590f,30f,-1f,0x4001,22f,22f,26f,(e==0x300)?DIMO_GREEN:DIMO_RED,ro,droList,k+1);
+			return;
+		}
+		Character.drawCharaIcon(abatFairy[e][0],0,0,45f,38f,-1f,64f,64f,0x408a,ro,droList,k);
+		ExGraph.drawText(abatName[e],90f,10f,-1f,0x4040,26f,26f,30f,(abatList[e*SIZEOF_ALI]>=256)?DIMO_RED:DIMO_COLOR,ro,droList,k+1);
+		ExGraph.drawText("妖精"+abatList[e*SIZEOF_ALI+2]+"匹　Lv"+abatList[e*SIZEOF_ALI+4],90f,44f,-1f,0x4040,20f,20f,24f,DIMO_COLOR,ro,droList,k+2);
+	}
+
+	// 一覧の選択（メガパネルの changeHold）。行を描きなおして選択を出す
+	public bool changeLobbyHold(int pg,int old,int num,bool sw){
+		if(old==num)	return false;
+		if(old>=0 && barManag[pg][old%barDMax[pg]]==old)	barManag[pg][old%barDMax[pg]]=-1;
+		if(num>=0 && barManag[pg][num%barDMax[pg]]==num)	barManag[pg][num%barDMax[pg]]=-1;
+		barHold[pg]=num;
+		if(num<0)	lobbySelOff(true);
+		else		lobbySelOn(num,true);
+		return false;
+	}
+
+	// pos行を選ぶ。swなら相手のことを話す
+	public void lobbySelOn(int pos,bool sw){
+		selshItem=pos;
+		townTarget=false;
+		if(battleMode==512){
+			abatEnemy=shopArray[pos];
+			selshVolm=ownFairy(-1);
+			if(sw || selshStack>=selshVolm)	selshStack=0;
+			drawAbatSelFairy();
+			if(sw)	talkLobby(abatName[abatEnemy]+"か。\n妖精を"+abatList[abatEnemy*SIZEOF_ALI+2]+"匹つれてるぜ。",0,2);
+		}else{
+			if((battleMode&BMD_VS_BIT)!=0){
+				townType=shopArray[pos];
+				calTownFunc(townType);
+			}
+			if(sw)	talkLobby(STB_TOWN_NAME[shopArray[pos]*2]+"だな。",0,2);
+		}
+		setLobbyKey(2);
+	}
+
+	public void lobbySelOff(bool sw){
+		skeySet(5,0);
+		skeySet(6,0);
+		skeySet(7,0);
+		killDroid(droBase,6,2);
+		if(sw)	lobbyDefaultTalk();
+	}
+
+	// md&1 でキーを作りなおす。選んでいる行があれば決めるキー（町では妖精のえらびも）
+	public void setLobbyKey(int md){
+		bool vs=(battleMode&BMD_VS_BIT)!=0;
+		if((md&1)!=0){
+			skeyReset();
+			OscHelper.skeySetVolm(SOFTBL_POS_LOBBY,0,-1);
+			for(int i=0 ; i<6 ; ++i)	OscHelper.offsetSkey(i,34,0f,tray,0f);
+			skeySet(0,SKEY_YAN_MODORU);
+			if(!vs){
+				skeySet(1,SKEY_YAN_GSHOP);
+				skeySet(3,SKEY_ZDETAIL);
+			}	}
+		if(barHold[0]<0){
+			skeySet(5,0);	skeySet(6,0);	skeySet(7,0);
+			return;
+		}
+		skeySetM(5,66,vs?"このルール":(battleMode==512)?"バトル":"行く",32f,32f,0x804000,0x8060);
+		skeySet(6,(battleMode==512 && selshVolm>1)?SKEY_SH_MINUS:0);
+		skeySet(7,(battleMode==512 && selshVolm>1)?SKEY_SH_PLUS:0);
+	}
+
+	public void lobbyDefaultTalk(){
+		talkLobby((battleMode==512)?STB_TOWN_NAME[townType*2]+"で\nバトルの相手をさがすかい？":((battleMode&BMD_VS_BIT)!=0)?"対戦のルールにする町を\nえらんでくれ。":"いらっしゃい。\nどの町へ行く？",0,2);
+	}
+
+	// 何行もの話はチュートリアルの窓で（talkType 1）、一行は吹き出しで
+	public void talkLobby(string[] mes,int ty,int pit){
+		talkType=ty;
+		clearSlideText();
+		TutorialFix.setLobbyMes(mes);
+	}
+	public void talkLobby(string str,int ty,int pit){
+		talkTenin(str,pit,ty);
+	}
+
+	public bool drawTalkLobby(bool sw){
+		if(talkType>0)	return !tutoStop;
+		return drawTalk(sw,droBase,5,GameSub.ANITBL_SHOP);
+	}
+
+	// たたかう妖精（selshStack番目に持っている妖精）を abat1P にして出す
+	public void drawAbatSelFairy(){
+		abat1P=selMax(0,ownFairy(selshStack));
+		Character.drawCharaIcon(abat1P,0,-1,505f,400f,1440f,90f,90f,138,macame,droBase,6);
+		ExGraph.drawText(Character.getCharaName(abat1P)+"でたたかう",480f,470f,1440f,2,22f,22f,26f,DIMO_COLOR,macame,droBase,7);
+	}
+
+	// チュートリアルの窓に今の相手の妖精を並べる（n>0 なら n匹まで）
+	public void makeFairyList(float x,float y,float z,int n){
+		int i,v=abatFairy[abatEnemy].Length/SIZEOF_ALF;
+		if(n>0 && n<v)	v=n;
+		for(i=0 ; i<v ; ++i){
+			Character.drawCharaIcon(abatFairy[abatEnemy][i*SIZEOF_ALF],0,0,x+320f+(i*2-v+1)*80f,y+120f,z-1f,120f,120f,138|ANC_UI,uicame,drobal,i*2);
+			ExGraph.drawText(abatFName[abatEnemy][i],x+320f+(i*2-v+1)*80f,y+190f,z-1f,0x8002,20f,20f,24f,DIMO_COLOR,uicame,drobal,i*2+1);
+		}
+	}
+
+	// ほかのユーザーの枠に、ランキングの rk 番目の人の妖精（abatComBuf、1匹12個）を入れる
+	public void setAbatFairyOTH(int rk){
+		int e=checkOtherUserAbat(),v=abatVolTownEne;
+		abatList[e*SIZEOF_ALI+1]=rankID[rk];
+		abatList[e*SIZEOF_ALI+2]=v;
+		abatName[e]=rankName[rk];
+		abatFairy[e]=new int[v*SIZEOF_ALF];
+		abatFName[e]=new string[v];
+		for(int i=0 ; i<v ; ++i){
+			System.Array.Copy(abatComBuf,i*SIZEOF_ACB,abatFairy[e],i*SIZEOF_ALF,SIZEOF_ALF);
+			abatFName[e][i]=Character.getCharaName(abatFairy[e][i*SIZEOF_ALF]);
+		}
+	}
+
+	// 町ごとの相手の妖精の数
+	public void calTownFunc(int t){
+		abatVolTownEne=(t<2)?1:(t<5)?2:3;
+	}
+
+	// こちらの妖精の数（町の数まで、持っている数まで）
+	public void calUserBat(){
+		abatVolMy=selMin(abatVolTownEne,selMax(1,ownFairy(-1)));
+	}
+
+	// ボスのいる町でまだ手下が決まっていなければ、手下20人（印0..19）とボス（印31）を立てる
+	public void checkBossPhase(int t){
+		if(recordData[REC_ABAT_TOWN+t]!=0x100)	return;
+		recordData[REC_ABAT_TMAP+t*2]=0xFFFFF|int.MinValue;
+		recordData[REC_ABAT_TMAP+t*2+1]=0;
+		recordData[REC_ABAT_TOWN+t]|=1;
+	}
+
+	// 町の相手の一覧を作る。firstでなければボスとの戦いの回数を引きつぐ
+	public void createTownList(int t,bool first){
+		int i,b,bc=0,lv=5+t*5;
+		if(!first && abatList!=null)	for(i=0 ; i<abatAll ; ++i)	if(abatList[i*SIZEOF_ALI]>=768)	bc=abatList[i*SIZEOF_ALI+1];
+		checkBossPhase(t);
+		abatList=new int[16*SIZEOF_ALI];
+		abatName=new string[16];
+		abatFairy=new int[16][];
+		abatFName=new string[16][];
+		abatAll=0;
+		addAbat(t%8,0,lv,ITEM_OSEWA+makeRandomInt(4),-1);
+		for(i=0 ; i<2 ; ++i)	addAbat(12+makeRandomInt(8),0,lv,0,-1);
+		if((recordData[REC_ABAT_TOWN+t]&0xFF00)==0x100){
+			// 残っている手下を4人まで
+			for(i=b=0 ; i<64 && b<4 ; ++i){
+				if(i==31 || (recordData[REC_ABAT_TMAP+t*2+i/32]&(1<<(i%32)))==0)	continue;
+				addAbat(256+i,0,lv+5,0,i);
+				b++;
+			}
+			addAbat(768+t,bc,lv+10,0,31);
+		}
+		for(i=8 ; i<10 ; ++i)	addAbat(i,0,lv,ITEM_SODATI,-1);
+	}
+
+	// 相手を一人ふやす（bitは町の印。負なら時間がたつといなくなる）
+	private void addAbat(int k,int id,int lv,int pr,int bit){
+		int i,c,e=abatAll++,v=abatVolTownEne;
+		abatList[e*SIZEOF_ALI]=k;
+		abatList[e*SIZEOF_ALI+1]=id;
+		abatList[e*SIZEOF_ALI+2]=v;
+		abatList[e*SIZEOF_ALI+3]=bit;
+		abatList[e*SIZEOF_ALI+4]=lv;
+		abatList[e*SIZEOF_ALI+5]=pr;
+		abatList[e*SIZEOF_ALI+6]=(bit<0)?GameSub.getNowMin()+60+makeRandomInt(120):0;
+		abatName[e]=getAbatName(k);
+		abatFairy[e]=new int[v*SIZEOF_ALF];
+		abatFName[e]=new string[v];
+		for(i=0 ; i<v ; ++i){
+			abatFairy[e][i*SIZEOF_ALF]=c=makeRandomInt(ZUKAN_TOKUSEN);
+			abatFairy[e][i*SIZEOF_ALF+1]=lv*2+makeRandomInt(lv+1);
+			abatFairy[e][i*SIZEOF_ALF+2]=100;
+			abatFName[e][i]=Character.getCharaName(c);
+		}
+	}
+
+	private void eraseAbat(int e){
+		abatAll--;
+		System.Array.Copy(abatList,(e+1)*SIZEOF_ALI,abatList,e*SIZEOF_ALI,(abatAll-e)*SIZEOF_ALI);
+		for( ; e<abatAll ; ++e){
+			abatName[e]=abatName[e+1];
+			abatFairy[e]=abatFairy[e+1];
+			abatFName[e]=abatFName[e+1];
+		}
+	}
+
+	private string townFile(int t){
+		return dataPath+"/town"+t+".dat";
+	}
+
+	// 町のファイルを読む。相手の数（なければ0、こわれていれば-1）
+	public int loadTownFile(int t){
+		if(!System.IO.File.Exists(townFile(t)))	return 0;
+		try{
+			using(System.IO.BinaryReader r=new System.IO.BinaryReader(System.IO.File.OpenRead(townFile(t)))){
+				int e,i,v;
+				abatTime=r.ReadInt32();
+				abatAll=r.ReadInt32();
+				abatList=new int[16*SIZEOF_ALI];
+				abatName=new string[16];
+				abatFairy=new int[16][];
+				abatFName=new string[16][];
+				for(e=0 ; e<abatAll ; ++e){
+					for(i=0 ; i<SIZEOF_ALI ; ++i)	abatList[e*SIZEOF_ALI+i]=r.ReadInt32();
+					abatName[e]=r.ReadString();
+					v=r.ReadInt32();
+					abatFairy[e]=new int[v*SIZEOF_ALF];
+					abatFName[e]=new string[v];
+					for(i=0 ; i<v*SIZEOF_ALF ; ++i)	abatFairy[e][i]=r.ReadInt32();
+					for(i=0 ; i<v ; ++i)	abatFName[e][i]=r.ReadString();
+				}	}
+			return abatAll;
+		}catch(System.Exception){
+			return -1;
+		}
+	}
+
+	public void saveTownFile(int t){
+		using(System.IO.BinaryWriter w=new System.IO.BinaryWriter(System.IO.File.Create(townFile(t)))){
+			int e,i;
+			w.Write(abatTime);
+			w.Write(abatAll);
+			for(e=0 ; e<abatAll ; ++e){
+				for(i=0 ; i<SIZEOF_ALI ; ++i)	w.Write(abatList[e*SIZEOF_ALI+i]);
+				w.Write(abatName[e]);
+				w.Write(abatFName[e].Length);
+				for(i=0 ; i<abatFairy[e].Length ; ++i)	w.Write(abatFairy[e][i]);
+				for(i=0 ; i<abatFName[e].Length ; ++i)	w.Write(abatFName[e][i]);
+			}	}
+	}
+
+	// 次に一覧を作りなおす時刻
+	public void makeAbatTime(){
+		abatTime=GameSub.getNowMin()+(ABAT_QUICK?3:120);
+	}
+
+	// 時間のたった相手をはずす。はずしたらtrue
+	public bool delAbatTime(int t){
+		bool f=false;
+		int now=GameSub.getNowMin();
+		for(int e=abatAll-1 ; e>=0 ; --e){
+			if(abatList[e*SIZEOF_ALI+6]>0 && abatList[e*SIZEOF_ALI+6]<=now){
+				eraseAbat(e);
+				f=true;
+			}	}
+		return f;
+	}
+
+	// 二度目のタップが選んでいる行の上か
+	public bool checkGoLobby(){
+		return barHold[0]>=0 && OscHelper.calGenSelPos(0)==barHold[0];
+	}
+
+	// まだ人の来ていないほかのユーザーの枠（なければ-1）
+	public int checkOtherUserAbat(){
+		for(int e=0 ; e<abatAll ; ++e)	if(abatList[e*SIZEOF_ALI]>=8 && abatList[e*SIZEOF_ALI]<12 && abatList[e*SIZEOF_ALI+1]==0)	return e;
+		return -1;
+	}
+
+	// 町の一覧に出す相手（まだ来ていないほかのユーザーの枠はのぞく）
+	public void renewAbatList(){
+		shopVolm=0;
+		for(int e=0 ; e<abatAll ; ++e)	if(abatList[e*SIZEOF_ALI]<8 || abatList[e*SIZEOF_ALI]>=12 || abatList[e*SIZEOF_ALI+1]!=0)	shopArray[shopVolm++]=e;
+	}
+
+	// 行ける町（はじめの町と、ひらいた町）
+	public void calLobbyList(){
+		shopVolm=0;
+		for(int t=0 ; t<ABAT_TOWN_VOLM ; ++t)	if(t==0 || recordData[REC_ABAT_TOWN+t]!=0)	shopArray[shopVolm++]=t;
+	}
+
+	// 毎フレーム: 指をはなした後なら選んでいる行の二度目のタップを受け、えらんだ妖精をゆらす
+	public void robbyDetail(int md){
+		if(!EVT_DOWN && !TAP_UP && barHold[0]>=0)	townTarget=true;
+		if(droBase[6]!=null)	overObjectPos(droBase[6],2,0f,400f-md*Mathf.Abs(Mathf.Sin(dTiming*0.1f))*6f,0f);
+	}
+
+	// 相手 abatEnemy との戦いの後始末。勝った手下とボスは町の印を消し、ボスなら次の町をひらく
+	public void winFixAbat(int t,bool win){
+		int e=abatEnemy,k=abatList[e*SIZEOF_ALI],b=abatList[e*SIZEOF_ALI+3];
+		if(win && k>=256){
+			recordData[REC_ABAT_TMAP+t*2+b/32]&=~(1<<(b%32));
+			if(k>=768){
+				recordData[REC_ABAT_TOWN+t]=0x300;
+				if(t+1<ABAT_TOWN_VOLM && recordData[REC_ABAT_TOWN+t+1]==0)	recordData[REC_ABAT_TOWN+t+1]=0x100;
+			}	}
+		eraseAbat(e);
+		saveTownFile(t);
+		OscHelper.saveRecord(false);
+	}
+
+	public string getAbatName(int k){
+		if(k>=768)	return STB_TOWN_NAME[(k&0xFF)%ABAT_TOWN_VOLM*2+1];
+		if(k>=256)	return STB_ABAT_NAME[20+k%4];
+		return STB_ABAT_NAME[(k<20)?k:k%8];
+	}
+
+	// 相手の顔の絵。md 1 は話す時の大きい絵、0 はバトルの前の絵
+	public Material getAbatPop(int chr,int md){
+		Material m=new Material(Shader.Find("Unlit/Transparent"));
+		m.mainTexture=Resources.Load((chr==0)?"guide/teacher":(chr==1)?"guide/shop_1"
+					:"guide/abat"+md+"_"+((chr<8)?chr:(chr<12)?8:(chr<256)?12:(chr<768)?256:768),typeof(Texture)) as Texture;
+		return m;
+	}
+
+	// 賞金（負けなら失う分で負の数）。ボスでなければ安い。fullでなければ半分
+	public int getAbatPrice(int e,int t,bool win,bool full,bool nor){
+		int v=(nor?30:150)*(t+1)*abatList[e*SIZEOF_ALI+2];
+		if(!full)	v/=2;
+		return win?v:-selMin(v,decoInt(recordData[REC_GOLD]));
+	}
+
+	public void eraseAbatArray(){
+		abatList=abatHist=null;
+		abatName=null;
+		abatFairy=null;
+		abatFName=null;
+		abatAll=0;
+	}
+
+	public void eraseRankingArray(){
+		rankID=rankJuni=rankJuniBF=rankScore=null;
+		rankName=null;
+		rankVolm=0;
+	}
 }

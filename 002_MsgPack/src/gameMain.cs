@@ -1551,4 +1551,206 @@ public partial class gameMain : GameContext
 									goto case 1570;
 			}		}
 	}
+
+	//**********************************************
+	// タイトルとトップメニューの部品
+	//**********************************************
+	public const int PHP_TM_GOLD	= 784;		// 復活コード入力／Gショップへ
+	public const int PHP_TM_REFRI	= 832;		// 時刻取り直し／倉庫へ
+	public const int PHP_TM_TUTO	= 1536;		// 先生の話の終わりを待つ
+	public const int PHP_TM_MENU	= 1792;		// 保存してタイトルへ
+	// 読み込み表: 種類<<28 | スロット<<12 | 表番号（MainController.fileLoad）
+	public int[] RLT_INIT	= {LOAD_TABLE,BASE_SOUND,LOAD_IMAGE|(4<<12)|REM_TFONT,LOAD_IMAGE|(5<<12)|REM_YCOMMON,
+								LOAD_IMAGE|(6<<20)|(2<<12)|REM_YCOMMON,LOAD_IMAGE|(1<<12)|REM_YCOM2};
+	public int[] RLT_INIT2	= {LOAD_IMAGE|(3<<12)|REM_OCOVER,LOAD_IMAGE|(6<<12)|REM_SENSEI,LOAD_IMAGE|(7<<12)|REM_TENIN,
+								LOAD_IMAGE|(8<<12)|REM_GUZAI,LOAD_IMAGE|(9<<12)|REM_ITICON,LOAD_IMAGE|(22<<12)|REM_KAGE,
+								LOAD_IMAGE|(10<<12)|REM_CORO1,LOAD_IMAGE|(11<<12)|REM_CORO1_2,LOAD_IMAGE|(12<<12)|REM_CORO2,
+								LOAD_IMAGE|(13<<12)|REM_CORO2_2,LOAD_IMAGE|(14<<12)|REM_CORO3,LOAD_IMAGE|(15<<12)|REM_CORO3_2,
+								LOAD_IMAGE|(2<<20)|(16<<12)|REM_CORO1,LOAD_IMAGE|(2<<20)|(17<<12)|REM_CORO1_2};
+	public int[] RLT_TITLE	= {BASE_SOUND,LOAD_IMAGE|(18<<12)|REM_TITLE1,LOAD_IMAGE|(23<<12)|REM_TITLE2};
+	public int[] RLT_TOP	= {LOAD_IMAGE|(18<<12)|REM_KITCH1,LOAD_IMAGE|(19<<12)|REM_KITCH2,LOAD_IMAGE|(6<<12)|REM_SENSEI};
+	private int[] SOFTBL_POS_TITLE = {320,780, 170,890, 470,890};
+	public int co_Wait;
+	public int kicosel, kicovol;
+	// 機能アイコン: 分類ごとに 1個7つ（中心からのx, u, v, 元の幅, 高さ, 表示の幅, 高さ）。絵は matbox[18]
+	public float[][] TBL_KINOU_ICON = {
+		new float[]{   0f,   0f, 80f,128f,128f,120f,120f},
+		new float[]{ -80f, 128f, 80f,128f,128f,110f,110f,  80f, 256f, 80f,128f,128f,110f,110f},
+		new float[]{ -80f, 256f,208f,128f,128f,110f,110f,  80f, 384f,208f,128f,128f,110f,110f},
+		new float[]{ -80f, 384f, 80f,128f,128f,110f,110f,  80f, 128f,208f,128f,128f,110f,110f},
+		new float[]{ -80f, 512f,208f,128f,128f,110f,110f,  80f, 640f,208f,128f,128f,110f,110f},
+		new float[]{-140f, 640f, 80f,128f,128f,110f,110f,   0f,   0f,208f,128f,128f,110f,110f, 140f, 512f, 80f,128f,128f,110f,110f},
+		new float[]{-140f, 768f, 80f,128f,128f,110f,110f,   0f, 768f,208f,128f,128f,110f,110f, 140f, 896f,208f,128f,128f,110f,110f}
+	};
+
+	// cover.txt は1行に「開始日時,妖精番号」（例: 2000/01/01 00:00,-1）。その日時からタイトルに
+	// 出す妖精で、-1 は持っている妖精から選ぶ。coverList に開始分と番号の組で入れる。
+	public bool loadCover(string name){
+		string fn=dataPath+"/"+name;
+		if(!System.IO.File.Exists(fn))	return false;
+		System.Collections.Generic.List<int> cl=new System.Collections.Generic.List<int>();
+		foreach(string li in System.IO.File.ReadAllLines(fn)){
+			if(li.Trim().Length==0)	continue;
+			string[] f=li.Split(',');
+			int t=GameSub.convTime(f[0],0), n=0;
+			if(f.Length!=2||t<0||!int.TryParse(f[1].Trim(),out n)||n<-1||n>=ZUKAN_VOLM)	return false;
+			cl.Add(t);	cl.Add(n);
+		}
+		if(cl.Count==0)	return false;
+		coverList=cl.ToArray();
+		return true;
+	}
+
+	// 持っている妖精のk番目（kが負なら持っている数）
+	private int ownFairy(int k){
+		int n=0;
+		for(int c=0 ; c<ZUKAN_VOLM ; c++)	if(zukanData[c][0]>=ZENA_DONE && n++==k)	return c;
+		return (k<0)?n:-1;
+	}
+
+	public void makeTitleScreen(int ix){
+		int i,n=-1,t=GameSub.getNowMin();
+		for(i=0 ; i<coverList.Length ; i+=2)	if(coverList[i]<=t)	n=coverList[i+1];
+		if(n<0)	n=((i=ownFairy(-1))>0)?ownFairy(makeRandomInt(i)):0;
+		AW_COUNT2[ix]=n;
+		killDroid(droBase);
+		skeyReset();
+		ExGraph.drawZoomImage(matbox[18],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
+		ExGraph.drawZoomImage(matbox[23],320f,250f+tray,1459f,0f,0f,640f,400f,138,640f,400f,macame,droBase,1);
+		// 5: 妖精の台。2: 台の上のたこやき（スタートで妖精のアイコンにかわる）
+		ExGraph.drawZoomImage(matbox[23],320f,640f+tray,1459f,0f,400f,200f,70f,138,200f,70f,macame,droBase,5);
+		ExGraph.drawZoomImage(matbox[18],0f,-13f,-1f,640f,0f,95f,95f,0x408a,95f,95f,droBase[5],droBase,2);
+		ExGraph.drawText("スタートをタッチしてね！",320f,700f+tray,1458f,2,24f,24f,32f,DIMO_COLOR,macame,droBase,6);
+	}
+
+	public void setTitleKey(){
+		skeyReset();
+		OscHelper.skeySetVolm(SOFTBL_POS_TITLE,0,-1);
+		for(int i=0 ; i<3 ; ++i){
+			OscHelper.offsetSkey(i,34,0f,tray,0f);
+			skeySet(i,SKEY_TITLE_STA+i);
+		}
+	}
+
+	// 登場演出つき(sw)は 7:あいさつ札 8:吹き出しの入れ物 9:先生の入れ物 を作り、演出の後にprocが消す
+	public void makeTopScreen(bool sw){
+		int i;
+		if(menuDance==null)	menuDance=new int[10];
+		fillArray(menuDance,0);
+		killDroid(droBase);
+		skeyReset();
+		ExGraph.drawZoomImage(matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
+		GameObject bo=macame, so=macame;
+		if(sw){
+			ExGraph.drawZoomImage(matbox[18],320f,508f+tray,1440f,0f,336f,400f,96f,138,400f,96f,macame,droBase,7);
+			ExGraph.drawText("おかえりなさい！",0f,0f,-1f,0x4002,36f,36f,40f,0xFFFFFF,droBase[7],droBase,45);
+			makeDroid(macame,droBase,8,2);
+			coreSet(droBase,8,2);
+			setObjectPos(droBase[8],320f,508f+tray,1450f);
+			setObjectPos(droBase[9],130f,330f+tray,1450f);
+			bo=droBase[8];	so=droBase[9];
+			zdexStep1=30;	zdexStep2=40;
+		}
+		// 3: 吹き出し 4: 先生の名札 5: 先生
+		ExGraph.makeFreeWindow(DBOX_FUKI_SQ,sw?100f:420f,sw?-178f:330f+tray,sw?-5f:1445f,420f,160f,sw?0x408a:138,bo,droBase,3);
+		ExGraph.drawText("先生",sw?0f:130f,sw?140f:470f+tray,sw?-6f:1444f,sw?0x4002:2,24f,24f,28f,DIMO_COLOR,so,droBase,4);
+		ExGraph.drawZoomImage(matbox[6],sw?0f:130f,sw?0f:330f+tray,sw?-4f:1446f,0f,0f,250f,300f,sw?0x408a:138,200f,240f,so,droBase,5);
+		if(sw)	droBase[5].SetActive(false);
+		// 6: 下の帯 10..16: 分類のタブ 17..19: 機能アイコン 20,21: 左右の矢印
+		ExGraph.drawZoomImage(matbox[19],320f,GAMESC_SIZEY-34f+tray,1448f,0f,960f,640f,68f,138,640f,68f,macame,droBase,6);
+		for(i=0 ; i<7 ; ++i){
+			ExGraph.drawZoomImage(matbox[18],BCA_RY_ST+i*82f,573f+tray,1447f,TBL_KINOU_ICON[i][1],TBL_KINOU_ICON[i][2],128f,128f,138,84f,84f,macame,droBase,10+i);
+		}
+		ExGraph.drawZoomImage(matbox[5],50f,785f+tray,1446f,144f,168f,64f,64f,138,64f,64f,macame,droBase,20);
+		ExGraph.drawZoomImage(matbox[5],590f,785f+tray,1446f,208f,168f,64f,64f,138,64f,64f,macame,droBase,21);
+		mconSet(0,CUB[CUB_KITCH]);
+		menuDance[1]=0;
+		menuXPos=0f;
+		drawMoneyTop();
+	}
+
+	// 機能アイコンと下の帯を動かす。sw1:ゆらさない sw2:押したアイコンを選ぶ
+	public void actionTopUnder(bool sw1,bool sw2){
+		int i;
+		float y;
+		++menuDance[0];
+		if(menuDance[1]>0 && --menuDance[1]==0)	menuXPos=0f;
+		else	menuXPos*=0.7f;
+		if(menuDance[9]!=0 && (++menuDance[9]&0xFF)>=12)	menuDance[9]=0;
+		for(i=0 ; i<2 ; ++i){
+			mesvec3.x=mesvec3.y=(menuDance[9]!=0 && (menuDance[9]>>8)==(i==0?1:5))?1.2f:1f;	mesvec3.z=1f;
+			if(droBase[20+i]!=null)	droBase[20+i].transform.localScale=mesvec3;
+		}
+		for(i=0 ; i<kicovol ; ++i){
+			if(droBase[17+i]==null)	continue;
+			y=790f+tray;
+			if(!sw1 && (menuDance[6]&0xFF)==i && menuDance[6]>0)	y-=Mathf.Abs(Mathf.Sin(menuDance[0]*0.15f))*8f;
+			overObjectPos(droBase[17+i],6,320f+menuXPos+TBL_KINOU_ICON[kicosel][i*7],y,0f);
+		}
+		if(!sw2 || menuDance[1]!=0 || !EVT_DROP)	return;
+		for(i=0 ; i<kicovol ; ++i){
+			if(OscHelper.touchArea(320f+menuXPos+TBL_KINOU_ICON[kicosel][i*7]-TBL_KINOU_ICON[kicosel][i*7+5]/2,790f+tray-TBL_KINOU_ICON[kicosel][i*7+6]/2,
+								TBL_KINOU_ICON[kicosel][i*7+5],TBL_KINOU_ICON[kicosel][i*7+6])){
+				if(menuDance[6]!=256+i)	playSE(27,0,-1);
+				menuDance[6]=256+i;
+				break;
+			}	}
+	}
+
+	public void drawMoneyTop(){
+		drawMoneyAt(droBase,1,0f);
+	}
+
+	// 所持GOLDの窓(st)と数(st+1)
+	private void drawMoneyAt(GameObject[] dr,int st,float y){
+		ExGraph.makeFreeWindow(DBOX_MONEY_BACK,520f,40f+y,1440f,220f,56f,138,macame,dr,st);
+		ExGraph.drawText(decoInt(recordData[REC_GOLD])+" G",615f,28f+y,1439f,1,28f,28f,32f,DIMO_COLOR,macame,dr,st+1);
+	}
+
+	// 分類をかえる。d=0 は sel へ、1 は前、-1 は次の分類。アイコンは横からすべりこむ
+	public void mconSet(int d,int sel){
+		int i;
+		CUB[CUB_KITCH]=kicosel=(d==0)?sel:(CUB[CUB_KITCH]+7-d)%7;
+		kicovol=TBL_KINOU_ICON[kicosel].Length/7;
+		menuDance[6]=0;
+		menuDance[1]=12;
+		menuXPos=(d==0)?320f:-d*640f;
+		killDroid(droBase,17,3);
+		for(i=0 ; i<kicovol ; ++i){
+			ExGraph.drawZoomImage(matbox[18],320f+menuXPos+TBL_KINOU_ICON[kicosel][i*7],790f+tray,1446f,TBL_KINOU_ICON[kicosel][i*7+1],TBL_KINOU_ICON[kicosel][i*7+2],
+						TBL_KINOU_ICON[kicosel][i*7+3],TBL_KINOU_ICON[kicosel][i*7+4],138,TBL_KINOU_ICON[kicosel][i*7+5],TBL_KINOU_ICON[kicosel][i*7+6],macame,droBase,17+i);
+		}
+		for(i=0 ; i<7 ; ++i){
+			mesvec3.x=mesvec3.y=(i==kicosel)?1.2f:1f;	mesvec3.z=1f;
+			if(droBase[10+i]!=null)	droBase[10+i].transform.localScale=mesvec3;
+		}
+		shadowModeIcon(false);
+	}
+
+	// 今は使えない機能アイコンを暗くする（swならすべて）
+	public void shadowModeIcon(bool sw){
+		for(int i=0 ; i<kicovol ; ++i){
+			if(droBase[17+i]==null)	continue;
+			bool ng=sw || (tutoPhase>0 && kicosel!=0 && kicosel!=6)
+					|| (kicosel==2 && zukanData[8][0]<30)
+					|| (kicosel==3 && i==1 && !checkYoga())
+					|| (kicosel==1 && i==1 && decoInt(recordData[REC_GOLD])>=getVersion[25]);
+			setImageColor(droBase[17+i].GetComponent<Renderer>().material,ng?0x404040:0x808080,255);
+		}
+	}
+
+	// 先生の吹き出しに一文字ずつ出す。pitは一文字のフレーム数
+	public void talkSensei(string str,int pit){
+		talkType=0;
+		setupSlide(26f,26f,34f,DIMO_COLOR,0x8040);
+		setSlideText(str,230f,280f+tray,50f,0x8040,pit);
+	}
+
+	// 話の続きを出し、口をうごかす。全部出たその時だけtrue
+	public bool drawTalk(bool sw,GameObject[] dr,int st,int[] tec){
+		if(checkSlideText())	return false;
+		bool f=drawSlideText(sw);
+		if(dr[st]!=null)	animeSelXY((f || (mesIndex&2)==0)?0:1,dr,st,tec);
+		return f;
+	}
 }

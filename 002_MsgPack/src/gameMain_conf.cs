@@ -883,4 +883,98 @@ public partial class gameMain : GameContext {
 
 		Application.OpenURL(uri.ToString());
 	}
+
+	//**********************************************
+	//設定画面の部品
+	//**********************************************
+	public const int PHP_SETE_NO_NAME	= 1152;	//名前をかえられない知らせ
+	public int[] RLT_OPTION	= {BASE_SOUND,LOAD_IMAGE|(18<<12)|REM_OPTION1,LOAD_IMAGE|(19<<12)|REM_OPTION2};
+	//設定の行の名前（15からはテスト用）
+	private string[] STB_SETE = {
+		"ヘルプ","お問い合わせ","BGM","タイトルの歌声","効果音","振動","具材のまとめ買い","ボタン自動かくし",
+		"あかり","つぶやき","チャイルドロック","GOLDのうちわけ","名前を変える","復活コード","記録の初期化",
+		"チュートリアル飛ばし","チュートリアル復元","いじる妖精","いじり方","妖精をいじる","伝説のたこ1","伝説のたこ2",
+		"妖精の声","声の番号","らくがき","ふしぎ","テスト1","テスト2","テスト3","テスト4","テスト5","テスト6",
+		"ぷにさ","れしぴ","配る番号","特別アイテム配布","Aアイテム配布","FPS","キャッシュ消去",
+		"もみじの町数","覧会チケット","ライトテスト","アドバック","広告サンプル"
+	};
+	//行ごとに値の場所（256未満SEB、256からCUB、-1,-2はボタン、-3は伝説のたこの表）と値の数（1以下はON/OFF）
+	private int[] TBL_SETE = {
+		-1,0, -1,0, SEB_SOUND_VOLM,1, SEB_VOCAL,1, SEB_SE_VOLM,1, SEB_VIB,1, SEB_MATOME,1, SEB_INPEI,1,
+		SEB_LIGHT,1, SEB_TWIT,1, SEB_CHILD,1, -1,0, -1,0, -1,0, -2,0,
+		-1,0, -1,0, 256+CUB_ZDEB1,ZUKAN_VOLM, 256+CUB_ZDEB2,16, -1,0, -3,0, -3,0,
+		256+CUB_ZDEB4,80, 256+CUB_ZDEB5,3, -1,0, -1,0, SEB_TST1,1, SEB_TST2,1, SEB_TST3,1, SEB_TST4,1, SEB_TST5,1, SEB_TST6,1,
+		-1,0, -1,0, 256+CUB_TESTGET,55, -1,0, -1,0, SEB_FPS,1, -1,0,
+		256+CUB_ZDEB3,33, -1,0, SEB_LITEST,1, SEB_ADVBACK,1, -1,0
+	};
+	//記録の画面の行
+	private string[] STB_TAKIRO = {"起動した回数","ハイスコア","ハッピー","持っている妖精","ガチャを回した回数","対戦の成績","持っているGOLD"};
+	private int[] SOFTBL_POS_SETE = {70,905};
+
+	//seteMode 0は設定、1は記録の一覧。md 0は前の位置（CUB_SETE）から
+	public void makeSeteScreen(int md){
+		int i,n=(seteMode!=0)?STB_TAKIRO.Length:(TESTSW?STB_SETE.Length:15);
+		killDroid(droSete);
+		killDroid(droSeli);
+		droSeli=new GameObject[9*5];
+		skeyReset();
+		OscHelper.skeySetVolm(SOFTBL_POS_SETE,0,-1);
+		OscHelper.offsetSkey(0,34,0f,tray,0f);
+		skeySet(0,SKEY_YAN_MODORU);
+		ExGraph.drawZoomImage(matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droSete,0);
+		ExGraph.drawText((seteMode!=0)?"記録":"設定",20f,26f,1440f,0x40,32f,32f,36f,DIMO_COLOR,macame,droSete,1);
+		drawMoneySete();
+		for(i=0 ; i<n ; ++i){
+			shopArray[i]=(seteMode!=0)?-4:TBL_SETE[i*2];
+			shopVArray[i]=(seteMode!=0)?0:TBL_SETE[i*2+1];
+		}
+		shopVolm=n;
+		initGenList(110f,760f,96f,9,0,shopArray,0,shopVArray,0,CUB_SETE,(md!=0)?megaY[0]:CUB[CUB_SETE],seteBar,null,droSete);
+	}
+
+	//行（droSeli の5つ: 土台, 名前, 値かON, OFF, ？）
+	private void seteBar(int pg,int mo,int ofd,int ofs){
+		int k=ofd*5, b=shopArray[ofs], d;
+		if(!rowBase(droSeli,k,mo,ofs))	return;
+		GameObject ro=droSeli[k];
+		killDroid(droSeli,k+2,3);
+		if(seteMode!=0){
+			ExGraph.drawText(STB_TAKIRO[ofs],30f,30f,-1f,0x4040,26f,26f,30f,DIMO_COLOR,ro,droSeli,k+1);
+			ExGraph.drawText(getTakiro(ofs),590f,30f,-1f,0x4001,26f,26f,30f,DIMO_COLOR,ro,droSeli,k+2);
+			return;
+		}
+		ExGraph.drawText(STB_SETE[ofs]+((ofs==19)?"（"+CUB[CUB_ZDEB1]+"番 "+CUB[CUB_ZDEB2]+"）":""),140f,(b==-3)?4f:30f,-1f,0x4040,(b==-3)?20f:24f,(b==-3)?20f:24f,28f,DIMO_COLOR,ro,droSeli,k+1);
+		if(ofs<15)	ExGraph.drawText("？",90f,30f,-1f,0x4002,30f,30f,34f,DIMO_GREEN,ro,droSeli,k+4);
+		if(b==-3){
+			//伝説のたこ（持っている・レシピ・出る）の印
+			for(d=0 ; d<3 ; ++d)	ExGraph.drawText((((recordData[REC_GTAKOBIT]>>(d*4+ofs-20))&1)!=0)?"○":"×",(d==0)?165f:(d==1)?275f:400f,40f,-1f,0x4002,30f,30f,34f,DIMO_RED,ro,droSeli,k+2+d);
+		}else if(b<0){
+			ExGraph.makeFreeWindow(DBOX_YCOM_BUTTON,500f,48f,-1f,120f,70f,0x408a,ro,droSeli,k+2);
+			ExGraph.drawText((b==-2)?"消す":"ひらく",500f,36f,-2f,0x4002,24f,24f,28f,(b==-2)?DIMO_RED:DIMO_COLOR,ro,droSeli,k+3);
+		}else{
+			d=(b<256)?SEB[b]:CUB[b-256];
+			if(shopVArray[ofs]>1){
+				ExGraph.drawText("＜　"+d+"　＞",475f,30f,-1f,0x4002,26f,26f,30f,DIMO_COLOR,ro,droSeli,k+2);
+			}else{
+				ExGraph.drawText("ON",380f,30f,-1f,0x4002,28f,28f,32f,(d!=0)?DIMO_RED:0x808080,ro,droSeli,k+2);
+				ExGraph.drawText("OFF",500f,30f,-1f,0x4002,28f,28f,32f,(d==0)?DIMO_RED:0x808080,ro,droSeli,k+3);
+			}	}
+	}
+
+	//記録の画面の値
+	private string getTakiro(int i){
+		switch(i){
+		case 0:		return recordData[REC_BOOT_COUNT]+"回";
+		case 1:		return recordData[REC_HISCORE]+"点";
+		case 2:		return recordData[REC_HAPPY]+"HP";
+		case 3:		return ownFairy(-1)+"匹";
+		case 4:		return recordData[REC_GACHACOU]+"回";
+		case 5:		return recordData[514]+"勝 "+recordData[515]+"敗";
+		}
+		return decoInt(recordData[REC_GOLD])+"G";
+	}
+
+	public void drawMoneySete(){
+		drawMoneyAt(droSete,2,0f);
+	}
 }

@@ -1163,6 +1163,250 @@ public partial class gameMain : GameContext
 			}
 		}
 	}
+
+	//**********************************************
+	// ダイアログを作る。DIPAW_WIIN は先に影を落としてから本体（AW_CHRNO）に移る。
+	// master が 0 なら dipaAct、そうでなければ AW_SLAVE[master] が本体を指し、
+	// 結果は dipaRet か AW_SHARE[master] に入る。
+	//**********************************************
+	private int makeDia(int act, float x, float y, float z, float fsx, float fsy, float ch, int master, int f)
+	{
+		int ix = makeAct((f & DIPAW_WIIN) != 0 ? DIALOG_WIIN : act, 6, master);
+
+		if (master > 0)
+			AW_SLAVE[master] = ix;
+		else
+			dipaAct = ix;
+		AW_CHRNO[ix] = act;
+		ActorPosX[ix] = x;
+		ActorPosY[ix] = y;
+		AW_PZ[ix] = z;
+		AW_SDX[ix] = fsx;
+		AW_SDY[ix] = fsy;
+		AW_ANGLE[ix] = ch;
+		AW_CHSTS[ix] = f;
+		AW_DX[ix] = AW_COUNT1[ix] = 0;
+		return ix;
+	}
+
+	// str[0] is the message (null for none), str[1..] the choices; the choice's index is reported.
+	public void makePlaneSelect(string[] str, float x, float y, float z, float fsx, float fsy, float ch, int master, int f)
+	{
+		AW_STRING[makeDia(DIALOG_SELECT, x, y, z, fsx, fsy, ch, master, f)] = str;
+	}
+
+	// time: frames until it closes by itself; 0 or less never, and a negative time also closes on a tap.
+	public void makePlaneDialog(string str, float x, float y, float z, float fsx, float fsy, float ch, int time, int master, int f)
+	{
+		int ix = makeDia(DIALOG_TIME, x, y, z, fsx, fsy, ch, master, f);
+
+		AW_STRING[ix] = new string[] { str };
+		AW_COUNT2[ix] = time;
+	}
+
+	private float diaH;
+
+	//**********************************************
+	// ダイアログの枠。st は影（anc の DIPAW_SHADOW）、st+1 は中身の親になる窓（DOPA_OYA）、
+	// type の bit 2, 4, 8 で st+2 内枠, st+3 しま模様, st+4 パネル。見出しは st+6 から。
+	//**********************************************
+	public void makeDiaWindow(int type, float x, float y, float z, float w, float h, GameObject[] droray, int st, int anc = 0)
+	{
+		diaH = h;
+		if ((anc & DIPAW_SHADOW) != 0)
+			ExGraph.makeShadow(0, 152, z + 2, droray, st);
+		if ((type & 1) != 0)
+			ExGraph.makeFreeWindow(DBOX_ND_ABACK, x, y, z, w, h, 0x808A, uicame, droray, st + 1);
+		if ((type & 2) != 0)
+			ExGraph.makeFreeWindow(DBOX_ND_BWAKU, x, y, z - .2f, w - 16, h - 16, 0x808A, uicame, droray, st + 2);
+		if ((type & 4) != 0)
+			ExGraph.makeFillWindow(FBOX_ND_ASIMA, -1, x, y, z - .1f, w - 24, h - 24, 0x808A, uicame, droray, st + 3);
+		if ((type & 8) != 0)
+			ExGraph.makeFreeWindow(DBOX_ND_PANEL, x, y + 24, z - .3f, w - 48, h - 120, 0x808A, uicame, droray, st + 4);
+	}
+
+	// The heading sits on the top edge of the window just made.
+	public void drawDiaMidasi(string str, float fsx, float fsy, float ch, GameObject[] droray, int st)
+	{
+		ExGraph.getSizeString(str, fsx, fsy, ch, null);
+		ExGraph.makeFreeWindow(DBOX_ND_MIDASI, 0, -diaH * .5f, -.5f, mesvec2.x + 96, mesvec2.y + 32, 0xC08A, droray[st + 1], droray, st + DOPA_MIDASI);
+		ExGraph.drawText(str, 0, -diaH * .5f, -1, 0xC00A, fsx, fsy, ch, DIMO_WHITE, droray[st + 1], droray, st + DOPA_MIDASI + 1);
+	}
+
+	// The dialog closes its keys now and fades out as DIALOG_ERASE; dipaAct (or the master's
+	// AW_SLAVE) clears when the fade ends.
+	public void diaErase(int ix)
+	{
+		if ((AW_CHSTS[ix] & DIPAWS_SKEY) != 0)
+			skeyOverEnd();
+		OscHelper.killHamon();
+		AW_ACTNO[ix] = DIALOG_ERASE;
+		AW_COUNT1[ix] = 1;
+		AW_PHASE[ix] = 1;
+	}
+
+	// type: 0 from the settings, 1 after the first entry, more after a restore.
+	public void makeRecodeDialog(int type)
+	{
+		dipaAct = makeAct(RECODE_MAIN, 6, type);
+	}
+
+	//**********************************************
+	// 通信シーケンス（COMUSEQ_MAIN）。終われば coseqAct が 0 になる。
+	//**********************************************
+	public void makeComuSeq(int no)
+	{
+		killAct(coseqAct);
+		coseqAct = makeAct(COMUSEQ_MAIN, 6, 0);
+		AW_COUNT2[coseqAct] = no;
+		AW_CHSTS[coseqAct] = 0;
+	}
+
+	private int vsbTime, vsbLim;
+	private bool vsbTap;
+
+	//**********************************************
+	// 対戦の通信（CON_VSBAT）。str を窓に出して wait フレーム後に送る。
+	// sw ならタップで、lim 秒たっても送れなければ co_Break であきらめる。
+	//**********************************************
+	public void initComuVSB(string str, int wait, bool sw, int lim)
+	{
+		ExGraph.resetDialog();
+		ExGraph.getSizeString(str, 32, 32, 40, null);
+		makeDiaWindow(3, 320, 480, 20, Math.Max(DEFD_WIDTH, mesvec2.x + 80), mesvec2.y + 80, DialogDroids, 0, DIPAW_SHADOW);
+		ExGraph.setupWall(-1, 1, 0xe0a060);
+		ExGraph.drawText(str, 320, 480, 17, 0x801A, 32, 40, DIMO_COLOR, DialogDroids, DOPA_TEXT);
+		droDiaIX = DOPA_TAP;
+		vsbTime = wait;
+		vsbLim = lim * 60;
+		vsbTap = sw;
+		co_Break = false;
+	}
+
+	// True while the sequence runs; the result is in comuResult, or co_Break when given up.
+	public bool moveComuSeq()
+	{
+		if (coseqAct > 0)
+			return true;
+		if (vsbTime >= 0)
+		{
+			if ((vsbTap && TAP_TON) || --vsbLim < 0)
+				co_Break = true;
+			else
+			{
+				if (--vsbTime < 0)
+				{
+					makeComuSeq(CON_VSBAT);
+					AW_CHSTS[coseqAct] |= COSEQW_TRANS;
+				}
+				return true;
+			}
+		}
+		ExGraph.resetDialog();
+		return false;
+	}
+
+	// The spinner shown while connecting.
+	public void drawComuKuru(GameObject[] droray, int st = 0)
+	{
+		ExGraph.drawZoomImage(matbox[1], 320, 480, 8, 694, 72, 152, 152, 0x808A, 152, 152, uicame, droray, st);
+	}
+
+	public void actionComuKuru(GameObject[] droray, int st = 0)
+	{
+		if (droray[st] != null)
+			droray[st].transform.rotation = Quaternion.Euler(0, 0, -(dTiming * 6 % 360));
+	}
+
+	//**********************************************
+	// コロの準備（COUT_MAIN）。vol 件を順に corocoroBox で用意し、coutRet[件] を 1 にする。
+	// sw: bit 1 終わっても残す, bit 16 通信中のくるくるを出す。
+	//**********************************************
+	public void makeCoutAct(int vol, int sw)
+	{
+		killAct(coutAct);
+		int ix = coutAct = makeAct(COUT_MAIN, 6, sw);
+
+		AW_ASTS[ix] |= AD_WANTEND;
+		AW_COUNT2[ix] = vol;
+		AW_ARRAY[ix] = new int[vol * 6];
+		fillArray(coutRet, 0);
+	}
+
+	// One entry of the COUT act: the character (-1 none), the texture slot, the skin, the scale in
+	// percent, the costume and the flags.
+	public void getABData(int no, int chr, int tex, int skin, int scale, int cos, int sw)
+	{
+		Array.Copy(new int[] { chr, tex, skin, scale, cos, sw }, 0, AW_ARRAY[coutAct], no * 6, 6);
+	}
+
+	// Readies the model (coutPrefab, "ase") and the entry's texture in coutTex; AW_SHARE says how
+	// it went.
+	public System.Collections.IEnumerator corocoroBox(int ix, bool sw)
+	{
+		int ax = AW_COUNT1[ix];
+		int[] ab = AW_ARRAY[ix];
+
+		yield return null;
+		if (coutPrefab == null)
+			coutPrefab = Resources.Load("prefab/metafab", typeof(GameObject)) as GameObject;
+		Texture2D t = Resources.Load(sw ? "Image/coro/coro" + ab[ax * 6] + "_" + ab[ax * 6 + 2] : "Image/system/corotan00" + (ab[ax * 6 + 1] % 3 + 1), typeof(Texture)) as Texture2D;
+		coutTex[ax % 3] = t;
+		AW_SHARE[ix] = coutPrefab != null && t != null ? 1 : -1;
+	}
+
+	//**********************************************
+	// つぶやき（TUBUYAKI_MAIN）。type 0, 1 は共有先を選ぶ、2 はお礼つきのお願い。
+	// gold は先に渡し（上限まで）、断られたら返してもらう。
+	//**********************************************
+	public void initMutSel(string str, int gold, int type)
+	{
+		int ix = dipaAct = makeAct(TUBUYAKI_MAIN, 6, 0);
+
+		AW_STRING[ix] = new string[] { str };
+		AW_COUNT4[ix] = type;
+		// Only what fits under the limit is given, and so taken back.
+		int g = decoInt(recordData[REC_GOLD]);
+		getGoldLim(gold);
+		AW_COUNT2[ix] = decoInt(recordData[REC_GOLD]) - g;
+	}
+
+	//**********************************************
+	// お知らせ（OSIRASE_MAIN）。md 0 はお知らせ、それ以外はコメント。
+	// 見せるものがあれば true
+	//**********************************************
+	public bool initOsirase(int md)
+	{
+		int i = 0, n = GameSub.getNowMin();
+
+		if (md == 0)
+		{
+			while (i < osiraseVolm && (osiraseStart[i] > n || osiraseEnd[i] < n || osiraseRead[i] != 0))
+				i++;
+		}
+		if (i >= (md == 0 ? osiraseVolm : komesVolm))
+			return false;
+		dipaAct = makeAct(OSIRASE_MAIN, 6, 0);
+		AW_COUNT1[dipaAct] = i;
+		AW_COUNT2[dipaAct] = md;
+		return true;
+	}
+
+	// A page holds 10 lines.
+	public void splitOsirase(string str)
+	{
+		string[] ln = str.Split('\n');
+
+		miniosiVolm = (ln.Length + 9) / 10;
+		miniosi = new string[miniosiVolm];
+		for (int i = 0; i < miniosiVolm; i++)
+			miniosi[i] = string.Join("\n", ln, i * 10, Math.Min(10, ln.Length - i * 10));
+	}
+
+	public string makeGoldWarning()
+	{
+		return "GOLDは" + getGoldMax() + "GOLDまでしか\n持てないので、\nこえたぶんは受け取れません。";
+	}
 }
 
 /// <summary>

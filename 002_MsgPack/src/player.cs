@@ -1,7 +1,94 @@
 using UnityEngine;
+using System.IO;
 
 public partial class player : GameContext
 {
+    //-----------------------------------------------------------------------------------------------------------
+    // 鉄板と盛り付けの状態
+    //-----------------------------------------------------------------------------------------------------------
+
+    // Result screen slots in drobal: the heading (its text at +3), the two ribbons, and the total
+    // panel (+0), its carrier (+1), the best score (+2) and the variety mark (+3 to +5).
+    public const int DORES_MIDASI = 26;
+    public const int DORES_RIBON = 27;
+    public const int DORES_TOTAL = 30;
+    // Width of one slot of the ingredient and topping lists.
+    public const float FULPO_Y = 120f;
+    public const int PHP_SIAGE_ZUKAN = 3072;
+
+    // Keys of the topping screen, x and y pairs: 0 menu, 1 finish, 2 recipe.
+    public static readonly int[] SOFTBL_POS_SIAGE = { 90, 50, 540, 900, 550, 50 };
+    // Keys of the griddle: 0 done baking, 1 menu, 2 recipe, 3 back to baking, 4 finish plating.
+    static readonly int[] SOFTBL_POS_TEPPAN = { 120, 905, 90, 50, 550, 50, 120, 905, 540, 790 };
+    static readonly int[] TBL_TEP_SKEY = { SKEY_TEP_YAKETA, SKEY_TEP_MENU, SKEY_TEP_RECIPE, SKEY_TEP_MADA, SKEY_SI_KANSEI };
+    // Walking range of the small figures on each step of the shelf.
+    public static readonly float[] TBL_CHIBI_LIMX_L = { 40f, 340f };
+    public static readonly float[] TBL_CHIBI_LIMX_R = { 300f, 600f };
+    // The six plates of the topping screen: x, y and z of each.
+    public static readonly float[] TBL_POS_FUNE_SIAGE = { 140f, 450f, 1200f, 320f, 450f, 1200f, 500f, 450f, 1200f,
+        140f, 640f, 1200f, 320f, 640f, 1200f, 500f, 640f, 1200f };
+    // Intro: the list icon that falls with each of the five tray parts, for 1 to 5 rows; 10 is none.
+    public static readonly int[] TBL_TEPON_DEMOS = { 0, 10, 10, 10, 10, 0, 1, 10, 10, 10, 0, 1, 2, 10, 10, 0, 1, 2, 3, 10, 0, 1, 2, 3, 4 };
+    // Intro: landing delay of the five tray parts, left first, or right first for 2 and 4 rows.
+    public static readonly int[] TBL_TEPON_DEMOY = { 8, 6, 4, 2, 0, 0, 2, 4, 6, 8 };
+    // Heat at which a side becomes set, good, dark and burnt (grades 1 to 4).
+    static readonly int[] TBL_YAKI = { 12000, 20000, 32000, 44000 };
+    // Colour of a side by its grade, from raw batter to burnt.
+    static readonly int[] TBL_YAKI_COL = { 0xF0E0A0, 0xE8C070, 0xC88838, 0x805020, 0x302018 };
+    // Griddle screen: background, griddle, heat slider, knob, flame (drobal 0-4), plate boat and
+    // top board (12, 13), batter bar and its frame (24, 25). Each entry: slot, x, y, z, u|v, w|h, tw|th, anchor.
+    static readonly int[] OBT_TEPPAN = {
+        MAB_COOK, 320, 480, DLEV_BG, 0, 640 << 16 | 960, 640 << 16 | 1412, 394,
+        MAB_TEPA, 320, 485, 1300, 0, 1024 << 16 | 860, 640 << 16 | 540, 394,
+        MAB_COOK, 396, 915, 1250, 960, 320 << 16 | 64, 300 << 16 | 60, 394,
+        MAB_COOK, 374, 915, 1240, 320 << 16 | 960, 64 << 16 | 64, 56 << 16 | 56, 394,
+        MAB_COOK, 320, 760, 1320, 384 << 16 | 960, 256 << 16 | 64, 520 << 16 | 60, 394,
+        MAB_COOK, 320, 120, 1250, 640, 640 << 16 | 160, 620 << 16 | 150, 394,
+        MAB_COOK, 320, -20, 1210, 480, 640 << 16 | 140, 640 << 16 | 140, 386,
+        MAB_COOK, 0, 820, 1240, 640 << 16 | 960, 240 << 16 | 40, 240 << 16 | 40, 392,
+        MAB_COOK, -223, 820, 1245, 640 << 16 | 896, 280 << 16 | 56, 280 << 16 | 56, 392 };
+    // Topping screen: background, plate boat (12), header (2) and top board (13).
+    static readonly int[] OBT_SIAGE = {
+        MAB_COOK, 320, 480, DLEV_BG, 0, 640 << 16 | 960, 640 << 16 | 1412, 394,
+        MAB_COOK, 320, 545, 1250, 640, 640 << 16 | 360, 600 << 16 | 380, 394,
+        MAB_COOK, 320, 0, 1205, 0, 640 << 16 | 100, 640 << 16 | 100, 386,
+        MAB_COOK, 320, 100, 1210, 480, 640 << 16 | 140, 640 << 16 | 140, 386 };
+    // List parts: the two arrows (drobal 15, 16), then the five tray parts (19-23).
+    static readonly int[] OBT_LIST = {
+        MAB_COOK, 30, 190, 1185, 960 << 16, 64 << 16 | 96, 48 << 16 | 72, 394,
+        MAB_COOK, 610, 190, 1185, 960 << 16 | 96, 64 << 16 | 96, 48 << 16 | 72, 394,
+        MAB_COOK, 64, 184, 1195, 800, 128 << 16 | 128, 128 << 16 | 120, 394,
+        MAB_COOK, 192, 184, 1195, 128 << 16 | 800, 128 << 16 | 128, 128 << 16 | 120, 394,
+        MAB_COOK, 320, 184, 1195, 256 << 16 | 800, 128 << 16 | 128, 128 << 16 | 120, 394,
+        MAB_COOK, 448, 184, 1195, 384 << 16 | 800, 128 << 16 | 128, 128 << 16 | 120, 394,
+        MAB_COOK, 576, 184, 1195, 512 << 16 | 800, 128 << 16 | 128, 128 << 16 | 120, 394 };
+
+    // Pieces (takoyaki) 0-5 and their steam, the intro effect (dropObject 0) with the falling
+    // ingredient or topping of each piece (1-6), and the topping powder of each plate.
+    public GameObject[] takoObject = new GameObject[6];
+    public GameObject[] yugeObject = new GameObject[6];
+    public GameObject[] dropObject = new GameObject[7];
+    public GameObject[] konaObject = new GameObject[6];
+    public ParticleSystem[] konapa = new ParticleSystem[6];
+    // By cell: state, the piece in it, a frame count, its plate on the way there, its position
+    // and two work values (the last touch, the turn target, or the flight start).
+    public int[] takoState = new int[6], tepa = new int[6], takoSlide = new int[6], takoBaDlt = new int[6];
+    public float[] takoPX = new float[6], takoPY = new float[6], takoPZ = new float[6], takoTmpX = new float[6], takoTmpY = new float[6];
+    // By piece: its cell, the ingredients put in, and the frames left of a falling ingredient.
+    public int[] tatep = new int[6], takoGu = new int[6], takoGuIn = new int[6];
+    // Plated pieces in plate order; toppings of each plate as four pairs of item and count.
+    public int[] fune = new int[6];
+    int[] furiData = new int[48];
+    public int[] siageFlag = new int[6], metaParf = new int[6];
+    public int[] chibiCou = new int[6], chibiPhase = new int[6], chibiStep = new int[6];
+    public float[] chibiCenX = new float[6], chibiCenY = new float[6], chibiDltX = new float[6], chibiDltY = new float[6];
+    public float[] chibiOrgX = new float[6], chibiOrgY = new float[6];
+    public int funeVol, guliMode, tepMode, toMode = -1, hirota, curMode, curReturn, backEffect, otojuu, kijiBarX;
+    public int metaCount, metaTotal, tepSubAct, chibiVolm, chibiTapT;
+    public float chibiTapX, chibiTapY, lastCurX, lastCurY;
+    public bool emptyGu, kijiUse, cookResult;
+    int randSeed;
+
     //-----------------------------------------------------------------------------------------------------------
     // ゲーム　キッチン
     //-----------------------------------------------------------------------------------------------------------
@@ -2144,5 +2231,930 @@ public partial class player : GameContext
                     break;
             }
         }
+    }
+
+    //-----------------------------------------------------------------------------------------------------------
+    // 鉄板
+    //-----------------------------------------------------------------------------------------------------------
+
+    // Builds the griddle screen. mode -1 starts a fresh batch for the intro of phases 16 to 18; 0 and
+    // above rebuild it from the live state (after a load or a sub screen) and put it back in play.
+    public void makeTeppan(int ix, int mode)
+    {
+        playerAct = ix;
+        killDroid(drobal);
+        takoReset();
+        OscHelper.endMegaPanel(0);
+        barHold[0] = -1;
+        curMode = 0;
+        kijiUse = false;
+        for (int k = 0; k < 6; k++)
+        {
+            takoPX[k] = TAKO_BASEX + (k & 1) * TAKO_STEPX;
+            takoPY[k] = TAKO_BASEY + (k >> 1) * TAKO_STEPY;
+            takoPZ[k] = DLEV_TAKO;
+        }
+        if (mode < 0)
+        {
+            // A fresh batch: every cell empty, nothing plated, the ingredient list open.
+            fillArray(takoState, 0);
+            funeVol = tepMode = 0;
+            guliMode = 1;
+            for (int p = 0; p < 6; p++)
+            {
+                fillArray(recordBake[p], 0);
+                fillArray(takoHeat[p], 0);
+            }
+        }
+        tepMode = tepMode > 1 ? 1 : tepMode;
+        makeDroidSetup(droidOya, drobal, 0, OBT_TEPPAN, 0, 5, true);
+        makeDroidSetup(droidOya, drobal, 12, OBT_TEPPAN, 5, 2, true);
+        makeDroidSetup(droidOya, drobal, 24, OBT_TEPPAN, 7, 2, true);
+        makeJouki();
+        for (int k = 0; k < 6; k++)
+        {
+            // Moves cut off by leaving the screen are finished at once.
+            int s = takoState[k];
+            if (s == 4) putAngle(tepa[k], Quaternion.Euler(180f, 0f, 0f));
+            takoState[k] = s == 1 ? 2 : s == 4 ? 16 : s >= 32 && s < 49 ? 24 : s == 49 ? 0 : s;
+            if (takoState[k] != 0) yugeStart(k, 0, 10f, 0f);
+        }
+        for (int p = 0; p < 6; p++)
+        {
+            // A piece is in its cell, or rides on plate j of the boat, which waits off screen while baking.
+            int k = tatep[p], j = System.Array.IndexOf(fune, p, 0, funeVol);
+            if (takoState[k] != 0 && tepa[k] == p)
+                makeTako(p, takoPX[k], takoPY[k] + tray, takoPZ[k], true);
+            else
+                makeTako(p, 70f + j * 100f, 120f + tray, DLEV_TAKOM, j >= 0 && tepMode != 0);
+            if (j >= 0) takoObject[p].transform.parent = drobal[12].transform;
+            tint(p);
+        }
+        if (tepMode == 0) overObjectPos(drobal[12], 4, -240f, 0f, 0f);
+        if (guliMode > 0 || tepMode != 0) overObjectPos(drobal[13], 2, 0f, 100f + tray, 0f);
+        if (guliMode > 0) makeList(false, mode >= 0);
+        kijiBarX = recordData[REC_KIJIS] * 34 - 204;
+        overObjectPos(drobal[24], 4, kijiBarX, 0f, 0f);
+        makeChibi();
+        contTepFire();
+        if (mode < 0)
+        {
+            // The keys wait off screen until the intro has dropped the list in.
+            setTepKey(true, 0);
+            OscHelper.offsetSkey(0, 2, 0f, 300f, 0f);
+            OscHelper.offsetSkey(1, 2, 0f, -300f, 0f);
+            OscHelper.offsetSkey(2, 2, 0f, -300f, 0f);
+            overObjectPos(drobal[25], 4, 0f, 0f, 0f);
+            backEffect = 0;
+            return;
+        }
+        setTepKey(true, tepMode == 0 ? 0x11100 : 0x00011);
+        backEffect = 5;
+        tepSetMode(ix, tepMode);
+    }
+
+    // The small figures are the characters already made, walking on the shelf above the griddle.
+    private void makeChibi()
+    {
+        chibiVolm = 0;
+        for (int c = 1; c < ZUKAN_VOLM && chibiVolm < 6; c++)
+        {
+            if (zukanData[c][0] < ZENA_DONE) continue;
+            int i = chibiVolm++, st = i & 1;
+            chibiStep[i] = st;
+            chibiCenX[i] = chibiOrgX[i] = TBL_CHIBI_LIMX_L[st] + makeRandom(TBL_CHIBI_LIMX_R[st] - TBL_CHIBI_LIMX_L[st]);
+            chibiCenY[i] = chibiOrgY[i] = 200f + tray;
+            chibiPhase[i] = 0;
+            ExGraph.drawZoomImage(matbox[MAB_COOK], chibiCenX[i], chibiCenY[i], 1215f, (c & 7) * 80f, 880f, 80f, 80f, 138, 80f, 80f, droidOya, drobal, 40 + i);
+        }
+    }
+
+    // The steam act (tepSubAct): AW_ARRAY holds each steam's mode, AW_FARRAY its size and offset.
+    private void makeJouki()
+    {
+        tepSubAct = makeAct(EFFECT_JOUKI, 6, 0);
+        AW_ARRAY[tepSubAct] = new int[6];
+        AW_FARRAY[tepSubAct] = new float[12];
+        AW_COUNT0[tepSubAct] = 0;
+    }
+
+    // tepSubAct is killed by phase 1096 without being cleared, so it counts only while it is still the steam act.
+    private int yugeAct()
+    {
+        return tepSubAct > 0 && AW_BLINK[tepSubAct] != 0 && AW_ACTNO[tepSubAct] == EFFECT_JOUKI ? tepSubAct : 0;
+    }
+
+    private void makeTako(int p, float x, float y, float z, bool on)
+    {
+        ExGraph.makeDirectGOB(takoObject, p, "prefab/metafab", droidOya, x, y, z, 1f, new Quaternion(takoAngle[p * 4], takoAngle[p * 4 + 1], takoAngle[p * 4 + 2], takoAngle[p * 4 + 3]));
+        takoObject[p].SetActive(on);
+    }
+
+    // Rotation q (world) makes side 0, the first bottom, face down by 1 - 2(x^2 + y^2).
+    private static float downSide(Quaternion q)
+    {
+        return 1f - 2f * (q.x * q.x + q.y * q.y);
+    }
+
+    // A piece shows the colour of the side facing up.
+    private void tint(int p)
+    {
+        takoObject[p].GetComponent<Renderer>().material.color = makeColor(TBL_YAKI_COL[yakiGrade(takoHeat[p][downSide(takoObject[p].transform.rotation) > 0f ? 1 : 0])], 255);
+    }
+
+    private static int yakiGrade(int h)
+    {
+        int g = 0;
+        while (g < 4 && h >= TBL_YAKI[g]) g++;
+        return g;
+    }
+
+    private void putAngle(int p, Quaternion q)
+    {
+        takoAngle[p * 4] = q.x;
+        takoAngle[p * 4 + 1] = q.y;
+        takoAngle[p * 4 + 2] = q.z;
+        takoAngle[p * 4 + 3] = q.w;
+    }
+
+    private Quaternion getAngle(int p)
+    {
+        return new Quaternion(takoAngle[p * 4], takoAngle[p * 4 + 1], takoAngle[p * 4 + 2], takoAngle[p * 4 + 3]);
+    }
+
+    private void keepAngles()
+    {
+        for (int p = 0; p < 6; p++)
+            if (takoObject[p] != null) putAngle(p, takoObject[p].transform.rotation);
+    }
+
+    private static Quaternion qmul(Quaternion a, Quaternion b)
+    {
+        return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+    }
+
+    // From a toward b by f (0 to 1) along the shorter way.
+    private static Quaternion nlerp(Quaternion a, Quaternion b, float f)
+    {
+        float s = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f ? -f : f;
+        f = 1f - f;
+        Quaternion q = new Quaternion(a.x * f + b.x * s, a.y * f + b.y * s, a.z * f + b.z * s, a.w * f + b.w * s);
+        float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+        return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : b;
+    }
+
+    // Removes the pieces and the effects of the griddle or the plates, and stops the background
+    // jobs that move them; the batch state stays.
+    public void takoReset()
+    {
+        backEffect = 0;
+        killDroid(takoObject);
+        killDroid(yugeObject);
+        killDroid(dropObject);
+        killDroid(konaObject);
+        System.Array.Clear(konapa, 0, 6);
+        if (yugeAct() > 0) killAct(tepSubAct);
+        tepSubAct = 0;
+        toMode = -1;
+    }
+
+    // Leaves the griddle for another screen; sw also writes the save.
+    public void suspTeppan(bool sw)
+    {
+        keepAngles();
+        if (sw) OscHelper.saveRecord(true);
+        killDroid(drobal);
+        takoReset();
+        OscHelper.endMegaPanel(0);
+        skeyReset();
+    }
+
+    public void gameSave()
+    {
+        keepAngles();
+        OscHelper.saveRecord(true);
+    }
+
+    // Mode 0 bakes (phase 544), mode 1 plates (phase 800); the figures and the list cursor run only while baking.
+    public void tepSetMode(int ix, int mode)
+    {
+        tepMode = mode;
+        toMode = -1;
+        AW_PHASE[ix] = mode == 0 ? 544 : 800;
+        OscHelper.offsetSkey(4, 4, mode == 0 ? 400f : 0f, 0f, 0f);
+        if (mode == 0)
+        {
+            backEffect |= 130;
+            return;
+        }
+        backEffect &= ~130;
+        for (int i = 0; i < funeVol; i++) takoObject[fune[i]].SetActive(true);
+    }
+
+    // sw rebuilds the five keys, those of the other mode off screen. mask holds one nibble a key,
+    // key 0 highest: 0x11100 lets keys 0 to 2 be touched, 0x00011 keys 3 and 4.
+    public void setTepKey(bool sw, int mask)
+    {
+        if (sw)
+        {
+            skeyReset();
+            OscHelper.skeySetVolm(SOFTBL_POS_TEPPAN, 0, -1);
+            for (int k = 0; k < 5; k++)
+            {
+                OscHelper.offsetSkey(k, 34, 0f, tray, 0f);
+                skeySet(k, TBL_TEP_SKEY[k]);
+            }
+            if (tepMode == 0)
+            {
+                OscHelper.offsetSkey(3, 4, -400f, 0f, 0f);
+                OscHelper.offsetSkey(4, 4, 400f, 0f, 0f);
+            }
+            else
+            {
+                OscHelper.offsetSkey(0, 2, 0f, 300f, 0f);
+                OscHelper.offsetSkey(1, 2, 0f, -300f, 0f);
+                OscHelper.offsetSkey(2, 2, 0f, -300f, 0f);
+            }
+        }
+        for (int k = 0; k < 5; k++)
+            OscHelper.skeyTouch(k, 1, ((mask >> (16 - k * 4)) & 1) != 0);
+    }
+
+    // The griddle keys; true when one was handled this frame.
+    public bool checkTepKey(int ix)
+    {
+        if (checkST(0))
+        {
+            // Plating needs a finished piece on the griddle or one already plated.
+            if (funeVol + sendFune(false) == 0)
+            {
+                TutorialFix.setTutoMes(null, TUME_FUNE_MADA, -1, 260f + tray);
+                suspYuge();
+                return true;
+            }
+            playSE(SE_DECIDE, 0);
+            offHoldTako();
+            changeGuHold(-1, true);
+            zdexStep1 = 30;
+            AW_PHASE[ix] = 768;
+        }
+        else if (checkST(1))
+        {
+            // The menu pauses the griddle; phase 2176 starts it again.
+            playSE(SE_SCROLL, 1);
+            offHoldTako();
+            changeGuHold(-1, true);
+            suspYuge();
+            backEffect = 0;
+            keepPhase = AW_PHASE[ix];
+            AW_PHASE[ix] = 2048;
+        }
+        else if (checkST(2))
+        {
+            playSE(SE_DECIDE, 0);
+            keepPhase = AW_PHASE[ix];
+            AW_PHASE[ix] = 1536;
+        }
+        else if (checkST(3))
+        {
+            // Back to baking: batter left and an empty cell need the ingredient list again.
+            playSE(SE_CANCEL, 0);
+            if (guliMode == 0 && recordData[REC_KIJIS] > 0 && System.Array.IndexOf(takoState, 0) >= 0)
+            {
+                guliMode = 1;
+                makeList(false, true);
+            }
+            zdexStep1 = 30;
+            AW_PHASE[ix] = 512;
+        }
+        else if (checkST(4))
+        {
+            if (funeVol + sendFune(false) == 0)
+            {
+                TutorialFix.setTutoMes(null, TUME_FUNE_MADA2, -1, 260f + tray);
+                suspYuge();
+                return true;
+            }
+            // Every finished piece still on the griddle flies to the plate; bakeAction ends
+            // plating mode once they have landed.
+            playSE(SE_DECIDE, 0);
+            sendFune(true);
+            OscHelper.skeyTouch(3, 2, false);
+            AW_PHASE[ix] = 832;
+        }
+        else
+            return false;
+        return true;
+    }
+
+    // Counts the finished pieces (state 24); with go they all set off for the next free plates.
+    private int sendFune(bool go)
+    {
+        int n = 0;
+        for (int k = 0; k < 6; k++)
+        {
+            if (takoState[k] != 24) continue;
+            n++;
+            if (!go) continue;
+            takoState[k] = 49;
+            takoSlide[k] = 0;
+            takoTmpX[k] = takoPX[k];
+            takoTmpY[k] = takoPY[k] + tray;
+            takoBaDlt[k] = funeVol;
+            fune[funeVol] = tepa[k];
+            recordBake[tepa[k]][BAKED_INDEX] = funeVol++;
+            yugeStart(k, -1, 0f, 0f);
+        }
+        return n;
+    }
+
+    public bool touchTako(int k, float r)
+    {
+        return OscHelper.touchCircle(takoPX[k], takoPY[k] + tray, r);
+    }
+
+    // Depth of the touch on the ball of cell k (radius 70), 0 off the ball.
+    public float calTakoZ(int k, float x, float y)
+    {
+        float dx = x - takoPX[k], dy = y - takoPY[k] - tray, d = 4900f - dx * dx - dy * dy;
+        return d > 0f ? Mathf.Sqrt(d) : 0f;
+    }
+
+    // The piece of cell k is taken up by the finger; mode lifts it toward the camera.
+    public void tacoStart(int k, int mode, float x, float y, float z)
+    {
+        takoTmpX[k] = x;
+        takoTmpY[k] = y;
+        overObjectPos(takoObject[tepa[k]], 1, 0f, 0f, takoPZ[k] - 50f * mode);
+    }
+
+    // The drag rolls the ball about the screen axes, faster when it is held near its edge (small z).
+    public void tacoMove(int k, int mode, float x, float y, float z)
+    {
+        GameObject t = takoObject[tepa[k]];
+        float s = 57.3f * mode / (z > 20f ? z : 20f);
+        t.transform.rotation = qmul(Quaternion.Euler((y - takoTmpY[k]) * s, (x - takoTmpX[k]) * s, 0f), t.transform.rotation);
+        takoTmpX[k] = x;
+        takoTmpY[k] = y;
+    }
+
+    public void tacoEnd(int k)
+    {
+        overObjectPos(takoObject[tepa[k]], 1, 0f, 0f, takoPZ[k]);
+        putAngle(tepa[k], takoObject[tepa[k]].transform.rotation);
+    }
+
+    public void offHoldTako()
+    {
+        if (toMode < 0) return;
+        tacoEnd(toMode);
+        toMode = -1;
+    }
+
+    // A turn counts once the first bottom faces up by more than 120 degrees.
+    public bool checkTurn(int k)
+    {
+        return downSide(takoObject[tepa[k]].transform.rotation) < -0.5f;
+    }
+
+    // Sets where the piece of cell k settles: flipped (sw) or upright; bakeAction eases it there as state 4.
+    public void makeTakoTarget(int k, bool sw)
+    {
+        tacoEnd(k);
+        takoTmpX[k] = sw ? 180f : 0f;
+        takoSlide[k] = 0;
+    }
+
+    // A turn shows how side n came out: a sparkle when good, a splutter when burnt.
+    public void checkYakare(int k, int n)
+    {
+        int g = yakiGrade(takoHeat[tepa[k]][n - 1]);
+        if (g == 2) playSE(SE_KIRA, 2);
+        else if (g >= 4) playSE(SE_POTYA, 2);
+    }
+
+    // The lifted piece follows the finger, 20 above it.
+    public void traceHaveTako()
+    {
+        traceObject(takoObject[tepa[hirota]], 6, tuX, tuY - 20f, 1f, 0.5f);
+    }
+
+    // Batter goes into cell k as piece p; t is the frame the pour starts from (of 20).
+    public void dropLiquid(int k, int p, int t)
+    {
+        tepa[k] = p;
+        tatep[p] = k;
+        takoState[k] = 1;
+        takoSlide[k] = t;
+        takoGu[p] = takoGuIn[p] = 0;
+        fillArray(recordBake[p], 0);
+        fillArray(takoHeat[p], 0);
+        recordBake[p][BAKED_YAKI] = 1;
+        recordBake[p][BAKED_INDEX] = k;
+        GameObject o = takoObject[p];
+        o.transform.rotation = Quaternion.identity;
+        putAngle(p, Quaternion.identity);
+        setObjectPos(o, takoPX[k], takoPY[k] + tray, takoPZ[k], false);
+        o.transform.localScale = Vector3.zero;
+        o.SetActive(true);
+        tint(p);
+        kijiUse = true;
+    }
+
+    // The held ingredient falls into the piece of cell k (EFFECT_MOTION carries it down).
+    public void dropGuStart(int k)
+    {
+        int p = tepa[k], it = decoInt(barArray[0][barPlus[0] + barHold[0]]);
+        recordBake[p][BAKED_GUTYPE + takoGu[p]] = it;
+        recordBake[p][BAKED_GUVOL] = ++takoGu[p];
+        takoGuIn[p] = 15;
+        GameMain.drawItemIcon(it, tuX, tuY - 40f, 140f, 60f, 60f, 138, droidOya, dropObject, 1 + p);
+        makeAct(EFFECT_MOTION, 6, p);
+    }
+
+    // One of list slot n on page pg is used; a count below 0 is unlimited.
+    public void barVolmDown(int n, int pg)
+    {
+        int a = barVPlus[pg] + n, v = decoCS(barVArray[pg][a]);
+        if (v > 0) barVArray[pg][a] = encoCS(v - 1);
+        if (barManag[pg][n % barDMax[pg]] == n) barManag[pg][n % barDMax[pg]] = -1;
+    }
+
+    // The griddle, every frame from BACKJOB: pouring, turning, settling, flying to the plate, and
+    // baking the side that faces down at the heat of the slider (SEB_FIRE).
+    public void bakeAction(int ix)
+    {
+        int fly = 0;
+        for (int k = 0; k < 6; k++)
+        {
+            int s = takoState[k], p = tepa[k];
+            GameObject t = takoObject[p];
+            switch (s)
+            {
+                case 1:
+                    float sc = ++takoSlide[k] / 20f;
+                    t.transform.localScale = new Vector3(sc, sc, sc);
+                    if (takoSlide[k] >= 20) takoState[k] = 2;
+                    break;
+                case 4:
+                    t.transform.rotation = nlerp(getAngle(p), Quaternion.Euler(takoTmpX[k], 0f, 0f), ++takoSlide[k] / 10f);
+                    if (takoSlide[k] < 10) break;
+                    takoState[k] = 16;
+                    putAngle(p, t.transform.rotation);
+                    break;
+                case 33:
+                case 34:
+                    overObjectPos(t, 1, 0f, 0f, takoPZ[k]);
+                    if (traceObject(t, 6, takoPX[k], takoPY[k] + tray, 2f, 0.3f)) takoState[k] = 24;
+                    break;
+                case 49:
+                    // 15 frames in an arc to plate slot takoBaDlt; the cell is free once it lands.
+                    fly++;
+                    float f = ++takoSlide[k] / 15f;
+                    overObjectPos(t, 7, chuPos(takoTmpX[k], 70f + takoBaDlt[k] * 100f, f), chuPos(takoTmpY[k], 120f + tray, f) - Mathf.Sin(f * Mathf.PI) * 80f, DLEV_TAKOM);
+                    if (takoSlide[k] < 15) break;
+                    t.transform.parent = drobal[12].transform;
+                    takoState[k] = 0;
+                    playSE(SE_SARA, 1);
+                    break;
+            }
+            if (s != 2 && (s < 8 || s > 10) && s != 16 && s != 24) continue;
+            float c = downSide(t.transform.rotation);
+            takoHeat[p][c > 0f ? 0 : 1] += (int)(SEB[SEB_FIRE] * Mathf.Abs(c) + 0.5f);
+            recordBake[p][BAKED_TIME]++;
+            int g = yakiGrade(takoHeat[p][s < 16 ? 0 : 1]);
+            // Before the turn the grade of the first bottom gives 2 or 8 to 10; after it, 24 once set.
+            if (s < 16)
+                takoState[k] = g == 0 ? 2 : g > 3 ? 10 : 7 + g;
+            else if (g > 0 && s == 16)
+            {
+                takoState[k] = 24;
+                makeAct(EFFECT_MIDASI, 6, k);
+            }
+            tint(p);
+        }
+        // Phase 832 waits while plating mode (1) lasts: it ends once nothing is left in flight.
+        if (tepMode == 1 && fly == 0 && AW_PHASE[playerAct] == 832) tepMode = 2;
+    }
+
+    // A figure hit within the tap window is knocked away from the finger (BACKJOB phase 64).
+    public bool checkChibiHara(int i)
+    {
+        float dx = chibiCenX[i] - chibiTapX, dy = chibiCenY[i] - chibiTapY;
+        if (dx * dx + dy * dy > 2025f) return false;
+        chibiTapT = 0;
+        chibiDltX[i] = dx < 0f ? -6f : 6f;
+        chibiDltY[i] = -9f;
+        chibiPhase[i] = 64;
+        drobal[40 + i].transform.rotation = Quaternion.Euler(0f, 0f, dx < 0f ? 30f : -30f);
+        setSpriteSize(drobal[40 + i], 80, 80);
+        playSE(SE_POYOYON, 2);
+        return true;
+    }
+
+    // The batter bar slides to what is left (34 a pour).
+    public void kijiAction()
+    {
+        kijiBarX = recordData[REC_KIJIS] * 34 - 204;
+        if (traceObject(drobal[24], 4, kijiBarX, 820f + tray, 1f, 0.25f)) kijiUse = false;
+    }
+
+    // Heat slider knob and flame follow SEB_FIRE (0 to 100).
+    public void contTepFire()
+    {
+        overObjectPos(drobal[3], 4, 286f + SEB[SEB_FIRE] * 2.2f, 0f, 0f);
+        setSpriteSize(drobal[4], 520f, 30f + SEB[SEB_FIRE] * 0.8f + Vibrate(3, 2));
+    }
+
+    // Steam k: mode above 0 is strong steam for that many frames, 0 light steam, -1 off at once,
+    // -2 fading out. vol is its size and ofs a lift above the piece.
+    public void yugeStart(int k, int mode, float vol, float ofs)
+    {
+        int a = yugeAct();
+        if (a == 0) return;
+        if (mode == -1)
+        {
+            AW_FARRAY[a][k] = 0f;
+            killDroid(yugeObject, k, 1);
+            return;
+        }
+        AW_ARRAY[a][k] = mode;
+        if (mode == -2) return;
+        AW_FARRAY[a][k] = vol;
+        AW_FARRAY[a][6 + k] = ofs;
+    }
+
+    public void suspYuge()
+    {
+        if (yugeAct() > 0) AW_COUNT0[tepSubAct] = 1;
+        eneOff(yugeObject, 0, 6);
+    }
+
+    public void resumeYuge()
+    {
+        if (yugeAct() == 0 || AW_COUNT0[tepSubAct] == 0) return;
+        AW_COUNT0[tepSubAct] = 0;
+        ActivateDroids(yugeObject, 0, 6);
+    }
+
+    // Random numbers of the kitchen, kept in the save so a resumed batch draws the same.
+    public void setRandomSeed(int seed)
+    {
+        randSeed = seed;
+    }
+
+    private int takoRand(int max)
+    {
+        randSeed = randSeed * 1103515245 + 12345;
+        return ((randSeed >> 16) & 0x7FFF) % max;
+    }
+
+    // The batch after the bake records of the save: seed, plated count, list mode, griddle mode,
+    // then for each cell its state, its piece, that piece's cell and plate j's piece, then the
+    // 48 topping ints. loadSiage reads the same order.
+    public void saveSiage(BinaryWriter w)
+    {
+        w.Write(randSeed);
+        w.Write(funeVol);
+        w.Write(guliMode);
+        w.Write(tepMode);
+        for (int k = 0; k < 6; k++)
+        {
+            w.Write(takoState[k]);
+            w.Write(tepa[k]);
+            w.Write(tatep[k]);
+            w.Write(fune[k]);
+        }
+        OscHelper.saveIntArray(furiData, w);
+    }
+
+    public void loadSiage(BinaryReader r)
+    {
+        randSeed = r.ReadInt32();
+        funeVol = r.ReadInt32();
+        guliMode = r.ReadInt32();
+        tepMode = r.ReadInt32();
+        for (int k = 0; k < 6; k++)
+        {
+            takoState[k] = r.ReadInt32();
+            tepa[k] = r.ReadInt32();
+            tatep[k] = r.ReadInt32();
+            fune[k] = r.ReadInt32();
+            takoGu[k] = recordBake[k][BAKED_GUVOL];
+        }
+        OscHelper.loadIntArray(furiData, r);
+    }
+
+    //-----------------------------------------------------------------------------------------------------------
+    // 具材とトッピングのリスト（ページ 0）
+    //-----------------------------------------------------------------------------------------------------------
+
+    // Ingredients are the stored items before REC_FURI_ST, toppings those up to REC_ZAKKA_ST.
+    // join hangs tray parts 20-23 on part 19 (the intro does that itself when it ends).
+    private void makeList(bool furi, bool join)
+    {
+        int st = furi ? recordData[REC_FURI_ST] : 0, cub = furi ? CUB_FURISEL : CUB_GUSEL;
+        OscHelper.initMegaPanel(0, 0f, 125f + tray, 640f, 120f, 1f, 40f, 0.25f, true);
+        OscHelper.initBarList(0, recordData[furi ? REC_ZAKKA_ST : REC_FURI_ST] - st, 5, recordData, REC_GUZAI + st, recordData, REC_GUZAIVOL + st, cub);
+        OscHelper.initBarList2(0, FULPO_Y, 0f, FULPO_Y, 16f, 0, 4);
+        OscHelper.setUnderMega(0, true, CUB[cub], 0f, 40f, 0f, 0f);
+        barMega[0] = 0f;
+        barHold[0] = -1;
+        barOver[0] = drawList;
+        makeDroidSetup(droidOya, drobal, 15, OBT_LIST, 0, 2, true);
+        makeDroidSetup(droidOya, drobal, 19, OBT_LIST, 2, 5, true);
+        for (int i = 20; join && i < 24; i++) setOyakoDroid(drobal, 19, drobal, i);
+        OscHelper.renewGenList(0);
+    }
+
+    private float slotX(int n)
+    {
+        return 20f + (n + 0.5f) * FULPO_Y + megaX[0] + barMega[0];
+    }
+
+    // Display slot ofd shows item ofs with its count (drobal 70+ and 80+): mode -1 hides it, 1
+    // draws it, 0 follows the scroll. The held item and used-up stock are shown dark.
+    private void drawList(int page, int mode, int ofd, int ofs)
+    {
+        int st = 70 + ofd;
+        if (mode < 0)
+        {
+            eneOff(drobal, st, 1);
+            return;
+        }
+        if (mode > 0)
+        {
+            int it = decoInt(barArray[0][barPlus[0] + ofs]), v = decoCS(barVArray[0][barVPlus[0] + ofs]);
+            GameMain.drawItemIcon(it, slotX(ofs), 185f + tray, 1190f, 90f, 90f, 138, droidOya, drobal, st);
+            if (v < 0) killDroid(drobal, st + 10, 1);
+            else ExGraph.drawText("" + v, 40f, 30f, -1f, ANC_SLAVE | ANC_RIGHT, 24f, 24f, DIMO_WHITE, drobal[st], drobal, st + 10);
+            if (ofs == barHold[0] || v == 0) setImageColor(drobal[st].GetComponent<Renderer>().material, 0x606060, 255, true);
+        }
+        overObjectPos(drobal[st], 4, slotX(ofs), 0f, 0f);
+    }
+
+    public void syncGuList()
+    {
+        OscHelper.syncBarList(0);
+        OscHelper.renewGenList(0);
+    }
+
+    public void syncFuriList()
+    {
+        syncGuList();
+    }
+
+    public void eraseGuList()
+    {
+        killDroid(drobal, 70, 15);
+        killDroid(drobal, 19, 5);
+        killDroid(drobal, 15, 2);
+        killDroid(drobal, 10, 1);
+        OscHelper.endMegaPanel(0);
+        barHold[0] = -1;
+        barMax[0] = barDMax[0] = 0;
+    }
+
+    // The list stays open while it is closed already or a cell can still take batter or an ingredient.
+    public bool checkNeedGuList()
+    {
+        if (guliMode == 0) return true;
+        for (int k = 0; k < 6; k++)
+        {
+            int s = takoState[k];
+            if (s == 0 && recordData[REC_KIJIS] > 0 || s == 1 || s == 2 || s >= 8 && s <= 10) return true;
+        }
+        return false;
+    }
+
+    // Holds list slot num (curMode 1) or lets go: sw drops the cursor, otherwise it flies back (curMode -1).
+    public void changeGuHold(int num, bool sw)
+    {
+        OscHelper.changeGenHold(0, num, false);
+        if (num >= 0)
+            curMode = 1;
+        else if (sw)
+        {
+            curMode = 0;
+            killDroid(drobal, 10, 1);
+        }
+    }
+
+    public void changeTopHold(int num, bool sw)
+    {
+        changeGuHold(num, sw);
+        if (num >= 0) guCursorOn();
+    }
+
+    // The cursor (drobal 10) shows the held item under the finger.
+    public void guCursorOn()
+    {
+        GameMain.drawItemIcon(decoInt(barArray[0][barPlus[0] + barHold[0]]), tuX, tuY - 40f, 140f, 100f, 100f, 138, droidOya, drobal, 10);
+    }
+
+    // curMode 1, 3 and 4 follow the finger, 2 blinks where it was let go, 5 waits over the held
+    // slot, -1 flies back to slot curReturn and then lets go.
+    public void actionGuCursor()
+    {
+        GameObject c = drobal[10];
+        if (c == null) return;
+        switch (curMode)
+        {
+            case 1:
+            case 3:
+            case 4:
+                c.SetActive(true);
+                overObjectPos(c, 6, tuX, tuY - 40f, 0f);
+                break;
+            case 2:
+                c.SetActive((dTiming & 8) != 0);
+                break;
+            case 5:
+                c.SetActive(true);
+                traceObject(c, 6, slotX(barHold[0]), 90f + tray, 1f, 0.3f);
+                break;
+            case -1:
+                if (traceObject(c, 6, slotX(curReturn), 185f + tray, 8f, 0.3f)) changeGuHold(-1, true);
+                break;
+            default:
+                killDroid(drobal, 10, 1);
+                break;
+        }
+    }
+
+    public void actionFuriCursor()
+    {
+        actionGuCursor();
+    }
+
+    // After a sprinkle the topping stays chosen (5) and the cursor goes home over its slot.
+    public void homeFuriCursor()
+    {
+        curMode = barHold[0] >= 0 ? 5 : 0;
+    }
+
+    //-----------------------------------------------------------------------------------------------------------
+    // 盛り付け（トッピング）
+    //-----------------------------------------------------------------------------------------------------------
+
+    // Builds the topping screen. mode 0 comes from the griddle (the list slides in at 1044), 1
+    // rebuilds after a sub screen, 2 resumes a saved topping in play, 3 resumes at the scoring.
+    public void setDirectSiage(int ix, int mode)
+    {
+        playerAct = ix;
+        killDroid(drobal);
+        takoReset();
+        OscHelper.endMegaPanel(0);
+        barHold[0] = -1;
+        curMode = 0;
+        for (funeVol = 0; funeVol < 6 && recordBake[funeVol][BAKED_YAKI] != 0; funeVol++) ;
+        makeDroidSetup(droidOya, drobal, 0, OBT_SIAGE, 0, 1, true);
+        makeDroidSetup(droidOya, drobal, 12, OBT_SIAGE, 1, 1, true);
+        makeJouki();
+        for (int j = 0; j < 6; j++)
+        {
+            makeTako(j, TBL_POS_FUNE_SIAGE[j * 3], TBL_POS_FUNE_SIAGE[j * 3 + 1] + tray, TBL_POS_FUNE_SIAGE[j * 3 + 2], j < funeVol);
+            takoObject[j].transform.parent = drobal[12].transform;
+            takoObject[j].GetComponent<Renderer>().material.color = makeColor(recordBake[j][15], 255);
+            drawTopping(j);
+            if (j < funeVol) yugeStart(j, 0, 10f, 0f);
+        }
+        skeyReset();
+        if (mode == 3) return;
+        makeDroidSetup(droidOya, drobal, 2, OBT_SIAGE, 2, 1, true);
+        makeDroidSetup(droidOya, drobal, 13, OBT_SIAGE, 3, 1, true);
+        if (mode == 0) overObjectPos(drobal[13], 2, 0f, -20f + tray, 0f);
+        makeList(true, true);
+        OscHelper.skeySetVolm(SOFTBL_POS_SIAGE, 0, -1);
+        for (int i = 0; i < 3; i++) OscHelper.offsetSkey(i, 34, 0f, tray, 0f);
+        if (mode != 2) return;
+        setSiageSkey();
+        backEffect = 16;
+    }
+
+    public void resumeSiage(int ix)
+    {
+        setDirectSiage(ix, 1);
+    }
+
+    public void suspSiage()
+    {
+        for (int i = 0; i < 6; i++) checkTopClose(i);
+        suspTeppan(false);
+    }
+
+    public void setSiageSkey()
+    {
+        skeySet(0, SKEY_TEP_MENU);
+        skeySet(1, SKEY_SI_KANSEI);
+        skeySet(2, SKEY_TEP_RECIPE);
+    }
+
+    // The toppings start empty. sw also puts the plated pieces' records, heat and angles into
+    // plate order, record j being plate j, with BAKED_YAKI the bake (heat / 100) and 0 for no piece.
+    public void initFuriData(bool sw)
+    {
+        fillArray(furiData, 0);
+        fillArray(siageFlag, 0);
+        if (!sw) return;
+        int[][] rb = new int[6][], th = new int[6][];
+        float[] an = new float[24];
+        for (int j = 0; j < 6; j++)
+        {
+            rb[j] = new int[16];
+            th[j] = new int[16];
+            if (j >= funeVol) continue;
+            int p = fune[j];
+            System.Array.Copy(recordBake[p], rb[j], 16);
+            System.Array.Copy(takoHeat[p], th[j], 16);
+            System.Array.Copy(takoAngle, p * 4, an, j * 4, 4);
+            rb[j][BAKED_YAKI] = (th[j][0] + th[j][1]) / 100 + 1;
+            rb[j][BAKED_INDEX] = j;
+        }
+        for (int j = 0; j < 6; j++)
+        {
+            recordBake[j] = rb[j];
+            takoHeat[j] = th[j];
+        }
+        System.Array.Copy(an, takoAngle, 24);
+    }
+
+    // Keeps each plated piece's look, the colour it shows, in recordBake[j][15] for the topping screen.
+    public void saveAllTakoImage()
+    {
+        for (int j = 0; j < funeVol; j++)
+            recordBake[j][15] = getColorRGB(takoObject[fune[j]].GetComponent<Renderer>().material.color, 1f);
+    }
+
+    // The held topping goes on plate k: at most ten sprinkles of four kinds a plate.
+    public void goTopping(int k)
+    {
+        int it = decoInt(barArray[0][barPlus[0] + barHold[0]]), b = k * 8, n = 0, t;
+        if (k >= funeVol || decoCS(barVArray[0][barVPlus[0] + barHold[0]]) == 0)
+        {
+            playSE(SE_CANCEL, 1);
+            return;
+        }
+        for (t = 0; t < 4; t++) n += furiData[b + t * 2 + 1];
+        for (t = 0; t < 3 && furiData[b + t * 2 + 1] > 0 && furiData[b + t * 2] != it; t++) ;
+        if (n >= 10 || furiData[b + t * 2 + 1] > 0 && furiData[b + t * 2] != it)
+        {
+            TutorialFix.setTutoMes(null, TUME_WARN_TOPV, -1, 260f + tray);
+            suspYuge();
+            return;
+        }
+        furiData[b + t * 2] = it;
+        furiData[b + t * 2 + 1]++;
+        barVolmDown(barHold[0], 0);
+        playSE(SE_HURIKAKE, 1);
+        siageFlag[k] = 40;
+        float x = TBL_POS_FUNE_SIAGE[k * 3], y = TBL_POS_FUNE_SIAGE[k * 3 + 1] + tray;
+        ExGraph.drawZoomImage(matbox[MAB_DROP_KATU + (it - TOP_BASE) % 5], x, y - 100f, 1100f, 0f, 0f, 0f, 0f, 138, 80f, 80f, droidOya, dropObject, 1 + k);
+        if (konaObject[k] == null)
+        {
+            ExGraph.makeGameObject("kona", x, y - 60f, 1100f, 0, droidOya, konaObject, k);
+            konapa[k] = konaObject[k].AddComponent<ParticleSystem>();
+        }
+        konapa[k].Play(true);
+        if (decoCS(barVArray[0][barVPlus[0] + barHold[0]]) == 0) changeTopHold(-1, true);
+    }
+
+    // Sprinkles under way fall onto their pieces; siageFlag counts their frames down.
+    public void actionTopping()
+    {
+        for (int k = 0; k < 6; k++)
+        {
+            if (siageFlag[k] <= 0) continue;
+            overObjectPos(dropObject[1 + k], 2, 0f, TBL_POS_FUNE_SIAGE[k * 3 + 1] - siageFlag[k] * 2.5f + tray, 0f);
+            if (--siageFlag[k] > 0) continue;
+            checkTopClose(k);
+            drawTopping(k);
+        }
+    }
+
+    // Ends what is left of plate i's sprinkle.
+    public void checkTopClose(int i)
+    {
+        siageFlag[i] = 0;
+        killDroid(dropObject, 1 + i, 1);
+        killDroid(konaObject, i, 1);
+        konapa[i] = null;
+    }
+
+    // The first topping kind of plate k shows on its piece (drobal 50+).
+    private void drawTopping(int k)
+    {
+        if (furiData[k * 8 + 1] == 0) return;
+        ExGraph.drawZoomImage(matbox[MAB_TOP_AO + (furiData[k * 8] - TOP_BASE) % 5], TBL_POS_FUNE_SIAGE[k * 3], TBL_POS_FUNE_SIAGE[k * 3 + 1] - 20f + tray, 1100f, 0f, 0f, 0f, 0f, 138, 100f, 60f, drobal[12], drobal, 50 + k);
+    }
+
+    // Plate i is cleared at the end of the results.
+    public void eraseTako(int i)
+    {
+        checkTopClose(i);
+        killDroid(takoObject, i, 1);
+        killDroid(drobal, 50 + i, 1);
+        recordBake[i][BAKED_YAKI] = 0;
     }
 }

@@ -44,6 +44,9 @@ namespace UnityEngine.StandIn {
 			AndroidJavaObject.classes.Clear();
 		}
 
+		/// <summary>The frames stepped since the start.</summary>
+		public static int Frame { get { return Time.frameCount; } }
+
 		public static void SetScreen(int width, int height) {
 			Screen.width = width;
 			Screen.height = height;
@@ -86,6 +89,16 @@ namespace UnityEngine.StandIn {
 
 		public static void SetKey(KeyCode key, bool pressed) {
 			if (pressed) Input.keys.Add(key); else Input.keys.Remove(key);
+		}
+
+		/// <summary>Types the text into the open keyboard and finishes it; null cancels it. False when none is open.</summary>
+		public static bool KeyIn(string text) {
+			TouchScreenKeyboard k = TouchScreenKeyboard.open;
+			if (k == null || !k.active) return false;
+			if (text == null) k.wasCanceled = true; else k.text = text;
+			k.done = true;
+			k.active = false;
+			return true;
 		}
 
 		public static void ClickGUI(string text) { GUILayout.clicks.Add(text); }
