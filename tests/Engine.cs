@@ -17,7 +17,7 @@ public abstract class EngineTest : IDisposable {
 		Host.DataPath = dataPath;
 	}
 
-	public void Dispose() {
+	public virtual void Dispose() {
 		Host.Reset();
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 	}
