@@ -52,6 +52,8 @@ public static class Start {
 			case "press": case "move": Finger(F(1), F(2), true); Host.Step(); break;
 			case "release": Finger(0f, 0f, false); Host.Step(); break;
 			case "wait": Host.Step(int.Parse(w[1])); break;
+			case "type": if (!Host.KeyIn(line.Trim().Substring(4).Trim())) output.AppendLine("? " + line); Host.Step(); break;
+			case "back": Host.SetKey(KeyCode.Escape, true); Host.Step(); Host.SetKey(KeyCode.Escape, false); Host.Step(); break;
 			case "pause": Host.Pause(true); break;
 			case "resume": Host.Pause(false); Host.Step(); break;
 			case "dump": Dump(output); break;
