@@ -1168,7 +1168,7 @@ public class comuco : GameContext {
         rijndaelProvider.Mode = CipherMode.CBC; 
         rijndaelProvider.Padding = PaddingMode.PKCS7; 
         rijndaelProvider.KeySize = 0x100;
-        rijndaelProvider.BlockSize = 0x100;
+        rijndaelProvider.BlockSize = 0x80;
         int keySize = rijndaelProvider.KeySize;
         int blockSize = rijndaelProvider.BlockSize;
 
