@@ -105,20 +105,36 @@ public class JobsATests : GameTest {
 		Assert.True(Host.QuitRequested);
 	}
 
+	[Fact]
+	public void ABrokenSaveIsReportedAtTheTitleAndTheGameBeginsAfresh() {
+		Directory.CreateDirectory(Path.Combine(dataPath, "broken"));
+		File.WriteAllBytes(Path.Combine(dataPath, "broken", "taksa.dat"), BitConverter.GetBytes(36));
+		Launch("broken");
+		Assert.Contains("\"セーブデータが壊れていました。\"", Play("wait 450", "dump"));
+		Assert.Equal(1, GameContext.tutoPhase);
+		Assert.Contains("えらんでください", Play("tap 320 762", "wait 30", "tap 320 780", "wait 100", "dump"));
+	}
+
 	// ---- 2. Title
 
 	[Fact]
 	public void ARegisteredPlayersTitleShowsTheDailyRankingAndStartGoesThroughBootDataAndNewsToTheTopMenu() {
 		Register("たこ");
+		GameContext.GameMain.logGold(1, 2, 300, 1);
+		GameContext.OscHelper.saveRecord(true);
 		Serve(st => {
 			st["news"] = JsonNode.Parse("[{\"id\":1,\"title\":\"おしらせ\",\"body\":\"あたらしい妖精が来たよ\",\"time\":\"2024-01-01T00:00:00\",\"start\":\"2024-01-01T00:00:00\",\"end\":\"2099-01-01T00:00:00\"}]");
 			st["master"] = JsonNode.Parse("{\"4\":[[1,\"ソース\",5,1,100,50]]}");
+			st["scores"] = new JsonArray();
+			for (int type = 1; type <= 3; type++) st["scores"].AsArray().Add(new JsonObject { ["user"] = 1, ["type"] = type, ["score"] = 600, ["time"] = DateTime.Today.ToString("s") });
 		});
 		Launch("");
 		string title = Play("wait 450", "dump");
 		Assert.Contains("ランキング\"", title);
 		Assert.Contains("\"たこ\"", title);
-		Assert.Contains("\"－－位\"", title);
+		Assert.Contains("\"1位\"", title);
+		Assert.Contains("\"前回：　－－位\"", title);
+		Assert.Matches("\"(600点|600HP|10.00秒)\"", title);
 
 		string news = Play("tap 320 780", "wait 200", "dump");
 		Assert.Contains("\"おしらせ\"", news);
@@ -129,6 +145,8 @@ public class JobsATests : GameTest {
 		Assert.Equal(1, GameContext.svguzaiVolm);
 		Assert.Equal("ソース", GameContext.svguzai_Name[0]);
 		Assert.Equal(GameContext.getVersion[4], GameContext.holdVersion[4]);
+		Assert.EndsWith(":1,2,300,1", (string)Stored()["goldLogs"][0]["log"]);
+		Assert.Equal(0, GameContext.recordData[GameContext.REC_UGVOLM]);
 	}
 
 	[Fact]
@@ -158,6 +176,8 @@ public class JobsATests : GameTest {
 		Assert.Equal(new[] { "net.jp.zensatra.senrev" }, UtilPlugin.Launched);
 		Assert.Equal(2, Host.OpenedUrls.Count);
 		Assert.Contains("えらんでください", Play("tap 320 780", "wait 100", "dump"));
+		Assert.Contains("えらんでください", Play("tap 320 527", "wait 60", "dump"));
+		Assert.StartsWith("mailto:", Host.OpenedUrls[^1]);
 	}
 
 	[Fact]
