@@ -150,12 +150,19 @@ public class JobsATests : GameTest {
 	}
 
 	[Fact]
-	public void ANewerRequiredVersionSendsThePlayerToTheStoreAndEndsTheApp() {
+	public void TheBootDataEndsTheAppForANewerRequiredVersionOrABannedUser() {
+		Register("たこ");
 		Serve(st => st["settings"]["2"] = 179);
 		Launch("");
 		Assert.Contains("\"アプリのバージョンが最新では\\nありません。\\nアプリを更新してください。\\n（確認後、アプリは一度終了します）\"", Play("wait 450", "tap 320 780", "wait 200", "dump"));
 		Play("tap 320 762", "wait 30");
 		Assert.Contains(Host.OpenedUrls, u => u.StartsWith("market://details?id="));
+		Assert.True(Host.QuitRequested);
+
+		Serve(st => { st["settings"]["2"] = 178; st["users"][0]["banned"] = true; });
+		Launch("");
+		Assert.Contains("\"あなたのユーザー登録が\\n無効になっています。\\n確認後にアプリを終了します。\"", Play("wait 450", "tap 320 780", "wait 200", "dump"));
+		Play("tap 320 543", "wait 30");
 		Assert.True(Host.QuitRequested);
 	}
 
@@ -217,12 +224,20 @@ public class JobsATests : GameTest {
 		Assert.Equal((int)user["id"], GameContext.userID);
 		Assert.Equal("たこ", GameContext.userName);
 		Assert.Equal(128, GameContext.tutoPhase);
+
+		Serve(st => st["users"][0]["restores"] = new JsonArray(DateTime.Now.ToString("s"), DateTime.Now.ToString("s"), DateTime.Now.ToString("s")));
+		Launch("third");
+		ToChoice();
+		ToRestore(1);
+		Assert.Contains("\"セーブデータの復活は\\n一日３回までです。\\n翌日までお待ちください。\"", Play("type " + code, "wait 100", "dump"));
+		Assert.Equal(0, GameContext.userID);
 	}
 
 	[Fact]
-	public void RegistrationRefusesALongNameAndOneTheServerFindsNg() {
+	public void RegistrationRefusesALongNameAnUnknownCharacterAndANameTheServerFindsNg() {
 		ToNameEntry();
 		Assert.Contains("\"1～8文字で入力してください。\\n再入力しますか？\"", Play("type たこやきコロタンです", "wait 30", "dump"));
+		Assert.Contains("\"使えない文字が混じっています。\\n再入力しますか？\"", Play("tap 320 478", "wait 30", "type たこ😀", "wait 30", "dump"));
 		Play("tap 320 478", "wait 30", "type admin", "wait 30", "tap 320 503", "wait 30", "tap 320 518");
 		Assert.Contains("\"その名前は使えません。\\n申し訳ありませんが、他の名前に\\n変えてください。\"", Play("wait 100", "dump"));
 		Assert.Empty(Stored()["users"].AsArray());
