@@ -1473,9 +1473,9 @@ public partial class gameMain : GameContext {
 	//**********************************************
 	// ショップ・倉庫
 	//**********************************************
-	public int[] RLT_SHOP	= {LOAD_IMAGE|(18<<12)|REM_SHOP1,LOAD_IMAGE|(19<<12)|REM_SHOP2,LOAD_IMAGE|(7<<12)|REM_TENIN};
-	public int[] RLT_GSHOP	= {LOAD_IMAGE|(18<<12)|REM_GSHOP1,LOAD_IMAGE|(19<<12)|REM_GSHOP2,LOAD_IMAGE|(7<<12)|REM_TENIN};
-	public int[] RLT_REFRI	= {LOAD_IMAGE|(18<<12)|REM_REFRI1,LOAD_IMAGE|(19<<12)|REM_REFRI2,LOAD_IMAGE|(7<<12)|REM_TENIN};
+	public int[] RLT_SHOP	= {LOAD_IMAGE|(18<<12)|REM_SHOP1,LOAD_IMAGE|(19<<12)|REM_SHOP2,LOAD_IMAGE|(7<<12)|REM_TENIN,LOAD_IMAGE|(8<<12)|REM_GUZAI,LOAD_IMAGE|(9<<12)|REM_ITICON};
+	public int[] RLT_GSHOP	= {LOAD_IMAGE|(18<<12)|REM_GSHOP1,LOAD_IMAGE|(19<<12)|REM_GSHOP2,LOAD_IMAGE|(7<<12)|REM_TENIN,LOAD_IMAGE|(8<<12)|REM_GUZAI,LOAD_IMAGE|(9<<12)|REM_ITICON};
+	public int[] RLT_REFRI	= {LOAD_IMAGE|(18<<12)|REM_REFRI1,LOAD_IMAGE|(19<<12)|REM_REFRI2,LOAD_IMAGE|(7<<12)|REM_TENIN,LOAD_IMAGE|(8<<12)|REM_GUZAI,LOAD_IMAGE|(9<<12)|REM_ITICON};
 	// 0:もどる 1,2:ほかの店 3,4:一覧のジャンプ 5:買う／売る 6,7:数の－＋ 8,9:はい／いいえ
 	private int[] SOFTBL_POS_SHOP = {70,905, 200,905, 330,905, 450,905, 560,905, 500,478, 390,390, 510,390, 200,740, 440,740};
 	public bool sshop_Change;
@@ -1702,7 +1702,8 @@ public partial class gameMain : GameContext {
 	// ガチャ
 	//**********************************************
 	public const float GMACHINE_Y	= 620f;
-	public int[] RLT_GACHA	= {LOAD_IMAGE|(18<<12)|REM_GACHA1,LOAD_IMAGE|(21<<12)|REM_GACHA2,LOAD_IMAGE|(20<<12)|REM_GMACHINE};
+	public int[] RLT_GACHA	= {LOAD_IMAGE|(18<<12)|REM_GACHA1,LOAD_IMAGE|(21<<12)|REM_GACHA2,LOAD_IMAGE|(20<<12)|REM_GMACHINE,
+								LOAD_IMAGE|(8<<12)|REM_GUZAI,LOAD_IMAGE|(9<<12)|REM_ITICON,LOAD_IMAGE|(2<<20)|(16<<12)|REM_CORO1,LOAD_IMAGE|(2<<20)|(17<<12)|REM_CORO1_2};
 	// 当たりを並べるx（1つ:[0] 2つ:[1..2] 3つ:[3..5]）
 	public float[] TBL_GACHA_ITEM_POS	= {0f, -100f,100f, -160f,0f,160f};
 	// レシピガチャがかぶった回数ごとの値段（%）
