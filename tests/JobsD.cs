@@ -106,6 +106,7 @@ public class JobsDTests : GameTest {
 		Assert.Contains("ありがとうございました！", Confirm("タコを2個、\\n144GOLDで買いますか？"));
 		Assert.Equal(856, Gold);
 		Assert.Equal(2, Held(257));
+		Assert.EndsWith(":10,257,72,2", Server.GetProperty("goldLogs")[0].GetProperty("log").GetString());   // kind, item, price, count
 		Play("tap 330 905");                                     // key 2: over to storage
 		Until("持ち物をあずかったり");
 		Assert.Contains("売値 40G", Select(1));
@@ -171,6 +172,9 @@ public class JobsDTests : GameTest {
 		Assert.Equal("done", Server.GetProperty("purchases")[0].GetProperty("state").GetString());
 		Assert.Equal(100, Server.GetProperty("users")[0].GetProperty("paidGold").GetInt32());
 		Assert.False(IABPlugin.Instance.consumeProduct("gold100"));   // the game consumed it
+		Play("tap 70 905");                                            // leaving backs the save up
+		Until("さあ、なにをするのかしら？", "320 480");
+		Assert.Equal(JsonValueKind.String, Server.GetProperty("users")[0].GetProperty("save").ValueKind);
 	}
 
 	[Fact]
