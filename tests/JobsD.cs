@@ -1,48 +1,14 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
 /// Shops, storage, gacha and in-app purchase, played from the top menu of a player who registered through the title.
-/// The game has no shop or gacha rows of its own: they come from the server's master data, which the operator keeps
-/// in the server stand-in's state.json. These tests play against a server that starts with such rows.
+/// The shops' and the gacha's rows come from the server's master data (stubs/GameServer/master.json).
 /// </summary>
 public class JobsDTests : GameTest {
-	// 4: ingredients and goods (id, name, power, gold price, yen, sale price); 6: the gacha's 100 G price and its
-	// fragments on; 7: one ordinary gacha row (タコ 2 to 2); 8: the 100GOLD pack sold for money (product gold100);
-	// 10: the gold shop's and the premium shop's lists (タコ at 10% off); 18: a crowd gacha giving fragments once.
-	const string Master = @"{
-		""4"": [[256,""こむぎこ"",1,50,0,25],[257,""タコ"",1,80,0,40],[512,""ソース"",1,50,0,25],[768,""ガチャチケット"",0,300,0,100],[4096,""かけら"",0,0,0,0]],
-		""6"": [[1,100,1,0,"""",""""]],
-		""7"": [[1,0,257,0,2,2,1000]],
-		""8"": [[16,""100GOLD"",0,120,0,1,100,""gold100""]],
-		""10"": [[1,1,0,257,10],[2,1,0,768,0],[3,2,0,16,0]],
-		""18"": [[1,0,4352,1000,1,""2000/01/01 00:00"",""2099/12/31 23:59""]] }";
-
-	readonly HttpListener shopServer;
-	readonly string serverState;
-
-	public JobsDTests() {
-		string folder = Path.Combine(dataPath, "shop-server");
-		Directory.CreateDirectory(folder);
-		serverState = Path.Combine(folder, "state.json");
-		File.WriteAllText(serverState, "{\"master\":" + Master + "}");
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		shopServer = GameServer.Start(port, folder);
-		Environment.SetEnvironmentVariable("UNITY_EXAMPLE_HOSTS", "127.0.0.1:" + port);
-	}
-
-	public override void Dispose() {
-		shopServer.Close();
-		base.Dispose();
-	}
 
 	/// <summary>Steps (tapping at the point, when given, to move talk on) until the text is on screen; the screen then.</summary>
 	string Until(string text, string tap = null) {
@@ -95,6 +61,7 @@ public class JobsDTests : GameTest {
 		return Play("tap 200 740", "wait 60", "dump");
 	}
 
+	string serverState { get { return Path.Combine(dataPath, "server", "state.json"); } }
 	JsonElement Server { get { return JsonDocument.Parse(File.ReadAllText(serverState)).RootElement; } }
 
 	[Fact]

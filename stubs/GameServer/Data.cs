@@ -66,7 +66,9 @@ class State {
 	public static State Load(string folder) {
 		Directory.CreateDirectory(Path.Combine(folder, "assets"));
 		string file = Path.Combine(folder, "state.json");
-		State st = File.Exists(file) ? JsonSerializer.Deserialize<State>(File.ReadAllText(file), json) : new State();
+		// A new server starts with the master data it ships (master.json: the shops' and the gacha's rows).
+		State st = File.Exists(file) ? JsonSerializer.Deserialize<State>(File.ReadAllText(file), json)
+			: new State { master = JsonSerializer.Deserialize<SortedDictionary<int, List<List<JsonElement>>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "master.json"))) };
 		st.folder = folder;
 		st.Save();
 		// the files it serves as they are: the help page, and cover.txt ("start time,fairy" lines, -1 an owned fairy)
