@@ -21,14 +21,12 @@ class Api {
 	Dictionary<string, byte[]> form;
 	User me;
 	DateTime now;
-	string host;
 
 	public Api(State st) { this.st = st; }
 
 	/// <summary>The answer to the page, or null for a page the server does not have.</summary>
-	public byte[] Answer(string page, Dictionary<string, byte[]> form, string host) {
+	public byte[] Answer(string page, Dictionary<string, byte[]> form) {
 		this.form = form;
-		this.host = host;
 		now = DateTime.Now;
 		if (st.maintenance && st.maintenanceEnd < now) st.maintenance = false;
 		if (st.maintenance) return T(st.maintenanceEnd == null ? "maintenance" : "maintenance " + Tm(st.maintenanceEnd.Value));
@@ -404,9 +402,8 @@ class Api {
 		return T("ok");
 	}
 
-	/// <summary>A paid receipt of the billing plug-in for the item's product, not used before. Debug purchases only on dev hosts.</summary>
+	/// <summary>A paid receipt of the billing plug-in for the item's product, not used before.</summary>
 	bool Paid(Purchase pu) {
-		if (Str("debug") == "1") return host.StartsWith("dev.");
 		try {
 			JsonElement r = JsonDocument.Parse(Str("receipt") ?? "").RootElement;
 			string order = r.GetProperty("orderId").GetString(), product = r.GetProperty("productId").GetString();

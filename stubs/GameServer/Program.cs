@@ -42,7 +42,7 @@ public static class GameServer {
 		if (name.EndsWith(".php")) {
 			var ms = new MemoryStream();
 			c.Request.InputStream.CopyTo(ms);
-			body = api.Answer(name, Form(c.Request, ms.ToArray()), c.Request.Headers["X-Forwarded-Host"] ?? "");
+			body = api.Answer(name, Form(c.Request, ms.ToArray()));
 			st.Save();
 		} else {
 			string file = Path.Combine(st.folder, path.EndsWith("/help/help.html") ? "help.html" : Path.Combine("assets", name));
