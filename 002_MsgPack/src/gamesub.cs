@@ -22,10 +22,10 @@ public class gamesub : GameContext {
 	}
 
 	/// <summary>
-	/// calVero measured from the rest value p: p itself once t reaches 0.
+	/// calVero held to at most p (a swing that starts no further than p), so still 0 at rest.
 	/// </summary>
 	public float calVero(float v, float a, float t, float p) {
-		return p + calVero(v, a, t);
+		return Math.Min(calVero(v, a, t), p);
 	}
 
 	/// <summary>
