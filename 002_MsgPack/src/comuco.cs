@@ -1164,13 +1164,9 @@ public class comuco : GameContext {
 	/// <param name="input">Input.</param>
 	/// <param name="password">Password.</param>
 	public static string encrypt_rijndael( string input, string password){
-        RijndaelManaged rijndaelProvider = new RijndaelManaged();
-        rijndaelProvider.Mode = CipherMode.CBC; 
-        rijndaelProvider.Padding = PaddingMode.PKCS7; 
-        rijndaelProvider.KeySize = 0x100;
-        rijndaelProvider.BlockSize = 0x100;
-        int keySize = rijndaelProvider.KeySize;
-        int blockSize = rijndaelProvider.BlockSize;
+        // This runtime's RijndaelManaged takes 128-bit blocks only; Rijndael with 256-bit blocks (CBC, PKCS7) is Bouncy Castle's.
+        int keySize = 0x100;
+        int blockSize = 0x100;
 
         string hash = hash_md5(password);
         string iv = "11111111111111111111111111111111";
@@ -1179,13 +1175,12 @@ public class comuco : GameContext {
         byte[] ivBuffer = System.Text.Encoding.UTF8.GetBytes(iv);
         key = padding(key, keySize/8);
         ivBuffer = padding(ivBuffer, blockSize/8);
-        rijndaelProvider.Key = key;
-        rijndaelProvider.IV = ivBuffer;
+        var rijndaelProvider = new Org.BouncyCastle.Crypto.Paddings.PaddedBufferedBlockCipher(
+            new Org.BouncyCastle.Crypto.Modes.CbcBlockCipher(new Org.BouncyCastle.Crypto.Engines.RijndaelEngine(blockSize)), new Org.BouncyCastle.Crypto.Paddings.Pkcs7Padding());
+        rijndaelProvider.Init(true, new Org.BouncyCastle.Crypto.Parameters.ParametersWithIV(new Org.BouncyCastle.Crypto.Parameters.KeyParameter(key), ivBuffer));
         byte[] inputBuffer = System.Text.Encoding.UTF8.GetBytes(input);
 
-        ICryptoTransform ict = rijndaelProvider.CreateEncryptor();
-        byte[] resultBytes = ict.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length);
-        ict.Dispose();
+        byte[] resultBytes = rijndaelProvider.DoFinal(inputBuffer);
 
         string resultString = encode_base64(resultBytes);
         resultString = System.Uri.EscapeUriString(resultString);
