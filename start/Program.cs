@@ -55,6 +55,7 @@ public static class Start {
 			case "pause": Host.Pause(true); break;
 			case "resume": Host.Pause(false); Host.Step(); break;
 			case "dump": Dump(output); break;
+			case "key": Host.KeyIn(line.Trim().Substring(3).Trim()); break;
 			case "quit": return false;
 			default: output.AppendLine("? " + line); break;
 		}
