@@ -86,6 +86,11 @@ public class JobsBTests : GameTest {
 		return GameContext.ComuController.comuResult;
 	}
 
+	/// <summary>A server time "yyyy/MM/dd HH:mm:ss" that is now.</summary>
+	static void IsNow(string t) {
+		Assert.InRange((DateTime.ParseExact(t, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) - DateTime.Now).TotalMinutes, -1, 1);
+	}
+
 	static int Minutes(int y, int mo, int d, int h, int mi) { return (int)(new DateTime(y, mo, d, h, mi, 0) - new DateTime(2000, 1, 1)).TotalMinutes; }
 
 	// ---- 4. top menu
@@ -224,7 +229,7 @@ public class JobsBTests : GameTest {
 		Play("wait 450");
 		GameContext.svtimeS = "";
 		Play("pause", "resume", "wait 10");
-		Assert.StartsWith(DateTime.Now.ToString("yyyy/MM/dd"), GameContext.svtimeS);
+		IsNow(GameContext.svtimeS);
 		Assert.False(GameContext.timeAlert);
 		Assert.Contains("\"スタートをタッチしてね！\"", Dump());
 		own.Close();
@@ -269,7 +274,7 @@ public class JobsBTests : GameTest {
 		Assert.Equal(500, GameContext.getVersion[25]);
 		Assert.Equal(90000, GameContext.OscHelper.decoInt(GameContext.goldMax));
 		Assert.NotEqual(0, GameContext.getVersion[13]);	// the notices' version
-		Assert.StartsWith(DateTime.Now.ToString("yyyy/MM/dd"), GameContext.svtimeN);
+		IsNow(GameContext.svtimeN);
 		Assert.Equal(1, GameContext.osiraseVolm);
 		Assert.Equal(("お知らせ", "本文"), (GameContext.osiraseTitle[0], GameContext.osirase[0]));
 		Assert.Equal(Minutes(2026, 1, 2, 3, 4), GameContext.osiraseTime[0]);
@@ -340,7 +345,7 @@ public class JobsBTests : GameTest {
 		for (int i = 0; i < 200 && GameContext.ComuController.comuBusy; i++) Host.Step();
 		Assert.Equal(1, GameContext.ComuController.comuResult2);	// the clock has a result of its own
 		Assert.Equal(5, GameContext.ComuController.comuResult);
-		Assert.NotEmpty(GameContext.svtimeS);
+		IsNow(GameContext.svtimeS);
 	}
 
 	[Fact]
