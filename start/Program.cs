@@ -54,6 +54,7 @@ public static class Start {
 			case "wait": Host.Step(int.Parse(w[1])); break;
 			case "pause": Host.Pause(true); break;
 			case "resume": Host.Pause(false); Host.Step(); break;
+			case "key": Host.KeyIn(line.Trim().Length > 3 ? line.Trim().Substring(4) : null); Host.Step(); break;
 			case "dump": Dump(output); break;
 			case "quit": return false;
 			default: output.AppendLine("? " + line); break;

@@ -157,7 +157,10 @@ public partial class gameMain : GameContext
 		}
 		if (sw3)
 		{
-			cutGameMaterial();
+			// Only the screen's own materials go: those below MAB_KITCH are loaded once at boot
+			// (RLT_INIT2) and nothing loads them again.
+			for (int i = MATERIAL_MAX - 1; i >= MAB_KITCH; i--)
+				OscHelper.cutMaterial(i);
 			cutGameSound(false);
 		}
 	}

@@ -54,6 +54,8 @@ public partial class player : GameContext
                 if (dropObject[1 + mp] == null || --takoGuIn[mp] <= 0)
                 {
                     takoGuIn[mp] = 0;
+                    // The tutorial's filling lesson goes on once the filling is in.
+                    if (tutoPhase == 0x112) tutoPhase = REC_GENGEM;
                     killDroid(dropObject, 1 + mp, 1);
                     killAct(ix);
                     break;

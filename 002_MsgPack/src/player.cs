@@ -2695,13 +2695,18 @@ public partial class player : GameContext
                 case 1:
                     float sc = ++takoSlide[k] / 20f;
                     t.transform.localScale = new Vector3(sc, sc, sc);
-                    if (takoSlide[k] >= 20) takoState[k] = 2;
+                    if (takoSlide[k] < 20) break;
+                    takoState[k] = 2;
+                    // The tutorial's pour lesson goes on once the batter has settled.
+                    if (tutoPhase == 0x102) tutoPhase = GAP_GO_SET;
                     break;
                 case 4:
                     t.transform.rotation = nlerp(getAngle(p), Quaternion.Euler(takoTmpX[k], 0f, 0f), ++takoSlide[k] / 10f);
                     if (takoSlide[k] < 10) break;
                     takoState[k] = 16;
                     putAngle(p, t.transform.rotation);
+                    // The tutorial's turn lesson goes on once the piece has turned.
+                    if (tutoPhase == DBOX_NBAT_NCOL2) tutoPhase = REC_GENSHOP_BUF;
                     break;
                 case 33:
                 case 34:
