@@ -153,7 +153,7 @@ public class JobsFTests : GameTest {
 			for (int i = 1; i <= 12; i++) body += (i > 1 ? "\n" : "") + i + "行目のお知らせ";
 			st["news"] = new JsonArray(
 				new JsonObject { ["id"] = 1, ["title"] = "メンテナンスのお知らせ", ["body"] = body, ["time"] = "2024-01-01T00:00:00", ["start"] = "2024-01-01T00:00:00", ["end"] = "2099-01-01T00:00:00" },
-				new JsonObject { ["id"] = 2, ["title"] = "ガチャのお知らせ", ["body"] = "ガチャが回せます。", ["time"] = "2024-01-01T00:00:00", ["start"] = "2024-01-01T00:00:00", ["end"] = "2099-01-01T00:00:00" });
+				new JsonObject { ["id"] = 2, ["title"] = "ガチャのお知らせ", ["body"] = "pic:002", ["time"] = "2024-01-01T00:00:00", ["start"] = "2024-01-01T00:00:00", ["end"] = "2099-01-01T00:00:00" });
 		});
 		string shown = Play("wait 450", "tap 320 780", "wait 100", "dump");
 		Assert.Contains("\"メンテナンスのお知らせ\"", shown);
@@ -167,9 +167,11 @@ public class JobsFTests : GameTest {
 		Assert.Contains("\"確認\"", shown);
 		Assert.Equal(new[] { Game<int[]>("holdVersion")[13], 0 }, Game<int[]>("osiraseRead"));
 
+		// A banner notice whose image the server does not have is skipped, and stays unread.
 		shown = Play("tap 320 802", "wait 40", "dump");
 		Assert.Contains("\"ガチャのお知らせ\"", shown);
-		Assert.DoesNotContain("(1/", shown);
+		Assert.Contains("\"通信に失敗しました。\\nこのお知らせをスキップします。\\nのちほど、あらためてご確認下さい。\"", shown);
+		Assert.Equal(0, Game<int[]>("osiraseRead")[1]);
 		Assert.Contains("\"新しくはじめる\"", Play("tap 320 802", "wait 40", "dump"));
 	}
 
