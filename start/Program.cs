@@ -52,11 +52,10 @@ public static class Start {
 			case "press": case "move": Finger(F(1), F(2), true); Host.Step(); break;
 			case "release": Finger(0f, 0f, false); Host.Step(); break;
 			case "wait": Host.Step(int.Parse(w[1])); break;
-			case "type": if (!Host.KeyIn(line.Trim().Substring(4).Trim())) output.AppendLine("? " + line); Host.Step(); break;
+			case "type": if (!Host.KeyIn(w.Length > 1 ? line.Trim().Substring(4).Trim() : null)) output.AppendLine("? " + line); Host.Step(); break;
 			case "back": Host.SetKey(KeyCode.Escape, true); Host.Step(); Host.SetKey(KeyCode.Escape, false); Host.Step(); break;
 			case "pause": Host.Pause(true); break;
 			case "resume": Host.Pause(false); Host.Step(); break;
-			case "key": Host.KeyIn(line.Trim().Length > 3 ? line.Trim().Substring(4) : null); Host.Step(); break;
 			case "dump": Dump(output); break;
 			case "quit": return false;
 			default: output.AppendLine("? " + line); break;

@@ -36,7 +36,7 @@ public class JobsFTests : GameTest {
 	/// dialog (the transfer code) is left open.</summary>
 	string Register() {
 		Play("wait 450", "tap 320 780", "wait 100", "tap 320 350", "wait 300", "tap 320 700", "wait 100", "tap 320 700", "wait 100",
-			"tap 320 583", "wait 20", "key たろう", "wait 60", "tap 320 413", "wait 60", "tap 320 518", "wait 200", "tap 320 700", "wait 100");
+			"tap 320 583", "wait 20", "type たろう", "wait 60", "tap 320 413", "wait 60", "tap 320 518", "wait 200", "tap 320 700", "wait 100");
 		return Dump();
 	}
 

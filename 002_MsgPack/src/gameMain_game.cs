@@ -5,11 +5,13 @@ using UnityEngine;
 public partial class gameMain : GameContext
 {
 	// Load lists of the kitchen: the cooking sheets, the griddle (MAB_TEPA) and the shadow while
-	// cooking; the sauce, the falling toppings and the toppings on top while finishing.
+	// cooking; the sauce, the falling toppings and the toppings on top while finishing; both the
+	// item icons, since every screen change frees the slots from MAB_GAME up.
 	public int[] RLT_COOK = new int[] {
 		LOAD_IMAGE | (MAB_COOK << 12) | REM_COOK1, LOAD_IMAGE | ((MAB_COOK + 1) << 12) | REM_COOK2,
 		LOAD_IMAGE | (MAB_TEPA << 12) | REM_TEPA, LOAD_IMAGE | ((MAB_TEPA + 1) << 12) | REM_COOK3,
-		LOAD_IMAGE | (MAB_KAGE << 12) | REM_KAGE
+		LOAD_IMAGE | (MAB_KAGE << 12) | REM_KAGE,
+		LOAD_IMAGE | (MAB_GUZAI << 12) | REM_GUZAI, LOAD_IMAGE | ((MAB_GUZAI + 1) << 12) | REM_ITICON
 	};
 	public int[] RLT_SIAGE = new int[] {
 		LOAD_IMAGE | (MAB_COOK << 12) | REM_COOK1, LOAD_IMAGE | ((MAB_COOK + 1) << 12) | REM_COOK2,
@@ -20,7 +22,8 @@ public partial class gameMain : GameContext
 		LOAD_IMAGE | (MAB_DROP_GOLD << 12) | REM_DROP_GOLD,
 		LOAD_IMAGE | (MAB_TOP_AO << 12) | REM_TOP_AO, LOAD_IMAGE | (MAB_TOP_KATU << 12) | REM_TOP_KATU,
 		LOAD_IMAGE | (MAB_TOP_NEGI << 12) | REM_TOP_NEGI, LOAD_IMAGE | (MAB_TOP_CHEE << 12) | REM_TOP_CHEE,
-		LOAD_IMAGE | (MAB_TOP_GOLD << 12) | REM_TOP_GOLD
+		LOAD_IMAGE | (MAB_TOP_GOLD << 12) | REM_TOP_GOLD,
+		LOAD_IMAGE | (MAB_GUZAI << 12) | REM_GUZAI, LOAD_IMAGE | ((MAB_GUZAI + 1) << 12) | REM_ITICON
 	};
 
 	// Layout measures shared by the screens: BCA_Y_BT is the width of the wide windows (the close
@@ -157,10 +160,7 @@ public partial class gameMain : GameContext
 		}
 		if (sw3)
 		{
-			// Only the screen's own materials go: those below MAB_KITCH are loaded once at boot
-			// (RLT_INIT2) and nothing loads them again.
-			for (int i = MATERIAL_MAX - 1; i >= MAB_KITCH; i--)
-				OscHelper.cutMaterial(i);
+			cutGameMaterial();
 			cutGameSound(false);
 		}
 	}
