@@ -59,6 +59,8 @@ public partial class chara : GameContext {
 			AW_ASTS[ix] |= AS_SKEEP;
 			// Between lobby battles only the faces and the frames are needed; the lobby's own slots stay.
 			for(i = 0; i < ((pmode == ZUKAN_ABAT) ? 9 : RLT_ZUKAN.Length); i++) filoSet(RLT_ZUKAN[i]);
+			// The result after a lobby battle shows the prize's icon.
+			if(pmode == ZUKAN_ABAT){ filoSet(LOAD_IMAGE|(MAB_GUZAI<<12)|REM_GUZAI); filoSet(LOAD_IMAGE|((MAB_GUZAI+1)<<12)|REM_ITICON); }
 			OscHelper.makePipe();
 			AW_PHASE[ix] = 1;
 			return;

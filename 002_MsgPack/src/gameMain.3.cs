@@ -882,7 +882,10 @@ public partial class gameMain:GameContext {
 	// バトルロビーと町
 	//**********************************************
 	public const int PHP_LOBBY_BATTLE	= 2304;		// バトルへ（フェードしてから）
-	public int[] RLT_LOBBY	= {LOAD_IMAGE|(18<<12)|REM_LOBBY1,LOAD_IMAGE|(19<<12)|REM_LOBBY2,LOAD_IMAGE|(20<<12)|REM_ABAT_FACE};
+	// 一覧と、たたかう妖精の顔（妖精の絵 10..15）も
+	public int[] RLT_LOBBY	= {LOAD_IMAGE|(18<<12)|REM_LOBBY1,LOAD_IMAGE|(19<<12)|REM_LOBBY2,LOAD_IMAGE|(20<<12)|REM_ABAT_FACE,
+								LOAD_IMAGE|(10<<12)|REM_CORO1,LOAD_IMAGE|(11<<12)|REM_CORO1_2,LOAD_IMAGE|(12<<12)|REM_CORO2,
+								LOAD_IMAGE|(13<<12)|REM_CORO2_2,LOAD_IMAGE|(14<<12)|REM_CORO3,LOAD_IMAGE|(15<<12)|REM_CORO3_2};
 	// 町の名前と、そこのボスの名前
 	public string[] STB_TOWN_NAME = {
 		"たこやき横丁","横丁の大親分",	"しおかぜ港","港の船長",		"こむぎ村","村のガキ大将",	"あおのり高原","高原の番長",

@@ -371,15 +371,19 @@ public partial class gameMain : GameContext
 		switch (ph)
 		{
 		case 0:
-			filoSetArray(new int[] { LOAD_IMAGE | (MAB_BATTLE << 12) | REM_BATTLE, LOAD_IMAGE | (MAB_BG << 12) | (REM_LOBBY_BG01 + (townType & 7)) });
+			// The fairies' sheets too (10..15): between lobby battles the zukan has let them go.
+			filoSetArray(new int[] { LOAD_IMAGE | (MAB_BATTLE << 12) | REM_BATTLE, LOAD_IMAGE | (MAB_BG << 12) | (REM_LOBBY_BG01 + (townType & 7)),
+				LOAD_IMAGE | (10 << 12) | REM_CORO1, LOAD_IMAGE | (11 << 12) | REM_CORO1_2, LOAD_IMAGE | (12 << 12) | REM_CORO2,
+				LOAD_IMAGE | (13 << 12) | REM_CORO2_2, LOAD_IMAGE | (14 << 12) | REM_CORO3, LOAD_IMAGE | (15 << 12) | REM_CORO3_2 });
 			OscHelper.makePipe();
 			AW_PHASE[ix] = 1;
 			break;
 		case 1:
 			if (!checkLoad())
 				break;
-			battleData[0] = battleChara;
-			battleData[2] = abatList == null ? 0 : (abatList[abatEnemy * 8] & 0xFF) % ZUKAN_VOLM;
+			// The caller has put the fairies in [0] and [2]; in the lobby the enemy's is its team's next.
+			if (abatList != null)
+				battleData[2] = abatFairy[abatEnemy][abatSerEne * SIZEOF_ALF] % ZUKAN_VOLM;
 			if (battleData[9] <= 0)
 				battleData[9] = 1000;
 			battleData[10] = 1000;
@@ -393,7 +397,7 @@ public partial class gameMain : GameContext
 			goto case 16;
 		case 16:
 			ExGraph.drawText("HP " + battleData[9] + "　　　　HP " + battleData[10], 320, 640 + tray, 25, 0x8002, 32, 40, DIMO_WHITE, AW_DROID[ix], 3);
-			AW_PHASE[ix] = 256;
+			AW_PHASE[ix] = battleData[9] > 0 && battleData[10] > 0 ? 256 : 512;
 			break;
 		case 256:
 			if (--AW_COUNT0[ix] > 0)
@@ -419,7 +423,6 @@ public partial class gameMain : GameContext
 			playFan(battleResult > 0 ? JGL_BATTLE_WIN : JGL_BATTLE_LOSE);
 			ExGraph.drawText(battleResult > 0 ? "かち！" : "まけ……", 320, 300 + tray, 25, 0x8002, 64, 64, DIMO_RED, AW_DROID[ix], 4);
 			AW_COUNT0[ix] = 120;
-			AW_PHASE[ix] = 512;
 			goto case 16;
 		case 512:
 			if (--AW_COUNT0[ix] > 0 && !TAP_TON)
