@@ -830,7 +830,7 @@ public partial class gameMain:GameContext {
 					}
 					if(!cvsRule) {
 						//来たモンスターによって地域情報をセットする
-						townType = cvsData[1]; calTownFunc(townType);
+						townType = cvsData[1]; calTownFunc(townType); calUserBat();
 						i = abatVolMy; abatVolMy = abatVolTownEne; abatVolTownEne = i;
 					}
 					abatSerMy = abatSerEne = abatSerial = 0;
@@ -966,6 +966,7 @@ public partial class gameMain:GameContext {
 			if((battleMode&BMD_VS_BIT)!=0){
 				townType=shopArray[pos];
 				calTownFunc(townType);
+				calUserBat();
 			}
 			if(sw)	talkLobby(STB_TOWN_NAME[shopArray[pos]*2]+"だな。",0,2);
 		}
