@@ -42,6 +42,7 @@ namespace UnityEngine.StandIn {
 			GUILayout.shown.Clear();
 			GUILayout.clicks.Clear();
 			AndroidJavaObject.classes.Clear();
+			TouchScreenKeyboard.open = null;
 		}
 
 		/// <summary>The frames stepped since the start.</summary>
