@@ -1750,6 +1750,7 @@ public partial class player : GameContext
                     AW_ASTS[ix] &= ~64;
                     gamePhase = 257;
                     recordData[4] = 0;
+                    OscHelper.saveRecord(false);
                     AW_PHASE[ix] = 4096;
                     // zukanBusy 2 sends play back to the cooking setup and gives back one count in
                     // recordData[8].
