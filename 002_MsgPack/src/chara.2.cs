@@ -252,7 +252,7 @@ public partial class chara : GameContext {
 		}else if(pmode == ZUKAN_CHARA){	//おせわ画面
 			switch(ph){
 			case 16:
-				if(battlePhase == ZB_RANKING) ikuScreen = 1;
+				if(battlePhase == ZB_RANKING || z[0] < ZENA_DONE) ikuScreen = 1;	// a fairy not made yet shows its recipe (or missions)
 				loadCharaVoice(detailChara);
 				AW_PHASE[ix]++;
 				return;
@@ -401,6 +401,7 @@ public partial class chara : GameContext {
 						playSE(SE_REGI, 0);
 						GameMain.logGold(40, 1, selshAll, 1);
 						GameMain.getGold(-selshAll);
+						drawMoneyIkusei();
 						OscHelper.saveRecord(true);
 						makeZukanBuy(true);
 						ExGraph.makeFreeWindow(DBOX_YCOM_BOX, 320f, 600f, 1450f, 620f, 560f, 138, macame, droSete, 0);

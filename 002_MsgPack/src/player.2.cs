@@ -155,8 +155,8 @@ public partial class player : GameContext
 
     // What each plated piece became (metaResult, 0xFFFF for no piece), its rate (metaParf), the
     // total score and the number of kinds. The character whose recipe asks the most of the piece
-    // wins; the target (REC_YOTARGET) wins a tie, other ties are drawn. A first result opens the
-    // character's page (metaNew 18, else 2).
+    // wins; the target (REC_YOTARGET) wins a tie, other ties are drawn; a piece no recipe takes is
+    // character 0. A first result opens the character's page at level 1 (metaNew 18, else 2).
     public void checkEvoTako()
     {
         metaTotal = metaSyurui = 0;
@@ -170,7 +170,7 @@ public partial class player : GameContext
             for (int c = 0; c < ZUKAN_VOLM; c++)
             {
                 int n = matchEvo(j, c, g0, g1);
-                if (n > bn || n == bn && best != tg && (c == tg || takoRand(2) == 0))
+                if (n > bn || n == bn && n >= 0 && best != tg && (c == tg || takoRand(2) == 0))
                 {
                     best = c;
                     bn = n;
@@ -187,6 +187,8 @@ public partial class player : GameContext
             if (zukanData[best][0] >= ZENA_DONE) continue;
             zukanData[best][0] = ZENA_DONE;
             zukanData[best][ZUKAD_PARF] = metaParf[j];
+            zukanData[best][ZUKAD_LEVEL] = 1;
+            Character.growSet(best, best, 1, true);
             metaNew[j] = 18;
         }
     }
