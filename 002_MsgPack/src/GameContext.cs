@@ -389,7 +389,7 @@ public class GameContext : MonoBehaviour {
 	public const int MAB_TOP_NEGI		= 30;
 	public const int MAB_TOP_CHEE		= 31;
 	public const int MAB_TOP_GOLD		= 32;
-	public const int MAB_GAME			= 18;
+	public const int MAB_GAME			= 7;
 	/// <summary>
 	/// This must equal the length of matbox, mirbox and matype.
 	/// </summary>

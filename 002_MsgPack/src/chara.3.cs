@@ -80,10 +80,11 @@ public partial class chara : GameContext
 		"コロゾウ", "コロピエロ", "コロリキシ", "コロリョウマ", "コロテンシ", "コロトンボ", "コロワラシ", "コロズキン"
 	};
 	private string[] STB_CHARA_PRE = new string[] { "", "ネオ", "キラ" };
-	// 図鑑が読む素材: 10..17 顔絵、18..20 部屋、21 図鑑、22 影
+	// 図鑑が読む素材: 10..17 顔絵、18..20 部屋、21 図鑑、22 影、8, 9 アイテムの絵
 	private int[] RLT_ZUKAN = new int[] {
 		0x1000A000, 0x1000B03A, 0x1000C001, 0x1000D03B, 0x1000E002, 0x1000F03C, 0x10210000, 0x1021103A,
-		0x1001201F, 0x10013020, 0x10014021, 0x10015017, 0x10016007
+		0x1001201F, 0x10013020, 0x10014021, 0x10015017, 0x10016007,
+		LOAD_IMAGE|(MAB_GUZAI<<12)|REM_GUZAI, LOAD_IMAGE|((MAB_GUZAI+1)<<12)|REM_ITICON
 	};
 
 	private void drawKijitu(int chr, int drof)
