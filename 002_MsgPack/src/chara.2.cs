@@ -154,6 +154,8 @@ public partial class chara : GameContext {
 					mesBuffer = new string[]{"ミッションクリアよ！\n新しいレシピが"+ c +"つ\n手に入ったわ。"};
 					TutorialFix.setTutoMesOther(mesBuffer, 0, -1, 0f, RE_TUMY+tray, 0);
 				}
+				// The tutorial's first fairy (the results' talk ends at 1024): the teacher's last talk, then the tutorial is over.
+				if(tutoPhase == 1024 && !tutoStop) TutorialFix.setTutoMesOther(null, 21, 0, 0f, RE_TUMY+tray, 0);
 				if(battlePhase == ZB_RESULT){
 					if(metaEXP <= 0){
 						battlePhase = ZB_NORMAL;
