@@ -106,6 +106,31 @@ public class JobsFTests : GameTest {
 		Assert.Contains("\"それでいいわ。\"", Dump());
 		TapThrough(8);
 		Assert.Equal(0x141, Game<int>("tutoPhase"));
+
+		// Baked, plated, seasoned with the sauce and finished: the first fairy, then the book, where the teacher's last
+		// talk ends the tutorial, and the top menu as after it (the shops open).
+		Play("wait 310", "tap 120 905", "wait 40");
+		TapThrough(10);
+		Play("tap 540 790", "wait 300");
+		Assert.Contains("\"仕上げといきましょうか。\"", Dump());
+		TapThrough(10);
+		Play("press 80 185", "move 110 300", "move 140 450", "release", "wait 80", "tap 540 900", "wait 60");
+		TapThrough(3);
+		Play("tap 540 900", "wait 400");
+		TapThrough(8);
+		Play("wait 300");
+		TapThrough(18);
+		Assert.Equal(1024, Game<int>("tutoPhase"));
+		Assert.Contains("\"つぎへ\"", Dump());
+		Play("tap 320 900", "wait 300");
+		Assert.Contains("\"さて、話と言うのは……\\nあら、誰か来たみたいね？\"", Dump());
+		TapThrough(16);
+		Assert.Equal(0, Game<int>("tutoPhase"));
+		Play("tap 90 905", "wait 300");
+		TapThrough(4);
+		Assert.Contains("\"さあ、なにをするのかしら？\"", Play("wait 30", "dump"));
+		Assert.Equal(0, Game<int[]>("recordData")[0]);
+		Assert.DoesNotContain("まだそれは使えないわ", Play("tap 484 573", "wait 30", "dump"));
 	}
 
 	[Fact]
