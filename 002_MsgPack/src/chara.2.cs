@@ -154,8 +154,8 @@ public partial class chara : GameContext {
 					mesBuffer = new string[]{"ミッションクリアよ！\n新しいレシピが"+ c +"つ\n手に入ったわ。"};
 					TutorialFix.setTutoMesOther(mesBuffer, 0, -1, 0f, RE_TUMY+tray, 0);
 				}
-				// The tutorial's first fairy (the results' talk ends at 1024): the teacher's last talk, then the tutorial is over.
-				if(tutoPhase == 1024 && !tutoStop) TutorialFix.setTutoMesOther(null, 21, 0, 0f, RE_TUMY+tray, 0);
+				// The tutorial's first fairy (the results' talk ends at 1024): the teacher sends the player to care for it (1025).
+				if(tutoPhase == 1024 && !tutoStop) TutorialFix.setTutoMesOther(null, 21, 1025, 0f, RE_TUMY+tray, 0);
 				if(battlePhase == ZB_RESULT){
 					if(metaEXP <= 0){
 						battlePhase = ZB_NORMAL;
@@ -166,13 +166,17 @@ public partial class chara : GameContext {
 				}
 				goto case 16;
 			case 16:
+				// Back from the tutorial's care lessons (1031): the teacher's gifts.
+				if(tutoPhase == 1031) giveTutoGift();
 				makeZukanList(ix);
 				setFade(1, 512, 0, -1);
 				AW_PHASE[ix] = 256;
 				return;
 			case 256:
 				if(tutoStop || !checkFade(true)) return;
-				if(checkST(0)){
+				if(tutoPhase == 1025 && (checkST(0) || checkST(1) || checkST(2))){
+					TutorialFix.setTutoMesOther(null, TUME_OSEWA_GO, -1, 0f, RE_TUMY+tray, 0);
+				}else if(checkST(0)){
 					playSE(SE_CANCEL, 0);
 					// Leaving another player's book gives back the player's own.
 					if(battlePhase == ZB_RANKING){
@@ -205,6 +209,10 @@ public partial class chara : GameContext {
 				c = detailChara;
 				i = (dipaRet >= 1 && dipaRet <= AW_ARRAY[ix].Length) ? AW_ARRAY[ix][dipaRet - 1] : 0;
 				AW_PHASE[ix] = 256;
+				if(tutoPhase == 1025 && (i != 1 || zukanData[c][0] < ZENA_DONE)){
+					TutorialFix.setTutoMesOther(null, TUME_OSEWA_GO, -1, 0f, RE_TUMY+tray, 0);
+					return;
+				}
 				switch(i){
 				case 1:		//おせわ・レシピ
 					AW_TYPENO[ix] = 1;
@@ -284,6 +292,8 @@ public partial class chara : GameContext {
 				noTouch = false;
 				AW_COUNT0[ix] = 0;
 				AW_PHASE[ix] = 256;
+				// The tutorial's care lessons (Miyacchi): feeding first (1026).
+				if(tutoPhase == 1025) TutorialFix.setTutoMesOther(null, TUME_IKUSEI_TMES, 1026, 0f, RE_TUMY+tray, 2);
 				return;
 			case 256:
 				if(tutoStop) return;
@@ -295,6 +305,7 @@ public partial class chara : GameContext {
 					drawCharaCome(true);
 					drawMoneyIkusei();
 				}
+				if(tutoCareKey()) return;
 				if(checkST(0)){
 					playSE(SE_CANCEL, 0);
 					if(battlePhase != ZB_RANKING){
@@ -347,6 +358,7 @@ public partial class chara : GameContext {
 						makeRecipePanel(AW_CHSTS[ix], true);
 					}
 					changeKaguKey(ikuScreen);
+					if(tutoPhase == 1029) TutorialFix.setTutoMesOther(null, TUME_IKUSEI_TMES + 4, 1030, 0f, RE_TUMY+tray, 2);
 				}else if(checkST(5)){
 					AW_ACTNO[ix] = IKUSEI_NAME;
 					AW_PHASE[ix] = 0;
@@ -615,6 +627,36 @@ public partial class chara : GameContext {
 				return;
 			}
 		}
+	}
+
+	//図鑑！ チュートリアルのおせわ（tutoPhase 1025..1031）でまだ使えないキーには、ミヤッチが止める
+	private bool tutoCareKey(){
+		if(tutoPhase < 1025 || tutoPhase > 1031) return false;
+		int m = (tutoPhase < 1031 && checkST(0)) ? TUME_IKUSEI_NG_RET : ((checkST(1) || checkST(2)) ? TUME_IKUSEI_NG_SHOP
+			: (checkST(6) ? TUME_IKUSEI_NG_GOHAN : (checkST(13) ? TUME_IKUSEI_NG_MAME
+			: (((tutoPhase < 1029 && checkST(4)) || (tutoPhase < 1030 && checkST(5))) ? TUME_IKUSEI_NG_KIROKU : (checkST(3) ? TUME_IKUSEI_NG_COOK : 0)))));
+		if(m == 0) return false;
+		playSE(SE_CANCEL, 0);
+		TutorialFix.setTutoMesOther(null, m, -1, 0f, RE_TUMY+tray, 2);
+		return true;
+	}
+
+	//図鑑！ チュートリアルの終わり: 先生から、まだ見ていない妖精のレシピ、つくった妖精のお礼の GOLD、ガチャチケット（22..24）
+	private void giveTutoGift(){
+		int c, a = TutorialFix.getTutoMesLine(22), b = TutorialFix.getTutoMesLine(23);
+		for(c = 0; c < ZUKAN_VOLM - 1 && zukanData[c][0] != ZENA_OFF; c++);
+		setRecipeBit(c);
+		int g = getCharaPrice(recordData[REC_YOTARGET], 6);
+		GameMain.getGold(g);
+		GameMain.getItem(ITEM_TICKET, 1);
+		mesBuffer = new string[a + b + TutorialFix.getTutoMesLine(24)];
+		TutorialFix.addTutoMes(22, 0);
+		TutorialFix.addTutoMes(23, a);
+		TutorialFix.addTutoMes(24, a + b);
+		for(c = 0; c < mesBuffer.Length; c++) mesBuffer[c] = mesBuffer[c].Replace("_", g.ToString());
+		tutoPhase = 0;
+		OscHelper.saveRecord(false);
+		TutorialFix.setTutoMesOther(mesBuffer, 0, 0, 0f, RE_TUMY+tray, 0);
 	}
 
 	//図鑑！ 画面の片付け（妖精アクト、絵、キー）
@@ -987,6 +1029,7 @@ public partial class chara : GameContext {
 				ExGraph.drawText(getCharaName(c), 220f, 470f, 1349f, 10, 28f, 32f, DIMO_COLOR, macame, droZuka, 62);
 				AW_COUNT0[ix] = 180;
 				AW_PHASE[ix] = 8;
+				if(tutoPhase == 1030) TutorialFix.setTutoMesOther(null, TUME_IKUSEI_TMES + 5, 1031, 0f, RE_TUMY+tray, 2);
 				return;
 			case 8:
 				// Touching the plate while it is out gives a choice of names.
@@ -1010,6 +1053,8 @@ public partial class chara : GameContext {
 				return;
 			}
 		}
+		// The tutorial's presents taken: the records key next (1029).
+		if(pmode == IKUSEI_PRESENT && tutoPhase == 1028 && z[ZUKAD_OKURI] == 0) TutorialFix.setTutoMesOther(null, TUME_IKUSEI_TMES + 3, 1029, 0f, RE_TUMY+tray, 2);
 		// Every small screen ends back on the care screen.
 		ikuParam = true;
 		AW_ACTNO[ix] = ZUKAN_CHARA;
@@ -1074,6 +1119,9 @@ public partial class chara : GameContext {
 						zukanTouch = -1;
 						AW_ACTNO[mas] = IKUSEI_HART;
 						AW_PHASE[mas] = 0;
+					}else if(tutoPhase == 1027 && z[ZUKAD_OKURI] > 0){
+						// The tutorial's stroking gave a present: happy points and presents next (1028).
+						TutorialFix.setTutoMesOther(null, TUME_IKUSEI_TMES + 2, 1028, 0f, RE_TUMY+tray, 2);
 					}
 				}
 				return;
@@ -1100,6 +1148,8 @@ public partial class chara : GameContext {
 					AW_COUNT2[ix] = 60;
 					playSE(SE_POTYA, 1);
 					ikuParam = true;
+					// The tutorial's feeding done: stroking next (1027).
+					if(tutoPhase == 1026) TutorialFix.setTutoMesOther(null, TUME_IKUSEI_TMES + 1, 1027, 0f, RE_TUMY+tray, 2);
 				}
 			}else if(--AW_COUNT0[ix] <= 0){
 				AW_DX[ix] = 120f + makeRandomInt(400);
