@@ -45,6 +45,11 @@ public class JobsFTests : GameTest {
 		for (int i = 0; i < taps; i++) Play("tap 320 480", "wait 5", "tap 320 480", "wait 5");
 	}
 
+	/// <summary>Taps the top edge, where nothing takes a tap, to move a talk on by a line.</summary>
+	void Next(int taps) {
+		for (int i = 0; i < taps; i++) Play("tap 320 40", "wait 5");
+	}
+
 	static int Act(string name) { return Game<int>(name); }
 
 	[Fact]
@@ -124,8 +129,46 @@ public class JobsFTests : GameTest {
 		Assert.Contains("\"つぎへ\"", Dump());
 		Play("tap 320 900", "wait 300");
 		Assert.Contains("\"さて、話と言うのは……\\nあら、誰か来たみたいね？\"", Dump());
-		TapThrough(16);
+		Next(40);
+		Assert.Equal(1025, Game<int>("tutoPhase"));
+		// The teacher sends the player to care for the fairy; Miyacchi's lessons there stop what they have not taught.
+		Assert.Contains("\"今はまず「おせわ」に", Play("tap 90 905", "wait 30", "dump"));
+		Next(2);
+		Play("tap 96 190", "wait 40", "tap 320 368", "wait 200");
+		Assert.Contains("\"さあて、まずは基本だよ。", Dump());
+		Next(20);
+		Assert.Contains("\"あ、まだだよ。", Play("tap 90 905", "wait 20", "dump"));
+		Next(2);
+		Assert.Contains("\"うまくいったね。", Play("tap 50 360", "wait 200", "dump"));
+		Next(12);
+		Play("press 150 360");
+		for (int i = 0; i < 120; i++) Play("move " + (150 + i % 2 * 10) + " 360");
+		Assert.Contains("\"うん、そんな感じだよ。\"", Play("release", "wait 100", "dump"));
+		Next(44);
+		Assert.Equal(1028, Game<int>("tutoPhase"));
+		Play("tap 500 540", "wait 30");
+		Next(2);
+		Assert.Contains("\"ほら、もらえただろ？\"", Play("wait 20", "dump"));
+		Next(14);
+		Assert.Contains("\"いまはまだ待って。", Play("tap 540 820", "wait 20", "dump"));
+		Next(3);
+		Assert.Contains("\"切り替わっただろ？\"", Play("tap 300 510", "wait 30", "dump"));
+		Next(18);
+		Assert.Contains("\"名札が出たろ？", Play("tap 160 510", "wait 30", "dump"));
+		Next(14);
+		Assert.Equal(1031, Game<int>("tutoPhase"));
+		// Back in the book the teacher gives a recipe not seen yet, the thanks in gold and a gacha ticket, and the tutorial ends.
+		Assert.Contains("\"1000G\"", Dump());
+		Assert.Contains("\"おかえりなさい。", Play("wait 200", "tap 90 905", "wait 200", "dump"));
 		Assert.Equal(0, Game<int>("tutoPhase"));
+		Assert.Equal(0, Game<int[]>("recordData")[0]);
+		Assert.Equal(30, Game<int[][]>("zukanData")[1][0]);
+		Assert.Equal(1, Game<gameMain>("GameMain").checkItemVolmZero(GameContext.ITEM_TICKET));
+		string talk = "";
+		for (int i = 0; i < 50; i++) talk += Play("tap 320 40", "wait 5", "dump");
+		Assert.Contains("\"それから、はい。\\n100GOLD。\\n妖精をつくったお礼よ。\"", talk);
+		Assert.Contains("\"1100G\"", talk);
+		Assert.Contains("\"NEW\"", Dump());
 		Play("tap 90 905", "wait 300");
 		TapThrough(4);
 		Assert.Contains("\"さあ、なにをするのかしら？\"", Play("wait 30", "dump"));
