@@ -96,13 +96,13 @@ public class JobsCTests : GameTest {
 
 		Assert.Equal(Inukoro, GameContext.metaResult[0]);
 		Assert.Contains("\"イヌコロ\"", Dump());
+		TapUntil("つぎへ");
 		int[] z = GameContext.zukanData[Inukoro];
 		Assert.Equal(GameContext.ZENA_DONE, z[0]);
 		Assert.Equal(1, z[GameContext.ZUKAD_LEVEL]);
 		Assert.True(z[GameContext.ZUKAD_NEXP] > 0 && z[GameContext.ZUKAD_ONAKA + 1] > 0);
 
 		// Once the results are done the batch is over: a restart no longer offers to resume it.
-		TapUntil("つぎへ");
 		Play("tap 320 900", "wait 150", "tap 90 905", "wait 200");
 		Restart();
 		Play("wait 450", "tap 320 780", "wait 200");

@@ -158,7 +158,8 @@ public partial class player : GameContext
     // What each plated piece became (metaResult, 0xFFFF for no piece), its rate (metaParf), the
     // total score and the number of kinds. The character whose recipe asks the most of the piece
     // wins; the target (REC_YOTARGET) wins a tie, other ties are drawn; a piece no recipe takes is
-    // character 0. A first result opens the character's page at level 1 (metaNew 18, else 2).
+    // character 0. A first result (the first plate of it) sets the character up at level 1 (metaNew 18,
+    // else 2); setSeikaKey marks it made, once phases 1090 and 1138 have seen it new.
     public void checkEvoTako()
     {
         metaTotal = metaSyurui = 0;
@@ -186,8 +187,7 @@ public partial class player : GameContext
             if (checkYoTarget(best, 0) == 1) metaSyurui++;
             zukanData[best][ZUKAD_COUNT]++;
             metaNew[j] = 2;
-            if (zukanData[best][0] >= ZENA_DONE) continue;
-            zukanData[best][0] = ZENA_DONE;
+            if (zukanData[best][0] >= ZENA_DONE || System.Array.IndexOf(metaResult, best) < j) continue;
             zukanData[best][ZUKAD_PARF] = metaParf[j];
             zukanData[best][ZUKAD_LEVEL] = 1;
             Character.growSet(best, best, 1, true);
@@ -274,12 +274,20 @@ public partial class player : GameContext
         for (int i = 0; i < 6; i++) makeAct(EVO_CHARABAR, 5, i);
     }
 
-    // The results are final here: better rates go into the character book, the batch is saved,
-    // and the one key leads on.
+    // The results are final here: a first result is made, better rates and the batch's score go into
+    // the character book, the score is the happy points the book hands out (none in the tutorial),
+    // the batch is saved, and the one key leads on.
     public void setSeikaKey()
     {
         for (int i = 0; i < 6; i++)
-            if (metaNew[i] == 2 && zukanData[metaResult[i]][ZUKAD_PARF] < metaParf[i]) zukanData[metaResult[i]][ZUKAD_PARF] = metaParf[i];
+        {
+            if (metaNew[i] == 0) continue;
+            int[] z = zukanData[metaResult[i]];
+            if (metaNew[i] == 18) z[0] = ZENA_DONE;
+            else if (z[ZUKAD_PARF] < metaParf[i]) z[ZUKAD_PARF] = metaParf[i];
+            if (z[ZUKAD_SCORE] < metaTotal) z[ZUKAD_SCORE] = metaTotal;
+        }
+        metaEXP = tutoPhase > 0 ? 0 : metaTotal;
         OscHelper.saveRecord(false);
         skeyReset();
         OscHelper.skeySetVolm(null, 0, 1);

@@ -3126,14 +3126,16 @@ public partial class player : GameContext
         if (decoCS(barVArray[0][barVPlus[0] + barHold[0]]) == 0) changeTopHold(-1, true);
     }
 
-    // Sprinkles under way fall onto their pieces; siageFlag counts their frames down.
+    // Sprinkles under way fall onto their pieces; siageFlag counts their frames down to 1, which a
+    // seasoned plate keeps (drawTopping) until the finish key (tepMode 0) lets phase 1072 go on.
     public void actionTopping()
     {
         for (int k = 0; k < 6; k++)
         {
-            if (siageFlag[k] <= 0) continue;
+            if (siageFlag[k] == 1 && tepMode == 0) siageFlag[k] = 0;
+            if (siageFlag[k] <= 1) continue;
             overObjectPos(dropObject[1 + k], 2, 0f, TBL_POS_FUNE_SIAGE[k * 3 + 1] - siageFlag[k] * 2.5f + tray, 0f);
-            if (--siageFlag[k] > 0) continue;
+            if (--siageFlag[k] > 1) continue;
             checkTopClose(k);
             drawTopping(k);
         }
@@ -3148,10 +3150,11 @@ public partial class player : GameContext
         konapa[i] = null;
     }
 
-    // The first topping kind of plate k shows on its piece (drobal 50+).
+    // The first topping kind of plate k shows on its piece (drobal 50+), and the plate counts as seasoned.
     private void drawTopping(int k)
     {
         if (furiData[k * 8 + 1] == 0) return;
+        siageFlag[k] = 1;
         ExGraph.drawZoomImage(matbox[MAB_TOP_AO + (furiData[k * 8] - TOP_BASE) % 5], TBL_POS_FUNE_SIAGE[k * 3], TBL_POS_FUNE_SIAGE[k * 3 + 1] - 20f + tray, 1100f, 0f, 0f, 0f, 0f, 138, 100f, 60f, drobal[12], drobal, 50 + k);
     }
 
