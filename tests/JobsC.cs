@@ -61,9 +61,9 @@ public class JobsCTests : GameTest {
 		Host.Step();
 	}
 
-	[Fact]
-	public void ACookedRecipeMakesItsFairyAndABatchLeftWhileToppingResumesAfterARestart() {
-		RegisterToTopMenu();
+	/// <summary>No. 10's recipe and what it needs, cooked from the book into one piece, baked, plated, and on to the
+	/// topping screen.</summary>
+	void CookToTopping() {
 		GameContext.GameMain.getItem(GameContext.ITEM_RECIPE + Inukoro, 1);
 		GameContext.GameMain.getItem(GameContext.GU_BASE + 10, 1);
 		GameContext.GameMain.getItem(GameContext.TOP_BASE + 10, 1);
@@ -82,6 +82,12 @@ public class JobsCTests : GameTest {
 		Play(Turn);
 		Play("wait 250", "tap 120 905", "wait 40", "tap 540 790", "wait 300");
 		TalkOut();
+	}
+
+	[Fact]
+	public void ACookedRecipeMakesItsFairyAndABatchLeftWhileToppingResumesAfterARestart() {
+		RegisterToTopMenu();
+		CookToTopping();
 		Play(Drag(1, 140, 450));
 
 		// Left through the menu while topping: the batch is saved, and the game goes back to the title.
@@ -139,6 +145,52 @@ public class JobsCTests : GameTest {
 		shown = Dump();
 		Assert.Contains("\"880G\"", shown);
 		Assert.Contains("（2匹ぶんの具材を持っています）", shown);
+	}
+
+	[Fact]
+	public void TheLessonsNoSauceWarningComesOnlyWhenNoPlateIsSeasoned() {
+		RegisterToTopMenu();
+		CookToTopping();
+		// The lesson's finish with nothing on: the teacher stops it once (recordData[2] bit 0x100).
+		GameContext.tutoPhase = 0x201;
+		Play("tap 540 900", "wait 80");
+		Assert.Contains("ぜんぜん味付けして", Dump());
+		TalkOut();
+		// Seasoned, and the sprinkle long landed: the finish goes through to the results.
+		GameContext.recordData[2] &= ~0x100;
+		Play(Drag(1, 140, 450));
+		Play("wait 60", "tap 540 900", "wait 80");
+		Assert.DoesNotContain("ぜんぜん味付けして", Dump());
+		Play("wait 300");
+		Assert.Contains("\"けっか\"", Dump());
+	}
+
+	[Fact]
+	public void ANewFairysBatchGivesTheThanksGoldThePromptTheHighScoreAndHappyPointsInTheBook() {
+		RegisterToTopMenu();
+		GameContext.getVersion[32] = 100;
+		CookToTopping();
+		Play(Drag(1, 140, 450));
+		int gold = GameContext.GameMain.decoInt(GameContext.recordData[GameContext.REC_GOLD]);
+		Play("tap 540 900", "wait 400");
+		Assert.Equal(gold + 300, GameContext.GameMain.decoInt(GameContext.recordData[GameContext.REC_GOLD]));
+		// The new fairy's prompt: what it would post, or "つぶやかない".
+		TapUntil("どれでつぶやきますか？");
+		Assert.Equal("イヌコロができたよ！", GameContext.AW_STRING[GameContext.dipaAct][0]);
+		Play("tap 320 750", "wait 30");
+		TapUntil("つぎへ");
+		int[] z = GameContext.zukanData[Inukoro];
+		int score = GameContext.Player.metaTotal, exp = z[GameContext.ZUKAD_EXP];
+		Assert.True(score > 0);
+		Assert.Equal(score, z[GameContext.ZUKAD_SCORE]);
+
+		// The book asks who gets the batch's happy points, and the new fairy takes them.
+		Play("tap 320 900", "wait 300");
+		Assert.Contains("\"ハッピーポイントを" + score + "あげる妖精は？\"", Dump());
+		Play("tap 544 340", "wait 80");
+		Assert.Contains("ハッピーポイントを\\n" + score + "あげたわ。", Dump());
+		Assert.True(z[GameContext.ZUKAD_EXP] > exp || z[GameContext.ZUKAD_LEVEL] > 1);
+		Assert.Equal(0, GameContext.metaEXP);
 	}
 
 	// ---- the recipes as the kitchen reads them
