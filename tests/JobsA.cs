@@ -236,7 +236,7 @@ public class JobsATests : GameTest {
 	[Fact]
 	public void RegistrationRefusesALongNameAnUnknownCharacterAndANameTheServerFindsNg() {
 		ToNameEntry();
-		Assert.Contains("\"1～8文字で入力してください。\\n再入力しますか？\"", Play("type たこやきコロタンです", "wait 30", "dump"));
+		Assert.Contains("\"1～8文字で入力してください。\\n再入力しますか？\"", Play("type たこやきやさんです", "wait 30", "dump"));
 		Assert.Contains("\"使えない文字が混じっています。\\n再入力しますか？\"", Play("tap 320 478", "wait 30", "type たこ😀", "wait 30", "dump"));
 		Play("tap 320 478", "wait 30", "type admin", "wait 30", "tap 320 503", "wait 30", "tap 320 518");
 		Assert.Contains("\"その名前は使えません。\\n申し訳ありませんが、他の名前に\\n変えてください。\"", Play("wait 100", "dump"));

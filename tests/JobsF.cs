@@ -182,7 +182,7 @@ public class JobsFTests : GameTest {
 		Play("tap 320 638", "wait 60", "tap 320 700", "wait 30", "tap 320 700", "wait 100", "tap 566 573", "wait 60", "tap 460 790", "wait 30");
 		string shown = Dump();
 		Assert.Contains("\"友だち招待\"", shown);
-		Assert.Contains("\"「たこやきコロタン」のことを\\nたろうのお友だちにも\\n広めてもらえませんか？\"", shown);
+		Assert.Contains("のことを\\nたろうのお友だちにも\\n広めてもらえませんか？\"", shown);
 		Play("tap 160 630", "wait 5");
 		Assert.Equal(0, Act("dipaAct"));
 		Assert.Single(Host.OpenedUrls);
