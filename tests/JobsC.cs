@@ -249,4 +249,18 @@ public class JobsCTests : GameTest {
 		// What no recipe asks for is the plain fairy, No. 1.
 		Assert.Equal(0, Cook(Koroawa, 26000, new[] { 256 }));
 	}
+
+	[Fact]
+	public void TheTitleReachedByQuittingTheKitchenStartsAgainAndOffersTheBatch() {
+		RegisterToTopMenu();
+		GameContext.GameMain.getItem(GameContext.ITEM_RECIPE + Inukoro, 1);
+		OpenInBook(Inukoro);
+		Play("tap 320 503", "wait 250");
+		TalkOut();
+		// Left through the menu while baking: the title, where start draws the cover fairy's icon.
+		Play("tap 164 315", "wait 25", "tap 90 50", "wait 40", "tap 320 572", "wait 40", "tap 170 523", "wait 200");
+		Assert.Contains("スタートをタッチしてね", Dump());
+		Play("tap 320 780", "wait 200");
+		Assert.Contains("調理中の記録があります", Dump());
+	}
 }
