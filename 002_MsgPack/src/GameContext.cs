@@ -2928,10 +2928,6 @@ public const int AD_WANTEND		= 0x10000;
 	}
 
 	/// <summary>
-	/// The bits of sw work as follows. 8 uses the local position instead of the world position. 4,
-	/// 2 and 1 replace x, y and z; any coordinate whose bit is not set keeps its current value.
-	/// </summary>
-	/// <summary>
 	/// Anchors for overObjectPos that move one axis alone: MIGIUE sets x, MIGISITA sets y.
 	/// </summary>
 	public static class ZAHYO {
@@ -2939,6 +2935,10 @@ public const int AD_WANTEND		= 0x10000;
 		public const int MIGISITA = 2;
 	}
 
+	/// <summary>
+	/// The bits of sw work as follows. 8 uses the local position instead of the world position. 4,
+	/// 2 and 1 replace x, y and z; any coordinate whose bit is not set keeps its current value.
+	/// </summary>
 	public void overObjectPos(GameObject obj, int sw, float x, float y, float z) {
 		if (obj == null) return;
 		if ((sw & 8) == 0) {

@@ -455,11 +455,6 @@ public partial class chara : GameContext {
 		}else if(pmode == ZUKAN_ABAT){	//チームバトルの合間
 			switch(ph){
 			case 16:
-				// 37 is a chain resumed from the title: the battle saved last is fought again.
-				if(battleAdd == 37){
-					abatDone = abatSerial;
-					battleAdd = 0;
-				}
 				// A battle fought since the last visit moves on the side that lost it.
 				if(abatSerial > abatDone){
 					abatDone = abatSerial;

@@ -279,7 +279,7 @@ public partial class gameMain : GameContext
 				getGold(TANEBUY_GOLDV);
 				OscHelper.saveRecord(true);
 				sndBuffer[0] = AW_COUNT1[ix];
-				sndBuffer[1] = 2;
+				sndBuffer[1] = comuco.RANKSCORE_RESULTTANE;
 				makeComuSeq(25);
 				AW_PHASE[ix] = 1;
 				break;

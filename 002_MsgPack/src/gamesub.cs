@@ -37,11 +37,14 @@ public class gamesub : GameContext {
 	}
 
 	/// <summary>
-	/// The first whole step count t at which calVero(v, a, t) reaches the distance d.
+	/// The first whole step count t at which a move starting at speed |v| with acceleration a covers
+	/// the distance d. Callers pass v with either sign (the gacha with the sign its calVero uses, the
+	/// list scroll with the opposite one), so only its size counts.
 	/// </summary>
 	public int calVeroTime(float d, int v, int a) {
 		if (d <= 0f) return 0;
-		double t = (a == 0) ? d / v : (-v + Math.Sqrt((double)v * v + 2.0 * a * d)) / a;
+		double s = Math.Abs(v);
+		double t = (a == 0) ? d / s : (-s + Math.Sqrt(s * s + 2.0 * a * d)) / a;
 		return (int)Math.Ceiling(t);
 	}
 

@@ -2424,7 +2424,6 @@ public partial class player : GameContext
     public void suspTeppan(bool sw)
     {
         keepAngles();
-        if (sw) OscHelper.saveRecord(true);
         killDroid(drobal);
         takoReset();
         OscHelper.endMegaPanel(0);
