@@ -385,7 +385,7 @@ public partial class gameMain : GameContext
 			if (!checkLoad())
 				break;
 			// The caller has put the fairies in [0] and [2]; in the lobby the enemy's is its team's next.
-			if (abatList != null)
+			if (battleMode != BMD_MULTI)
 				battleData[2] = abatFairy[abatEnemy][abatSerEne * SIZEOF_ALF] % ZUKAN_VOLM;
 			if (battleData[9] <= 0)
 				battleData[9] = 1000;
