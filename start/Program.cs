@@ -60,6 +60,8 @@ public static class Start {
 			case "quit": return false;
 			default: output.AppendLine("? " + line); break;
 		}
+		foreach (string told in Host.Told) output.AppendLine(told);
+		Host.Told.Clear();
 		return !Host.QuitRequested;
 	}
 

@@ -1,18 +1,22 @@
-// Stand-in for the game's Android utility plug-in, net.jp.zensatra.util.UtilPlugin: the installed-app check, app
-// launch and the screenshot save into the device gallery (here the folder Pictures under persistentDataPath).
+// Stand-in for the game's Android utility plug-in, net.jp.zensatra.util.UtilPlugin: the installed-app check against
+// ANDROID_INSTALLED_APPS, the app launch (told to the host) and the screenshot save into the device gallery (here the
+// folder Pictures under persistentDataPath).
 // Register with UnityEngine.StandIn.Host.RegisterJavaClass(typeof(net.jp.zensatra.util.UtilPlugin)).
+using System;
 using System.Collections.Generic;
 using System.IO;
 using com.unity3d.player;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace net.jp.zensatra.util {
 
 	public class UtilPlugin {
 		static UtilPlugin instance;
 
-		/// <summary>The package names of the apps on this device; the host puts them in.</summary>
-		public static readonly HashSet<string> Installed = new HashSet<string>();
+		/// <summary>The package names of the apps on this device: ANDROID_INSTALLED_APPS, comma-separated; a test puts its own in.</summary>
+		public static readonly HashSet<string> Installed = new HashSet<string>(
+			(Environment.GetEnvironmentVariable("ANDROID_INSTALLED_APPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
 
 		/// <summary>The apps that launchApp started, in order.</summary>
 		public static readonly List<string> Launched = new List<string>();
@@ -26,7 +30,9 @@ namespace net.jp.zensatra.util {
 
 		/// <summary>Starts the app when it is installed; otherwise nothing happens.</summary>
 		public void launchApp(string packageName) {
-			if (Installed.Contains(packageName)) Launched.Add(packageName);
+			if (!Installed.Contains(packageName)) return;
+			Launched.Add(packageName);
+			Host.Tell("launch " + packageName);
 		}
 
 		/// <summary>

@@ -9,6 +9,8 @@ namespace UnityEngine.StandIn {
 
 	public static class Host {
 		public static readonly List<string> OpenedUrls = new List<string>();
+		/// <summary>What the device did for the game (a URL opened, an app launched, an ad shown, the quit), in order, one line each.</summary>
+		public static readonly List<string> Told = new List<string>();
 		public static bool QuitRequested;
 		public static int Vibrations;
 		public static bool LogToConsole = true;
@@ -35,6 +37,7 @@ namespace UnityEngine.StandIn {
 			Screen.width = 640;
 			Screen.height = 960;
 			OpenedUrls.Clear();
+			Told.Clear();
 			QuitRequested = false;
 			Vibrations = 0;
 			scenes.Clear();
@@ -44,6 +47,9 @@ namespace UnityEngine.StandIn {
 			AndroidJavaObject.classes.Clear();
 			TouchScreenKeyboard.open = null;
 		}
+
+		/// <summary>A stand-in of the device tells the host what it did.</summary>
+		public static void Tell(string line) { Told.Add(line); }
 
 		/// <summary>The frames stepped since the start.</summary>
 		public static int Frame { get { return Time.frameCount; } }

@@ -35,11 +35,15 @@ namespace UnityEngine {
 			}
 		}
 
-		public static void OpenURL(string url) { StandIn.Host.OpenedUrls.Add(url); }
+		public static void OpenURL(string url) {
+			StandIn.Host.OpenedUrls.Add(url);
+			StandIn.Host.Tell("url " + url);
+		}
 
 		public static void Quit() {
 			PlayerPrefs.Save();
 			StandIn.Host.QuitRequested = true;
+			StandIn.Host.Tell("quit");
 		}
 
 		/// <summary>Loads a scene that the host registered, at the end of this frame.</summary>

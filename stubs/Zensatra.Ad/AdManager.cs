@@ -1,7 +1,8 @@
 // Stand-in for the ad SDK (namespace Zensatra.Ad): banners, interstitials and reward movies, with no network.
-// It keeps what is asked of it (the config, each manager's networks, its banner: created, shown, hidden, reloaded,
-// destroyed; mute) and answers every callback on a later frame through UnityEngine.StandIn.Host.Post. Each manager
-// gets two networks once AdConfig has an app code; an ad is ready after it was loaded, and showing uses it up.
+// It keeps what is asked of it (the app code, each manager's networks, its banner, mute), tells the host each ad it
+// shows (a banner shown or hidden, an interstitial, a reward movie) and answers every callback on a later frame through
+// UnityEngine.StandIn.Host.Post. Each manager gets two networks once AdConfig has an app code; an ad is ready after it
+// was loaded, and showing uses it up.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,17 +21,11 @@ namespace Zensatra.Ad {
 
 		public static string appCode;
 		public static Env env;
-		static string version;
-		static readonly List<string> testDevices = new List<string>();
 
-		public static void Init(string code, string appVersion) {
-			appCode = code;
-			version = appVersion;
-		}
+		public static void Init(string code, string appVersion) { appCode = code; }
 
-		public static void AddAdMobTestDevice(string id) {
-			if (!testDevices.Contains(id)) testDevices.Add(id);
-		}
+		/// <summary>No ad network is reached here, so no device is told apart for test ads.</summary>
+		public static void AddAdMobTestDevice(string id) { }
 	}
 
 	public class AdNetwork {
@@ -53,6 +48,7 @@ namespace Zensatra.Ad {
 		public void Show(Action<bool> onDone, Action onClick) {
 			bool shown = IsReady();
 			ready = false;
+			if (shown) Host.Tell("ad interstitial shown");
 			Host.Post(() => onDone?.Invoke(shown));
 		}
 	}
@@ -71,6 +67,7 @@ namespace Zensatra.Ad {
 		public void Show(Action<bool> onDone) {
 			bool watched = ready;
 			ready = false;
+			if (watched) Host.Tell("ad movie played");
 			Host.Post(() => onDone?.Invoke(watched));
 		}
 	}
@@ -82,9 +79,6 @@ namespace Zensatra.Ad {
 		public List<AdNetworkInterstitial> interstitials = new List<AdNetworkInterstitial>();
 		readonly List<AdNetworkMovie> movieList = new List<AdNetworkMovie>();
 		AdPlugin.Position? banner;
-		AdNetwork bannerNetwork;
-		bool bannerVisible;
-		int bannerReloads;
 
 		public static AdManager instance { get { return GetInstance(""); } }
 
@@ -127,24 +121,26 @@ namespace Zensatra.Ad {
 
 		public void SetAdNetworkCurrent(AdNetwork network) {
 			adNetworkCurrent = network;
-			if (banner != null) bannerNetwork = network;
 		}
 
 		public void CreateBanner(AdPlugin.Position position) {
 			if (adNetworkCurrent == null) return;
 			banner = position;
-			bannerNetwork = adNetworkCurrent;
-			bannerVisible = true;
+			TellBanner("shown");
 		}
 
 		public void DestroyBanner() {
+			TellBanner("hidden");
 			banner = null;
-			bannerNetwork = null;
 		}
 
-		public void SetVisible(bool visible) { bannerVisible = visible; }
+		public void SetVisible(bool visible) { TellBanner(visible ? "shown" : "hidden"); }
 
-		public void Reload() { if (banner != null) bannerReloads++; }
+		public void Reload() { TellBanner("reloaded"); }
+
+		void TellBanner(string what) {
+			if (banner != null) Host.Tell("ad banner " + banner.ToString().ToLowerInvariant() + " " + what);
+		}
 
 		public bool IsReadyInterstitial() { return interstitials.Exists(a => a.IsReady()); }
 
