@@ -288,21 +288,6 @@ public class JobsBTests : GameTest {
 	}
 
 	[Fact]
-	public void FriendsComeBackParsed() {
-		Serve(@"{""users"":[{""id"":1,""name"":""たこ""},{""id"":2,""name"":""いか""},{""id"":3,""name"":""えび"",""friends"":[1]}]}");
-		GameContext.userID = 1;
-		GameContext.sndBuffer[0] = 2;
-		Assert.Equal(10, Connect(4));	// "ok"
-		Assert.Equal(1, Connect(17));
-		Assert.Equal(1, GameContext.netFriend);
-		Assert.Equal(2, GameContext.friendID[0]);
-		Assert.Equal(1, GameContext.ukeFriend);	// えび has me without my having えび
-		Assert.Equal(10, Connect(5));
-		Assert.Equal(1, Connect(17));
-		Assert.Equal(0, GameContext.netFriend);
-	}
-
-	[Fact]
 	public void MasterDataIsParsedCategoryByCategory() {
 		Serve(@"{""users"":[{""id"":1,""name"":""たこ""}],""master"":{
 			""4"":[[100,""ソース"",3,50,0,25]],
@@ -329,7 +314,7 @@ public class JobsBTests : GameTest {
 	public void ErrorAnswersGiveTheirCodes() {
 		Serve(@"{""users"":[{""id"":1,""name"":""たこ""}]}");
 		GameContext.userID = 9;
-		Assert.Equal(GameContext.CORET_SV_ERROR, Connect(17));	// no such user
+		Assert.Equal(GameContext.CORET_SV_ERROR, Connect(39));	// no such user
 		GameContext.userID = 1;
 		GameContext.comuString[0] = "admin";
 		Assert.Equal(-22, Connect(44));	// an NG name

@@ -1,6 +1,6 @@
-// Stand-in for the game's server: the answer to each page of comuco.url_list, computed from the form that
-// comuco.Connecting posts and from what the server keeps, in the formats comuco.ParseKorotan reads. Times are the
-// host's local clock as "yyyy/MM/dd HH:mm:ss".
+// Stand-in for the game's server: the answer to each page of comuco.url_list that the game requests, computed from
+// the form that comuco.Connecting posts and from what the server keeps, in the formats comuco.ParseKorotan reads.
+// Times are the host's local clock as "yyyy/MM/dd HH:mm:ss".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,27 +32,14 @@ class Api {
 		if (st.maintenance) return T(st.maintenanceEnd == null ? "maintenance" : "maintenance " + Tm(st.maintenanceEnd.Value));
 		me = UserById(Num("userid"));
 		switch (page) {
-			case "exec_userinfo.php":
-			case "nouse.php": return UserInfo();
-			case "exec_present_code.php": return Need() ?? PresentCode();
 			case "get_ranking_self.php": return Need() ?? RankSelf();
 			case "exec_userrecipe.php": return Need() ?? UserRecipe();
-			case "exec_registfriend.php": return Need() ?? AddFriend(UserById(Num("friendid")));
-			case "exec_unregistfriend.php": return Need() ?? T(me.friends.Remove(Num("friendid")) ? "ok" : "error01");
 			case "get_ranking.php": return Need() ?? Ranking();
-			case "get_recipe.php": return Need() ?? FriendRecipe();
 			case "get_userinfo.php": return UserData();
-			case "exec_registfriend_byname.php": return Need() ?? AddFriend(st.users.Find(u => u.name == Str("friendname") && u != me));
-			case "exec_usermodify.php":
 			case "exec_usermodify_nickname.php": return Need() ?? Rename();
 			case "get_master.php": return Master();
 			case "get_gacha_banner.php": return Banner();
-			case "exec_send_gift.php": return Need() ?? SendGift();
-			case "exec_invite.php": return Need() ?? Invite();
-			case "get_gift.php": return Need() ?? GetGift();
-			case "get_friend.php": return Need() ?? Friends(new Packet());
 			case "get_time.php": return new Packet().S(Tm(now));
-			case "exec_accept_gift.php": return Need() ?? AcceptGift();
 			case "exec_purchase_confirm.php": return Need() ?? Confirm();
 			case "exec_purchase_complete.php": return Need() ?? Complete();
 			case "exec_purchase_cancel.php": return Need() ?? Cancel();
@@ -60,20 +47,12 @@ class Api {
 			case "get_save_userdata.php": return RestoreByName();
 			case "get_save_userdata_bytranscode.php": return Restore(st.users.Find(u => u.transCode != null && u.transCode == Str("code")));
 			case "exec_send_score.php": return Need() ?? SendScore();
-			case "get_news.php": return Need() ?? Messages(new Packet());
-			case "exec_send_mission_thank.php": return Need() ?? T("ok");
 			case "get_boot.php": return me != null && me.banned ? T("ban01") : Boot();
-			case "get_battle_target.php": return Need() ?? BattleTarget();
-			case "exec_read_news.php": return Need() ?? ReadNews();
-			case "exec_check_ng.php": return T(Ng(Str("word")) ? "ng" : "ok");
 			case "exec_battle.php": return Need() ?? Battle();
 			case "exec_send_goldlog.php": return Need() ?? GoldLog();
 			case "get_friendid.php": return Need() ?? new Packet().I(me.id).S(me.friendId ??= Unique(8, "123456789", u => u.friendId));
 			case "get_transcode.php": return Need() ?? new Packet().I(me.id).S(me.transCode ??= Unique(12, CodeChars, u => u.transCode));
-			case "exec_registfriend_byfriendid.php": return Need() ?? AddFriend(st.users.Find(u => u.friendId != null && u.friendId == Str("friendid")));
 			case "exec_userinfo_regist.php": return Regist();
-			case "exec_admovie_start.php": return Need() ?? MovieStart();
-			case "exec_admovie_end.php": return Need() ?? MovieEnd();
 			case "get_version.php": return Versions(new Packet());
 		}
 		return null;
@@ -99,11 +78,6 @@ class Api {
 
 	// ---- users
 
-	byte[] UserInfo() {
-		User u = st.users.FindLast(x => x.appId != null && x.appId == Str("userappid")) ?? me;
-		return u == null ? T("error01") : u.banned ? T("ban01") : new Packet().I(u.id).S(u.inviteId);
-	}
-
 	byte[] Regist() {
 		if (Ng(Str("username"))) return T("ng");
 		var u = new User { id = State.Next(st.users, x => x.id), appId = Str("userappid"), name = Str("username"), gender = Num("gender"), inviteId = Unique(8, CodeChars, x => x.inviteId) };
@@ -121,8 +95,6 @@ class Api {
 		byte[] d = form.GetValueOrDefault("data");
 		if (d == null || d.Length == 0) return T("error");
 		me.save = d;
-		me.saveTime = now;
-		me.happy = Num("happy");
 		Gold(Num("gold"));
 		return T("ok");
 	}
@@ -157,15 +129,6 @@ class Api {
 
 	// ---- friends
 
-	byte[] AddFriend(User u) {
-		if (u == null) return T("error01");
-		if (u == me) return T("ng");
-		if (me.friends.Contains(u.id)) return T("ok");
-		if (me.friends.Count >= 10) return T("limit");
-		me.friends.Add(u.id);
-		return T("ok");
-	}
-
 	/// <summary>The user's friends, then how many users have the user as friend without being one.</summary>
 	Packet Friends(Packet p) {
 		List<User> fs = me.friends.Select(UserById).Where(u => u != null).ToList();
@@ -188,31 +151,9 @@ class Api {
 		return T("ok");
 	}
 
-	/// <summary>For each friend, the status of each asked recipe the friend has.</summary>
-	byte[] FriendRecipe() {
-		List<int> asked = Ids("recipelist");
-		List<User> fs = me.friends.Select(UserById).Where(u => u != null && u.recipes != null).ToList();
-		if (fs.Count == 0) return T("0");
-		Packet p = new Packet().B(fs.Count);
-		foreach (User u in fs) {
-			var have = Recipes(u.recipes).FindAll(r => asked.Contains(r.id));
-			p.I(u.id).S(u.name).B(have.Count);
-			foreach (var r in have) p.B(r.id).I(r.status);
-		}
-		return p;
-	}
-
 	byte[] UserData() {
 		User u = UserById(Num("userid"));
 		return u == null ? T("error01") : new Packet().S(u.name).B(u.gender).B(Recipes(u.recipes).Count).Raw(u.recipes ?? new byte[0]);
-	}
-
-	/// <summary>A fairy of another player, picked at random among those posted with their numbers.</summary>
-	byte[] BattleTarget() {
-		var all = st.users.Where(u => u != me && !u.banned).SelectMany(u => Recipes(u.recipes).Where(r => r.status >= 3).Select(r => (u, r))).ToList();
-		if (all.Count == 0) return T("none");
-		var (o, f) = all[Random.Shared.Next(all.Count)];
-		return new Packet().I(o.id).S(o.name).B(f.id).B(o.recipes[f.at]).Raw(o.recipes[(f.at + 4)..(f.at + 508)]);
 	}
 
 	// ---- scores
@@ -284,50 +225,10 @@ class Api {
 	}
 
 	Packet Gifts(Packet p) {
-		List<Gift> gs = st.gifts.FindAll(g => me != null && g.to == me.id && !g.accepted);
+		List<Gift> gs = st.gifts.FindAll(g => me != null && g.to == me.id);
 		p.H(gs.Count);
 		foreach (Gift g in gs) p.I(g.id).I(g.from).S(UserById(g.from)?.name ?? "").B(g.type).I(g.trigger).B(0).I(g.item).I(g.count).S(Tm(g.time));
 		return p;
-	}
-
-	void Give(int to, int from, int type, int trigger, int item, int count) {
-		st.gifts.Add(new Gift { id = State.Next(st.gifts, g => g.id), to = to, from = from, type = type, trigger = trigger, item = item, count = count, time = now });
-	}
-
-	byte[] GetGift() {
-		byte[] list = Gifts(new Packet());
-		if (Num("autoaccept") == 1) st.gifts.ForEach(g => g.accepted |= g.to == me.id);
-		return list;
-	}
-
-	byte[] AcceptGift() {
-		List<int> ids = Ids("giftid");
-		st.gifts.ForEach(g => g.accepted |= g.to == me.id && ids.Contains(g.id));
-		return T("ok");
-	}
-
-	byte[] SendGift() {
-		User u = UserById(Num("target_userid"));
-		if (u == null) return T("error01");
-		Give(u.id, me.id, Num("itemtype"), 1, Num("itemid"), Num("count"));
-		return T("ok");
-	}
-
-	byte[] PresentCode() {
-		Code c = st.codes.Find(x => x.code == Str("code"));
-		if (c == null) return T("none");
-		if (me.usedCodes.Contains(c.code)) return T("limit");
-		me.usedCodes.Add(c.code);
-		Give(me.id, 0, c.type, 0, c.item, c.count);
-		return new Packet().S(c.text);
-	}
-
-	byte[] Invite() {
-		User u = st.users.Find(x => x.inviteId != null && x.inviteId == Str("invite_code"));
-		if (u == null) return T("error01");
-		if (u == me || me.invitedBy != 0) return T("ng");
-		me.invitedBy = u.id;
-		return T("ok");
 	}
 
 	// ---- boot data and versions
@@ -429,21 +330,6 @@ class Api {
 		if (!st.goldLogs.Exists(g => g.user == me.id && g.trans == trans)) {
 			st.goldLogs.Add(new GoldLog { user = me.id, trans = trans, has = Num("has_gold"), log = Str("log_gold"), time = now });
 		}
-		return T("ok");
-	}
-
-	// ---- movie ads
-
-	byte[] MovieStart() {
-		var m = new Movie { user = me.id, scene = Num("param2"), token = Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant(), time = now };
-		st.movies.Add(m);
-		return new Packet().S(m.token);
-	}
-
-	byte[] MovieEnd() {
-		Movie m = st.movies.Find(x => x.user == me.id && x.token == Str("token") && x.result == 0);
-		if (m == null) return T("error");
-		m.result = Num("result");
 		return T("ok");
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: what it keeps, as state.json in its data folder. The operator's part (settings,
-// master, ngWords, news, messages, codes, maintenance, passwords of old accounts) may be edited while it is stopped.
+// master, ngWords, news, messages, gifts, maintenance, passwords of old accounts) may be edited while it is stopped.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,13 +8,11 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 
 class User {
-	public int id, gender, invitedBy, purchases, paidGold, lastGold, happy;
+	public int id, gender, purchases, paidGold, lastGold;
 	public string appId, name, inviteId, friendId, transCode, password;
 	public bool banned;
 	public byte[] save, recipes;
-	public DateTime saveTime;
 	public List<int> friends = new List<int>(), readMessages = new List<int>();
-	public List<string> usedCodes = new List<string>();
 	public List<DateTime> restores = new List<DateTime>();
 }
 
@@ -26,16 +24,11 @@ class News { public int id; public string title, body; public DateTime time, sta
 /// <summary>A message to one player, or to all when to is 0 (komes); read marks are kept per user.</summary>
 class Message { public int id, to; public string title, body; public DateTime time; }
 
-class Gift { public int id, to, from, type, trigger, item, count; public bool accepted; public DateTime time; }
-
-/// <summary>A present code: once per user it gives the gift and answers its text.</summary>
-class Code { public string code, text; public int type, item, count; }
+class Gift { public int id, to, from, type, trigger, item, count; public DateTime time; }
 
 class Purchase { public int id, user, item, count; public string state, order; public DateTime time; }
 
 class Room { public int id, winner, count; public string pass; public DateTime time; public List<int> users = new List<int>(); public Dictionary<int, byte[]> data = new Dictionary<int, byte[]>(); }
-
-class Movie { public int user, scene, result; public string token; public DateTime time; }
 
 class GoldLog { public int user, trans, has; public string log; public DateTime time; }
 
@@ -54,10 +47,8 @@ class State {
 	public List<News> news = new List<News>();
 	public List<Message> messages = new List<Message>();
 	public List<Gift> gifts = new List<Gift>();
-	public List<Code> codes = new List<Code>();
 	public List<Purchase> purchases = new List<Purchase>();
 	public List<Room> rooms = new List<Room>();
-	public List<Movie> movies = new List<Movie>();
 	public List<GoldLog> goldLogs = new List<GoldLog>();
 
 	internal string folder;
@@ -71,10 +62,9 @@ class State {
 			: new State { master = JsonSerializer.Deserialize<SortedDictionary<int, List<List<JsonElement>>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "master.json"))) };
 		st.folder = folder;
 		st.Save();
-		// the files it serves as they are: the help page, and cover.txt ("start time,fairy" lines, -1 an owned fairy)
-		foreach (var (name, text) in new[] { ("help.html", "<!DOCTYPE html>\n<html><head><meta charset=\"utf-8\"><title>ヘルプ</title></head>\n<body><h1>ヘルプ</h1></body></html>\n"), ("assets/cover.txt", "2000/01/01 00:00,-1\n") }) {
-			if (!File.Exists(Path.Combine(folder, name))) File.WriteAllText(Path.Combine(folder, name), text);
-		}
+		// the file it serves as it is: cover.txt ("start time,fairy" lines, -1 an owned fairy)
+		string cover = Path.Combine(folder, "assets", "cover.txt");
+		if (!File.Exists(cover)) File.WriteAllText(cover, "2000/01/01 00:00,-1\n");
 		return st;
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: HTTP on 127.0.0.1. It answers the pages of comuco.url_list (Api), the help page,
+// Stand-in for the game's server: HTTP on 127.0.0.1. It answers the pages of comuco.url_list the game requests (Api),
 // and the files the game downloads under GameContext.resurl (cover.txt) from assets/ in its data folder.
 // Settings: GAME_SERVER_PORT (default 8080), GAME_SERVER_DATA (default server-data under the working folder).
 // The game reaches it with UNITY_EXAMPLE_HOSTS=127.0.0.1:PORT.
@@ -45,7 +45,7 @@ public static class GameServer {
 			body = api.Answer(name, Form(c.Request, ms.ToArray()));
 			st.Save();
 		} else {
-			string file = Path.Combine(st.folder, path.EndsWith("/help/help.html") ? "help.html" : Path.Combine("assets", name));
+			string file = Path.Combine(st.folder, "assets", name);
 			body = File.Exists(file) ? File.ReadAllBytes(file) : null;
 		}
 		if (body == null) { c.Response.StatusCode = 404; return; }

@@ -58,10 +58,6 @@ namespace UnityEngine.StandIn {
 			set { Directory.CreateDirectory(value); Application.dataPath = value; }
 		}
 
-		public static string ResourcesPath { set { Resources.root = value; } }
-		public static RuntimePlatform Platform { set { Application.platform = value; } }
-		public static float FixedDeltaTime { set { Time.fixedDeltaTime = value; } }
-
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
 		/// <summary>The class stands for the Java class of its own full name.</summary>

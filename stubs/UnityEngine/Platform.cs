@@ -10,7 +10,7 @@ using System.Text.Json;
 
 namespace UnityEngine {
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public enum KeyCode { None = 0, Escape = 27, Home = 278 }
 
@@ -19,7 +19,7 @@ namespace UnityEngine {
 		internal static string pendingLevel;
 		internal static readonly List<string> pendingScreenshots = new List<string>();
 
-		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
+		public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
 		public static string version { get; internal set; } = "1.0";
 		public static int targetFrameRate { get; set; } = -1;
 
@@ -102,7 +102,7 @@ namespace UnityEngine {
 	public static class Time {
 		/// <summary>Game time in seconds at the start of this step; it grows by fixedDeltaTime each step.</summary>
 		public static float time { get; internal set; }
-		public static float fixedDeltaTime { get; internal set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		internal static int frameCount;
 	}
 
