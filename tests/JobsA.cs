@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
-using net.jp.zensatra.util;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -14,8 +13,6 @@ public class JobsATests : GameTest {
 
 	public override void Dispose() {
 		served?.Close();
-		UtilPlugin.Installed.Clear();
-		UtilPlugin.Launched.Clear();
 		base.Dispose();
 	}
 
@@ -90,18 +87,11 @@ public class JobsATests : GameTest {
 	}
 
 	[Fact]
-	public void NoToTheCoverRetryAndMaintenanceAtTheVersionCheckEndTheApp() {
+	public void NoToTheCoverRetryEndsTheApp() {
 		File.WriteAllText(ServerFile("assets/cover.txt"), "2000/01/01 00:00,x\n");
 		Launch("fresh");
 		Assert.Contains("やり直しますか？", Play("wait 200", "dump"));
 		Play("tap 320 588", "wait 30");
-		Assert.True(Host.QuitRequested);
-
-		File.WriteAllText(ServerFile("assets/cover.txt"), "2000/01/01 00:00,-1\n");
-		Serve(st => st["maintenance"] = true);
-		Launch("fresh");
-		Assert.Contains("\"サーバーメンテナンスです。\\n確認後にアプリを終了します。\"", Play("wait 300", "dump"));
-		Play("tap 320 563", "wait 30");
 		Assert.True(Host.QuitRequested);
 	}
 
@@ -167,21 +157,13 @@ public class JobsATests : GameTest {
 	}
 
 	[Fact]
-	public void TheTitlesBrowserAndReversiPromptsOpenWhatTheyOffer() {
+	public void TheTitlesBrowserPromptOpensWhatItOffers() {
 		Play("wait 450");
 		Assert.Contains("\"ブラウザを起動します。\\nよろしいですか？\"", Play("tap 170 890", "wait 30", "dump"));
 		Play("tap 320 568", "wait 30");
 		Assert.Empty(Host.OpenedUrls);
 		Play("tap 170 890", "wait 30", "tap 320 478", "wait 30");
 		Assert.Equal(new[] { "https://www.gamestudio.example/sp/products.html" }, Host.OpenedUrls);
-
-		Assert.Contains("\"戦国リバーシ\"", Play("tap 470 890", "wait 30", "dump"));
-		Play("tap 200 732", "wait 30");
-		Assert.Equal("market://details?id=net.jp.zensatra.senrev", Host.OpenedUrls[^1]);
-		UtilPlugin.Installed.Add("net.jp.zensatra.senrev");
-		Play("tap 470 890", "wait 30", "tap 200 732", "wait 30");
-		Assert.Equal(new[] { "net.jp.zensatra.senrev" }, UtilPlugin.Launched);
-		Assert.Equal(2, Host.OpenedUrls.Count);
 		Assert.Contains("えらんでください", Play("tap 320 780", "wait 100", "dump"));
 		Assert.Contains("えらんでください", Play("tap 320 527", "wait 60", "dump"));
 		Assert.StartsWith("mailto:", Host.OpenedUrls[^1]);

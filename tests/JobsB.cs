@@ -339,6 +339,7 @@ public class JobsBTests : GameTest {
 		Assert.Equal(GameContext.CORET_SV_MENTE, Connect(47));
 		Assert.Equal("2099/01/01 10:00:00", GameContext.ComuController.menteTime);
 		Assert.Contains("サーバーメンテナンスです。\\n確認後にアプリを終了します。\"", Play("wait 400", "dump"));
+		Assert.False(Host.QuitRequested);
 		Play("tap 320 563", "wait 60");
 		Assert.True(Host.QuitRequested);
 	}

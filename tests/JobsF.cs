@@ -244,16 +244,6 @@ public class JobsFTests : GameTest {
 	}
 
 	[Fact]
-	public void AServerInMaintenanceStopsTheAppAfterTheNotice() {
-		RestartServer(st => st["maintenance"] = true);
-		string shown = Play("wait 450", "dump");
-		Assert.Contains("\"サーバーメンテナンスです。\\n確認後にアプリを終了します。\"", shown);
-		Assert.False(Host.QuitRequested);
-		Play("tap 320 563", "wait 30");
-		Assert.True(Host.QuitRequested);
-	}
-
-	[Fact]
 	public void AFailedRequestOffersARetryThatConnectsAgain() {
 		Play("wait 450");
 		StopServer();

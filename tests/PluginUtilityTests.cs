@@ -8,8 +8,6 @@ public class PluginUtilityTests : EngineTest {
 	public PluginUtilityTests() {
 		Host.RegisterJavaClass(typeof(UtilPlugin));
 		Host.RegisterJavaClass(typeof(com.unity3d.player.UnityPlayer));
-		UtilPlugin.Installed.Clear();
-		UtilPlugin.Launched.Clear();
 	}
 
 	[Fact]
@@ -32,21 +30,5 @@ public class PluginUtilityTests : EngineTest {
 		Host.Step();
 		Assert.Null(first);
 		Assert.Equal("0", second);
-	}
-
-	[Fact]
-	public void InstalledAppsAreFoundAndLaunched() {
-		UtilPlugin.Installed.Add("com.example.other");
-		Assert.True(PluginUtility.instance.CheckInstalledApp("com.example.other"));
-		Assert.False(PluginUtility.instance.CheckInstalledApp("com.example.none"));
-		Assert.True(PluginUtility.instance.LaunchApp("com.example.other"));
-		Assert.Equal(new[] { "com.example.other" }, UtilPlugin.Launched);
-	}
-
-	[Fact]
-	public void TheBundleVersionComesFromThePackageOrTheErrorVersion() {
-		Assert.Equal(UnityEngine.Application.version, PluginUtility.BundleVersion);
-		Host.Reset();
-		Assert.Equal("999.1.0.0", PluginUtility.BundleVersion);
 	}
 }

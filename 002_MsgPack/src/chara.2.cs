@@ -894,7 +894,7 @@ public partial class chara : GameContext {
 
 	//図鑑！ つぎのバトルの顔合わせ
 	private void makeAbatScreen(){
-		int my = (GameMain.abatHist.Length > 0) ? GameMain.abatHist[Math.Clamp(abatSerMy, 0, GameMain.abatHist.Length - 1)] : 0;
+		int my = GameMain.abatHist[Math.Min(abatSerMy, GameMain.abatHist.Length - 1)];
 		int en = GameMain.abatList[abatEnemy * 8];
 		killZukanScreen();
 		ExGraph.makeFreeWindow(DBOX_ROOM_BACK, 320f, 470f, 1400f, 620f, 820f, 138, droidOya, droZuka, 0);

@@ -1246,11 +1246,11 @@ public partial class chara : GameContext
 	{
 		chr &= 0xFF;
 		// The guest slots hold another player's fairy; its kind is in slot 1.
-		if (sw && chr >= ZUKAN_GUEST && chr < zukanData.Length)
+		if (sw && chr >= ZUKAN_GUEST)
 		{
-			return zukanData[chr][1] % ZUKAN_VOLM;
+			return zukanData[chr][1];
 		}
-		return (chr < evoAll) ? chr : 0;
+		return chr;
 	}
 
 	public int calEvoAdress(int chr)
@@ -1387,8 +1387,7 @@ public partial class chara : GameContext
 		int s = calSerNumber(chr, true);
 		if (kind != 0)
 		{
-			int h = evodata[calEvoAdress(chr) + EVD_HINT_BAKE];
-			return (h < STB_YAKE_HINT.Length) ? STB_YAKE_HINT[h] : "おまかせで";
+			return STB_YAKE_HINT[evodata[calEvoAdress(chr) + EVD_HINT_BAKE]];
 		}
 		int n = 0;
 		for (int i = 0; i < s; i++)

@@ -1164,7 +1164,7 @@ public class comuco : GameContext {
 	/// <param name="input">Input.</param>
 	/// <param name="password">Password.</param>
 	public static string encrypt_rijndael( string input, string password){
-        // This runtime's RijndaelManaged takes 128-bit blocks only; Rijndael with 256-bit blocks (CBC, PKCS7) is Bouncy Castle's.
+        // Rijndael with 256-bit key and blocks, CBC, PKCS7 padding (Bouncy Castle's RijndaelEngine).
         int keySize = 0x100;
         int blockSize = 0x100;
 

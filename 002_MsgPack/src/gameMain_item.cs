@@ -187,11 +187,11 @@ public partial class gameMain : GameContext
 	{
 		int i = -1;
 
-		if (svguzai_ID != null && (i = Array.IndexOf(svguzai_ID, id, 0, svguzaiVolm)) >= 0)
+		if ((i = Array.IndexOf(svguzai_ID, id, 0, svguzaiVolm)) >= 0)
 			return i;
 		if (svkagu_ID != null && (i = Array.IndexOf(svkagu_ID, id, 0, svkaguVolm)) >= 0)
 			return 0x10000 | i;
-		if (svitem_ID != null && (i = Array.IndexOf(svitem_ID, id, 0, svitemVolm)) >= 0)
+		if ((i = Array.IndexOf(svitem_ID, id, 0, svitemVolm)) >= 0)
 			return 0x20000 | i;
 		return -1;
 	}
@@ -359,8 +359,6 @@ public partial class gameMain : GameContext
 
 		if (p < 0)
 		{
-			if (stackTGL >= idTGL.Length)
-				return;
 			p = gu ? topTGL++ : stackTGL;
 			Array.Copy(idTGL, p, idTGL, p + 1, stackTGL - p);
 			Array.Copy(volTGL, p, volTGL, p + 1, stackTGL - p);
@@ -385,7 +383,7 @@ public partial class gameMain : GameContext
 		for (int i = 0; i < svkaguVolm; i++)
 		{
 			svkagu_Idx[i] = i;
-			svkagu_Genre[clamp((svkagu_ID[i] >> 8) - ICAT_KAGU, 0, 6)]++;
+			svkagu_Genre[(svkagu_ID[i] >> 8) - ICAT_KAGU]++;
 		}
 		Array.Sort(svkagu_Idx, (a, b) => svkagu_ID[a] - svkagu_ID[b]);
 	}

@@ -135,16 +135,12 @@ public class gamesub : GameContext {
 	}
 
 	/// <summary>
-	/// このアプリのストアのページ（更新・レビュー用）。Without the Android side, the game's page.
+	/// このアプリのストアのページ（更新・レビュー用）。
 	/// </summary>
 	public string getReviewAdress() {
-		try {
-			AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject act = up.GetStatic<AndroidJavaObject>("currentActivity");
-			return "market://details?id=" + act.Call<string>("getPackageName");
-		} catch (Exception) {
-			return GAME_PAGE;
-		}
+		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject act = up.GetStatic<AndroidJavaObject>("currentActivity");
+		return "market://details?id=" + act.Call<string>("getPackageName");
 	}
 
 	public string getSupportAdress() {

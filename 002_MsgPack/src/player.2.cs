@@ -203,7 +203,6 @@ public partial class player : GameContext
     private int matchEvo(int j, int c, int g0, int g1)
     {
         int adr = Character.calEvoAdress(c), n = 0, i, v;
-        if (adr < 0 || adr + SIZEOF_EVODATA > evodata.Length) return -1;
         if ((v = evodata[adr + EVD_BAKE + 1]) > 0)
         {
             i = evodata[adr + EVD_BAKE];
