@@ -120,30 +120,26 @@ public class JobsCTests : GameTest {
 	public void TheBookShowsAnUnmadeFairysRecipeAndBuysItsIngredients() {
 		RegisterToTopMenu();
 		GameContext.GameMain.getItem(GameContext.ITEM_RECIPE + Koroawa, 1);
-		// The item master as the server sends it: octopus and sauce, which the player has, the fairy's squid and laver.
-		GameContext.svguzai_ID = new[] { 256, 262, 512, 516 };
-		GameContext.svguzai_Name = new[] { "タコ", "イカ", "ソース", "ノリ" };
-		GameContext.svguzai_Buy = new[] { 0, 40, 0, 20 };
-		GameContext.svguzai_Yen = GameContext.svguzai_Sel = GameContext.svguzai_Pow = new int[4];
-		GameContext.svguzaiVolm = 4;
+		// The item master is the server's (stubs/GameServer/master.json): たこ, which the player has, キムチ and てんかす.
 		OpenInBook(Koroawa);
 		Play("tap 320 413", "wait 150");
 		string shown = Dump();
 		Assert.Contains("\"まだ作っていない妖精です\"", shown);
-		Assert.Contains("\"イカ x1\"", shown);
-		Assert.Contains("\"ノリ x1\"", shown);
+		Assert.Contains("\"たこ x1\"", shown);
+		Assert.Contains("\"キムチ x1\"", shown);
+		Assert.Contains("\"てんかす x1\"", shown);
 		Assert.Contains("\"こんがりと\"", shown);
 		Assert.Contains("\"焼き時間の目安: 26秒\"", shown);
 
-		// Two sets of what it needs, 60 G a set.
+		// Two sets of what it needs, 180 G a set (50 + 80 + 50).
 		Play("tap 260 905", "wait 60", "tap 560 492", "wait 20", "tap 560 492", "wait 20");
-		Assert.Contains("\"120G\"", Dump());
+		Assert.Contains("\"360G\"", Dump());
 		Play("tap 540 820", "wait 60");
 		Assert.Equal(2, GameContext.GameMain.checkItemVolmZero(262));
 		Assert.Equal(2, GameContext.GameMain.checkItemVolmZero(516));
 		Assert.Equal(-1, GameContext.GameMain.checkItemVolmZero(256));
 		shown = Dump();
-		Assert.Contains("\"880G\"", shown);
+		Assert.Contains("\"640G\"", shown);
 		Assert.Contains("（2匹ぶんの具材を持っています）", shown);
 	}
 

@@ -67,24 +67,24 @@ public class JobsDTests : GameTest {
 	[Fact]
 	public void TheGoldShopSellsForGoldAndStorageBuysBack() {
 		ToTopMenu();
-		Assert.Contains("\"72G\"", OpenShop(180, "ほしい物にさわってね"));   // タコ at 10% off
+		Assert.Contains("\"72G\"", OpenShop(180, "ほしい物にさわってね"));   // いか at 10% off
 		Select(0);
 		Play("tap 510 390", "wait 10");                          // + to 2
-		Assert.Contains("ありがとうございました！", Confirm("タコを2個、\\n144GOLDで買いますか？"));
+		Assert.Contains("ありがとうございました！", Confirm("いかを2個、\\n144GOLDで買いますか？"));
 		Assert.Equal(856, Gold);
 		Assert.Equal(2, Held(257));
 		Assert.EndsWith(":10,257,72,2", Server.GetProperty("goldLogs")[0].GetProperty("log").GetString());   // kind, item, price, count
 		Play("tap 330 905");                                     // key 2: over to storage
 		Until("持ち物をあずかったり");
 		Assert.Contains("売値 40G", Select(1));
-		Confirm("タコを1個、\\n40GOLDで売りますか？");
+		Confirm("いかを1個、\\n40GOLDで売りますか？");
 		Assert.Equal(896, Gold);
 		Assert.Equal(1, Held(257));
 		Select(1);
-		Confirm("タコを1個");                                     // the last one takes the row away
+		Confirm("いかを1個");                                     // the last one takes the row away
 		Assert.Equal(936, Gold);
 		Assert.Equal(0, Held(257));
-		Assert.DoesNotContain("\"タコ\"", Dump());
+		Assert.DoesNotContain("\"いか\"", Dump());
 	}
 
 	[Fact]
@@ -173,10 +173,31 @@ public class JobsDTests : GameTest {
 		Assert.Equal(3, Held(GameContext.ITEM_KAKERA));
 		Assert.True(GameContext.GameMain.isKakera());
 		Play("tap 320 880");
-		Until("タコが 6個！");                                  // then the ordinary row, three times 2
+		Until("が 6個！");                                       // then an ordinary row, three times 2
 		Play("wait 80", "tap 320 480", "wait 100");
 		Assert.Equal(800, Gold);
-		Assert.Equal(6, Held(257));
+		Assert.Equal(6, Held(257) + Held(513));
+	}
+
+	/// <summary>
+	/// The recipe machine is in its period and gives the two recipes by turns; the ninth fairy's opens the battle lobby.
+	/// </summary>
+	[Fact]
+	public void TheRecipeGachaGivesTheNinthFairysRecipeThatOpensTheBattleLobby() {
+		ToTopMenu();
+		OpenGacha();
+		Play("tap 470 340", "wait 200");
+		Until("妖精レシピガチャ　1回 300G");
+		for (int i = 0; i < 2; i++) {
+			Play("tap 320 880");
+			Until("のレシピ\"");
+			Play("wait 80", "tap 320 480", "wait 100");
+		}
+		Assert.Equal(400, Gold);
+		Assert.Equal(GameContext.ZENA_OPEN, GameContext.zukanData[2][0]);
+		Assert.Equal(GameContext.ZENA_OPEN, GameContext.zukanData[8][0]);
+		Play("tap 70 905");
+		Until("ついにチームバトルができるように", "320 480");
 	}
 
 	[Fact]
