@@ -14,7 +14,6 @@ public class JobsFTests : GameTest {
 
 	public JobsFTests() {
 		UtilPlugin.Installed.Clear();
-		UtilPlugin.Launched.Clear();
 	}
 
 	void StopServer() { ((HttpListener)serverField.GetValue(this)).Close(); }
@@ -198,19 +197,14 @@ public class JobsFTests : GameTest {
 	public void TheReversiDialogLaunchesTheInstalledAppOrOpensItsStorePage() {
 		Play("wait 450", "tap 470 890", "wait 60");
 		Assert.Contains("\"戦国リバーシ\"", Dump());
-		Play("tap 200 739", "wait 30");
+		Assert.Equal("url market://details?id=net.jp.zensatra.senrev\n", Play("tap 200 739", "wait 30").Replace("\r", ""));
 		Assert.Equal(1, Act("dipaRet"));
-		Assert.Equal(new[] { "market://details?id=net.jp.zensatra.senrev" }, Host.OpenedUrls);
 
 		UtilPlugin.Installed.Add("net.jp.zensatra.senrev");
-		Play("tap 470 890", "wait 60", "tap 200 739", "wait 30");
-		Assert.Equal(new[] { "net.jp.zensatra.senrev" }, UtilPlugin.Launched);
-		Assert.Single(Host.OpenedUrls);
+		Assert.Equal("launch net.jp.zensatra.senrev\n", Play("tap 470 890", "wait 60", "tap 200 739", "wait 30").Replace("\r", ""));
 
-		Play("tap 470 890", "wait 60", "tap 440 739", "wait 30");
+		Assert.Equal("", Play("tap 470 890", "wait 60", "tap 440 739", "wait 30"));
 		Assert.Equal(2, Act("dipaRet"));
-		Assert.Single(UtilPlugin.Launched);
-		Assert.Single(Host.OpenedUrls);
 		Assert.Contains("\"スタートをタッチしてね！\"", Dump());
 	}
 

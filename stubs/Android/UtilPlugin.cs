@@ -18,9 +18,6 @@ namespace net.jp.zensatra.util {
 		public static readonly HashSet<string> Installed = new HashSet<string>(
 			(Environment.GetEnvironmentVariable("ANDROID_INSTALLED_APPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
 
-		/// <summary>The apps that launchApp started, in order.</summary>
-		public static readonly List<string> Launched = new List<string>();
-
 		public static UtilPlugin getInstance() {
 			if (instance == null) instance = new UtilPlugin();
 			return instance;
@@ -30,9 +27,7 @@ namespace net.jp.zensatra.util {
 
 		/// <summary>Starts the app when it is installed; otherwise nothing happens.</summary>
 		public void launchApp(string packageName) {
-			if (!Installed.Contains(packageName)) return;
-			Launched.Add(packageName);
-			Host.Tell("launch " + packageName);
+			if (Installed.Contains(packageName)) Host.Tell("launch " + packageName);
 		}
 
 		/// <summary>
