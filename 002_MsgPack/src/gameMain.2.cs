@@ -1562,7 +1562,7 @@ public partial class gameMain : GameContext {
 		drawItemIcon(id,45f,38f,-1f,64f,64f,0x408a,ro,droList,k);
 		ExGraph.drawText(getItemName(id),90f,10f,-1f,0x4040,26f,26f,30f,DIMO_COLOR,ro,droList,k+1);
 		if(shopMode==REFRI_MAIN){
-			ExGraph.drawText("×"+decoCS(recordData[REC_GUZAIVOL+ofs]),90f,44f,-1f,0x4040,22f,22f,26f,DIMO_COLOR,ro,droList,k+2);
+			ExGraph.drawText((decoCS(recordData[REC_GUZAIVOL+ofs])<0)?"":"×"+decoCS(recordData[REC_GUZAIVOL+ofs]),90f,44f,-1f,0x4040,22f,22f,26f,DIMO_COLOR,ro,droList,k+2);
 			ExGraph.drawText("売値 "+getItemPrice(id,PRIM_SEL)+"G",590f,30f,-1f,0x4001,24f,24f,28f,DIMO_COLOR,ro,droList,k+3);
 			return;
 		}
@@ -1647,7 +1647,7 @@ public partial class gameMain : GameContext {
 		drawBuyVolm(true);
 		if(!sw)	return;
 		if(selshMax>0)	talkTenin(getItemName(id)+((shopMode==REFRI_MAIN)?"を売りますか？":"ですね。"),1,1);
-		else			talkTenin(getItemName(id)+"は\n"+((shopMode==10240 && sp>0)?"GOLDが足りないようです。":"今は買えません。"),1,1);
+		else			talkTenin(getItemName(id)+"は\n"+((shopMode==REFRI_MAIN)?"売れません。":(shopMode==10240 && sp>0)?"GOLDが足りないようです。":"今は買えません。"),1,1);
 	}
 
 	// 選んだ道具の表示とキーを消す。swなら店の人のあいさつにもどす
