@@ -133,6 +133,7 @@ public class GameContext : MonoBehaviour {
 	public const int ABAT_RESULT_BOSS	= 2000;
 
 	public const int TANE_COUNT			= 50;
+	public const int TANE_TIME			= 1800;	// タネづくりの制限時間（getTaneTime で 30.00秒）
 	public const int KOMUGI_LIMIT		= 30;
 	
 	public const int CHARA_DET_CEN_X	= 220;

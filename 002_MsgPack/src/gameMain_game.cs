@@ -273,8 +273,9 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case 0:
-				TutorialFix.getTutoMes(TUME_TANE_MISSION);
-				GameSub.swapString('_', userName);
+				// Within TANE_TIME the talk is message 62, past it 63, each with the time scored.
+				TutorialFix.getTutoMes(TUME_TANE_MISSION + (AW_COUNT1[ix] <= TANE_TIME ? 2 : 3));
+				GameSub.swapString('_', getTaneTime(AW_COUNT1[ix]));
 				TutorialFix.setTutoMes(mesBuffer, 0, -1, 260 + tray);
 				getGold(TANEBUY_GOLDV);
 				OscHelper.saveRecord(true);
@@ -316,7 +317,7 @@ public partial class gameMain : GameContext
 			goto case 16;
 		case 16:
 			ExGraph.drawText("小麦粉 " + AW_COUNT0[ix] + "/" + TANE_COUNT + "　" + getTaneTime(AW_COUNT1[ix]), 320, 760 + tray, 25, 0x8002, 32, 40, DIMO_COLOR, droBase, 2);
-			AW_PHASE[ix] = 256;
+			AW_PHASE[ix] = AW_COUNT0[ix] < TANE_COUNT ? 256 : 0;
 			break;
 		case 256:
 			if (tutoStop)
@@ -335,11 +336,10 @@ public partial class gameMain : GameContext
 			i = makeAct(TANE_SUB, 3, ix);
 			ActorPosX[i] = tuX;
 			ActorPosY[i] = tuY;
-			if (++AW_COUNT0[ix] < TANE_COUNT)
-				goto case 16;
-			AW_ACTNO[ix] = TANE_MISSION;
-			AW_PHASE[ix] = 0;
-			break;
+			// The last flour is counted on screen, then the round ends with the time scored.
+			if (++AW_COUNT0[ix] == TANE_COUNT)
+				AW_ACTNO[ix] = TANE_MISSION;
+			goto case 16;
 		case 512:
 			setFade(FADEOUT, 256, 0, -1);
 			AW_PHASE[ix] = 513;
