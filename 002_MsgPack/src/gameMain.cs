@@ -580,11 +580,10 @@ public partial class gameMain : GameContext
 										break;
 			case 808:
 			case 788:					if(coseqAct>0)	break;
-										// The negative codes -11, -21 and -13 each get their own
-										// message, and any other failure gets a generic one. The
-										// check for 2 sits inside the negative branch, so as
-										// written it never matches.
-										if(ComuController.comuResult<0){
+										// The negative codes -11, -21 and -13 and the unreadable
+										// save (2) each get their own message, and any other
+										// failure gets a generic one.
+										if((ComuController.comuResult<0)||(ComuController.comuResult==2)){
 											mesBuffer=new string[2] {"",
 											"確認"};
 											if(ComuController.comuResult==-11){
@@ -1569,7 +1568,7 @@ public partial class gameMain : GameContext
 								LOAD_IMAGE|(10<<12)|REM_CORO1,LOAD_IMAGE|(11<<12)|REM_CORO1_2,LOAD_IMAGE|(12<<12)|REM_CORO2,
 								LOAD_IMAGE|(13<<12)|REM_CORO2_2,LOAD_IMAGE|(14<<12)|REM_CORO3,LOAD_IMAGE|(15<<12)|REM_CORO3_2,
 								LOAD_IMAGE|(2<<20)|(16<<12)|REM_CORO1,LOAD_IMAGE|(2<<20)|(17<<12)|REM_CORO1_2};
-	public int[] RLT_TOP	= {LOAD_IMAGE|(18<<12)|REM_KITCH1,LOAD_IMAGE|(19<<12)|REM_KITCH2,LOAD_IMAGE|(6<<12)|REM_SENSEI};
+	public int[] RLT_TOP	= {LOAD_IMAGE|(18<<12)|REM_KITCH1,LOAD_IMAGE|(19<<12)|REM_KITCH2,LOAD_IMAGE|(6<<12)|REM_SENSEI,LOAD_IMAGE|(9<<12)|REM_ITICON};
 	private int[] SOFTBL_POS_TITLE = {320,780, 170,890, 470,890};
 	public int co_Wait;
 	public int kicosel, kicovol;
