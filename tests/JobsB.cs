@@ -130,6 +130,15 @@ public class JobsBTests : GameTest {
 		Assert.Equal(1000, GameContext.OscHelper.decoInt(GameContext.recordData[GameContext.REC_GOLD]));
 	}
 
+	[Fact]
+	public void ThePartTimeWorksRewardShowsWithItsGoldIcon() {
+		Home();
+		GameContext.recordData[GameContext.REC_GOLD] = GameContext.OscHelper.encoInt(200);
+		Assert.Contains("\"300G をプレゼント！\"", Play("tap 156 573", "wait 30", "tap 400 790", "wait 60", "dump"));
+		Assert.Contains("\"300GOLDを\\n\u3000受け取りました！\u3000\"", Play("tap 160 630", "wait 90", "dump"));
+		Assert.Contains("\"500 G\"", Play("tap 320 600", "wait 60", "dump"));
+	}
+
 	// ---- 13. save and restore
 
 	static byte[] SaveBytes(JsonElement prefs) {
