@@ -234,6 +234,18 @@ public class JobsATests : GameTest {
 	}
 
 	[Fact]
+	public void ASaveOfAVersionTheGameCannotReadIsNotRestored() {
+		Register("たこ");
+		string code = (string)Stored()["users"][0]["transCode"];
+		Serve(st => st["users"][0]["save"] = Convert.ToBase64String(BitConverter.GetBytes(99)));
+		Launch("other");
+		ToChoice();
+		ToRestore(1);
+		Assert.Contains("\"このバージョンの\\nセーブデータは\\n使えません。\"", Play("type " + code, "wait 100", "dump"));
+		Assert.Equal(0, GameContext.userID);
+	}
+
+	[Fact]
 	public void RegistrationRefusesALongNameAnUnknownCharacterAndANameTheServerFindsNg() {
 		ToNameEntry();
 		Assert.Contains("\"1～8文字で入力してください。\\n再入力しますか？\"", Play("type たこやきやさんです", "wait 30", "dump"));
