@@ -88,6 +88,15 @@ public class JobsDTests : GameTest {
 	}
 
 	[Fact]
+	public void StorageShowsNoCountForAnEndlessItemAndSaysItCannotBeSold() {
+		ToTopMenu();
+		Assert.DoesNotContain("×-1", OpenShop(460, "持ち物をあずかったり"));
+		string shown = Select(0);
+		Assert.Contains("\"こむぎこは\\n売れません。\"", shown);
+		Assert.DoesNotContain("\"売る\"", shown);
+	}
+
+	[Fact]
 	public void TheGoldShopSellsNoMoreThanTheGoldPays() {
 		ToTopMenu();
 		OpenShop(180, "ほしい物にさわってね");
