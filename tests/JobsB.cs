@@ -139,6 +139,19 @@ public class JobsBTests : GameTest {
 		Assert.Contains("\"500 G\"", Play("tap 320 600", "wait 60", "dump"));
 	}
 
+	[Fact]
+	public void SeedMakingCountsTheLastFlourAndTheTalkTellsTheTimeScored() {
+		Home();
+		Play("tap 156 573", "wait 30", "tap 240 790", "wait 10", "tap 240 790", "wait 200");
+		for (int i = 0; i < 40 && GameContext.tutoStop; i++) Play("tap 320 300", "wait 20");
+		string shown = "";
+		for (int i = 0; i < 80 && !shown.Contains("小麦粉 50/50"); i++) shown = Play("tap 320 560", "dump");
+		string talk = Play("wait 120", "dump");
+		string time = GameContext.GameMain.getTaneTime(GameContext.sndBuffer[0]);	// the score sent to the seed ranking
+		Assert.Contains("\"小麦粉 50/50\u3000" + time + "\"", shown);
+		Assert.Contains("\"おつかれさまでした。\\n" + time + "ですね、\\nどうにか時間内に\\n間に合いました！\"", talk);
+	}
+
 	// ---- 13. save and restore
 
 	static byte[] SaveBytes(JsonElement prefs) {
