@@ -92,7 +92,7 @@ public class JobsDTests : GameTest {
 		ToTopMenu();
 		Assert.DoesNotContain("×-1", OpenShop(460, "持ち物をあずかったり"));
 		string shown = Select(0);
-		Assert.Contains("\"こむぎこは\\n売れません。\"", shown);
+		Assert.Contains("\"たこは\\n売れません。\"", shown);
 		Assert.DoesNotContain("\"売る\"", shown);
 	}
 
