@@ -134,7 +134,7 @@ public class JobsATests : GameTest {
 		Assert.Contains("\"たこ\"", title);
 		Assert.Contains("\"1位\"", title);
 		Assert.Contains("\"前回：　－－位\"", title);
-		Assert.Matches("\"(600点|600HP|10.00秒)\"", title);
+		Assert.Matches("\"(600点|600HP|12.00秒)\"", title);
 
 		string news = Play("tap 320 780", "wait 200", "dump");
 		Assert.Contains("\"おしらせ\"", news);

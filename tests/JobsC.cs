@@ -80,7 +80,7 @@ public class JobsCTests : GameTest {
 		Assert.Equal(new[] { 256, 266 }, GameContext.recordBake[0][2..4]);
 		Play("wait 200");
 		Play(Turn);
-		Play("wait 250", "tap 120 905", "wait 40", "tap 540 790", "wait 300");
+		Play("wait 250", "tap 550 50", "wait 40", "tap 540 790", "wait 300");
 		TalkOut();
 	}
 
@@ -133,7 +133,7 @@ public class JobsCTests : GameTest {
 		Assert.Contains("\"イカ x1\"", shown);
 		Assert.Contains("\"ノリ x1\"", shown);
 		Assert.Contains("\"こんがりと\"", shown);
-		Assert.Contains("\"焼き時間の目安: 26秒\"", shown);
+		Assert.Contains("\"焼き時間の目安: 32秒\"", shown);
 
 		// Two sets of what it needs, 60 G a set.
 		Play("tap 260 905", "wait 60", "tap 560 492", "wait 20", "tap 560 492", "wait 20");
@@ -258,7 +258,7 @@ public class JobsCTests : GameTest {
 		Play("tap 320 503", "wait 250");
 		TalkOut();
 		// Left through the menu while baking: the title, where start draws the cover fairy's icon.
-		Play("tap 164 315", "wait 25", "tap 90 50", "wait 40", "tap 320 572", "wait 40", "tap 170 523", "wait 200");
+		Play("tap 164 315", "wait 25", "tap 100 905", "wait 40", "tap 320 572", "wait 40", "tap 170 523", "wait 200");
 		Assert.Contains("スタートをタッチしてね", Dump());
 		Play("tap 320 780", "wait 200");
 		Assert.Contains("調理中の記録があります", Dump());

@@ -114,7 +114,7 @@ public class JobsFTests : GameTest {
 
 		// Baked, plated, seasoned with the sauce and finished: the first fairy, then the book, where the teacher's last
 		// talk ends the tutorial, and the top menu as after it (the shops open).
-		Play("wait 310", "tap 120 905", "wait 40");
+		Play("wait 310", "tap 550 50", "wait 40");
 		TapThrough(10);
 		Play("tap 540 790", "wait 300");
 		Assert.Contains("\"仕上げといきましょうか。\"", Dump());

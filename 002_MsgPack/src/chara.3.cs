@@ -991,7 +991,7 @@ public partial class chara : GameContext
 			GameMain.resetTGL();
 			GameMain.addTGL(detailChara, 1);
 			makeZukanUpRecipe(1);
-			ln = new string[] { "焼き時間の目安: " + getBestFire(detailChara) / 60 + "秒" };
+			ln = new string[] { "焼き時間の目安: " + (int)(getBestFire(detailChara) * Time.fixedDeltaTime + .5f) + "秒" };
 		}
 		else
 		{

@@ -780,6 +780,7 @@ public class comuco : GameContext {
 					    for(;bx < 128;bx ++){
 						    zukanData[ax][bx] = convertInt32( bytes, ref(cx) );
 						}
+						zukanData[ax][3] = zukanData[ax][ZUKAD_LEVEL];	// 他の人の図鑑はレベルを [3] で見せる
 					}
         		}
         		break;

@@ -428,10 +428,11 @@ public partial class gameMain : GameContext
 		ExGraph.drawZoomImage(miniKaguM, 0, 0, -1, (n & 15) * 64, ((n >> 8) * 3 + ((n & 0xFF) >> 4)) * 64, 64, 64, 0xC08A, s * .8f, s * .8f, droray[st], droray, st + 1);
 	}
 
-	// A seed-making score (frames) as seconds.
+	// A seed-making score (frames, one fixed step each) as seconds.
 	public string getTaneTime(int v)
 	{
-		return v / 60 + "." + (v % 60 * 100 / 60).ToString("00") + "秒";
+		v = (int)(v * Time.fixedDeltaTime * 100 + .5f);
+		return v / 100 + "." + (v % 100).ToString("00") + "秒";
 	}
 
 	// The part-time job waits an hour after the last one (recordData[ad] keeps its minute).

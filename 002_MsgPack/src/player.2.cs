@@ -159,7 +159,7 @@ public partial class player : GameContext
     // total score and the number of kinds. The character whose recipe asks the most of the piece
     // wins; the target (REC_YOTARGET) wins a tie, other ties are drawn; a piece no recipe takes is
     // character 0. A first result (the first plate of it) sets the character up at level 1 (metaNew 18,
-    // else 2); setSeikaKey marks it made, once phases 1090 and 1138 have seen it new.
+    // else 2, 1 for a further plate of a character); setSeikaKey marks it made, once phases 1090 and 1138 have seen it new.
     public void checkEvoTako()
     {
         metaTotal = metaSyurui = 0;
@@ -179,15 +179,26 @@ public partial class player : GameContext
                     bn = n;
                 }
             }
-            // Good (grade 2) on both sides is 100%; each grade off costs 15.
-            int pf = 100 - 15 * (sabun(g0, 2) + sabun(g1, 2));
+            // Each side in the bake its recipe asks (EVD_BAKE, good for any bake) is 100%; each grade off costs 15.
+            int adr = Character.calEvoAdress(best), hi = evodata[adr + EVD_BAKE + 1], lo = hi > 0 ? evodata[adr + EVD_BAKE] : 2;
+            if (hi == 0) hi = 2;
+            int pf = 100 - 15 * (sabun(g0, System.Math.Clamp(g0, lo, hi)) + sabun(g1, System.Math.Clamp(g1, lo, hi)));
             metaParf[j] = pf < 10 ? 10 : pf;
             metaResult[j] = best;
-            metaTotal += (evodata[Character.calEvoAdress(best) + EVD_SCORE] + 10) * metaParf[j] / 10;
+            metaTotal += (evodata[adr + EVD_SCORE] + 10) * metaParf[j] / 10;
             if (checkYoTarget(best, 0) == 1) metaSyurui++;
             zukanData[best][ZUKAD_COUNT]++;
             metaNew[j] = 2;
-            if (zukanData[best][0] >= ZENA_DONE || System.Array.IndexOf(metaResult, best) < j) continue;
+            // One plate of each character tells a better rate (phase 1138): the best of its plates, the others are 1.
+            int k;
+            for (k = 0; k < j && (metaResult[k] != best || metaNew[k] == 1); k++) ;
+            if (k < j)
+            {
+                if (metaNew[k] == 2 && metaParf[k] < metaParf[j]) metaNew[k] = 1;
+                else metaNew[j] = 1;
+                continue;
+            }
+            if (zukanData[best][0] >= ZENA_DONE) continue;
             zukanData[best][ZUKAD_PARF] = metaParf[j];
             zukanData[best][ZUKAD_LEVEL] = 1;
             Character.growSet(best, best, 1, true);

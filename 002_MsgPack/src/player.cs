@@ -17,10 +17,10 @@ public partial class player : GameContext
     public const int PHP_SIAGE_ZUKAN = 3072;
 
     // Keys of the topping screen, x and y pairs: 0 menu, 1 finish, 2 recipe.
-    public static readonly int[] SOFTBL_POS_SIAGE = { 90, 50, 540, 900, 550, 50 };
-    // Keys of the griddle: 0 done baking, 1 menu, 2 recipe, 3 back to baking, 4 finish plating.
-    static readonly int[] SOFTBL_POS_TEPPAN = { 120, 905, 90, 50, 550, 50, 120, 905, 540, 790 };
-    static readonly int[] TBL_TEP_SKEY = { SKEY_TEP_YAKETA, SKEY_TEP_MENU, SKEY_TEP_RECIPE, SKEY_TEP_MADA, SKEY_SI_KANSEI };
+    public static readonly int[] SOFTBL_POS_SIAGE = { 90, 50, 540, 900, 390, 50 };
+    // Keys of the griddle: 0 menu, 1 done baking, 2 recipe, 3 back to baking, 4 finish plating.
+    static readonly int[] SOFTBL_POS_TEPPAN = { 100, 905, 550, 50, 390, 50, 90, 50, 540, 790 };
+    static readonly int[] TBL_TEP_SKEY = { SKEY_TEP_MENU, SKEY_TEP_YAKETA, SKEY_TEP_RECIPE, SKEY_TEP_MADA, SKEY_SI_KANSEI };
     // Walking range of the small figures on each step of the shelf.
     public static readonly float[] TBL_CHIBI_LIMX_L = { 40f, 340f };
     public static readonly float[] TBL_CHIBI_LIMX_R = { 300f, 600f };
@@ -2484,7 +2484,7 @@ public partial class player : GameContext
     // The griddle keys; true when one was handled this frame.
     public bool checkTepKey(int ix)
     {
-        if (checkST(0))
+        if (checkST(1))
         {
             // Plating needs a finished piece on the griddle or one already plated.
             if (funeVol + sendFune(false) == 0)
@@ -2499,7 +2499,7 @@ public partial class player : GameContext
             zdexStep1 = 30;
             AW_PHASE[ix] = 768;
         }
-        else if (checkST(1))
+        else if (checkST(0))
         {
             // The menu pauses the griddle; phase 2176 starts it again.
             playSE(SE_SCROLL, 1);
