@@ -109,7 +109,9 @@ public class JobsCTests : GameTest {
 		Assert.True(z[GameContext.ZUKAD_NEXP] > 0 && z[GameContext.ZUKAD_ONAKA + 1] > 0);
 
 		// Once the results are done the batch is over: a restart no longer offers to resume it.
-		Play("tap 320 900", "wait 150", "tap 90 905", "wait 200");
+		Play("tap 320 900", "wait 150");
+		TalkOut();
+		Play("tap 90 905", "wait 200");
 		Restart();
 		Play("wait 450", "tap 320 780", "wait 200");
 		Assert.DoesNotContain("調理中の記録", Dump());
@@ -159,6 +161,8 @@ public class JobsCTests : GameTest {
 		// Seasoned, and the sprinkle long landed: the finish goes through to the results.
 		GameContext.recordData[2] &= ~0x100;
 		Play(Drag(1, 140, 450));
+		Assert.Contains("\"その調子よ。", Dump());
+		TalkOut();
 		Play("wait 60", "tap 540 900", "wait 80");
 		Assert.DoesNotContain("ぜんぜん味付けして", Dump());
 		Play("wait 300");
@@ -184,9 +188,11 @@ public class JobsCTests : GameTest {
 		Assert.True(score > 0);
 		Assert.Equal(score, z[GameContext.ZUKAD_SCORE]);
 
-		// The book asks who gets the batch's happy points, and the new fairy takes them.
+		// The book asks who gets the batch's happy points (the teacher tells of them the first time), and the new fairy takes them.
 		Play("tap 320 900", "wait 300");
 		Assert.Contains("\"ハッピーポイントを" + score + "あげる妖精は？\"", Dump());
+		Assert.Contains("\"さあ、ハッピーポイントを\\n誰にあげるかを選んで。\"", Dump());
+		TalkOut();
 		Play("tap 544 340", "wait 80");
 		Assert.Contains("ハッピーポイントを\\n" + score + "あげたわ。", Dump());
 		Assert.True(z[GameContext.ZUKAD_EXP] > exp || z[GameContext.ZUKAD_LEVEL] > 1);

@@ -114,8 +114,13 @@ public class JobsFTests : GameTest {
 
 		// Baked, plated, seasoned with the sauce and finished: the first fairy, then the book, where the teacher's last
 		// talk ends the tutorial, and the top menu as after it (the shops open).
-		Play("wait 310", "tap 550 50", "wait 40");
+		// Browned a little on its second side, the teacher points at the done-baking key; on the plate its cell is free.
+		Assert.Contains("\"少し焼けてきたわね。\"", Play("wait 310", "dump"));
+		TapThrough(3);
+		Play("tap 550 50", "wait 40");
 		TapThrough(10);
+		Assert.Contains("\"それでいいわ。\"", Play("press 164 655", "wait 12", "move 164 400", "move 164 150", "release", "wait 40", "dump"));
+		TapThrough(4);
 		Play("tap 540 790", "wait 300");
 		Assert.Contains("\"仕上げといきましょうか。\"", Dump());
 		TapThrough(10);

@@ -162,6 +162,9 @@ public partial class chara : GameContext {
 					}else if(!checkRecipeVolm(ZENA_DONE, 1)){
 						battlePhase = ZB_NORMAL;
 						TutorialFix.setTutoMesOther(null, TUME_EXP_NGTARGET, -1, 0f, RE_TUMY+tray, 0);
+					}else if((recordData[6] & 0x400) == 0){
+						recordData[6] |= 0x400;	// the first happy points handed out: the teacher tells of them
+						TutorialFix.setTutoMesOther(null, TUME_EXP_SETUMEI, -1, 0f, RE_TUMY+tray, 0);
 					}
 				}
 				goto case 16;

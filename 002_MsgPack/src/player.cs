@@ -405,6 +405,13 @@ public partial class player : GameContext
                         suspYuge();
                         break;
                     }
+                    else if (tutoPhase == 0x141 && takoState[4] == 24)
+                    {
+                        // The turned piece has browned a little on its second side: the done-baking key.
+                        TutorialFix.setTutoMes(null, TUME_YAKETA, 0x142, 260f + tray);
+                        suspYuge();
+                        break;
+                    }
                     else if (tutoPhase == 0)
                     {
                         // Bit 0x100 of recordData[6] marks the first-visit prompt as seen, so it
@@ -817,6 +824,13 @@ public partial class player : GameContext
                             fune[funeVol] = tepa[hirota];
                             recordBake[tepa[hirota]][14] = funeVol++;
                             AW_PHASE[ix] = ICO_VSB_BREAKQ;
+                            // The tutorial's first piece carried to the plate: its cell is free for another.
+                            if (tutoPhase > 0 && (recordData[2] & 0x08) == 0)
+                            {
+                                recordData[2] |= 0x08;
+                                TutorialFix.setTutoMes(null, TUME_FUNE_SPACE, -1, 260f + tray);
+                                suspYuge();
+                            }
                         }
                         else
                         {
@@ -3123,6 +3137,12 @@ public partial class player : GameContext
         }
         konapa[k].Play(true);
         if (decoCS(barVArray[0][barVPlus[0] + barHold[0]]) == 0) changeTopHold(-1, true);
+        // The tutorial's first seasoning: the finish key next.
+        if (tutoPhase == 0x201)
+        {
+            TutorialFix.setTutoMes(null, TUME_SIAGE_2ND, 0x202, 260f + tray);
+            suspYuge();
+        }
     }
 
     // Sprinkles under way fall onto their pieces; siageFlag counts their frames down to 1, which a
