@@ -199,6 +199,19 @@ public class JobsCTests : GameTest {
 		Assert.Equal(0, GameContext.metaEXP);
 	}
 
+	[Fact]
+	public void TheCareScreensNamePlateTakesATapWhileTheInteriorKeysShow() {
+		RegisterToTopMenu();
+		Cook(0, 26000, new[] { 256 });
+		GameContext.zukanData[0][0] = GameContext.ZENA_DONE;
+		OpenInBook(0);
+		// The care screen as the player left it (interior keys out), the name key, and the plate it shows.
+		Play("tap 320 368", "wait 200", "tap 60 510", "wait 30");
+		Assert.Contains("\"コロまる\"", Dump());
+		Play("tap 220 470", "wait 30");
+		Assert.Contains("\"名前をえらんでね\"", Dump());
+	}
+
 	// ---- the recipes as the kitchen reads them
 
 	readonly int[] furiData;

@@ -157,9 +157,9 @@ public class JobsFTests : GameTest {
 		Next(14);
 		Assert.Contains("\"いまはまだ待って。", Play("tap 540 820", "wait 20", "dump"));
 		Next(3);
-		Assert.Contains("\"切り替わっただろ？\"", Play("tap 300 510", "wait 30", "dump"));
+		Assert.Contains("\"切り替わっただろ？\"", Play("tap 390 510", "wait 30", "dump"));
 		Next(18);
-		Assert.Contains("\"名札が出たろ？", Play("tap 160 510", "wait 30", "dump"));
+		Assert.Contains("\"名札が出たろ？", Play("tap 60 510", "wait 30", "dump"));
 		Next(14);
 		Assert.Equal(1031, Game<int>("tutoPhase"));
 		// Back in the book the teacher gives a recipe not seen yet, the thanks in gold and a gacha ticket, and the tutorial ends.
