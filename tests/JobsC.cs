@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.StandIn;
 using Xunit;
@@ -267,6 +268,30 @@ public class JobsCTests : GameTest {
 		Assert.NotEqual(Koroawa, Cook(Koroawa, 26000, new[] { 256, 262, 267 }, (516, 1)));
 		// What no recipe asks for is the plain fairy, No. 1.
 		Assert.Equal(0, Cook(Koroawa, 26000, new[] { 256 }));
+	}
+
+	[Fact]
+	public void ThePercentFollowsTheRecipesBakeAndABetterRateIsToldOnceAFairy() {
+		Play("wait 450");
+		MethodInfo bestFire = typeof(chara).GetMethod("getBestFire", BindingFlags.Instance | BindingFlags.NonPublic);
+		// No. 2 wants dark to burnt: baked for the book's time guide it is a whole piece.
+		int heat = (int)bestFire.Invoke(GameContext.Character, new object[] { 1 }) * 40 / 2;
+		Assert.Equal(1, Cook(0, heat, new[] { 256, 261 }, (519, 2), (526, 3)));
+		Assert.Equal(100, GameContext.Player.metaParf[0]);
+
+		// Three plates of No. 1 (any bake, good is whole), made before at 40%: the best plate alone tells its rate.
+		GameContext.zukanData[0][0] = GameContext.ZENA_DONE;
+		GameContext.zukanData[0][GameContext.ZUKAD_PARF] = 40;
+		Cook(1, 0, new[] { 256 });
+		int[] heats = { 15000, 26000, 38000 };
+		for (int j = 0; j < 3; j++) {
+			GameContext.recordBake[j] = (int[])GameContext.recordBake[0].Clone();
+			GameContext.takoHeat[j][0] = GameContext.takoHeat[j][1] = heats[j];
+		}
+		GameContext.Player.funeVol = 3;
+		GameContext.Player.checkEvoTako();
+		Assert.Equal(new[] { 70, 100, 70 }, GameContext.Player.metaParf[..3]);
+		Assert.Equal(new[] { 1 }, Enumerable.Range(0, 3).Where(j => GameContext.metaNew[j] == 2 && GameContext.Player.metaParf[j] > 40));
 	}
 
 	[Fact]
