@@ -213,6 +213,26 @@ public class JobsCTests : GameTest {
 		Assert.Contains("\"名前をえらんでね\"", Dump());
 	}
 
+	[Fact]
+	public void AnotherPlayersBookShowsTheLevelOfItsFairies() {
+		RegisterToTopMenu();
+		CookToTopping();
+		Play(Drag(1, 140, 450));
+		Play("tap 540 900", "wait 400");
+		TapUntil("つぎへ");
+		Play("tap 320 900", "wait 300");
+		TalkOut();
+		Play("tap 544 340", "wait 80");
+		TalkOut();
+		int level = GameContext.zukanData[Inukoro][GameContext.ZUKAD_LEVEL];
+		Assert.True(level > 1);
+		// みんなのずかん: the player's own posted book, picked from the ranking, and the fairy's care screen there.
+		Play("tap 300 905", "wait 200", "tap 320 458", "wait 300");
+		Assert.Contains("\"たこのずかん\"", Dump());
+		Play("tap 544 340", "wait 100");
+		Assert.Contains("\"Lv." + level + "  ", Dump());
+	}
+
 	// ---- the recipes as the kitchen reads them
 
 	readonly int[] furiData;
