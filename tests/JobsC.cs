@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.StandIn;
 using Xunit;
@@ -80,7 +81,7 @@ public class JobsCTests : GameTest {
 		Assert.Equal(new[] { 256, 266 }, GameContext.recordBake[0][2..4]);
 		Play("wait 200");
 		Play(Turn);
-		Play("wait 250", "tap 120 905", "wait 40", "tap 540 790", "wait 300");
+		Play("wait 250", "tap 550 50", "wait 40", "tap 540 790", "wait 300");
 		TalkOut();
 	}
 
@@ -109,7 +110,9 @@ public class JobsCTests : GameTest {
 		Assert.True(z[GameContext.ZUKAD_NEXP] > 0 && z[GameContext.ZUKAD_ONAKA + 1] > 0);
 
 		// Once the results are done the batch is over: a restart no longer offers to resume it.
-		Play("tap 320 900", "wait 150", "tap 90 905", "wait 200");
+		Play("tap 320 900", "wait 150");
+		TalkOut();
+		Play("tap 90 905", "wait 200");
 		Restart();
 		Play("wait 450", "tap 320 780", "wait 200");
 		Assert.DoesNotContain("調理中の記録", Dump());
@@ -129,7 +132,7 @@ public class JobsCTests : GameTest {
 		Assert.Contains("\"キムチ x1\"", shown);
 		Assert.Contains("\"てんかす x1\"", shown);
 		Assert.Contains("\"こんがりと\"", shown);
-		Assert.Contains("\"焼き時間の目安: 26秒\"", shown);
+		Assert.Contains("\"焼き時間の目安: 32秒\"", shown);
 
 		// Two sets of what it needs, 180 G a set (50 + 80 + 50).
 		Play("tap 260 905", "wait 60", "tap 560 492", "wait 20", "tap 560 492", "wait 20");
@@ -155,6 +158,8 @@ public class JobsCTests : GameTest {
 		// Seasoned, and the sprinkle long landed: the finish goes through to the results.
 		GameContext.recordData[2] &= ~0x100;
 		Play(Drag(1, 140, 450));
+		Assert.Contains("\"その調子よ。", Dump());
+		TalkOut();
 		Play("wait 60", "tap 540 900", "wait 80");
 		Assert.DoesNotContain("ぜんぜん味付けして", Dump());
 		Play("wait 300");
@@ -180,13 +185,48 @@ public class JobsCTests : GameTest {
 		Assert.True(score > 0);
 		Assert.Equal(score, z[GameContext.ZUKAD_SCORE]);
 
-		// The book asks who gets the batch's happy points, and the new fairy takes them.
+		// The book asks who gets the batch's happy points (the teacher tells of them the first time), and the new fairy takes them.
 		Play("tap 320 900", "wait 300");
 		Assert.Contains("\"ハッピーポイントを" + score + "あげる妖精は？\"", Dump());
+		Assert.Contains("\"さあ、ハッピーポイントを\\n誰にあげるかを選んで。\"", Dump());
+		TalkOut();
 		Play("tap 544 340", "wait 80");
 		Assert.Contains("ハッピーポイントを\\n" + score + "あげたわ。", Dump());
 		Assert.True(z[GameContext.ZUKAD_EXP] > exp || z[GameContext.ZUKAD_LEVEL] > 1);
 		Assert.Equal(0, GameContext.metaEXP);
+	}
+
+	[Fact]
+	public void TheCareScreensNamePlateTakesATapWhileTheInteriorKeysShow() {
+		RegisterToTopMenu();
+		Cook(0, 26000, new[] { 256 });
+		GameContext.zukanData[0][0] = GameContext.ZENA_DONE;
+		OpenInBook(0);
+		// The care screen as the player left it (interior keys out), the name key, and the plate it shows.
+		Play("tap 320 368", "wait 200", "tap 60 510", "wait 30");
+		Assert.Contains("\"コロまる\"", Dump());
+		Play("tap 220 470", "wait 30");
+		Assert.Contains("\"名前をえらんでね\"", Dump());
+	}
+
+	[Fact]
+	public void AnotherPlayersBookShowsTheLevelOfItsFairies() {
+		RegisterToTopMenu();
+		CookToTopping();
+		Play(Drag(1, 140, 450));
+		Play("tap 540 900", "wait 400");
+		TapUntil("つぎへ");
+		Play("tap 320 900", "wait 300");
+		TalkOut();
+		Play("tap 544 340", "wait 80");
+		TalkOut();
+		int level = GameContext.zukanData[Inukoro][GameContext.ZUKAD_LEVEL];
+		Assert.True(level > 1);
+		// みんなのずかん: the player's own posted book, picked from the ranking, and the fairy's care screen there.
+		Play("tap 300 905", "wait 200", "tap 320 458", "wait 300");
+		Assert.Contains("\"たこのずかん\"", Dump());
+		Play("tap 544 340", "wait 100");
+		Assert.Contains("\"Lv." + level + "  ", Dump());
 	}
 
 	// ---- the recipes as the kitchen reads them
@@ -247,6 +287,30 @@ public class JobsCTests : GameTest {
 	}
 
 	[Fact]
+	public void ThePercentFollowsTheRecipesBakeAndABetterRateIsToldOnceAFairy() {
+		Play("wait 450");
+		MethodInfo bestFire = typeof(chara).GetMethod("getBestFire", BindingFlags.Instance | BindingFlags.NonPublic);
+		// No. 2 wants dark to burnt: baked for the book's time guide it is a whole piece.
+		int heat = (int)bestFire.Invoke(GameContext.Character, new object[] { 1 }) * 40 / 2;
+		Assert.Equal(1, Cook(0, heat, new[] { 256, 261 }, (519, 2), (526, 3)));
+		Assert.Equal(100, GameContext.Player.metaParf[0]);
+
+		// Three plates of No. 1 (any bake, good is whole), made before at 40%: the best plate alone tells its rate.
+		GameContext.zukanData[0][0] = GameContext.ZENA_DONE;
+		GameContext.zukanData[0][GameContext.ZUKAD_PARF] = 40;
+		Cook(1, 0, new[] { 256 });
+		int[] heats = { 15000, 26000, 38000 };
+		for (int j = 0; j < 3; j++) {
+			GameContext.recordBake[j] = (int[])GameContext.recordBake[0].Clone();
+			GameContext.takoHeat[j][0] = GameContext.takoHeat[j][1] = heats[j];
+		}
+		GameContext.Player.funeVol = 3;
+		GameContext.Player.checkEvoTako();
+		Assert.Equal(new[] { 70, 100, 70 }, GameContext.Player.metaParf[..3]);
+		Assert.Equal(new[] { 1 }, Enumerable.Range(0, 3).Where(j => GameContext.metaNew[j] == 2 && GameContext.Player.metaParf[j] > 40));
+	}
+
+	[Fact]
 	public void TheTitleReachedByQuittingTheKitchenStartsAgainAndOffersTheBatch() {
 		RegisterToTopMenu();
 		GameContext.GameMain.getItem(GameContext.ITEM_RECIPE + Inukoro, 1);
@@ -254,7 +318,7 @@ public class JobsCTests : GameTest {
 		Play("tap 320 503", "wait 250");
 		TalkOut();
 		// Left through the menu while baking: the title, where start draws the cover fairy's icon.
-		Play("tap 164 315", "wait 25", "tap 90 50", "wait 40", "tap 320 572", "wait 40", "tap 170 523", "wait 200");
+		Play("tap 164 315", "wait 25", "tap 100 905", "wait 40", "tap 320 572", "wait 40", "tap 170 523", "wait 200");
 		Assert.Contains("スタートをタッチしてね", Dump());
 		Play("tap 320 780", "wait 200");
 		Assert.Contains("調理中の記録があります", Dump());

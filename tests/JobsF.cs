@@ -113,8 +113,13 @@ public class JobsFTests : GameTest {
 
 		// Baked, plated, seasoned with the sauce and finished: the first fairy, then the book, where the teacher's last
 		// talk ends the tutorial, and the top menu as after it (the shops open).
-		Play("wait 310", "tap 120 905", "wait 40");
+		// Browned a little on its second side, the teacher points at the done-baking key; on the plate its cell is free.
+		Assert.Contains("\"少し焼けてきたわね。\"", Play("wait 310", "dump"));
+		TapThrough(3);
+		Play("tap 550 50", "wait 40");
 		TapThrough(10);
+		Assert.Contains("\"それでいいわ。\"", Play("press 164 655", "wait 12", "move 164 400", "move 164 150", "release", "wait 40", "dump"));
+		TapThrough(4);
 		Play("tap 540 790", "wait 300");
 		Assert.Contains("\"仕上げといきましょうか。\"", Dump());
 		TapThrough(10);
@@ -151,9 +156,9 @@ public class JobsFTests : GameTest {
 		Next(14);
 		Assert.Contains("\"いまはまだ待って。", Play("tap 540 820", "wait 20", "dump"));
 		Next(3);
-		Assert.Contains("\"切り替わっただろ？\"", Play("tap 300 510", "wait 30", "dump"));
+		Assert.Contains("\"切り替わっただろ？\"", Play("tap 390 510", "wait 30", "dump"));
 		Next(18);
-		Assert.Contains("\"名札が出たろ？", Play("tap 160 510", "wait 30", "dump"));
+		Assert.Contains("\"名札が出たろ？", Play("tap 60 510", "wait 30", "dump"));
 		Next(14);
 		Assert.Equal(1031, Game<int>("tutoPhase"));
 		// Back in the book the teacher gives a recipe not seen yet, the thanks in gold and a gacha ticket, and the tutorial ends.

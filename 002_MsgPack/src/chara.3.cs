@@ -46,8 +46,8 @@ public partial class chara : GameContext
 	};
 	// キーの位置 x, y: 0 もどる、1 まとめ買い、2 Sショップ、3 作る、4 きろく/おしゃれ、5 名札、6 ごはん、7..12 インテリア、13 豆
 	public int[] SOFTBL_POS_ZUKAN_CHARA = new int[] {
-		90, 905, 260, 905, 450, 905, 540, 820, 300, 510, 160, 510, 60, 280,
-		320, 470, 320, 470, 320, 470, 320, 470, 320, 470, 320, 470, 580, 280
+		90, 905, 260, 905, 450, 905, 540, 820, 390, 510, 60, 510, 60, 280,
+		320, 180, 320, 180, 320, 180, 320, 180, 320, 180, 320, 180, 580, 280
 	};
 	// 0..3 は上と同じ、5..12 は各行の－と＋
 	public int[] SOFTBL_POS_ZUKAN_BUY = new int[] {
@@ -991,7 +991,7 @@ public partial class chara : GameContext
 			GameMain.resetTGL();
 			GameMain.addTGL(detailChara, 1);
 			makeZukanUpRecipe(1);
-			ln = new string[] { "焼き時間の目安: " + getBestFire(detailChara) / 60 + "秒" };
+			ln = new string[] { "焼き時間の目安: " + (int)(getBestFire(detailChara) * Time.fixedDeltaTime + .5f) + "秒" };
 		}
 		else
 		{

@@ -274,7 +274,7 @@ public partial class gameMain : GameContext
 			{
 			case 0:
 				// Within TANE_TIME the talk is message 62, past it 63, each with the time scored.
-				TutorialFix.getTutoMes(TUME_TANE_MISSION + (AW_COUNT1[ix] <= TANE_TIME ? 2 : 3));
+				TutorialFix.getTutoMes(TUME_TANE_MISSION + (AW_COUNT1[ix] * Time.fixedDeltaTime <= TANE_TIME ? 2 : 3));
 				GameSub.swapString('_', getTaneTime(AW_COUNT1[ix]));
 				TutorialFix.setTutoMes(mesBuffer, 0, -1, 260 + tray);
 				getGold(TANEBUY_GOLDV);
