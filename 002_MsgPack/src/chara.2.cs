@@ -91,7 +91,7 @@ public partial class chara : GameContext {
 		case 1537:
 			if(!checkFade(true)) return;
 			killZukanScreen();
-			battleMode = BMD_MULTI;
+			battleMode = BMD_SINGLE;
 			battleResult = 0;
 			makeAct(ACTNO_BATTLE, 2, 0);
 			AW_PHASE[ix]++;
@@ -523,6 +523,18 @@ public partial class chara : GameContext {
 				if(tutoStop) return;
 				battleAdd = (AW_COUNT0[ix] != 0) ? 20 : 19;
 				AW_PHASE[ix] = 1024;
+				// 対戦は部屋を作った側が勝った人と戦った回数をサーバーに送る
+				if((battleMode & BMD_VS_BIT) != 0 && cvsOya){
+					sndBuffer[0] = (AW_COUNT0[ix] != 0) ? userID : cvsVID;
+					cvsSubFix = 5;
+					cvsSerial++;
+					GameMain.makeComuSeq(37);
+					AW_PHASE[ix] = 514;
+				}
+				return;
+			case 514:
+				if(coseqAct > 0) return;
+				AW_PHASE[ix] = 1024;
 				return;
 			}
 		}else if(pmode == ZUKAN_RANKING){	//みんなの図鑑
@@ -889,6 +901,7 @@ public partial class chara : GameContext {
 		}
 		abatVolMy = n;
 		abatDone = abatSerMy = abatSerEne = 0;
+		battleData[9] = 1000;	//新しいチームは HP いっぱいから
 		if(n > 0) abat1P = hist[0] & 0xFF;
 	}
 

@@ -481,6 +481,11 @@ public partial class gameMain:GameContext {
 					seniFix(false, true, false);
 					battleAdd = 2; megaY[0] = ActorPosY[ix]; AW_PHASE[ix] = 32; return;
 				case 2048:
+					// With every fairy resting, no battle starts and the lobby stays.
+					if(!checkAbatFairy()) {
+						lobbySelOff(false); TutorialFix.getTutoMes(TUME_BATTLE_NGTARGET);
+						talkLobby(mesBuffer, 1, 2); AW_PHASE[ix] = 2056; return;
+					}
 					mesBuffer = new string[3];
 					mesBuffer[1] = "はい";
 					mesBuffer[2] = "いいえ";
@@ -792,6 +797,10 @@ public partial class gameMain:GameContext {
 					setFade(129, 256, 0, -1); AW_PHASE[ix] = 512;
 					return;
 				case 2048:
+					if(!checkAbatFairy()) {
+						lobbySelOff(false); TutorialFix.getTutoMes(TUME_BATTLE_NGTARGET);
+						talkLobby(mesBuffer, 1, 2); AW_PHASE[ix] = 2056; return;
+					}
 					mesBuffer = new string[3];
 					mesBuffer[1] = "はい";
 					mesBuffer[2] = "いいえ";
@@ -824,6 +833,9 @@ public partial class gameMain:GameContext {
 					}
 					setFade(129, 256, 0, -1);
 					AW_PHASE[ix] = PHP_LOBBY_BATTLE; return;
+				case 2056:
+					if(tutoStop) return;
+					lobbySelOn(selshItem, true); goto case 256;
 				case 2304:
 					if(!checkFade(true)) {
 						return;
@@ -843,6 +855,11 @@ public partial class gameMain:GameContext {
 					abatList = new int[8]; abatList[0] = 0;
 					abatFairy = new int[1][]; abatFairy[0] = new int[abatVolEne*8];
 					abatFName = new string[1][]; abatFName[0] = new string[abatVolEne];
+					// The enemy's fairies are the other side's team that comms 35 fetched.
+					for(i = 0; i < abatVolEne && i < abatComVolm; i++) {
+						System.Array.Copy(abatComBuf, i*SIZEOF_ACB, abatFairy[0], i*SIZEOF_ALF, SIZEOF_ALF);
+						abatFName[0][i] = Character.getCharaName(abatFairy[0][i*SIZEOF_ALF]);
+					}
 					battleMode = 8704;
 					battleAdd = 0; goto case 2368;
 				case 2368:
@@ -1013,7 +1030,8 @@ public partial class gameMain:GameContext {
 		TutorialFix.setLobbyMes(mes);
 	}
 	public void talkLobby(string str,int ty,int pit){
-		talkTenin(str,pit,ty);
+		// 対戦ロビーは話を一文字ずつ出さないので、吹き出しにすぐ全部出す
+		talkTenin(str,((battleMode&BMD_VS_BIT)!=0)?0:pit,ty);
 	}
 
 	public bool drawTalkLobby(bool sw){
@@ -1060,6 +1078,12 @@ public partial class gameMain:GameContext {
 	// こちらの妖精の数（町の数まで、持っている数まで）
 	public void calUserBat(){
 		abatVolMy=selMin(abatVolTownEne,selMax(1,ownFairy(-1)));
+	}
+
+	// たたかえる妖精（休んでいない妖精）がいるか
+	public bool checkAbatFairy(){
+		for(int c=0 ; c<ZUKAN_VOLM ; c++)	if(zukanData[c][0]==ZENA_DONE && zukanData[c][ZUKAD_ABAT_WAIT]==0)	return true;
+		return false;
 	}
 
 	// ボスのいる町でまだ手下が決まっていなければ、手下20人（印0..19）とボス（印31）を立てる

@@ -356,7 +356,7 @@ public partial class gameMain : GameContext
 	//**********************************************
 	// バトル。BATTLE_MAIN がじゃんけんで HP を削り合い、終われば battleMode を
 	// BMD_AFTER（対戦は BMD_VSAFTER）にしてロビーへ返す。BATTLE_CORO は打たれた側のゆれ。
-	// battleData: [0] 自分, [2] 相手, [9]/[10] HP, [16]/[17] 出した手
+	// battleData: [0] 自分, [2] 相手, [9]/[11] HP, [16]/[17] 出した手
 	//**********************************************
 	public void procBattle(int ix, int pmode, int ph)
 	{
@@ -385,11 +385,11 @@ public partial class gameMain : GameContext
 			if (!checkLoad())
 				break;
 			// The caller has put the fairies in [0] and [2]; in the lobby the enemy's is its team's next.
-			if (battleMode != BMD_MULTI)
+			if (battleMode != BMD_SINGLE)
 				battleData[2] = abatFairy[abatEnemy][abatSerEne * SIZEOF_ALF] % ZUKAN_VOLM;
 			if (battleData[9] <= 0)
 				battleData[9] = 1000;
-			battleData[10] = 1000;
+			battleData[11] = 1000;
 			AW_DROID[ix] = new GameObject[5];
 			ExGraph.drawZoomImage(matbox[MAB_BG], 0, tray, DLEV_BG, 0, 0, 640, 960, 0, 640, 960, macame, AW_DROID[ix], 0);
 			for (i = 0; i < 2; i++)
@@ -399,8 +399,8 @@ public partial class gameMain : GameContext
 			AW_COUNT0[ix] = 60;
 			goto case 16;
 		case 16:
-			ExGraph.drawText("HP " + battleData[9] + "　　　　HP " + battleData[10], 320, 640 + tray, 25, 0x8002, 32, 40, DIMO_WHITE, AW_DROID[ix], 3);
-			AW_PHASE[ix] = battleData[9] > 0 && battleData[10] > 0 ? 256 : 512;
+			ExGraph.drawText("HP " + battleData[9] + "　　　　HP " + battleData[11], 320, 640 + tray, 25, 0x8002, 32, 40, DIMO_WHITE, AW_DROID[ix], 3);
+			AW_PHASE[ix] = battleData[9] > 0 && battleData[11] > 0 ? 256 : 512;
 			break;
 		case 256:
 			if (--AW_COUNT0[ix] > 0)
@@ -413,12 +413,14 @@ public partial class gameMain : GameContext
 			if (i == 0)
 				break;
 			at = battleData[i == 1 ? 0 : 2];
-			battleData[i == 1 ? 10 : 9] -= 150 + zukanData[at][ZUKAD_LEVEL] * 10 + makeRandomInt(100);
+			// The other side's fairy has the level the lobby lists; in a book battle, its level in the book.
+			c = (i == 1 || battleMode == BMD_SINGLE) ? zukanData[at][ZUKAD_LEVEL] : abatList[abatEnemy * SIZEOF_ALI + 4];
+			battleData[i == 1 ? 11 : 9] -= 150 + c * 10 + makeRandomInt(100);
 			playSE(SE_HIT);
 			c = makeAct(BATTLE_CORO, 3, ix);
 			AW_TYPENO[c] = i == 1 ? 1 : 0;
 			AW_COUNT0[c] = 12;
-			if (battleData[9] > 0 && battleData[10] > 0)
+			if (battleData[9] > 0 && battleData[11] > 0)
 				goto case 16;
 			battleResult = battleData[9] > 0 ? 1 : 0;
 			clearMission = battleResult > 0 ? 1 : -1;
