@@ -210,7 +210,7 @@ public class JobsCTests : GameTest {
 	}
 
 	[Fact]
-	public void AnotherPlayersBookShowsTheLevelOfItsFairies() {
+	public void AnotherPlayersBookShowsTheLevelAndRateOfItsFairies() {
 		RegisterToTopMenu();
 		CookToTopping();
 		Play(Drag(1, 140, 450));
@@ -222,11 +222,12 @@ public class JobsCTests : GameTest {
 		TalkOut();
 		int level = GameContext.zukanData[Inukoro][GameContext.ZUKAD_LEVEL];
 		Assert.True(level > 1);
+		Assert.Equal(100, GameContext.zukanData[Inukoro][GameContext.ZUKAD_PARF]);
 		// みんなのずかん: the player's own posted book, picked from the ranking, and the fairy's care screen there.
 		Play("tap 300 905", "wait 200", "tap 320 458", "wait 300");
 		Assert.Contains("\"たこのずかん\"", Dump());
 		Play("tap 544 340", "wait 100");
-		Assert.Contains("\"Lv." + level + "  ", Dump());
+		Assert.Contains("\"Lv." + level + "  100%\"", Dump());
 	}
 
 	// ---- the recipes as the kitchen reads them

@@ -755,9 +755,9 @@ public partial class chara : GameContext
 		}
 		coutBase = new Color[1][];
 		GameMain.makeCoutAct(1, 16);
-		// In battlePhase 32 the last argument packs slot 2 mod 100 plus slot 3 times 100. In every
+		// In battlePhase 32 the last argument packs slot 2 (the rate, up to 100) plus slot 3 (the level) times 1000. In every
 		// other phase it is -1.
-		metaChara(zukanObject, zo_sele, detailChara, zukanData[detailChara][50], xr, (ikuMode < 0) ? 2000f : 400f, 1360f, 0.8f, zukanData[detailChara][56], 0, -1, (battlePhase == 32) ? (zukanData[detailChara][2] % 100 + zukanData[detailChara][3] * 100) : (-1));
+		metaChara(zukanObject, zo_sele, detailChara, zukanData[detailChara][50], xr, (ikuMode < 0) ? 2000f : 400f, 1360f, 0.8f, zukanData[detailChara][56], 0, -1, (battlePhase == 32) ? (zukanData[detailChara][2] % 1000 + zukanData[detailChara][3] * 1000) : (-1));
 		AW_DIST[ix] = 1f;
 		zukanObject[6] = new GameObject("TAKONOSIN");
 		setObjectPos(zukanObject[6], 320f, 360f, 905f);
@@ -1109,7 +1109,7 @@ public partial class chara : GameContext
 		}
 		if (inf >= 0)
 		{
-			ExGraph.drawText("Lv." + inf / 100 + "  " + inf % 100 + "%", 0f, 150f * sz, -4f, 16394, 24f, 28f, 16777215, ob[0], ob, 4);
+			ExGraph.drawText("Lv." + inf / 1000 + "  " + inf % 1000 + "%", 0f, 150f * sz, -4f, 16394, 24f, 28f, 16777215, ob[0], ob, 4);
 		}
 		if (ani >= 0 && ikuCharaAct > 0)
 		{
