@@ -71,6 +71,7 @@ public class Flatdraw : MonoBehaviour {
 	/// Colours are written only here and in Awake, so a new vertexColor shows only after this call.
 	/// </summary>
 	public void againMesh() {
+		Destroy(meshFilter.mesh);
 		meshFilter.mesh = null;
 		meshFilter.mesh = CreateSpriteMesh();
 	}

@@ -2490,7 +2490,7 @@ public const int AD_WANTEND		= 0x10000;
 			if (ab_AkiVolm == 0) {
 				if ((type & EFFECT_ACT) != 0) return 0;
 				for (link = 1; link < AB_NORMAL; link++) {
-					if ((AW_ASTS[link] & EFFECT_ACT) != 0) {
+					if ((AW_ASTS[link] & AS_EFFECT) != 0) {
 						killAct(link);
 						break;
 					}
@@ -3582,7 +3582,7 @@ public const int AD_WANTEND		= 0x10000;
 		if ((sw & 1) != 0) OscHelper.setBGMVolume();
 		if ((sw & 2) != 0) {
 			for (int ch = 0; ch < SE_TRACK_VOLM; ch++) {
-				seo[ch].GetComponent<AudioSource>().volume = (float)SEB[SEB_SOUND_VOLM];
+				seo[ch].GetComponent<AudioSource>().volume = (float)SEB[SEB_SE_VOLM];
 			}
 		}
 	}

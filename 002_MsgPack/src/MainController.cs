@@ -403,6 +403,7 @@ public class MainController : GameContext
 
         if( (pauseFlag & 0x400) != 0 ) dTiming2++;		// タイマー
         if( ++dunders >= 60){
+            dunders = 0;
             dSecond++;
         }
 
@@ -1481,7 +1482,7 @@ public class MainController : GameContext
             }
         }
         else{
-            barPhase[0] = 0;
+            barPhase[page] = 0;
             changeGenHold(page,-1,false);
         }
         renewGenList(page);
@@ -2764,6 +2765,7 @@ public class MainController : GameContext
             if( all == 0 ){
                 all = UnityEngine.PlayerPrefs.GetInt("CoR_Z",0);
                 bv = all / 256;
+                ed = all & 255;
                 if( all > 0 ){
                     bv = ed > 0 ? ++bv : bv;
                     for(i = 0; i < bv; i++ ) UnityEngine.PlayerPrefs.DeleteKey("CoR"+Convert.ToString(i,16));

@@ -19,6 +19,7 @@ public class Varwin : MonoBehaviour {
 	}
 
 	public void reactionData(int sw) {
+		Destroy(meshFilter.mesh);
 		meshFilter.mesh = null;
 		meshFilter.mesh = CreateSpriteMesh();
 		workVertices = null;

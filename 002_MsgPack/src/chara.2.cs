@@ -1451,7 +1451,7 @@ public partial class chara : GameContext {
 		// The hint block is only filled on a loss; necoLen stays 0 on a win. Line kata-1 of the
 		// hint goes into slot necoStart+kata.
 		if(necoLen > 0){				//おまけメッセージ
-			mesBuffer[necoStart] = "/cmd:cc2";
+			mesBuffer[necoStart] = "cmd:cc2";
 			for(kata = 1; kata < necoLen; kata++){
 				mesBuffer[necoStart + kata] = TutorialFix.getTutoMes(necoNo, kata-1);
 			}
@@ -1464,7 +1464,7 @@ public partial class chara : GameContext {
 	private int addHappyMes(int poi, bool sw){
 		if(sw)mesBuffer[poi++] = "cmd:cc/";
 		mesBuffer[poi++] = ("cmd:hap");
-		mesBuffer[poi++] = "\n\n\nハッピーポイント"+ zukanData[battleData[0]][34]/12 +"をもらいました！";
+		mesBuffer[poi++] = "\n\n\nハッピーポイント"+ (zukanData[battleData[0]][34] + 11)/12 +"をもらいました！";
 		// Experience is the value at index 34 divided by 12, rounded up: 13 gives (13+11)/12 = 2.
 		addEXP(battleData[0], (zukanData[battleData[0]][34] + 11)/12);
 		if(onLevelUp(battleData[0]))zukanLevel = true;

@@ -252,7 +252,7 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
         		wwwForm.AddField("pgver",178);
 				wwwForm.AddField("os", 1);
-                www = new WWW( url );
+                www = new WWW( url, wwwForm );
                 break;
             case 10:     // ユーザー情報修正送信
             case 44:     // ユーザー名名修正送信
@@ -1300,6 +1300,7 @@ public class comuco : GameContext {
 								svyoga_st = GameSub.convTime( tempStr, 0 );
 								svyoga_en = GameSub.convTime( convertString( bytes, ref(cx) ), 0 );
 							}else{
+								convertString( bytes, ref(cx) );
 								svyoga_st = -1;
 								svyoga_en = -1;
 							}
@@ -1481,7 +1482,7 @@ public class comuco : GameContext {
 		int tout = 0;
 		while (!dowww.isDone) {
 			tout ++;
-			if (++tout > 900) {
+			if (tout > 900) {
 				if( dowww != null ) {
 					dowww.Dispose();
 					dowww = null;
@@ -1503,11 +1504,12 @@ public class comuco : GameContext {
 			} else {
                 dowResult = 1;
    				try{
-   	                FileStream stream = new FileStream(dataPath + @"/" + downName, FileMode.Create, FileAccess.Write);
+   	                using(FileStream stream = new FileStream(dataPath + @"/" + downName, FileMode.Create, FileAccess.Write)){
    				    BinaryWriter binaryWriter = new BinaryWriter(stream);
    				    binaryWriter.Write(dowww.bytes);
    				    binaryWriter.Flush();
    				    binaryWriter.Close();
+   				    }
    				} catch ( IOException ) {
    					dowResult = -1;
    				} catch (NullReferenceException) {

@@ -22,7 +22,7 @@ public void drawZoomImage(Material mat, float x, float y, float z, float u, floa
 
   tuneDroid(oya, droray, st, 0);
   droray[st].GetComponent<Renderer>().sharedMaterial = mat;
-  if(w == 0){
+  if(w == 0 && mat.mainTexture != null){
     w = mat.mainTexture.width;
     h = mat.mainTexture.height;
     if(tw == 0) {
@@ -701,7 +701,7 @@ public int getSizeString(string str, float fsx, float fsy, float csz, float[] is
             continue;
           }
         }
-        kx = searchFontCode(chkc);
+        kx = searchFontCode('^');
       }else if(chkc == '\r' || (kx = searchFontCode(chkc)) < 0){
         mojiError = true;
         continue;
@@ -735,7 +735,7 @@ public int getLongString(string str){
   mojiCommand = false;
   for(int ix = 0;ix < all;ix++) {
     chkc = str[ix];
-    if(chkc == '\n' || chkc == '\r') {
+    if(chkc == '\n' || chkc == '\r' || (chkc != '^' && searchFontCode(chkc) < 0)) {
       continue;
     }
 

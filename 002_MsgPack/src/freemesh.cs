@@ -22,14 +22,16 @@ public class freemesh : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Bit 16 forces a new mesh. Otherwise the mesh is updated in place, with bounds recalculated
-	/// only when bit 8 is set and normals never. The arrays are cleared either way, so all five
-	/// must be refilled before the next call.
+	/// Bit 16 forces a new mesh and destroys the old one. Otherwise the mesh is cleared and updated
+	/// in place, with bounds recalculated only when bit 8 is set and normals never. The arrays are
+	/// cleared either way, so all five must be refilled before the next call.
 	/// </summary>
 	public void reactionData(int sw) {
 		if(meshFilter.mesh == null || (sw & 16)!=0) {
+			Destroy(meshFilter.mesh);
 			meshFilter.mesh = CreateFreeMesh();
 		} else {
+			meshFilter.mesh.Clear();
 			meshFilter.mesh.vertices = workVertices;
 			meshFilter.mesh.uv = workUVs;
 			meshFilter.mesh.uv2 = workUVs2;

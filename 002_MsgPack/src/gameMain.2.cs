@@ -116,9 +116,6 @@ public partial class gameMain : GameContext {
 				}else if( shopMode == GSHOP_MAIN ){
 					fixGenShop();
 					shopVolm = 0;
-					// In the premium shop the rotating entries do not come first, so the key-3
-					// jump always scrolls to row 0.
-					AW_COUNT3[ix] = shopVolm;
 					if( recordData[REC_GENSHOP] > 0 ){
 						for( i=0; i<recordData[REC_GENSHOP]; i++ ){
 							if( recordData[REC_GENSHOP_BUF+i*4] == 0 ) continue;
@@ -134,6 +131,8 @@ public partial class gameMain : GameContext {
 							}
 						}
 					}
+					// As in the gold shop, key 3 scrolls past the rotating entries.
+					AW_COUNT3[ix] = shopVolm;
 					for( i=0; i<svsshopVolm; i++ ){
 						id = svsshop_ID[i];
 						shopArray[shopVolm] = id;
@@ -770,8 +769,8 @@ public partial class gameMain : GameContext {
 			case 1025:
 				drawTalk( TAP_UP, droBase, 5, GameSub.ANITBL_SHOP );
 				if( !checkFade(true) ) return;
-				// High byte 0x0100 of shopBusy means the shop was entered from the prize machine;
-				// otherwise leaving goes to the prize machine and sets that byte.
+				// High byte 0x0100 of shopBusy means the shop was opened by bootShop and leaving ends
+				// it; 0x0200 (entered from the prize machine) goes back there and sets 0x0100.
 				i = shopBusy&0xFF00;
 				if( i == 0x0100 ){
 					seniFix( false, true, true );

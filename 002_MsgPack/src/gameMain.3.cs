@@ -446,7 +446,7 @@ public partial class gameMain:GameContext {
 					if(!checkFade(true)) {
 						return;
 					}
-					battleMode = 512; battleAdd = 0; AW_PHASE[ix] = 128;
+					battleMode = 512; battleAdd = 0; AW_PHASE[ix] = 32;
 					return;
 				case 1024:
 					if(!checkFade(true)) {

@@ -387,7 +387,7 @@ public partial class gameMain : GameContext {
 									}
 									for(t=0; t<4; t++){//特殊進化
 										u = evodata[r + 39 + 1 + t * 2];
-										if(d == 255){break;}	//進化先なし
+										if(u == 255){break;}	//進化先なし
 										// The target goes into the low bits with 512 added, and
 										// the following byte of the evolution table goes into bits
 										// 16 and up.

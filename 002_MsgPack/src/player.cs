@@ -769,7 +769,7 @@ public partial class player : GameContext
                             }
                         }
                     }
-                    if (EVT_DOWN && OscHelper.touchArea(246f, 870f, 300f, 90f))
+                    if (EVT_DOWN && OscHelper.touchArea(246f, 870f + tray, 300f, 90f))
                     {
                         int gu1 = (int)((tuX - 106f - 180f) / 2.2f);
                         int gu2 = SEB[4];
@@ -1303,8 +1303,8 @@ public partial class player : GameContext
                     }
                     killAct(coutAct);
                     // Gold is granted at most once per batch, and only on a pass that came through
-                    // topping, where otojuu was reset to 0.
-                    if (otojuu == 0)
+                    // topping, where otojuu was reset to 0, or when SEB[11] is nonzero.
+                    if (otojuu == 0 || SEB[11] != 0)
                     {
                         for (int i = 0; i < 6; i++)
                         {

@@ -266,8 +266,6 @@ class Api {
 			if (k == 18) p.I(0);
 			foreach (List<JsonElement> r in rows) {
 				for (int i = 0; i < r.Count && i < rowTypes[k].Length; i++) {
-					// an "other" row of kind 3 without a period has one date
-					if (k == 6 && i == 5 && r[0].ToString() == "3" && r[4].ToString().Length <= 1) break;
 					p.Put(rowTypes[k][i], r[i]);
 				}
 			}

@@ -169,6 +169,11 @@ namespace MsgPack
                     }
                 }
             }
+
+            else
+            {
+                throw new NotSupportedException();
+            }
         }
         
 		public object Unpack(Stream strm)
