@@ -330,6 +330,12 @@ public class JobsBTests : GameTest {
 		Assert.Equal(2, GameContext.svitemVolm);
 		Assert.Equal(new[] { "egg" }, GameContext.shlist_Code);
 		Assert.Equal(120, GameContext.shlist_Gold[0]);
+
+		// A kind-3 row with no period still sends its end date, and the row after it is read whole.
+		Serve(@"{""users"":[{""id"":1,""name"":""たこ""}],""master"":{""6"":[[3,500,7,25,"""",""""],[2,0,0,41,"""",""""]]}}");
+		GameContext.comuString[0] = "6";
+		Assert.Equal(1, Connect(11));
+		Assert.Equal((-1, -1, 41), (GameContext.svyoga_st, GameContext.svyoga_en, GameContext.recipeGoal));
 	}
 
 	[Fact]

@@ -46,8 +46,10 @@ public class MeshTests : EngineTest {
 		fd.vertexColor = Color.black;
 		fd.reactionData(false);
 		Assert.Equal(1f, mf.mesh.colors[0].r);
+		Mesh old = mf.mesh;
 		fd.againMesh();
 		Assert.Equal(0f, mf.mesh.colors[2].r);
+		Assert.True(old == null);	// the replaced mesh is destroyed
 	}
 
 	/// <summary>Fills two quads the way exgraph fills them: 4 vertices and 6 indices each.</summary>
@@ -103,8 +105,15 @@ public class MeshTests : EngineTest {
 		win.workTriangles = new int[12];
 		FillQuads(win.workVertices, win.workUVs, win.workColors, win.workTriangles);
 		win.reactionData(0);
-		Assert.Equal(8, wgo.GetComponent<MeshFilter>().mesh.uv.Length);
+		Mesh first = wgo.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(8, first.uv.Length);
 		Assert.Null(win.workColors);
+		win.workVertices = new Vector3[8];
+		win.workUVs = new Vector2[8];
+		win.workColors = new Color[8];
+		win.workTriangles = new int[12];
+		win.reactionData(0);
+		Assert.True(first == null);
 	}
 
 	[Fact]
@@ -135,8 +144,17 @@ public class MeshTests : EngineTest {
 		AssertVertex(mf.mesh.vertices[7], 99f, 0f);
 		Assert.Null(fm.workUVs2);
 
+		fm.workVertices = new Vector3[4];
+		fm.workUVs = new Vector2[4];
+		fm.workUVs2 = new Vector2[4];
+		fm.workColors = new Color[4];
+		fm.workTriangles = new int[] { 0, 1, 2, 2, 1, 3 };
+		fm.reactionData(0);
+		Assert.Equal(4, mf.mesh.vertices.Length);	// fewer vertices than the old triangles used
+
 		Fill();
 		fm.reactionData(16);
 		Assert.NotSame(first, mf.mesh);
+		Assert.True(first == null);
 	}
 }
