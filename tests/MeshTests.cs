@@ -83,6 +83,10 @@ public class MeshTests : EngineTest {
 		AssertVertex(m.vertices[7], 64f, 0f);
 		Assert.Equal(1, moj.inMode);
 		Assert.Null(moj.workVertices);
+		moj.createArray(2);
+		FillQuads(moj.workVertices, moj.workUVs, moj.workColors, moj.workTriangles);
+		moj.reactionData(0);
+		Assert.True(m == null);	// each build destroys the mesh it replaces
 
 		var ngo = new GameObject("number");
 		ngo.AddComponent<MeshFilter>();
@@ -92,8 +96,13 @@ public class MeshTests : EngineTest {
 		Assert.Equal(2, num.ketaVolm);
 		FillQuads(num.workVertices, num.workUVs, num.workColors, num.workTriangles);
 		num.reactionData(0);
-		Assert.Equal(12, ngo.GetComponent<MeshFilter>().mesh.triangles.Length);
+		Mesh digits = ngo.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(12, digits.triangles.Length);
 		Assert.Null(num.workTriangles);
+		num.createArray(2);
+		FillQuads(num.workVertices, num.workUVs, num.workColors, num.workTriangles);
+		num.reactionData(0);
+		Assert.True(digits == null);
 
 		var wgo = new GameObject("window");
 		wgo.AddComponent<MeshFilter>();

@@ -48,6 +48,7 @@ public class Mojida : MonoBehaviour {
 	/// next build. sw is ignored.
 	/// </summary>
 	public void reactionData(int sw) {
+		Destroy(meshFilter.mesh);
 		meshFilter.mesh = null;
 		meshFilter.mesh = CreateSpriteMesh();
 		inMode = 1;

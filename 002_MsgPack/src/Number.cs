@@ -49,6 +49,7 @@ public class Number : MonoBehaviour {
 	/// meshFilter.
 	/// </summary>
 	public void reactionData(int sw) {
+		Destroy(meshFilter.mesh);
 		meshFilter.mesh = null;
 		meshFilter.mesh = CreateSpriteMesh();
 		inMode = 1;
