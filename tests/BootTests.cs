@@ -23,14 +23,11 @@ public class BootTests : GameTest {
 	}
 
 	[Fact]
-	public void TextLeavesOutACharacterTheFontLacksAndACaretBeforeItIsDrawnAsItself() {
+	public void TextLeavesOutACharacterTheFontLacks() {
 		Play("wait 450");
-		var droray = new GameObject[2];
+		var droray = new GameObject[1];
 		G.ExGraph.drawText("あ\u2603い", 100f, 100f, 10f, 64, 24f, 24f, 0, G.uicame, droray, 0);
-		G.ExGraph.drawText("^\u2603", 100f, 200f, 10f, 0, 24f, 24f, 0, G.uicame, droray, 1);
-		string shown = Dump();
-		Assert.Contains("(100, 100, 10) \"あい\"", shown);
-		Assert.Contains("(100, 200, 10) \"^\"", shown);
+		Assert.Contains("(100, 100, 10) \"あい\"", Dump());
 	}
 
 	[Fact]

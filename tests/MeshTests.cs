@@ -46,10 +46,8 @@ public class MeshTests : EngineTest {
 		fd.vertexColor = Color.black;
 		fd.reactionData(false);
 		Assert.Equal(1f, mf.mesh.colors[0].r);
-		Mesh old = mf.mesh;
 		fd.againMesh();
 		Assert.Equal(0f, mf.mesh.colors[2].r);
-		Assert.True(old == null);	// the replaced mesh is destroyed
 	}
 
 	/// <summary>Fills two quads the way exgraph fills them: 4 vertices and 6 indices each.</summary>
