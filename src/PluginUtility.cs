@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 /// </summary>
 public class PluginUtility : MonoBehaviour
 {
-	private const string ERROR_BUNDLE_VERSOIN = "999.1.0.0";
+	private const string ERROR_BUNDLE_VERSION = "999.1.0.0";
 
 	protected static PluginUtility _instance;
 
@@ -59,7 +59,7 @@ public class PluginUtility : MonoBehaviour
 	}
 
 	/// <summary>
-	/// アプリのバージョン名。取得できない時はERROR_BUNDLE_VERSOIN
+	/// アプリのバージョン名。取得できない時はERROR_BUNDLE_VERSION
 	/// </summary>
 	public static string BundleVersion{
 		get{
@@ -69,7 +69,7 @@ public class PluginUtility : MonoBehaviour
 					.Call<AndroidJavaObject>("getPackageInfo", context.Call<string>("getPackageName"), 0);
 				return info.Get<string>("versionName");
 			}catch(Exception){
-				return ERROR_BUNDLE_VERSOIN;
+				return ERROR_BUNDLE_VERSION;
 			}
 		}
 	}
@@ -132,9 +132,9 @@ public class PluginUtility : MonoBehaviour
 		return instance.utilityInstance.Call<bool>("checkInstalled", checkString);
 	}
 
-	private static void LaunchAppAndroid(string checkString)
+	private static void LaunchAppAndroid(string appID)
 	{
-		instance.utilityInstance.Call("launchApp", checkString);
+		instance.utilityInstance.Call("launchApp", appID);
 	}
 
 	private static void SaveScreenShotAndroid(string tmpPath)
