@@ -5,7 +5,7 @@ public class Mojida : MonoBehaviour {
 	public int	inMode;
 	public int	nowAnc;
 	public int	wall;
-	public float WallSize;
+	public float wsz;
 
 	private MeshFilter meshFilter;
 
@@ -19,9 +19,9 @@ public class Mojida : MonoBehaviour {
 	public Color[]		workColors;
 	public int[]		workTriangles;
 
-	public float FocusX;		/* 表示位置Ｘ */
+	public float fosx;			/* 表示位置Ｘ */
 	public float fosy;			/* 表示位置Ｙ */
-	public float CursorSize;
+	public float crsz;
 	public float[] linew;
 
 	public void initComp () {

@@ -23,9 +23,9 @@ public class Number : MonoBehaviour {
 	public Color[]		workColors;
 	public int[]		workTriangles;
 
-	public float FocusX;		/* 表示位置Ｘ */
+	public float fosx;			/* 表示位置Ｘ */
 	public float fosy;			/* 表示位置Ｙ */
-	public float CursorSize;
+	public float crsz;
 	public float[] linew;
 
 	public void initComp () {

@@ -340,13 +340,13 @@ public void setupText(float fsx, float fsy, float ch, int col,
     moj.vertexColor = new Color(((col >> 16) & 0xFF)/255.0f, ((col >> 8) & 0xFF)/255.0f,
        (col & 0xFF)/255.0f, ((col >> 24) & 0xFF)/255.0f);
   }
-  moj.FocusX = fsx;
+  moj.fosx = fsx;
   moj.fosy = fsy;
-  moj.CursorSize = ch;
+  moj.crsz = ch;
 
   if((anc & 16) != 0){
     moj.wall = textWall;
-    moj.WallSize = textWSize;
+    moj.wsz = textWSize;
     moj.wallColor = textWColor;
   }
 }
@@ -409,24 +409,24 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
 
 // 最大の横幅を計算するらしい
   if((anc & 64) == 0 || xm > 0){
-    lx = getSizeString(str, moj.FocusX, moj.fosy, moj.CursorSize, moj.linew);
+    lx = getSizeString(str, moj.fosx, moj.fosy, moj.crsz, moj.linew);
 // 指定値が大きければ文字の大きさを変える。
     if(xm > 0 && mesvec2.x > xm){
       wag = xm/mesvec2.x;
       mesvec2.x *= wag;
       if((anc & 64) == 0){
-        moj.FocusX *= wag;
+        moj.fosx *= wag;
         jx = 0;
         for(;jx < moj.linew.Length;jx++){
           moj.linew[jx] *= wag;
         }
         jx = 0;
       }else{
-        soffx = moj.FocusX;
+        soffx = moj.fosx;
         wax2 = true;
         if(moj.linew[0] > xm){
           wag = xm/moj.linew[0];
-          moj.FocusX *= wag;
+          moj.fosx *= wag;
           moj.linew[0] *= wag;
         }
       }
@@ -477,8 +477,8 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
     moj.workTriangles[ix * 6 + 5] = ix * 4 + 3;
   }
   
-  wix = moj.WallSize * moj.FocusX/32;
-  wax = moj.WallSize * moj.fosy/32;
+  wix = moj.wsz * moj.fosx/32;
+  wax = moj.wsz * moj.fosy/32;
 
   jx = 0;
 
@@ -491,12 +491,12 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
       if(wax2) {
         if(moj.linew[ecnt] > xm){
           wag = xm/moj.linew[ecnt];
-          moj.FocusX = soffx * wag;
+          moj.fosx = soffx * wag;
           moj.linew[ecnt] *= wag;
         }else{
-          moj.FocusX = soffx;
+          moj.fosx = soffx;
         }
-        wix = moj.WallSize * moj.FocusX/32;
+        wix = moj.wsz * moj.fosx/32;
       }
 
       if((anc & 1) != 0) {
@@ -506,7 +506,7 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
       }else{
         woy = 0;
       }
-      bx -= moj.CursorSize;
+      bx -= moj.crsz;
       ix--;
       continue;
     }
@@ -551,8 +551,8 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
 
     hx = jx + istw;
 // 文字頂点の計算
-    vx1 = woy + tafOfX[kx] * moj.FocusX/32;
-    vx2 = woy + (tafOfX[kx] + tafSzX[kx]) * moj.FocusX/32;
+    vx1 = woy + tafOfX[kx] * moj.fosx/32;
+    vx2 = woy + (tafOfX[kx] + tafSzX[kx]) * moj.fosx/32;
     vy1 = bx - (tafOfY[kx] + tafSzY[kx]) * moj.fosy/32;
     vy2 = bx - tafOfY[kx] * moj.fosy/32;
     moj.workVertices[hx].x = moj.workVertices[hx+1].x = vx1;
@@ -642,7 +642,7 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
       }
     }
     jx += sech;
-    woy += tafXad[kx] * moj.FocusX/32;
+    woy += tafXad[kx] * moj.fosx/32;
   }
 
 // 平面図形の作成
@@ -663,7 +663,7 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
 public void setSizeText(string str, GameObject[] droray, int st){
   Mojida obj = (Mojida)droray[st].GetComponent(typeof(Mojida));
 
-  getSizeString(str, obj.FocusX, obj.fosy, obj.CursorSize, obj.linew);
+  getSizeString(str, obj.fosx, obj.fosy, obj.crsz, obj.linew);
   obj.size = mesvec2;
 }
 
