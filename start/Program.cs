@@ -115,7 +115,7 @@ public static class Start {
 			int x = (int)Math.Round(uv[q].x * moj.texSize.x);
 			int y = (int)Math.Round(moj.texSize.y - uv[q + 1].y * moj.texSize.y);
 			if (!Glyphs().TryGetValue((x, y), out char c)) continue;
-			if (!float.IsNaN(top) && v[q + 1].y < top - moj.CursorSize / 2) sb.Append('\n');
+			if (!float.IsNaN(top) && v[q + 1].y < top - moj.crsz / 2) sb.Append('\n');
 			top = v[q + 1].y;
 			sb.Append(c);
 		}
