@@ -434,7 +434,7 @@ public class GameContext : MonoBehaviour {
 	public static int barAll		= 0;
 	public static int barStep		= 0;
 
-	public static UnityEngine.GameObject[] DialogDroids = new UnityEngine.GameObject[20];
+	public static UnityEngine.GameObject[] droDia = new UnityEngine.GameObject[20];
 	public static int droDiaIX			= 0;
 
 	public static int mesLength		= 0;
@@ -1004,7 +1004,7 @@ public class GameContext : MonoBehaviour {
 	public static int[] AW_COUNT3	= new int[41];
 	public static int[] AW_COUNT4	= new int[41];
 	public static int[] AW_CHSTS	= new int[41];
-	public static int[] AW_MASTOR	= new int[41];
+	public static int[] AW_MASTER	= new int[41];
 	public static int[] AW_SLAVE	= new int[41];
 	public static int[] AW_SHARE	= new int[41];
 	/// <summary>
@@ -1064,7 +1064,7 @@ public class GameContext : MonoBehaviour {
 	public static int outItem;
 	public static string iabReceipt;
 	public static string termID;
-	public static string OsId;
+	public static string osver;
 	public static int userID;
 	public static string con_rescode;
 	public static string con_token;
@@ -2266,7 +2266,7 @@ public class GameContext : MonoBehaviour {
 	/// This is a triangle wave driven by the frame counter dTiming. It rises from 0 to w and falls
 	/// back, advancing one step every t frames, so one period lasts 2*w*t frames.
 	/// </summary>
-	public int Vibrate(int w, int t) {
+	public int vive(int w, int t) {
 		int	a = w*2;
 		t = (dTiming/t)%a;	return (t <= w) ? t : (a-t);
 	}
@@ -2501,7 +2501,7 @@ public const int AD_WANTEND		= 0x10000;
 		}
 		AW_ACTNO[ix] = type & MASK_ACTFIX;
 		AW_ASTS[ix] = ((type & EFFECT_ACT) != 0) ? (AS_SYSTEM|AS_EFFECT) : AS_SYSTEM;
-		AW_MASTOR[ix] = hand;
+		AW_MASTER[ix] = hand;
 		if (ix < AB_NORMAL) {
 			ab_AkiLink = AW_FLINK[ix];
 			ab_AkiVolm--;
@@ -2861,10 +2861,10 @@ public const int AD_WANTEND		= 0x10000;
 	}
 
 	public void eneActive(GameObject[] droray, int st, int vol, bool sw) {
-		if (sw) ActivateDroids(droray, st, vol);
+		if (sw) eneOn(droray, st, vol);
 		else eneOff(droray, st, vol);
 	}
-	public void ActivateDroids(GameObject[] droray, int st, int vol) {
+	public void eneOn(GameObject[] droray, int st, int vol) {
 		if (droray == null) return;
 		for (int i = st; i < st+vol; i++) {
 			if (droray[i] != null && !droray[i].activeSelf) droray[i].SetActive(true);

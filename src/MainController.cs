@@ -597,7 +597,7 @@ public class MainController : GameContext
             catchPause = true;
             resumeTime = true;
             if( GameMain != null ){
-                GameMain.offKeyborad();
+                GameMain.offKeyboard();
             }
             svLast = 0;
         }
@@ -2207,10 +2207,10 @@ public class MainController : GameContext
             for( ; i < pure.Length; i++ ){
                 if( pure[i] == ' ' ) break;
             }
-            OsId = pure.Substring(11,i-11);
+            osver = pure.Substring(11,i-11);
         }
         else{
-            OsId = "NK:"+pure;
+            osver = "NK:"+pure;
         }
 
         DOMAIN_COROTAN = NETTEST ? "https://dev.game-server.example/" : "https://app.game-server.example/";

@@ -74,23 +74,23 @@ public class ViewPortAdjuster : MonoBehaviour {
 
 	/* シーン毎の独自仕様 */
 	public void setClip(float bb, float clx, float cly, float clw, float clh) {
-		float rkircExist, rrKiity, clxU, clyU;
+		float gethw, getw, clxU, clyU;
 		float	refresol    = 2.0f / 3.0f;						/* Main Camera Setting Guideline Aspect Resolution[w/h]: 640.0f / 960.0f */
 		float	deviresol   = (float)Screen.width / (float)Screen.height;	/* Device Aspect Resolution[w/h] */
 
 		if( refresol < deviresol ) {							/* need unnecessary  width of screen. Set adjustable areaas RECT. */
-			rrKiity = 1.0f - refresol / deviresol;					/* Not Use W */
-			rkircExist = 0;											/* Not Use H */
+			getw = 1.0f - refresol / deviresol;					/* Not Use W */
+			gethw = 0;											/* Not Use H */
 			clxU = 640.0f * Screen.height / 960.0f / Screen.width;
 			clyU = 1.0f;
 		}
 		else {														/* need unnecessary height of screen. Set adjustable areaas RECT */
-			rrKiity = 0;											/* Not Use W */
-			rkircExist = 1.0f - deviresol / refresol;				/* Not Use H */
+			getw = 0;											/* Not Use W */
+			gethw = 1.0f - deviresol / refresol;				/* Not Use H */
 			clxU = 1.0f;
 			clyU = 960.0f * Screen.width / 640.0f / Screen.height;
 		}
-		GetComponent <Camera>().rect = new Rect(clx/640.0f*clxU+rrKiity/2.0f, (1.0f-(cly+clh)/960.0f)*clyU+rkircExist/2.0f, clw/640.0f*clxU, clh/960.0f*clyU);
+		GetComponent <Camera>().rect = new Rect(clx/640.0f*clxU+getw/2.0f, (1.0f-(cly+clh)/960.0f)*clyU+gethw/2.0f, clw/640.0f*clxU, clh/960.0f*clyU);
 		GetComponent <Camera>().aspect = clw / clh;
 		GetComponent <Camera>().orthographicSize = clh * 480.0f / 960.0f;
 		transform.position = new Vector3(bb+clx-(640.0f-clw)/2.0f, (960.0f-clh)/2.0f-cly, 0);

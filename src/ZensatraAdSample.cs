@@ -225,7 +225,7 @@ public class ZensatraAdSample : MonoBehaviour {
 		// initialized is shared by all load coroutines, so whichever one finishes last decides it.
 		// The wait never ends if isInitialized stays false.
 		initialized = false;
-		mesasgeInterstitial = string.Empty;
+		messageInterstitial = string.Empty;
 		AdManager temp = AdManager.instance;
 		
 		temp.GetAdNetwork ();
@@ -337,7 +337,7 @@ public class ZensatraAdSample : MonoBehaviour {
 		}
 	}
 
-	private string mesasgeInterstitial = string.Empty;
+	private string messageInterstitial = string.Empty;
 	/// <summary>
 	/// 広告のGUI
 	/// </summary>
@@ -349,7 +349,7 @@ public class ZensatraAdSample : MonoBehaviour {
 
 		} else {
 
-			GUILayout.Label (mesasgeInterstitial, this.labelStyle);
+			GUILayout.Label (messageInterstitial, this.labelStyle);
 
 			AdManager curManager = AdManager.instance;
 			
@@ -358,7 +358,7 @@ public class ZensatraAdSample : MonoBehaviour {
 				if (GUILayout.Button ("準備のできた広告を表示")) {
 					curManager.ShowInterstitial (() => {
 						Debug.Log ("Finish show interstitials");
-						mesasgeInterstitial = "表示終了";
+						messageInterstitial = "表示終了";
 					});
 				}
 
@@ -367,7 +367,7 @@ public class ZensatraAdSample : MonoBehaviour {
 				if (GUILayout.Button ("抽選してDL")) {
 					curManager.ReadyInterstitial (result => {
 						Debug.Log ("Finish ready interstitials");
-						mesasgeInterstitial = result ? "DL成功": "DL失敗";
+						messageInterstitial = result ? "DL成功": "DL失敗";
 					});
 				}
 			}
@@ -386,17 +386,17 @@ public class ZensatraAdSample : MonoBehaviour {
 					if (GUILayout.Button ("表示", GUILayout.Width(100))) {
 						interstitial.Show (result => {
 							Debug.LogFormat ("Finish show {0}", interstitial.id);
-							mesasgeInterstitial = (result)? "表示成功" : "表示失敗";
+							messageInterstitial = (result)? "表示成功" : "表示失敗";
 						}, () => {
 							Debug.LogFormat ("Click {0}", interstitial.id);
-							mesasgeInterstitial += " CLICK";
+							messageInterstitial += " CLICK";
 						});
 					}
 				} else {
 					if (GUILayout.Button ("DL",GUILayout.Width(100))) {
 						interstitial.Ready (() => {
 							Debug.LogFormat ("Finish ready {0}", interstitial.id);
-							mesasgeInterstitial = (interstitial.IsReady())? "DL成功" : "DL失敗";
+							messageInterstitial = (interstitial.IsReady())? "DL成功" : "DL失敗";
 						});
 					}
 				}

@@ -11,7 +11,7 @@ public partial class chara : GameContext {
 	//図鑑！ 勝ったボスが残すアイテム（衣装）
 	public int[] TBL_BOSS_RESULT = new int[] { 2561, 2562, 2563, 2564, 2565, 2566, 2567 };
 	//図鑑！ 型 3 の初勝利でもらえるインテリア
-	public int TrainingItemId = 1792;
+	public int KATA3_KAGU = 1792;
 	//図鑑！ バトル中にレベルが上がった
 	public bool zukanLevel;
 	//図鑑！ バトルを申し込んでくる相手（話し手）
@@ -1089,7 +1089,7 @@ public partial class chara : GameContext {
 
 	//図鑑！ おせわ画面の妖精
 	public void procChara(int ix, int pmode, int ph){
-		int mas = AW_MASTOR[ix];
+		int mas = AW_MASTER[ix];
 		int[] z = zukanData[detailChara];
 		switch(ph){
 		case 0:
@@ -1170,7 +1170,7 @@ public partial class chara : GameContext {
 			float dx = (AW_COUNT2[ix] > 0) ? 0f : Math.Clamp(AW_DX[ix] - ActorPosX[ix], -2f, 2f);
 			ActorPosX[ix] += dx;
 			z[ZUKAD_POSX] = (int)ActorPosX[ix];
-			overObjectPos(zukanObject[0], 6, ActorPosX[ix], ActorPosY[ix] - ((dx != 0f || AW_TYPENO[ix] != TANIME_DEF_IDLE) ? Vibrate(6, 2) : 0), 0f);
+			overObjectPos(zukanObject[0], 6, ActorPosX[ix], ActorPosY[ix] - ((dx != 0f || AW_TYPENO[ix] != TANIME_DEF_IDLE) ? vive(6, 2) : 0), 0f);
 			overObjectPos(droZuka[19], 4, ActorPosX[ix], 0f, 0f);
 			return;
 		}
@@ -1378,7 +1378,7 @@ public partial class chara : GameContext {
 					case 0: battleItem = GameMain.getSpecialItem(1280, 1280); break;
 					case 1: battleItem = GameMain.getSpecialItem(1536, 1536); break;
 					case 2: break;
-					case 3: battleItem = GameMain.getSpecialItem(TrainingItemId, TrainingItemId); break;
+					case 3: battleItem = GameMain.getSpecialItem(KATA3_KAGU, KATA3_KAGU); break;
 					case 4: battleItem = GameMain.getSpecialItem(2048, 2048); break;
 					}
 				}

@@ -140,7 +140,7 @@ public class comuco : GameContext {
 				wwwForm.AddField("username", userName);
 				wwwForm.AddField("gender",1+recordData[87]);
 				wwwForm.AddField("os", 1);
-                wwwForm.AddField("osver",OsId);
+                wwwForm.AddField("osver",osver);
                 wwwForm.AddField("pgver",178);
                 www = new WWW(url, wwwForm);
                 break;
@@ -376,7 +376,7 @@ public class comuco : GameContext {
                 encrypt_password = encrypt_rijndael(userPass, RIJNDAEL_PSWD);
                 wwwForm = new WWWForm();
                 wwwForm.AddField("os",1);
-                wwwForm.AddField("osver",OsId);
+                wwwForm.AddField("osver",osver);
                 wwwForm.AddField("pgver",178);
                 wwwForm.AddField("userappid",termID);
                 wwwForm.AddField("username",userName);
@@ -387,7 +387,7 @@ public class comuco : GameContext {
             case 43: // データ引継ぎ-取得
                 wwwForm = new WWWForm();
                 wwwForm.AddField("os",1);
-                wwwForm.AddField("osver",OsId);
+                wwwForm.AddField("osver",osver);
                 wwwForm.AddField("pgver",178);
                 wwwForm.AddField("userappid",termID);
                 wwwForm.AddField("code",userPass);
@@ -406,7 +406,7 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
                 wwwForm.AddField("userid", userID);
                 wwwForm.AddField("os",1);
-                wwwForm.AddField("osver",OsId);
+                wwwForm.AddField("osver",osver);
                 wwwForm.AddField("userappid",termID);
                 wwwForm.AddField("pgver",178);
                 sendKidoku(wwwForm);

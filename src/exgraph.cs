@@ -18,7 +18,7 @@ public exgraph(){
 // 特にwが0の時は一番基本的な表示を行う。
 public void drawZoomImage(Material mat, float x, float y, float z, float u, float v, float w, float h,
     int anc, float tw, float th, GameObject oya, GameObject[] droray, int st) {
-  bool cloneMode = ((anc & 128) != 0);
+  bool centerMode = ((anc & 128) != 0);
 
   tuneDroid(oya, droray, st, 0);
   droray[st].GetComponent<Renderer>().sharedMaterial = mat;
@@ -38,15 +38,15 @@ public void drawZoomImage(Material mat, float x, float y, float z, float u, floa
 
   // 平面図形の作成
   if((anc & 256) != 0){
-    setSpriteTex(droray[st], tw, th, mesvec2.x, mesvec2.y, u, v, w, h, cloneMode);
+    setSpriteTex(droray[st], tw, th, mesvec2.x, mesvec2.y, u, v, w, h, centerMode);
   } else if(mat.mainTexture != null){
-    setSpriteTex(droray[st], tw, th, mat.mainTexture.width, mat.mainTexture.height, u, v, w, h, cloneMode);
+    setSpriteTex(droray[st], tw, th, mat.mainTexture.width, mat.mainTexture.height, u, v, w, h, centerMode);
   } else {
-    setSpriteTex(droray[st], tw, th, 1.0f, 1.0f, 0.0f, 0.0f, 1.0f, 1.0f, cloneMode);
+    setSpriteTex(droray[st], tw, th, 1.0f, 1.0f, 0.0f, 0.0f, 1.0f, 1.0f, centerMode);
   }
 
   // 原点をアンカリングに合わせる。
-  if(cloneMode) {
+  if(centerMode) {
     if((anc & 1) != 0) {
       x -= tw/2;
     } else if((anc & 2) == 0) {
@@ -73,19 +73,19 @@ public void drawZoomImage(Material mat, float x, float y, float z, float u, floa
   if((anc & 16) != 0) {
     if((anc & 32) != 0) {
       droray[st].transform.localScale = new Vector3(-1, -1, 1);
-      if(! cloneMode) {
+      if(! centerMode) {
         x += tw;
         y += th;
       }
     } else {
       droray[st].transform.localScale = new Vector3(-1, 1, 1);
-      if(! cloneMode) {
+      if(! centerMode) {
         x += tw;
       }
     }
   } else if((anc & 32) != 0) {
     droray[st].transform.localScale = new Vector3(1, -1, 1);
-    if(! cloneMode) {
+    if(! centerMode) {
       y += th;
     }
   }
@@ -1154,9 +1154,9 @@ public void initDialogSystem(){
   resetDialog();
 }
 
-// DialogDroidsを破壊してdroDiaIXだけ0にする。
+// droDiaを破壊してdroDiaIXだけ0にする。
 public void resetDialog(){
-  killDroid(DialogDroids);
+  killDroid(droDia);
   droDiaIX = 0;
 }
 
@@ -1181,7 +1181,7 @@ public void makeShadow(int rgb, int al, float z, GameObject[] droray, int st){
 }
 
 public void makeShadow(int rgb, int al, float z){
-  makeShadow(rgb, al, z, DialogDroids, droDiaIX++);
+  makeShadow(rgb, al, z, droDia, droDiaIX++);
 }
 
 // 枠を類似パターンで作る。
@@ -1365,7 +1365,7 @@ public void makeFreeWindow(int type, float x, float y, float z, float w, float h
 makeFreeWindow(type, x, y, z, w, h, anc, uicame, droray, st); }
 
 public void makeFreeWindow(int type, float x, float y, float z, float w, float h){
-makeFreeWindow(type, x, y, z, w, h, 0, uicame, DialogDroids, droDiaIX++); }
+makeFreeWindow(type, x, y, z, w, h, 0, uicame, droDia, droDiaIX++); }
 
 // texmap up 色の大きさ what 旧アルファ値with 色修正
 public void writeColorArray(int dx, int dy, int sx, int sy, int w, int h, int mod,

@@ -19,13 +19,13 @@ public partial class gameMain : GameContext
 								sprimg.SetColor("_TintColor",makeColor(0x808080,0));
 								Texture splmat=Resources.Load("zensatra_logo",typeof(Texture)) as Texture;
 								sprimg.mainTexture=splmat;
-								ExGraph.drawZoomImage(sprimg,320.0f,480.0f,9.0f,0.0f,0.0f,0.0f,0.0f,0x808A,0.0f,0.0f,uicame,DialogDroids,0);
+								ExGraph.drawZoomImage(sprimg,320.0f,480.0f,9.0f,0.0f,0.0f,0.0f,0.0f,0x808A,0.0f,0.0f,uicame,droDia,0);
 								AW_COUNT0[ix]=0;
 								AW_PHASE[ix]=4;
 								break;
 			case 4:
 							++AW_COUNT0[ix];
-							setImageColor(DialogDroids[0].GetComponent<Renderer>().material,
+							setImageColor(droDia[0].GetComponent<Renderer>().material,
 											0x808080,AW_COUNT0[ix]*255/20);
 							if(AW_COUNT0[ix]<20)	break;
 							filoSetArray(RLT_INIT);
@@ -36,19 +36,19 @@ public partial class gameMain : GameContext
 							filoSetArray(RLT_INIT2);
 							filoSetArray(RLT_TITLE);
 							makeOtherObject();
-							drawComuKuru(DialogDroids,1);
+							drawComuKuru(droDia,1);
 							AW_COUNT0[ix]=90;
 							AW_PHASE[ix]=20;
 							break;
 			case 20:
-							actionComuKuru(DialogDroids,1);
+							actionComuKuru(droDia,1);
 							if(!checkLoad())	break;
 							// The 90-frame minimum is counted down while the download runs. Phase
 							// 24 still waits out whatever remains, so the splash never shows for
 							// too short a time.
 							if(AW_COUNT0[ix]>0)	--AW_COUNT0[ix];
 							if(ComuController.dowBusy!=0)	break;
-							killDroid(DialogDroids,1,1);
+							killDroid(droDia,1,1);
 							// Both a failed download and a cover file that will not parse lead to
 							// the retry prompt. Answering no ends the app, since the title cannot
 							// run without the cover.
@@ -67,7 +67,7 @@ public partial class gameMain : GameContext
 							if(dipaAct>0)	break;
 							if(dipaRet==1){
 								ComuController.goDownLoad("cover.txt",0);
-								drawComuKuru(DialogDroids,1);
+								drawComuKuru(droDia,1);
 								AW_PHASE[ix]=20;
 								// The download is restarted and phase 20 runs again in this same
 								// frame, so the spinner is redrawn before the next wait.
@@ -87,11 +87,11 @@ public partial class gameMain : GameContext
 			case 28:
 							--AW_COUNT0[ix];
 							if(AW_COUNT0[ix]>=0){
-								setImageColor(DialogDroids[0].GetComponent<Renderer>().material,0x808080,
+								setImageColor(droDia[0].GetComponent<Renderer>().material,0x808080,
 								AW_COUNT0[ix]*255/60);									}
 							if(AW_COUNT0[ix]>0)	break;
 							if(coseqAct>0)	break;
-							killDroid(DialogDroids,0,1);
+							killDroid(droDia,0,1);
 							OscHelper.bannerInit();
 							movePhase=0;
 							nextProcess(0x1000021E);

@@ -364,7 +364,7 @@ public partial class gameMain : GameContext
 
 		if (pmode == BATTLE_CORO)
 		{
-			GameObject o = AW_DROID[AW_MASTOR[ix]] == null ? null : AW_DROID[AW_MASTOR[ix]][1 + AW_TYPENO[ix]];
+			GameObject o = AW_DROID[AW_MASTER[ix]] == null ? null : AW_DROID[AW_MASTER[ix]][1 + AW_TYPENO[ix]];
 
 			overObjectPos(o, 4, (AW_TYPENO[ix] == 0 ? 170 : 470) + ((AW_COUNT0[ix] & 2) - 1) * AW_COUNT0[ix], 0, 0);
 			if (--AW_COUNT0[ix] < 0)
@@ -519,17 +519,17 @@ public partial class gameMain : GameContext
 	{
 		if (keyboard == null || keyboard.wasCanceled)
 		{
-			offKeyborad();
+			offKeyboard();
 			return -1;
 		}
 		if (!keyboard.done)
 			return 0;
 		intext = keyboard.text;
-		offKeyborad();
+		offKeyboard();
 		return 1;
 	}
 
-	public void offKeyborad()
+	public void offKeyboard()
 	{
 		if (keyboard != null)
 			keyboard.active = false;

@@ -110,9 +110,9 @@ public partial class gameMain : GameContext
 					skeyOverEnd();
 				// A child dialog frees its slot in the master. A top-level one clears the global
 				// dipaAct.
-				if (AW_MASTOR[P.ix] > 0)
+				if (AW_MASTER[P.ix] > 0)
 				{
-					AW_SLAVE[AW_MASTOR[P.ix]] = 0;
+					AW_SLAVE[AW_MASTER[P.ix]] = 0;
 				}
 				else
 					dipaAct = 0;
@@ -321,9 +321,9 @@ public partial class gameMain : GameContext
 
 				// A dialog with a master reports the choice into the master's AW_SHARE. Otherwise
 				// the result goes to the global dipaRet.
-				if (AW_MASTOR[P.ix] > 0)
+				if (AW_MASTER[P.ix] > 0)
 				{
-					AW_SHARE[AW_MASTOR[P.ix]] = i;
+					AW_SHARE[AW_MASTER[P.ix]] = i;
 				}
 				else
 					dipaRet = i;
@@ -332,9 +332,9 @@ public partial class gameMain : GameContext
 			case	65535:
 				if ((AW_CHSTS[P.ix] & 1073741824) != 0)
 					skeyOverEnd();
-				if (AW_MASTOR[P.ix] > 0)
+				if (AW_MASTER[P.ix] > 0)
 				{
-					AW_SLAVE[AW_MASTOR[P.ix]] = 0;
+					AW_SLAVE[AW_MASTER[P.ix]] = 0;
 				}
 				else
 					dipaAct = 0;
@@ -385,9 +385,9 @@ public partial class gameMain : GameContext
 				break;
 
 			case	65535:
-				if (AW_MASTOR[P.ix] > 0)
+				if (AW_MASTER[P.ix] > 0)
 				{
-					AW_SLAVE[AW_MASTOR[P.ix]] = 0;
+					AW_SLAVE[AW_MASTER[P.ix]] = 0;
 				}
 				else
 					dipaAct = 0;
@@ -665,10 +665,10 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case 0 :
-				// On entry AW_MASTOR carries the message variant, 0, 1 or more. It is moved to
+				// On entry AW_MASTER carries the message variant, 0, 1 or more. It is moved to
 				// AW_COUNT2 and cleared, so the code is not treated as a master index.
-				AW_COUNT2[P.ix] = AW_MASTOR[P.ix];
-				AW_MASTOR[P.ix] = 0;
+				AW_COUNT2[P.ix] = AW_MASTER[P.ix];
+				AW_MASTER[P.ix] = 0;
 
 				goto case 16;
 			case 16 :
@@ -1086,7 +1086,7 @@ public partial class gameMain : GameContext
 				{
 					AW_COUNT3[P.ix] = 0;
 					AW_SHARE[P.ix] = 0;
-					if ((AW_MASTOR[P.ix] & 16) != 0 && AW_DROID[P.ix][0] == null)
+					if ((AW_MASTER[P.ix] & 16) != 0 && AW_DROID[P.ix][0] == null)
 					{
 						drawComuKuru(AW_DROID[P.ix]);
 					}
@@ -1141,14 +1141,14 @@ public partial class gameMain : GameContext
 
 			case	2048 :
 				// AW_COUNT1 cycles over the AW_COUNT2 entries. AW_COUNT3 counts entries already
-				// done, and once all are done the actor ends unless bit 1 of AW_MASTOR keeps it
+				// done, and once all are done the actor ends unless bit 1 of AW_MASTER keeps it
 				// alive.
 				if (++AW_COUNT1[P.ix] >= AW_COUNT2[P.ix])
 					AW_COUNT1[P.ix] = 0;
 				AW_PHASE[P.ix] = 256;
 				if (AW_COUNT3[P.ix] >= AW_COUNT2[P.ix])
 				{
-					if ((AW_MASTOR[P.ix] & 1) == 0)
+					if ((AW_MASTER[P.ix] & 1) == 0)
 					{
 						AW_DRORAY[P.ix] = null;
 						killAct(P.ix);
@@ -1273,9 +1273,9 @@ public partial class gameMain : GameContext
 	{
 		ExGraph.resetDialog();
 		ExGraph.getSizeString(str, 32, 32, 40, null);
-		makeDiaWindow(3, 320, 480, 20, Math.Max(DEFD_WIDTH, mesvec2.x + 80), mesvec2.y + 80, DialogDroids, 0, DIPAW_SHADOW);
+		makeDiaWindow(3, 320, 480, 20, Math.Max(DEFD_WIDTH, mesvec2.x + 80), mesvec2.y + 80, droDia, 0, DIPAW_SHADOW);
 		ExGraph.setupWall(-1, 1, 0xe0a060);
-		ExGraph.drawText(str, 320, 480, 17, 0x801A, 32, 40, DIMO_COLOR, DialogDroids, DOPA_TEXT);
+		ExGraph.drawText(str, 320, 480, 17, 0x801A, 32, 40, DIMO_COLOR, droDia, DOPA_TEXT);
 		droDiaIX = DOPA_TAP;
 		vsbTime = wait;
 		vsbLim = lim * 60;

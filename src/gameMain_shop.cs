@@ -897,8 +897,8 @@ public partial class gameMain : GameContext {
 				AW_PHASE[ix] = 32;
 				goto case 64;
 			case 64:
-				// Vibrate offset nudges the two switch keys as one unit.
-				cnt = Vibrate( 20, 1 );
+				// vive offset nudges the two switch keys as one unit.
+				cnt = vive( 20, 1 );
 				OscHelper.offsetSkey( 7, 2, 0, -cnt, 0 );
 				OscHelper.offsetSkey( 8, 2, 0, -cnt, 0 );
 				if( CUB[11] >= 0x0004 ){
@@ -1381,13 +1381,13 @@ public partial class gameMain : GameContext {
 			case 768:			// 出せないアイテム
 			case 784:			// 出せないアイテム（コロガチャ）
 				// Window height grows by 80 for each held item: 3 items give 440.
-				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, DialogDroids, droDiaIX );
+				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, droDia, droDiaIX );
 				droDiaIX += 13;
-				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, DialogDroids, droDiaIX );
+				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, droDia, droDiaIX );
 				if( ph == 768 ){
-					ExGraph.drawTextS( "以下のアイテムは\n持ちきれないようです。\nこちらで預かっておきます。", 320, 230, 23, 0, 0x00008002, DialogDroids, droDiaIX );
+					ExGraph.drawTextS( "以下のアイテムは\n持ちきれないようです。\nこちらで預かっておきます。", 320, 230, 23, 0, 0x00008002, droDia, droDiaIX );
 				}else{
-					ExGraph.drawTextS( "以下のアイテムは\nまだ持ちきれないようです。\n引き続きこちらで預かります。", 320, 230, 23, 0, 0x00008002, DialogDroids, droDiaIX );
+					ExGraph.drawTextS( "以下のアイテムは\nまだ持ちきれないようです。\n引き続きこちらで預かります。", 320, 230, 23, 0, 0x00008002, droDia, droDiaIX );
 				}
 				for( i=0; i<recordData[16]; i++ ){
 					drawItemIcon( recordData[17+i], 120, 400+i*80, 23, 70, 70, 0x0000808A, macame, droBase, 20+i );
@@ -1408,10 +1408,10 @@ public partial class gameMain : GameContext {
 				break;
 
 			case 2048:			// 預かってたアイテム表示
-				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, DialogDroids, droDiaIX );
+				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, droDia, droDiaIX );
 				droDiaIX += 13;
-				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, DialogDroids, droDiaIX );
-				ExGraph.drawTextS( "前回のガチャで、以下のアイテムは\n受け取れずに残っていたので、\nこれからお渡しします。", 320, 230, 23, 0, 0x00008002, DialogDroids, droDiaIX );
+				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, droDia, droDiaIX );
+				ExGraph.drawTextS( "前回のガチャで、以下のアイテムは\n受け取れずに残っていたので、\nこれからお渡しします。", 320, 230, 23, 0, 0x00008002, droDia, droDiaIX );
 				for( i=0; i<recordData[16]; i++ ){
 					drawItemIcon( recordData[17+i], 120, 400+i*80, 23, 70, 70, 0x0000808A, macame, droBase, 20+i );
 					tmpstr = getStringItemGacha( recordData[17+i], recordData[20+i] );

@@ -904,7 +904,7 @@ public partial class player : GameContext
                     if (!checkFade(true)) return;
                     gameSave();
                     suspTeppan(false);
-                    killDroid(DialogDroids);
+                    killDroid(droDia);
                     GameMain.seniFix(false, true, false);
                     Character.bootZukan(recordData[25] + 0x1000, 1);
                     AW_PHASE[ix] += 1;
@@ -1815,7 +1815,7 @@ public partial class player : GameContext
                 case 2080:
                     if (!checkFade(true)) return;
                     suspTeppan(false);
-                    killDroid(DialogDroids);
+                    killDroid(droDia);
                     GameMain.seniFix(false, true, false);
                     gamePhase = GAP_GO_SET;
                     AW_PHASE[ix] += 1;
@@ -1837,7 +1837,7 @@ public partial class player : GameContext
                     if (!checkFade(true)) return;
                     OscHelper.saveRecord(true);
                     suspTeppan(false);
-                    killDroid(DialogDroids);
+                    killDroid(droDia);
                     GameMain.seniFix(false, true, false);
                     shopTarget = recordData[25];
                     // Phases 2096 and 2112 share this code. 2096 opens the shop with 10240, and
@@ -1952,7 +1952,7 @@ public partial class player : GameContext
                 case 2848:
                     if (!checkFade(true)) return;
                     suspSiage();
-                    killDroid(DialogDroids);
+                    killDroid(droDia);
                     gamePhase = GAP_GO_SET;
                     AW_PHASE[ix] += 1;
                     break;
@@ -1972,7 +1972,7 @@ public partial class player : GameContext
                 case 2880:
                     if (!checkFade(true)) return;
                     suspSiage();
-                    killDroid(DialogDroids);
+                    killDroid(droDia);
                     shopTarget = recordData[25];
                     GameMain.bootShop((ph == 2864) ? 10240 : GACHA_MAIN, (ph == 2864) ? 1 : 0);
                     AW_PHASE[ix] = 2865;
@@ -2022,7 +2022,7 @@ public partial class player : GameContext
                 case 3073:
                     if (!checkFade(true)) return;
                     suspSiage();
-                    killDroid(DialogDroids);
+                    killDroid(droDia);
                     GameMain.seniFix(false, true, false);
                     Character.bootZukan(recordData[25] + 0x1000, 1);
                     AW_PHASE[ix] += 1;
@@ -2080,7 +2080,7 @@ public partial class player : GameContext
                     }
                     if ((backEffect & 2) != 0 && guliMode > 0)
                     {
-                        float dh = Vibrate(8, 1);
+                        float dh = vive(8, 1);
                         // A list shorter than its window moves the arrows off-screen to 1000.
                         // Otherwise they sit at 30 and 610 and wobble in opposite directions.
                         overObjectPos(drobal[15], 4, (barMax[0] < barDMax[0] ? 1000f : 30f) - dh, 0f, 0f);
@@ -2093,7 +2093,7 @@ public partial class player : GameContext
                     }
                     if ((backEffect & 16) != 0)
                     {
-                        float dh = Vibrate(8, 1);
+                        float dh = vive(8, 1);
                         overObjectPos(drobal[15], 4, (barMax[0] < barDMax[0] ? 1000f : 30f) - dh, 0f, 0f);
                         overObjectPos(drobal[16], 4, (barMax[0] < barDMax[0] ? 1000f : 610f) + dh, 0f, 0f);
                         actionFuriCursor();
@@ -2783,7 +2783,7 @@ public partial class player : GameContext
     public void contTepFire()
     {
         overObjectPos(drobal[3], 4, 286f + SEB[SEB_FIRE] * 2.2f, 0f, 0f);
-        setSpriteSize(drobal[4], 520f, 30f + SEB[SEB_FIRE] * 0.8f + Vibrate(3, 2));
+        setSpriteSize(drobal[4], 520f, 30f + SEB[SEB_FIRE] * 0.8f + vive(3, 2));
     }
 
     // Steam k: mode above 0 is strong steam for that many frames, 0 light steam, -1 off at once,
@@ -2814,7 +2814,7 @@ public partial class player : GameContext
     {
         if (yugeAct() == 0 || AW_COUNT0[tepSubAct] == 0) return;
         AW_COUNT0[tepSubAct] = 0;
-        ActivateDroids(yugeObject, 0, 6);
+        eneOn(yugeObject, 0, 6);
     }
 
     // Random numbers of the kitchen, kept in the save so a resumed batch draws the same.

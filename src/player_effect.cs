@@ -35,8 +35,8 @@ public partial class player : GameContext
                 }
                 break;
             case EFFECT_MIDASI:
-                // A mark rises over cell AW_MASTOR when its piece is done.
-                int mk = AW_MASTOR[ix];
+                // A mark rises over cell AW_MASTER when its piece is done.
+                int mk = AW_MASTER[ix];
                 if (ph == 0)
                 {
                     AW_DROID[ix] = new GameObject[1];
@@ -49,8 +49,8 @@ public partial class player : GameContext
                 if (--AW_COUNT0[ix] <= 0) killAct(ix);
                 break;
             case EFFECT_MOTION:
-                // The ingredient dropped on piece AW_MASTOR falls into it over takoGuIn frames.
-                int mp = AW_MASTOR[ix], mc = tatep[mp];
+                // The ingredient dropped on piece AW_MASTER falls into it over takoGuIn frames.
+                int mp = AW_MASTER[ix], mc = tatep[mp];
                 if (dropObject[1 + mp] == null || --takoGuIn[mp] <= 0)
                 {
                     takoGuIn[mp] = 0;
@@ -63,9 +63,9 @@ public partial class player : GameContext
                 traceObject(dropObject[1 + mp], 6, takoPX[mc], takoPY[mc] + tray, 1f, 0.3f);
                 break;
             case EVO_TAKOYAKI:
-                // Plate AW_MASTOR: once phase 1089 sets siageFlag the piece jumps and spins, shows
+                // Plate AW_MASTER: once phase 1089 sets siageFlag the piece jumps and spins, shows
                 // what it became at the top, and clears siageFlag. It stays until the piece is gone.
-                int ei = AW_MASTOR[ix];
+                int ei = AW_MASTER[ix];
                 GameObject et = takoObject[ei];
                 if (et == null)
                 {
@@ -97,16 +97,16 @@ public partial class player : GameContext
                 break;
             case DANCE_TAKO:
                 // A first-time result hops on its plate until the piece is taken away.
-                int di = AW_MASTOR[ix];
+                int di = AW_MASTER[ix];
                 if (takoObject[di] == null)
                     killAct(ix);
                 else
                     overObjectPos(takoObject[di], 2, 0f, TBL_POS_FUNE_SIAGE[di * 3 + 1] + tray - viveOut(dTiming + di * 5, 10, 2), 0f);
                 break;
             case EVO_CHARABAR:
-                // Result row AW_MASTOR: after phase 1096 sets siageFlag it slides in (rows one by one),
+                // Result row AW_MASTER: after phase 1096 sets siageFlag it slides in (rows one by one),
                 // then sets siageFlag to -1. A first-time result blinks NEW while siageFlag holds its id.
-                int ci = AW_MASTOR[ix];
+                int ci = AW_MASTER[ix];
                 switch (ph)
                 {
                     case 0:

@@ -1243,7 +1243,7 @@ public string[][] STB_OPT_MES
         // While a pointing arrow is shown, it bobs along its axis. Directions 1 and 3 move in X,
         // and 2 and 4 move in Y.
         if (AW_COUNT3[ix] > 0) {
-            va = Vibrate(8, 1);
+            va = vive(8, 1);
             switch (AW_COUNT3[ix]) {
             case 1:
                 overObjectPos(AW_DROID[ix][14], ZAHYO.MIGIUE, AW_DX[ix] + va * 2, 0.0f, 0.0f);
