@@ -212,7 +212,7 @@ public class GameContext : MonoBehaviour {
 	public const int DBUT_COLOR_N		= 0xFFFFFF;
 	public const int DBUT_COLOR_P		= 0xC06000;
 
-	public static UnityEngine.GameObject[] seo	= new UnityEngine.GameObject[4];
+	public static UnityEngine.GameObject[] seo	= new UnityEngine.GameObject[SE_TRACK_VOLM];
 	public static UnityEngine.GameObject[] wob	= new UnityEngine.GameObject[2];
 
 	/// <summary>
@@ -220,9 +220,9 @@ public class GameContext : MonoBehaviour {
 	/// several of them share a slot on purpose; for example, every scene-level MAB_* that equals 18
 	/// reuses the same material.
 	/// </summary>
-	public static UnityEngine.Material[] matbox	= new UnityEngine.Material[33];
-	public static int[] mirbox					= new int[33];
-	public static int[] matype					= new int[33];
+	public static UnityEngine.Material[] matbox	= new UnityEngine.Material[MATERIAL_MAX];
+	public static int[] mirbox					= new int[MATERIAL_MAX];
+	public static int[] matype					= new int[MATERIAL_MAX];
 	public static UnityEngine.Color[] focol		= new UnityEngine.Color[20];
 	public static float[] fbpos					= new float[20];
 	public static int[] fbret					= new int[10];
@@ -495,7 +495,7 @@ public class GameContext : MonoBehaviour {
 
 	public static int[] convBuffer	= new int[40];
 
-	public static int[] CUB = new int[32];
+	public static int[] CUB = new int[CUB_VOLM];
 	
 	public static Quaternion quazero	= new Quaternion(0f,0f,0f,0f);
 	public static Quaternion mesqua		= new Quaternion(0f,0f,0f,0f);
@@ -681,31 +681,31 @@ public class GameContext : MonoBehaviour {
 	public static int megaTouch		= 0;
 	public static int megaFocus		= 0;
 	public static Material[] megaMat;
-	public static float[] megaX	= new float[4];
-	public static float[] megaY	= new float[4];
-	public static float[] megaUnLimX	= new float[4];
-	public static float[] megaUnLimY	= new float[4];
-	public static float[] megaOvLimX	= new float[4];
-	public static float[] megaOvLimY	= new float[4];
-	public static float[] megaUnNotX	= new float[4];
-	public static float[] megaUnNotY	= new float[4];
-	public static float[] megaOvNotX	= new float[4];
-	public static float[] megaOvNotY	= new float[4];
-	public static float[] megaSpeX	= new float[4];
-	public static float[] megaSpeY	= new float[4];
-	public static float[] megaAreaX	= new float[4];
-	public static float[] megaAreaY	= new float[4];
-	public static float[] megaAreaW	= new float[4];
-	public static float[] megaAreaH	= new float[4];
-	public static float[] megaBrk	= new float[4];
-	public static float[] megaTPX	= new float[4];
-	public static float[] megaTPY	= new float[4];
-	public static float[] megaGPX	= new float[4];
-	public static float[] megaGPY	= new float[4];
-	public static float[] megaMarg	= new float[4];
-	public static float[] megaRet	= new float[4];
-	public static int[] megaMode	= new int[4];
-	public static int[] megaAuto	= new int[4];
+	public static float[] megaX	= new float[MGP_VOLM];
+	public static float[] megaY	= new float[MGP_VOLM];
+	public static float[] megaUnLimX	= new float[MGP_VOLM];
+	public static float[] megaUnLimY	= new float[MGP_VOLM];
+	public static float[] megaOvLimX	= new float[MGP_VOLM];
+	public static float[] megaOvLimY	= new float[MGP_VOLM];
+	public static float[] megaUnNotX	= new float[MGP_VOLM];
+	public static float[] megaUnNotY	= new float[MGP_VOLM];
+	public static float[] megaOvNotX	= new float[MGP_VOLM];
+	public static float[] megaOvNotY	= new float[MGP_VOLM];
+	public static float[] megaSpeX	= new float[MGP_VOLM];
+	public static float[] megaSpeY	= new float[MGP_VOLM];
+	public static float[] megaAreaX	= new float[MGP_VOLM];
+	public static float[] megaAreaY	= new float[MGP_VOLM];
+	public static float[] megaAreaW	= new float[MGP_VOLM];
+	public static float[] megaAreaH	= new float[MGP_VOLM];
+	public static float[] megaBrk	= new float[MGP_VOLM];
+	public static float[] megaTPX	= new float[MGP_VOLM];
+	public static float[] megaTPY	= new float[MGP_VOLM];
+	public static float[] megaGPX	= new float[MGP_VOLM];
+	public static float[] megaGPY	= new float[MGP_VOLM];
+	public static float[] megaMarg	= new float[MGP_VOLM];
+	public static float[] megaRet	= new float[MGP_VOLM];
+	public static int[] megaMode	= new int[MGP_VOLM];
+	public static int[] megaAuto	= new int[MGP_VOLM];
 
 	public static int[] kaguUse;
 
@@ -776,7 +776,7 @@ public class GameContext : MonoBehaviour {
 	/// This has 55 clips, the same as SDATABUF_VOLM. SE_*, BGM_1/2 and the voice ids index into it,
 	/// starting at SDBASE_SE.
 	/// </summary>
-	public static AudioClip[] soundData	= new AudioClip[55];
+	public static AudioClip[] soundData	= new AudioClip[SDATABUF_VOLM];
 	public static int[] BGM_Buffer		= new int[2];
 	public static int delayBGM;
 	public static int delayCount;
@@ -791,15 +791,15 @@ public class GameContext : MonoBehaviour {
 	public static bool soundLock;
 	public static bool BGM_Playing;
 
-	public static int[] SE_Now		= new int[4];
-	public static int[] SE_Req		= new int[4];
-	public static int[] SE_Pri		= new int[4];
-	public static int[] SE_PriNow	= new int[4];
-	public static int[] SE_Phase	= new int[4];
-	public static int[] SE_Data		= new int[4];
-	public static int[] SE_Volm		= new int[4];
-	public static bool[] SE_Loop	= new bool[4];
-	public static bool[] SE_Playing	= new bool[4];
+	public static int[] SE_Now		= new int[SE_TRACK_VOLM];
+	public static int[] SE_Req		= new int[SE_TRACK_VOLM];
+	public static int[] SE_Pri		= new int[SE_TRACK_VOLM];
+	public static int[] SE_PriNow	= new int[SE_TRACK_VOLM];
+	public static int[] SE_Phase	= new int[SE_TRACK_VOLM];
+	public static int[] SE_Data		= new int[SE_TRACK_VOLM];
+	public static int[] SE_Volm		= new int[SE_TRACK_VOLM];
+	public static bool[] SE_Loop	= new bool[SE_TRACK_VOLM];
+	public static bool[] SE_Playing	= new bool[SE_TRACK_VOLM];
 
 	public const int DEFPRI_SE		= 5;
 	/// <summary>
@@ -982,46 +982,46 @@ public class GameContext : MonoBehaviour {
 
 	public static UnityEngine.Material wipMat;
 
-	public static int[] AW_ACTNO	= new int[41];
-	public static int[] AW_ASTS		= new int[41];
-	public static int[] AW_PHASE	= new int[41];
-	public static float[] ActorPosX	= new float[41];
-	public static float[] ActorPosY	= new float[41];
-	public static float[] AW_PZ		= new float[41];
-	public static float[] AW_DX		= new float[41];
-	public static float[] AW_DY		= new float[41];
-	public static float[] AW_SCX	= new float[41];
-	public static float[] AW_SCY	= new float[41];
-	public static float[] AW_SDX	= new float[41];
-	public static float[] AW_SDY	= new float[41];
-	public static int[] AW_CHRNO	= new int[41];
-	public static int[] AW_TYPENO	= new int[41];
-	public static float[] AW_ANGLE	= new float[41];
-	public static float[] AW_DIST	= new float[41];
-	public static int[] AW_COUNT0	= new int[41];
-	public static int[] AW_COUNT1	= new int[41];
-	public static int[] AW_COUNT2	= new int[41];
-	public static int[] AW_COUNT3	= new int[41];
-	public static int[] AW_COUNT4	= new int[41];
-	public static int[] AW_CHSTS	= new int[41];
-	public static int[] AW_MASTER	= new int[41];
-	public static int[] AW_SLAVE	= new int[41];
-	public static int[] AW_SHARE	= new int[41];
+	public static int[] AW_ACTNO	= new int[AB_KOSU];
+	public static int[] AW_ASTS		= new int[AB_KOSU];
+	public static int[] AW_PHASE	= new int[AB_KOSU];
+	public static float[] ActorPosX	= new float[AB_KOSU];
+	public static float[] ActorPosY	= new float[AB_KOSU];
+	public static float[] AW_PZ		= new float[AB_KOSU];
+	public static float[] AW_DX		= new float[AB_KOSU];
+	public static float[] AW_DY		= new float[AB_KOSU];
+	public static float[] AW_SCX	= new float[AB_KOSU];
+	public static float[] AW_SCY	= new float[AB_KOSU];
+	public static float[] AW_SDX	= new float[AB_KOSU];
+	public static float[] AW_SDY	= new float[AB_KOSU];
+	public static int[] AW_CHRNO	= new int[AB_KOSU];
+	public static int[] AW_TYPENO	= new int[AB_KOSU];
+	public static float[] AW_ANGLE	= new float[AB_KOSU];
+	public static float[] AW_DIST	= new float[AB_KOSU];
+	public static int[] AW_COUNT0	= new int[AB_KOSU];
+	public static int[] AW_COUNT1	= new int[AB_KOSU];
+	public static int[] AW_COUNT2	= new int[AB_KOSU];
+	public static int[] AW_COUNT3	= new int[AB_KOSU];
+	public static int[] AW_COUNT4	= new int[AB_KOSU];
+	public static int[] AW_CHSTS	= new int[AB_KOSU];
+	public static int[] AW_MASTER	= new int[AB_KOSU];
+	public static int[] AW_SLAVE	= new int[AB_KOSU];
+	public static int[] AW_SHARE	= new int[AB_KOSU];
 	/// <summary>
 	/// Each per-actor array has AB_KOSU (41) entries, indexed by actor slot, and clearAct resets
 	/// them together.
 	/// </summary>
-	public static int[][] AW_CHILD	= new int[41][];
-	public static int[] AW_ANINUM	= new int[41];
-	public static int[] AW_ANIKEEP	= new int[41];
-	public static int[] AW_FACEKEEP	= new int[41];
-	public static GameObject[][] AW_DROID		= new GameObject[41][];
-	public static GameObject[][][] AW_DRORAY	= new GameObject[41][][];
-	public static string[][] AW_STRING		= new string[41][];
-	public static int[][] AW_ARRAY			= new int[41][];
-	public static int[][][] AW_WARRAY		= new int[41][][];
-	public static float[][] AW_FARRAY		= new float[41][];
-	public static float[][][] AW_WFARRAY	= new float[41][][];
+	public static int[][] AW_CHILD	= new int[AB_KOSU][];
+	public static int[] AW_ANINUM	= new int[AB_KOSU];
+	public static int[] AW_ANIKEEP	= new int[AB_KOSU];
+	public static int[] AW_FACEKEEP	= new int[AB_KOSU];
+	public static GameObject[][] AW_DROID		= new GameObject[AB_KOSU][];
+	public static GameObject[][][] AW_DRORAY	= new GameObject[AB_KOSU][][];
+	public static string[][] AW_STRING		= new string[AB_KOSU][];
+	public static int[][] AW_ARRAY			= new int[AB_KOSU][];
+	public static int[][][] AW_WARRAY		= new int[AB_KOSU][][];
+	public static float[][] AW_FARRAY		= new float[AB_KOSU][];
+	public static float[][][] AW_WFARRAY	= new float[AB_KOSU][][];
 
 	/// <summary>
 	/// The list headers are indexed by level. As link values they stand for the pseudo-node AB_KOSU
@@ -1029,8 +1029,8 @@ public class GameContext : MonoBehaviour {
 	/// </summary>
 	public static int[] ab_FLink	= new int[AB_KANRI+1];
 	public static int[] ab_BLink	= new int[AB_KANRI+1];
-	public static int[] AW_FLINK	= new int[41];
-	public static int[] AW_BLINK	= new int[41];
+	public static int[] AW_FLINK	= new int[AB_KOSU];
+	public static int[] AW_BLINK	= new int[AB_KOSU];
 
 	public const int COD_WAIT			= 90;
 	public static bool timeAlert		= false;
@@ -2030,7 +2030,7 @@ public class GameContext : MonoBehaviour {
 	public const int REC_GUZAIVOL		= 2560;
 
 	public static int[] recordData		= new int[RECDATA_SIZE];
-	public static int[][] recordBake	= new int[6][];
+	public static int[][] recordBake	= new int[BAKE_VOLM][];
 	public static int[][] zukanData		= new int[212][];
 	public static int[][] takoHeat		= new int[6][];
 	public static float[] takoAngle		= new float[24];
@@ -2295,7 +2295,7 @@ public class GameContext : MonoBehaviour {
 	/// mesvec2.
 	/// </summary>
 	public void gobou(int g, int t,float z) {
-		float x = (float)(((((g/t)%5)*2)%5)/5f + z)*3.141592653f*2f;
+		float x = (((((g/t)%5)*2)%5)/5f + z)*3.141592653f*2f;
 		mesvec2.x = Mathf.Cos(x);
 		mesvec2.y = Mathf.Sin(x);
 	}
@@ -3396,7 +3396,7 @@ public const int AD_WANTEND		= 0x10000;
 	/// </summary>
 	public void skeyOverStart(float nz) {
 		if (skeyArea > RAYKEY_1) return;
-		int lv = (skeyArea == 0) ? 0 : 1;
+		int lv = (skeyArea == RAYKEY_0) ? 0 : 1;
 		keepDefZ[lv] = skeyDefZ;
 		keepNT[lv] = noTouch;
 		skeyDefZ = nz;
@@ -3410,13 +3410,13 @@ public const int AD_WANTEND		= 0x10000;
 	/// </summary>
 	public void skeyOverEnd(bool sw = false) {
 		if (sw) ExGraph.resetDialog();
-		if (skeyArea == 0) return;
+		if (skeyArea == RAYKEY_0) return;
 		int lv = (skeyArea == RAYKEY_1) ? 0 : 1;
 		skeyDefZ = keepDefZ[lv];
 		noTouch = keepNT[lv];
 		if (lv == 0) {
 			skeySetFill(RAYKEY_1, 0, 8);
-			changeSkeyMask(0, RAYKEY_1, 0, true);
+			changeSkeyMask(RAYKEY_0, RAYKEY_1, 0, true);
 		} else {
 			skeySetFill(RAYKEY_2, 0, 8);
 			changeSkeyMask(RAYKEY_1, RAYKEY_2, 0, true);

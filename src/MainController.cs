@@ -301,7 +301,7 @@ public class MainController : GameContext
         maligh.SetActive(false);
 
         // SE発信器取得
-        for( int i = 0; i < 4; i++ ) seo[i] = Instantiate(prfSE) as GameObject;
+        for( int i = 0; i < SE_TRACK_VOLM; i++ ) seo[i] = Instantiate(prfSE) as GameObject;
 
         // The components are added before bootApp2 because it calls Player, GameMain and GameSub.
         GameMain = gameObject.AddComponent<gameMain>();
@@ -335,9 +335,9 @@ public class MainController : GameContext
         bootApp2();
 
         // 描画系グローバル変数
-        matbox[0] = Resources.Load("Materials/system/MAT_MONO",typeof(Material)) as Material;
-        mirbox[0]=-1;
-        matype[0]=0;
+        matbox[MAB_MONO] = Resources.Load("Materials/system/MAT_MONO",typeof(Material)) as Material;
+        mirbox[MAB_MONO]=-1;
+        matype[MAB_MONO]=0;
         maCamera = macame.GetComponent("Camera") as Camera;
         baCamera = bacame.GetComponent("Camera") as Camera;
         btCamera = btcame.GetComponent("Camera") as Camera;
@@ -350,20 +350,20 @@ public class MainController : GameContext
         wob[0] = Instantiate(prfdroid) as GameObject;
         wob[0].transform.parent = uicame.transform;
         wob[0].GetComponent<Renderer>().sharedMaterial = wipMat;
-        wob[0].layer = 10;
+        wob[0].layer = UI_LAYER;
         wob[0].SetActive(false);
         wob[0].GetComponent<Renderer>().enabled = true;
-        setSpriteTex(wob[0],640f,1412f,640f,1412f,0,0,640f,1412f,true);
+        setSpriteTex(wob[0],WIPE_SIZEX,WIPE_SIZEY,WIPE_SIZEX,WIPE_SIZEY,0,0,WIPE_SIZEX,WIPE_SIZEY,true);
         setObjectDirectPos(wob[0],0,0,10f);
         sucame.SetActive(false);
         btcame.SetActive(false);
-        setFade(129,-1,0,0xffffff);
+        setFade(FADEOUT,-1,0,0xffffff);
 
         // タッチシステム
         touch_init();
         initActSystem();
         // Acts whose program bits lie outside 0xff00 do not run until pauseFlag changes.
-        pauseFlag = 0xff00;
+        pauseFlag = PAUSE_NONE;
         initDroidSystem();
         ExGraph.initDialogSystem();
         initSoundSystem();
@@ -418,8 +418,8 @@ public class MainController : GameContext
                 case 0:     // 時刻チェック
                     if( timeCheck && fadeFlag == 0 && fileRead == fileEnd &&  ComuController.comuResult != 0 && resumeTime ){
                         tcCount = 4;
-                        ComuController.ConnectStart(18);    // GETTIME
-                        ExGraph.drawZoomImage(matbox[1],320,480,8,694,72,152,152,32906,152,152,uicame,NazuDroids,13);
+                        ComuController.ConnectStart(CON_GET_TIME);    // GETTIME
+                        ExGraph.drawZoomImage(matbox[MAB_YCOM2],320,480,8,694,72,152,152,32906,152,152,uicame,NazuDroids,13);
                         timeTrap++;
                         return;
                     }
@@ -434,7 +434,7 @@ public class MainController : GameContext
                     if( ComuController.comuResult2 == 0 ) return;
                     if( ComuController.comuResult2 < 0 ){
                         if( --tcCount > 0 ){
-                            ComuController.ConnectStart(18);    // GETTIME
+                            ComuController.ConnectStart(CON_GET_TIME);    // GETTIME
                             return;
                         }
                         else{
@@ -496,9 +496,9 @@ public class MainController : GameContext
             priAt=0;
             // Acts are kept in eight linked lists by priority, with 0 first. An index of 41 or
             // more ends a list.
-            while(priAt<8){
+            while(priAt<AB_KANRI){
                 nextAt=ab_FLink[priAt];
-                while(nextAt<41){
+                while(nextAt<AB_KOSU){
                     int at = nextAt;
                     // The next link is read before moveAct so the walk continues even if the act
                     // unlinks itself.
@@ -515,8 +515,8 @@ public class MainController : GameContext
         turnSound();
 
         // FPSタイマーが起動したら処理
-        if( TESTSW && matbox[4] != null && fpsDraw ){
-            if( SEB[15] != 0 ){
+        if( TESTSW && matbox[MAB_TFONT] != null && fpsDraw ){
+            if( SEB[SEB_FPS] != 0 ){
                 ExGraph.setupWall(-1,1,0xffffff);
                 ExGraph.drawText("GF:"+grate+"／PF:"+frate,0,920,9,0x8050,32,32,0xc000c0,uicame,droGra,0);
             }
@@ -526,7 +526,7 @@ public class MainController : GameContext
         }
 
         // UI系エフェクト動作
-        if( fadeFlag != 0 ){
+        if( fadeFlag != FADEOFF ){
             // fadeStep runs from 0 to 4096 and the overlay alpha is fadeStep / 16. Without flag
             // bit 128 the overlay fades out and is hidden at the end. With the bit it fades in and
             // stays covering the screen, with fadeSpeed stopped. Example: fade-out at step 1024
@@ -535,7 +535,7 @@ public class MainController : GameContext
             fadeStep+=fadeSpeed;
             int alsp;
             if( (fadeFlag & 128) == 0 ){
-                alsp = 4096-selMin(fadeStep,4096) >> 4;
+                alsp = OF12-selMin(fadeStep,OF12) >> 4;
             }
             else{
                 alsp = selMin(fadeStep >> 4,256);
@@ -549,9 +549,9 @@ public class MainController : GameContext
                     setMonoColor(wipMat,fadeColor,alsp);
                 }
             }
-            if( fadeStep >= 4096 ){
+            if( fadeStep >= OF12 ){
                 if( (fadeFlag & 128) == 0){
-                    fadeFlag = 0;
+                    fadeFlag = FADEOFF;
                     wob[0].SetActive(false);
                 }
                 else{
@@ -584,7 +584,7 @@ public class MainController : GameContext
         // pipeVolm 2 counts the two indicator objects; FixedUpdate removes them when loading ends.
         int pat = GameSub.ANITBL_PIPE[makeRandomInt(3)];
         ExGraph.drawText("---- 読み込み中 ----",320f,480f,9f,10,32f,32f,0xffffff,macame,droPipe,0);
-        ExGraph.drawZoomImage(matbox[5],320,400,9f,pat >> 16 & PHP_ACTEND,pat & PHP_ACTEND,104,104,138,104,104,macame,droPipe,1);
+        ExGraph.drawZoomImage(matbox[MAB_YCOMMON],320,400,9f,pat >> 16 & 0xffff,pat & 0xffff,104,104,138,104,104,macame,droPipe,1);
         pipeVolm = 2;
     }
 
@@ -652,7 +652,7 @@ public class MainController : GameContext
     /// </summary>
     float touconX(float x)
     {
-        float xx = (x - hoX) * 640f / (reX - hoX * 2) - 320f;
+        float xx = (x - hoX) * GAMESC_SIZEX / (reX - hoX * 2) - GAMESC_SIZEX_H;
         return xx;
     }
 
@@ -662,7 +662,7 @@ public class MainController : GameContext
     /// </summary>
     float touconY(float y)
     {
-        float yy = (y - hoY) * GAMESC_SIZEY / (reY - hoY * 2) - 480f;
+        float yy = (y - hoY) * GAMESC_SIZEY / (reY - hoY * 2) - GAMESC_SIZEY_H;
         return yy;
     }
 
@@ -675,9 +675,9 @@ public class MainController : GameContext
     /// </summary>
     void touch_display()
     {
-        if( matbox[2] == null ) return;
+        if( matbox[MAB_ADDCOMO] == null ) return;
         if( VIS_UP ){
-            ExGraph.drawZoomImage(matbox[2],tuX,tuY,12f,912,0,48,48,138,16,16,uicame,droKit,kitIdx);
+            ExGraph.drawZoomImage(matbox[MAB_ADDCOMO],tuX,tuY,12f,912,0,48,48,138,16,16,uicame,droKit,kitIdx);
             kitPhase[kitIdx] = 0;
             kitIdx = ++kitIdx % 3;
         }
@@ -782,17 +782,17 @@ public class MainController : GameContext
             // geoMode 0 keeps centred coordinates and 1 flips y. Any other value moves the origin
             // to the top-left with y downward: input (0, 0) becomes (320, 480).
             switch( geoMode ){
-                case 0:
+                case GEOMODE_0:
                     tuX = InputX;
                     tuY = InputY;
                     break;
-                case 1:
+                case GEOMODE_1:
                     tuX = InputX;
                     tuY = -InputY;
                     break;
                 default:
-                    tuX = InputX + 320f;
-                    tuY = 480f - InputY;
+                    tuX = InputX + GAMESC_SIZEX_H;
+                    tuY = GAMESC_SIZEY_H - InputY;
                     break;
             }
             EVT_DOWN = true;
@@ -981,7 +981,7 @@ public class MainController : GameContext
     {
         // All four panels are detached. megaAuto 0 stops automatic movement until a caller sets
         // it.
-        for(int i = 0; i < 4; i++ ){
+        for(int i = 0; i < MGP_VOLM; i++ ){
             megaAuto[i] = 0;
             endMegaPanel(i);
         }
@@ -989,12 +989,12 @@ public class MainController : GameContext
         megaMat = null;
     }
 
-    public void endMegaPanel(int lp)    // パネル解除
+    public void endMegaPanel(int page)    // パネル解除
     {
-        megaMode[lp] = -1;
-        barOver[lp] = null;
-        changeHold[lp] = null;
-        if( barAct[lp] > 0 ){killAct(barAct[lp]);barAct[lp]=0;}
+        megaMode[page] = -1;
+        barOver[page] = null;
+        changeHold[page] = null;
+        if( barAct[page] > 0 ){killAct(barAct[page]);barAct[page]=0;}
     }
 
 // メガパネルの制御
@@ -1095,12 +1095,12 @@ public class MainController : GameContext
 
     public void pauseMegaPanel()
     {
-        for(int i = 0; i < 4; i++ ) megaMode[i] = megaMode[i] == 0 ? 0 : -1;
+        for(int i = 0; i < MGP_VOLM; i++ ) megaMode[i] = megaMode[i] == 0 ? 0 : -1;
     }
 
     public void resumeMegaPanel()
     {
-        for(int i = 0; i < 4; i++ ) megaMode[i] = megaMode[i] == 0 ? 0 : 1;
+        for(int i = 0; i < MGP_VOLM; i++ ) megaMode[i] = megaMode[i] == 0 ? 0 : 1;
     }
 
     public void freeMegaPanel(int page)
@@ -1110,7 +1110,7 @@ public class MainController : GameContext
 
     public void freeMegaPanel()
     {
-        for(int i = 0; i < 4; i++ ) megaMode[i] = megaMode[i] != 0 ? 3 : 0;
+        for(int i = 0; i < MGP_VOLM; i++ ) megaMode[i] = megaMode[i] != 0 ? 3 : 0;
     }
 
     public void endMegaPanel()
@@ -1124,8 +1124,8 @@ public class MainController : GameContext
         megaTouch = -1;
         // Runs from panel 3 down, so the highest panel under a touch takes it first; megaTouch
         // then blocks the others for this step.
-        for(int i = 3; i >= 0; i-- ){
-            if( (megaAuto[i] & 1) != 0 ) moveMegaPanel(i);
+        for(int i = MGP_VOLM-1; i >= 0; i-- ){
+            if( (megaAuto[i] & MGA_AUTO) != 0 ) moveMegaPanel(i);
         }
         if( megaTouch >= 0 ) megaFocus = megaTouch;
     }
@@ -1160,7 +1160,7 @@ public class MainController : GameContext
                     if(megaRet[page] >= 0 ){
                         // With megaAuto bit 2, a finger that leaves the area hands over: the drag
                         // origin resets and the panel only settles.
-                        if( (megaAuto[page] & 2) != 0 && !touchArea(page) ){
+                        if( (megaAuto[page] & MGA_AREA) != 0 && !touchArea(page) ){
                             megaTPX[page] = tuX;megaGPX[page] = megaX[page];megaTPY[page] = tuY;megaGPY[page] = megaY[page];
                             megaTouch = page;
                             goto case 50;
@@ -1197,7 +1197,7 @@ public class MainController : GameContext
                     break;
                 }
                 if( megaTouch < 0 && EVT_FLIC ){
-                    if( (megaAuto[page] & 2) == 0 || touchArea(page) ){
+                    if( (megaAuto[page] & MGA_AREA) == 0 || touchArea(page) ){
                         // Flick speed is clamped to 15 per step.
                         megaSpeX[page] = accX >= 15 ? 15 : accX <= -15 ? -15 : accX;
                         megaSpeY[page] = accY >= 15 ? 15 : accY <= -15 ? -15 : accY;
@@ -1534,7 +1534,7 @@ public class MainController : GameContext
             mgp = num % barDMax[page];
             if( barManag[page][mgp] == num ) barManag[page][mgp] = -1;
             recordBarPos(page,(barSsw[page] & 4) != 0 ? megaX[page] : megaY[page]);
-            if( (barSsw[page] & 16) != 0 ) playSE(27,0,-1);
+            if( (barSsw[page] & 16) != 0 ) playSE(SE_TAP,0,-1);
         }
         barHold[page] = num;
         return true;
@@ -1592,7 +1592,7 @@ public class MainController : GameContext
         {
                 if( vol < 0 ){
                         if( sdata==null ){
-                                vol = 31 - st;
+                                vol = VOLM_SKEY - st;
                         }
                         else{
                                 vol = sdata.Length/2;
@@ -1641,7 +1641,7 @@ public class MainController : GameContext
                 }
                 // sd bit 0x4000 draws on the main camera; otherwise the UI camera and layer 10 are
                 // used.
-                GameObject cma = ( sd & 0x4000 ) == 0 ? uicame : macame;
+                GameObject cma = ( sd & SKA_NOUI ) == 0 ? uicame : macame;
                 // グラフィック
                 int[] data = softDD[pt];
                 // Each type has 40 ints in softDD, and sd & 0xff is the 1-based type. Offsets 0 to
@@ -1700,20 +1700,20 @@ public class MainController : GameContext
                     setKeyScale(sd,pt*4,sz);
                     setSpriteTex(sob[pt*4],data[no+16],data[no+17],matbox[data[no+11]].mainTexture.width,matbox[data[no+11]].mainTexture.height,
                         data[no+12],data[no+13],data[no+14],data[no+15],true);
-                    if( (sd & 0x4000) == 0 ) sob[pt*4].layer = 10;
+                    if( (sd & SKA_NOUI) == 0 ) sob[pt*4].layer = UI_LAYER;
                     sob[pt*4].SetActive(true);
                 }
                 else if( idx < 0x2000 ){    // 簡易ダイアログ
-                    ExGraph.makeFreeWindow(idx - 0x1000,soft_CX[pt]+soft_OBX[pt],soft_CY[pt]+soft_OBY[pt],soft_CZ[pt]+soft_OBZ[pt],data[no+16],data[no+17],138 + ((sd & 0x4000) == 0 ? ANC_UI : 0),cma,sob,pt*4);
+                    ExGraph.makeFreeWindow(idx - 0x1000,soft_CX[pt]+soft_OBX[pt],soft_CY[pt]+soft_OBY[pt],soft_CZ[pt]+soft_OBZ[pt],data[no+16],data[no+17],138 + ((sd & SKA_NOUI) == 0 ? ANC_UI : 0),cma,sob,pt*4);
                     setKeyScale(sd,pt*4,sz);
                     tmp = GameSub.DIALOG_BOX[idx - 0x1000];
                 }
                 else{    // 簡易塗りウィンドウ
-                    ExGraph.makeFillWindow(idx - 0x2000,-1,soft_CX[pt]+soft_OBX[pt],soft_CY[pt]+soft_OBY[pt],soft_CZ[pt]+soft_OBZ[pt],data[no+16],data[no+17],138 + ((sd & 0x4000) == 0 ? ANC_UI : 0),cma,sob,pt*4);
+                    ExGraph.makeFillWindow(idx - 0x2000,-1,soft_CX[pt]+soft_OBX[pt],soft_CY[pt]+soft_OBY[pt],soft_CZ[pt]+soft_OBZ[pt],data[no+16],data[no+17],138 + ((sd & SKA_NOUI) == 0 ? ANC_UI : 0),cma,sob,pt*4);
                     setKeyScale(sd,pt*4,sz);
                     tmp = GameSub.DIALOG_BOX[idx - 0x2000];
                 }
-                if( (sd & 0x1000) != 0 ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x404040,0xfe,(matype[tmp] & 2) != 0);
+                if( (sd & SKA_DARK) != 0 ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x404040,0xfe,(matype[tmp] & 2) != 0);
                 if( skeyTrans ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x606060,128,(matype[tmp] & 2) != 0);
 
                 // 前景部
@@ -1729,30 +1729,30 @@ public class MainController : GameContext
                     setKeyScale(sd,pt*4+1,sz);
                     setSpriteTex(sob[pt*4+1],data[no+7],data[no+8],matbox[tmp].mainTexture.width,matbox[tmp].mainTexture.height,
                         data[no+3],data[no+4],data[no+5],data[no+6],true);
-                    if( (sd & 0x4000) == 0 ) sob[pt*4+1].layer = 10;
-                    if( (sd & 0x1000) != 0 ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x404040,0xfe,(matype[tmp] & 2) != 0);
+                    if( (sd & SKA_NOUI) == 0 ) sob[pt*4+1].layer = UI_LAYER;
+                    if( (sd & SKA_DARK) != 0 ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x404040,0xfe,(matype[tmp] & 2) != 0);
                     if( skeyTrans ) setImageColor(sob[pt*4+1].GetComponent<Renderer>().material,0x606060,128,(matype[tmp] & 2) != 0);
                     sob[pt*4+1].SetActive(true);
                 }
                 else if( soft_STR[pt].Length > 0){
                     soft_OFY[pt] = data[no+1] + yz - soft_FSY[pt]*0.25f * sz;
-                    if( (sd & 0x200) == 0 ){
+                    if( (sd & SKA_WALL) == 0 ){
                         tmp = sw ? soft_COL2[pt] : soft_COL[pt];
                     }
                     else{   // 反転
                         tmp = soft_COL[pt];
                         ExGraph.setupWall(1,1.0f,soft_COL2[pt]);
                     }
-                    if( (sd & 0x1000) != 0 ){
+                    if( (sd & SKA_DARK) != 0 ){
                         // Masking with 0xfefefe before halving keeps each channel's low bit out of
                         // the channel below: 0xff8040 becomes 0x7f4020.
                         tmp = (tmp & 0xfefefe) >> 1;
-                        if( (sd & 0x200) != 0 ){
+                        if( (sd & SKA_WALL) != 0 ){
                             ExGraph.setupWall(1,1.0f,(soft_COL2[pt] & 0xfefefe) >> 1);
                         }
                     }
 
-                    int sm = 10 + ((sd & 0x4000) == 0 ? ANC_UI : 0) + ((sd & 0x200) == 0 ? 0 : 16);
+                    int sm = 10 + ((sd & SKA_NOUI) == 0 ? ANC_UI : 0) + ((sd & SKA_WALL) == 0 ? 0 : 16);
                     ExGraph.setupText(soft_FSX[pt],soft_FSY[pt],soft_CR[pt],tmp,sm,cma,sob,pt*4+1);
                     ExGraph.drawTextS(soft_STR[pt],soft_CX[pt]+soft_OFX[pt],soft_CY[pt]+soft_OFY[pt],soft_CZ[pt]+soft_OFZ[pt],soft_XM[pt],sm,sob,pt*4+1);
                     setKeyScale(sd,pt*4+1,sz);
@@ -1766,10 +1766,10 @@ public class MainController : GameContext
                     sob[pt*4+1].GetComponent<Renderer>().sharedMaterial = matbox[tmp];
                     setObjectPos(sob[pt*4+1],soft_CX[pt]+soft_OFX[pt],soft_CY[pt]+soft_OFY[pt],soft_CZ[pt]+soft_OFZ[pt]);
                     setKeyScale(sd,pt*4+1,sz);
-                    setSpriteTex(sob[pt*4+1],soft_COL[pt] >> 16,soft_COL[pt] & PHP_ACTEND,matbox[tmp].mainTexture.width,matbox[tmp].mainTexture.height,
+                    setSpriteTex(sob[pt*4+1],soft_COL[pt] >> 16,soft_COL[pt] & 0xffff,matbox[tmp].mainTexture.width,matbox[tmp].mainTexture.height,
                         soft_FSX[pt],soft_FSY[pt],soft_CR[pt],soft_XM[pt],true);
-                    if( (sd & 0x4000) == 0 ) sob[pt*4+1].layer = 10;
-                    if( (sd & 0x1000) != 0 ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x404040,0xfe,(matype[tmp] & 2) != 0);
+                    if( (sd & SKA_NOUI) == 0 ) sob[pt*4+1].layer = UI_LAYER;
+                    if( (sd & SKA_DARK) != 0 ) setImageColor(sob[pt*4].GetComponent<Renderer>().material,0x404040,0xfe,(matype[tmp] & 2) != 0);
                     if( skeyTrans ) setImageColor(sob[pt*4+1].GetComponent<Renderer>().material,0x606060,128,(matype[tmp] & 2) != 0);
                     sob[pt*4+1].SetActive(true);
                 }
@@ -1795,7 +1795,7 @@ public class MainController : GameContext
         public void setKeyScale(int sd,int pt,float sz)
         {
             if( sob[pt] == null ) return;
-            if( (sd & 0x100) == 0){
+            if( (sd & SKA_FLIP) == 0){
                 if( sz == 1.0f ){
                     sob[pt].transform.localScale = Vector3.one;
                 }
@@ -1949,10 +1949,10 @@ public class MainController : GameContext
                 pt = (cm >> 12) & 0xff;
                 num = cm & CUT_MATERIAL;
                 soundData[pt] = Resources.Load("sound/"+TBL_TMP_SOUND_NAME[num]) as AudioClip;
-                if( pt == 32 ){
+                if( pt == BGM_1 ){
                     BGM_Buffer[0] = num;
                 }
-                else if( pt == 33 ){
+                else if( pt == BGM_2 ){
                     BGM_Buffer[1] = num;
                 }
                 fileWait+=20;
@@ -1976,7 +1976,7 @@ public class MainController : GameContext
                 lan = Resources.Load("evout") as TextAsset;
                 evodata = lan.bytes;
                 // Each evolution record is 90 bytes.
-                evoAll = evodata.Length / 90;
+                evoAll = evodata.Length / SIZEOF_EVODATA;
                 Character.fixEvoData();
                 fileWait += 50;
                 break;
@@ -2093,8 +2093,8 @@ public class MainController : GameContext
         // ローカルの画像を読み込む
         IEnumerator localTex(string name,Material mat,bool csw)
         {
-            // Waits one frame if coroBussy equals MASK_ACTFIX.
-            if( coroBussy == MASK_ACTFIX ) yield return null;
+            // Waits one frame if coroBussy equals 0x3fffffff.
+            if( coroBussy == 0x3fffffff ) yield return null;
             int rb = 0;
             // Each running load holds the lowest free bit of coroBussy from 0 to 29 and clears it
             // when done. fileLoad and FixedUpdate wait while any bit is set.
@@ -2127,10 +2127,10 @@ public class MainController : GameContext
     public void loadSound(int buf,int num)
     {
         soundData[buf] = Resources.Load("sound/"+TBL_TMP_SOUND_NAME[num]) as AudioClip;
-        if( buf == 32 ){
+        if( buf == BGM_1 ){
             BGM_Buffer[0] = num;
         }
-        else if( buf == 33 ){
+        else if( buf == BGM_2 ){
             BGM_Buffer[1] = num;
         }
     }
@@ -2143,7 +2143,7 @@ public class MainController : GameContext
         turnTime=0;
         timeCheck = false;
         timeAlert = false;
-        geoMode = 0;    // スプライトモード
+        geoMode = GEOMODE_0;    // スプライトモード
 
         fadeFlag = fadeStep = 0;
         fadeColor = COL_FADE1;
@@ -2188,7 +2188,7 @@ public class MainController : GameContext
         }
 
         // 図鑑初期化
-        for(int i = 0; i < 212; i++ ) zukanData[i] = new int[128];
+        for(int i = 0; i < 212; i++ ) zukanData[i] = new int[SIZEOF_ZUKAD];
         chEnable = 0;   // 前回のキャラ達成状態（記録用）
 
         // oldPath holds the Android internal files directory; saves use persistentDataPath.
@@ -2296,15 +2296,15 @@ public class MainController : GameContext
             if( i >= usw.Length || usw[i] == '0' ) continue;
             if( holdVersion[i] < getVersion[i] ){
                 switch( i ){
-                    case 4:
-                    case 5:
-                    case 6:
-                    case 7:
-                    case 8:
-                    case 10:
-                    case 12:
-                    case 13:
-                    case 19:
+                    case RV_GUZAI:
+                    case RV_KAGU:
+                    case RV_GACHA:
+                    case RV_GACHAITEM:
+                    case RV_ITEM:
+                    case RV_SHOP:
+                    case RV_GENMIS:
+                    case RV_OSIRASE:
+                    case RV_GENSHOP:
                         if( retN < 1 ) retN = 1;
                         break;
                 }
@@ -2330,37 +2330,37 @@ public class MainController : GameContext
                 if( holdVersion[duNumber] == getVersion[duNumber] ) goto case 100;	// 最新に追いついている
                 if( duNumber <= 2 ) goto case 100;	// 個別通信
                 switch( duNumber ){
-                    case 4:
-                    case 5:
+                    case RV_GUZAI:
+                    case RV_KAGU:
                         comuString[0] = string.Empty + duNumber;
                         GameMain.makeComuSeq(11);
                         duPhase = 10;
                         return true;
-                    case 8:
+                    case RV_ITEM:
                         comuString[0] = string.Empty + duNumber;
                         GameMain.makeComuSeq(11);
                         duPhase = 10;
                         return true;
-                    case 10:
-                    case 19:
+                    case RV_SHOP:
+                    case RV_GENSHOP:
                         comuString[0] = string.Empty + duNumber;
                         GameMain.makeComuSeq(11);
                         duPhase = 10;
                         return true;
-                    case 6:
-                    case 7:
-                    case 18:
+                    case RV_GACHA:
+                    case RV_GACHAITEM:
+                    case RV_GENGACHA:
                         // 6, 7 and 18 go out as one request listing the ones that are behind, such
                         // as "6,18", and all three are marked current together.
                         tmpstr = null;
-                        if( holdVersion[6] != getVersion[6] ){tmpstr=string.Empty+6;}
-                        if( holdVersion[7] != getVersion[7] ){if( tmpstr == null ) tmpstr=string.Empty+7;else tmpstr+=","+7;}
-                        if( holdVersion[18] != getVersion[18] ){if( tmpstr == null ) tmpstr=string.Empty+18;else tmpstr+=","+18;genReset(2);}
+                        if( holdVersion[RV_GACHA] != getVersion[RV_GACHA] ){tmpstr=string.Empty+6;}
+                        if( holdVersion[RV_GACHAITEM] != getVersion[RV_GACHAITEM] ){if( tmpstr == null ) tmpstr=string.Empty+7;else tmpstr+=","+7;}
+                        if( holdVersion[RV_GENGACHA] != getVersion[RV_GENGACHA] ){if( tmpstr == null ) tmpstr=string.Empty+18;else tmpstr+=","+18;genReset(2);}
                         comuString[0] = tmpstr;
                         GameMain.makeComuSeq(11);
                         duPhase = 10;
                         return true;
-                    case 12:
+                    case RV_GENMIS:
                         genReset(1);
                         comuString[0] = string.Empty + 12;
                         GameMain.makeComuSeq(11);
@@ -2379,19 +2379,19 @@ public class MainController : GameContext
                 goto case 80;
             case 80:
                 switch( duNumber ){
-                    case 5:
+                    case RV_KAGU:
                         GameMain.sortKagu();
                         break;
-                    case 12:
+                    case RV_GENMIS:
                         Character.checkSikomiGem(-1, 0);
                         break;
-                    case 6:
-                    case 7:
-                    case 18:
-                        if( holdVersion[18] != getVersion[18] ) GameMain.checkSikomiGacha(-1);
-                        holdVersion[6] = getVersion[6];
-                        holdVersion[7] = getVersion[7];
-                        holdVersion[18] = getVersion[18];
+                    case RV_GACHA:
+                    case RV_GACHAITEM:
+                    case RV_GENGACHA:
+                        if( holdVersion[RV_GENGACHA] != getVersion[RV_GENGACHA] ) GameMain.checkSikomiGacha(-1);
+                        holdVersion[RV_GACHA] = getVersion[RV_GACHA];
+                        holdVersion[RV_GACHAITEM] = getVersion[RV_GACHAITEM];
+                        holdVersion[RV_GENGACHA] = getVersion[RV_GENGACHA];
                         break;
                 }
                 holdVersion[duNumber] = getVersion[duNumber];
@@ -2441,10 +2441,10 @@ public class MainController : GameContext
             bins = (int)busy.BaseStream.Length;     // データ量を確認
             if( bins > 0 && loadStream(busy) ){
                 enable = true;
-                if( sw == 0 ) recordData[1]++;
-                tutoPhase = recordData[0];
-                userID = recordData[3];
-                userName = GameSub.loadName(recordData,80,16);
+                if( sw == 0 ) recordData[REC_BOOT_COUNT]++;
+                tutoPhase = recordData[REC_TUTO];
+                userID = recordData[REC_USERID];
+                userName = GameSub.loadName(recordData,REC_NAME,USERNAME_AREA);
             }
             else{
                 saveBreak = true;
@@ -2470,15 +2470,15 @@ public class MainController : GameContext
             // Outside TESTSW builds these SEB entries are cleared on every start. SEB[15] also
             // gates the frame-rate text drawn in FixedUpdate.
             if( TESTSW ) return;
-            SEB[8] = 0;
-            SEB[9] = 0;
-            SEB[10] = 0;
-            SEB[11] = 0;
-            SEB[12] = 0;
-            SEB[13] = 0;
-            SEB[14] = 0;
-            SEB[15] = 0;
-            SEB[18] = 0;
+            SEB[SEB_TST1] = 0;
+            SEB[SEB_TST2] = 0;
+            SEB[SEB_TST3] = 0;
+            SEB[SEB_TST4] = 0;
+            SEB[SEB_TST5] = 0;
+            SEB[SEB_TST6] = 0;
+            SEB[SEB_ADVBACK] = 0;
+            SEB[SEB_FPS] = 0;
+            SEB[SEB_LITEST] = 0;
     }
 
     // ロード実行
@@ -2494,11 +2494,11 @@ public class MainController : GameContext
         int deckey = 0;
         int spkey = 0;
         int length = recordData.Length;
-        int alt = 210;
+        int alt = ZUKAN_VOLM;
         bool secretKey = false;
 
         ov = inB.ReadInt32();       // バージョンを確認
-        if( ov <= 36 && ov >= 30 ){   // restore save data
+        if( ov <= SAVED_VER_H && ov >= SAVED_VER_H_SUB ){   // restore save data
               try{
                 if( ov < 29 ){
                     secretKey = false;
@@ -2547,7 +2547,7 @@ public class MainController : GameContext
                         wi = inB.ReadInt32(); recordData[i] = wi ^ deckey;
                         deckey = wi ^ spkey; spkey += 1477911446; }
                     for(i = 0;i < alt; i++){
-                        for(j = 0;j < 128; j++){
+                        for(j = 0;j < SIZEOF_ZUKAD; j++){
                             wi = inB.ReadInt32(); zukanData[i][j] = wi ^ deckey;
                             deckey = wi ^ spkey; spkey += 1477911446;
                         }
@@ -2556,7 +2556,7 @@ public class MainController : GameContext
                 else{
                     for(i = 0;i < SEB.Length; i++) SEB[i] = inB.ReadInt32();
                     for(i = 0;i < length; i++) recordData[i] = inB.ReadInt32();
-                    for(i = 0;i < alt; i++)for(j = 0;j < 128; j++) zukanData[i][j] = inB.ReadInt32();
+                    for(i = 0;i < alt; i++)for(j = 0;j < SIZEOF_ZUKAD; j++) zukanData[i][j] = inB.ReadInt32();
                 }
 
                 // These blocks are never masked. Each of the six plates is read in a fixed order:
@@ -2592,15 +2592,15 @@ public class MainController : GameContext
         // earlier steps stay as they are.
         if( ov == 30 ) ov = 31;
         if( ov == 31 ){
-            recordData[5] = encoInt(recordData[5]);
-            recordData[95] = encoInt(recordData[95]);
+            recordData[REC_GOLD] = encoInt(recordData[REC_GOLD]);
+            recordData[REC_KHAPPY] = encoInt(recordData[REC_KHAPPY]);
             ov = 32;
         }
         if( ov == 32 ){
-            if( ((decoInt(recordData[5]) >> 16) & PHP_ACTEND) >= 1526 ){
-                recordData[5] = encoInt(1000);	// リセット
-                recordData[95] = encoInt(0);	// リセット
-                recordData[186] = encoInt(0);	// リセット
+            if( ((decoInt(recordData[REC_GOLD]) >> 16) & 0xffff) >= 1526 ){
+                recordData[REC_GOLD] = encoInt(1000);	// リセット
+                recordData[REC_KHAPPY] = encoInt(0);	// リセット
+                recordData[REC_KGOLD] = encoInt(0);	// リセット
             }
             ov = 33;
         }
@@ -2613,8 +2613,8 @@ public class MainController : GameContext
                 Array.Clear(recordData,512,3584);
                 Array.Copy(nya,3072,recordData,512,512);
                 for(int i = 0; i < LIM_ISIG; i++ ){
-                    recordData[1024+i] = encoInt(nya[i]);
-                    recordData[2560+i] = encoCS(nya[LIM_ISIG+i]);
+                    recordData[REC_GUZAI+i] = encoInt(nya[i]);
+                    recordData[REC_GUZAIVOL+i] = encoCS(nya[LIM_ISIG+i]);
                 }
                 ov = 34;
         }
@@ -2633,7 +2633,7 @@ public class MainController : GameContext
         // they are zeroed.
         if( ov == 35 ){     // 図鑑の追加領域を初期化
             int i = 200;
-            for(;i < 210; i++ ) {fillArray(zukanData[i],0);zukanData[i][0]=0;}
+            for(;i < ZUKAN_VOLM; i++ ) {fillArray(zukanData[i],0);zukanData[i][0]=0;}
             ov = 36;
         }
     }
@@ -2645,7 +2645,7 @@ public class MainController : GameContext
     /// </summary>
     public void saveRecord(bool sw)
     {
-        recordData[0] = tutoPhase;
+        recordData[REC_TUTO] = tutoPhase;
         MemoryStream miru = new MemoryStream();
         BinaryWriter busy = new BinaryWriter(miru);
         saveStream(busy,true);
@@ -2654,7 +2654,7 @@ public class MainController : GameContext
         miru.Flush();
         byte[] getlow = miru.ToArray();
         miru.Close();
-        recordPrefs(getlow,recordData[46]);
+        recordPrefs(getlow,recordData[REC_SVER]);
         if( sw ) UnityEngine.PlayerPrefs.Save();
         saveKakin();
     }
@@ -2668,7 +2668,7 @@ public class MainController : GameContext
        int i,j;
           int deckey = 0;
           int spkey = 0;
-          outB.Write(36);
+          outB.Write(SAVED_VER_H);
           if( ango ){
                 deckey = makeRandomInt(0x7ffffffe);
               // Shifting values from 25700 upward by one keeps a random key from ever equalling
@@ -2693,14 +2693,14 @@ public class MainController : GameContext
                // with the value, then the key is XORed with spkey and spkey advances.
                for(i = 0;i < SEB.Length; i++){deckey ^= SEB[i];outB.Write(deckey);deckey ^= spkey;spkey += 1477911446;}
                for(i = 0;i < recordData.Length; i++){deckey ^= recordData[i];outB.Write(deckey);deckey ^= spkey;spkey += 1477911446;}
-               for(i = 0;i < 210; i++){
-                for(j = 0;j < 128; j++){deckey ^= zukanData[i][j];outB.Write(deckey);deckey ^= spkey;spkey += 1477911446;}
+               for(i = 0;i < ZUKAN_VOLM; i++){
+                for(j = 0;j < SIZEOF_ZUKAD; j++){deckey ^= zukanData[i][j];outB.Write(deckey);deckey ^= spkey;spkey += 1477911446;}
             }
         }
         else{
                for(i = 0;i < SEB.Length; i++) outB.Write(SEB[i]);
                for(i = 0;i < recordData.Length; i++) outB.Write(recordData[i]);
-               for(i = 0;i < 210; i++) for(j = 0;j < 128; j++) outB.Write(zukanData[i][j]);
+               for(i = 0;i < ZUKAN_VOLM; i++) for(j = 0;j < SIZEOF_ZUKAD; j++) outB.Write(zukanData[i][j]);
         }
           for(i = 0;i < 6; i++){
                for(j = 0;j < 16; j++){
@@ -2721,7 +2721,7 @@ public class MainController : GameContext
         {
         setSoundVolume(3);
 
-        Zensatra.Ad.AdManager.instance.isMute = ( SEB[0] == 0 );
+        Zensatra.Ad.AdManager.instance.isMute = ( SEB[SEB_SOUND_VOLM] == 0 );
         }
 
     // データセーブの道具。配列の出し入れ
@@ -2818,14 +2818,14 @@ public class MainController : GameContext
             // 全部共通
         fillArray(SEB,0);
         // syncSaveData mutes ads when SEB[0] is 0.
-        SEB[0] = 6;  // BGM
-        SEB[1] = 6;  // SE
-        SEB[2] = 1;
-        SEB[3] = 1;
-        SEB[16] = 1;
-        SEB[17] = 1;
-        SEB[4] = 50;
-        SEB[28] = 1;
+        SEB[SEB_SOUND_VOLM] = 6;  // BGM
+        SEB[SEB_SE_VOLM] = 6;  // SE
+        SEB[SEB_LIGHT] = 1;
+        SEB[SEB_VIB] = 1;
+        SEB[SEB_VOCAL] = 1;
+        SEB[SEB_CHILD] = 1;
+        SEB[SEB_FIRE] = 50;
+        SEB[SEB_EXP1] = 1;
         SEB[29] = 1;
         SEB[30] = 1;
         SEB[31] = 1;
@@ -2838,18 +2838,18 @@ public class MainController : GameContext
 
         // 共通記憶
         fillArray(recordData,0);
-        recordData[3] = userID = 0;	// ユーザーID
-        recordData[0] = tutoPhase = 1;	// チュートリアルの進行度
-        recordData[1] = 1;
+        recordData[REC_USERID] = userID = 0;	// ユーザーID
+        recordData[REC_TUTO] = tutoPhase = 1;	// チュートリアルの進行度
+        recordData[REC_BOOT_COUNT] = 1;
         userName = string.Empty;
-        GameSub.storeName(userName,recordData,80,16);
+        GameSub.storeName(userName,recordData,REC_NAME,USERNAME_AREA);
 
-        recordData[95] = encoInt(0);
-        recordData[186] = encoInt(0);
-        recordData[5] = encoInt(1000);
+        recordData[REC_KHAPPY] = encoInt(0);
+        recordData[REC_KGOLD] = encoInt(0);
+        recordData[REC_GOLD] = encoInt(1000);
         recordData[8] = 3;
-        fillArray(recordData,1024,LIM_ISIG,encoInt(0));
-        fillArray(recordData,2560,LIM_ISIG,encoCS(0));
+        fillArray(recordData,REC_GUZAI,LIM_ISIG,encoInt(0));
+        fillArray(recordData,REC_GUZAIVOL,LIM_ISIG,encoCS(0));
 
         // たこやき
         recordData[32] = 20;
@@ -2858,17 +2858,17 @@ public class MainController : GameContext
         recordData[35] = 2;
 
         // 家具設置予約済み
-        recordData[1024] = encoInt(256);
-        recordData[2560] = encoCS(-1);
-        recordData[1025] = encoInt(512);
-        recordData[2561] = encoCS(-1);
+        recordData[REC_GUZAI] = encoInt(256);
+        recordData[REC_GUZAIVOL] = encoCS(-1);
+        recordData[REC_GUZAI+1] = encoInt(512);
+        recordData[REC_GUZAIVOL+1] = encoCS(-1);
 
             // たこやき
             for(int i = 0; i < 6; i++ ) recordBake[i][0] = 0;
 
             // 図鑑を消す
-        for(int i = 0; i < 210;i++) fillArray(zukanData[i],0);
-        for(int i = 0; i < 210;i++ ) zukanData[i][0] = i == 0 ? 30 : 0;
+        for(int i = 0; i < ZUKAN_VOLM;i++) fillArray(zukanData[i],0);
+        for(int i = 0; i < ZUKAN_VOLM;i++ ) zukanData[i][ZUKAD_ENABLE] = i == 0 ? ZENA_OPEN : ZENA_OFF;
         Character.checkKaguUse();
 
             // 設定値を整えておく
@@ -3206,7 +3206,7 @@ public class MainController : GameContext
         if( !osas.isPlaying ){           // BGMが再生中ではない
             if( BGM_Phase == 3 ){  // 停止中
                 if( BGM_Req >= 0 ){   // 演奏要求あり
-                    if( BGM_Volm > 0 && SEB[0] > 0 ){// サウンドボリュームが生きている
+                    if( BGM_Volm > 0 && SEB[SEB_SOUND_VOLM] > 0 ){// サウンドボリュームが生きている
                         setDataBGM(BGM_Req,BGM_Req == BGM_Next ? BGM_Loop : 1);
                         BGM_Phase = 1;
                     }
@@ -3227,7 +3227,7 @@ public class MainController : GameContext
             else if( BGM_Phase == 2 ){     // 再演奏必要なはず
                 if( BGM_Next >= 0 ){       // 必要なBGMがある
                     BGM_Now = BGM_Next;
-                    if( BGM_Volm > 0 && SEB[0] > 0 ){    //ボリューム0ではない
+                    if( BGM_Volm > 0 && SEB[SEB_SOUND_VOLM] > 0 ){    //ボリューム0ではない
                         setDataBGM(BGM_Next,BGM_Loop);
                         BGM_Phase = 1;
                     }
@@ -3249,7 +3249,7 @@ public class MainController : GameContext
         }
 
         // SE制御
-        for(int i = 0; i < 4; i++ ){
+        for(int i = 0; i < SE_TRACK_VOLM; i++ ){
             // Four effect channels use the same phase scheme. SE_Volm picks the SEB entry that
             // gates each channel.
             if( !seo[i].GetComponent<AudioSource>().isPlaying ){           // SEが再生中ではない
@@ -3322,7 +3322,7 @@ public class MainController : GameContext
 
     private void setDataSE(int num,int tr,bool sw)
     {
-        seo[tr].GetComponent<AudioSource>().volume=SEB[1];
+        seo[tr].GetComponent<AudioSource>().volume=SEB[SEB_SE_VOLM];
         // Only the low byte of num selects the clip slot.
         seo[tr].GetComponent<AudioSource>().clip = soundData[num & 0xff];
         seo[tr].GetComponent<AudioSource>().loop = sw;
@@ -3336,12 +3336,12 @@ public class MainController : GameContext
 
         // Bit 256 plays from music slot 32, loading the track only when the slot holds a different
         // one.
-        if( (num & 256) != 0 ){
+        if( (num & SF_BUFFER) != 0 ){
             if( BGM_Buffer[0] != (num & 0xff) ){
-                cutSound(32);
-                loadSound(32,(num & 0xff));
+                cutSound(BGM_1);
+                loadSound(BGM_1,(num & 0xff));
             }
-            osas.clip = soundData[32];
+            osas.clip = soundData[BGM_1];
         }
         else{
             osas.clip = soundData[num];
@@ -3355,18 +3355,18 @@ public class MainController : GameContext
     public void setBGMVolume()
     {
         if( jglMode == 0 ){
-            osas.volume = SEB[0];
+            osas.volume = SEB[SEB_SOUND_VOLM];
         }
         else if( jglMode < 0 ){
             osas.volume = 0;
         }
         else{
-            osas.volume = (jglMode >= 40 ? 0 : (40-jglMode)/40f) * SEB[0];
+            osas.volume = (jglMode >= 40 ? 0 : (40-jglMode)/40f) * SEB[SEB_SOUND_VOLM];
         }
     }
 
     public void setBGMVolume(float vo)
     {
-        osas.volume = vo * SEB[0];
+        osas.volume = vo * SEB[SEB_SOUND_VOLM];
     }
 }

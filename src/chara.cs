@@ -341,11 +341,11 @@ public partial class chara : GameContext {
 		if(et>=512) {
 			// abatList keeps 8 ints per enemy, and bits 16..23 of slot 1 act as a boss-fight
 			// counter. A value of exactly 1 marks the first real fight.
-			if((GameMain.abatList[abatEnemy * 8 + 1] & 16711680)==65536) {
+			if((GameMain.abatList[abatEnemy * SIZEOF_ALI + 1] & 16711680)==65536) {
 				// Adding 65536 raises that byte from 1 to 2, for example 0x010000 becomes
 				// 0x020000, so later fights take the rematch branch. The change comes before the
 				// save so the stored town file already shows the fight as started.
-				GameMain.abatList[abatEnemy * 8 + 1]+=65536;
+				GameMain.abatList[abatEnemy * SIZEOF_ALI + 1]+=65536;
 				GameMain.saveTownFile(tow);
 				// et of 768 and up uses the boss's first-fight line, phase 2. Lower boss values
 				// use phase 5, which lands in the default line.
@@ -360,7 +360,7 @@ public partial class chara : GameContext {
 			// Bits 8..15 of recordData[156 + tow] equal to 1 selects the taunts spoken while the
 			// boss still holds the town. Any other value selects the lines for after the boss is
 			// gone.
-			if((recordData[156+tow] & 65280) == 256) {
+			if((recordData[REC_ABAT_TOWN+tow] & 65280) == 256) {
 				// et % 4 picks one of four speaker voices. The same index is used in both
 				// branches, so each member keeps one manner of speech.
 				switch(et%4) {

@@ -82,15 +82,15 @@ public partial class chara : GameContext
 	private string[] STB_CHARA_PRE = new string[] { "", "ネオ", "キラ" };
 	// 図鑑が読む素材: 10..17 顔絵、18..20 部屋、21 図鑑、22 影、8, 9 アイテムの絵
 	private int[] RLT_ZUKAN = new int[] {
-		0x1000A000, 0x1000B03A, 0x1000C001, 0x1000D03B, 0x1000E002, 0x1000F03C, 0x10210000, 0x1021103A,
-		0x1001201F, 0x10013020, 0x10014021, 0x10015017, 0x10016007,
+		LOAD_IMAGE|(10<<12)|REM_CORO1, LOAD_IMAGE|(11<<12)|REM_CORO1_2, LOAD_IMAGE|(12<<12)|REM_CORO2, LOAD_IMAGE|(13<<12)|REM_CORO2_2, LOAD_IMAGE|(14<<12)|REM_CORO3, LOAD_IMAGE|(15<<12)|REM_CORO3_2, LOAD_IMAGE|(2<<20)|(16<<12)|REM_CORO1, LOAD_IMAGE|(2<<20)|(17<<12)|REM_CORO1_2,
+		0x1001201F, 0x10013020, 0x10014021, 0x10015017, LOAD_IMAGE|(MAB_KAGE<<12)|REM_KAGE,
 		LOAD_IMAGE|(MAB_GUZAI<<12)|REM_GUZAI, LOAD_IMAGE|((MAB_GUZAI+1)<<12)|REM_ITICON
 	};
 
 	private void drawKijitu(int chr, int drof)
 	{
 		// A deadline already past is reported and the packed date in slot 17 is never decoded.
-		if (GameSub.getNowMin() > zukanData[chr][16])
+		if (GameSub.getNowMin() > zukanData[chr][ZUKAD_MISTIME])
 		{
 			ExGraph.drawText("期限を過ぎています", 200f, 196f, -2f, 16448, 24f, 28f, 0, droZuka[drof], droZuka, drof + 20);
 			return;
@@ -98,7 +98,7 @@ public partial class chara : GameContext
 		// Slot 17 packs the deadline into bit fields: bits 0-6 year offset, 7-10 month, 11-15 day,
 		// 16-20 hour, 21-26 minute. For example, year 5, month 3, day 14, hour 9, minute 30 packs
 		// to 5 + (3<<7) + (14<<11) + (9<<16) + (30<<21) = 63533445.
-		int limit = zukanData[chr][17];
+		int limit = zukanData[chr][ZUKAD_MISDD];
 		int year = limit & 0x7F;
 		int month = (limit >> 7) & 0xF;
 		int day = (limit >> 11) & 0x1F;
@@ -106,7 +106,7 @@ public partial class chara : GameContext
 		int minute = (limit >> 21) & 0x3F;
 		// The minute part is left out when it is zero, so a deadline on the hour reads as just the
 		// hour.
-		ExGraph.drawText("期限:" + (year + ABAT_RESULT_BOSS) + "年 " + month + "月 " + day + "日 " + hour + ((minute != 0) ? ("時 " + minute + "分") : "時") + "まで", 200f, 196f, -2f, 16448, 24f, 28f, 0, droZuka[drof], droZuka, drof + 20);
+		ExGraph.drawText("期限:" + (year + 2000) + "年 " + month + "月 " + day + "日 " + hour + ((minute != 0) ? ("時 " + minute + "分") : "時") + "まで", 200f, 196f, -2f, 16448, 24f, 28f, 0, droZuka[drof], droZuka, drof + 20);
 	}
 
 	private void makeZukanUpRecipe(int sel)
@@ -118,7 +118,7 @@ public partial class chara : GameContext
 		int root = 10 + sel * 25;
 		int logBase = sel * 10;
 		// In battlePhase 32 every line is drawn white and the shortage coloring is skipped.
-		bool plainColor = battlePhase == 32;
+		bool plainColor = battlePhase == ZB_RANKING;
 		ExGraph.drawText("具材　　　焼き加減　　　味付け", 272f, 68f, -1f, 16448, 20f, 20f, 16777215, droZuka[root], droZuka, root + 5);
 		int count = topTGL;
 		for (int j = 0; j < count; j++)
@@ -136,7 +136,7 @@ public partial class chara : GameContext
 			int item = idTGL[topTGL + k];
 			ExGraph.drawText(GameMain.getItemName(item) + " x" + volTGL[topTGL + k], 468f, 94 + k * 24, -1f, 16448, 20f, 20f, 20f, colorLog[logBase + 5 + k] = (plainColor ? 16777215 : getColorRecipe(item)), droZuka[root], droZuka, root + 15 + k);
 		}
-		int fire = evodata[calEvoAdress(detailChara) + 29];
+		int fire = evodata[calEvoAdress(detailChara) + EVD_HINT_BAKE];
 		// Values of 128 and above mean no cooking hint, so neither the hint text nor the flame
 		// mark is drawn.
 		if (fire < 128)
@@ -177,7 +177,7 @@ public partial class chara : GameContext
 			convBuffer[i] = ((dt >= i) ? 0 : 1);
 		}
 		ExGraph.preSetNumber(matbox[5], 0, oya, droray, st, null, 0f, 0f);
-		ExGraph.drawImageNumber(x, y, z, BGM_TOPPING, -1, 38011216, 1310743, 1310743, 0f, -2f, 16384, droray, st);
+		ExGraph.drawImageNumber(x, y, z, 256 + 5, -1, 38011216, 1310743, 1310743, 0f, -2f, 16384, droray, st);
 	}
 
 	private bool checkMission(int chr, int ope)
@@ -187,7 +187,7 @@ public partial class chara : GameContext
 		{
 			// Each of the 4 mission entries is 3 bytes long: a type byte followed by a 16-bit
 			// parameter. Every entry must pass, so the first failure ends the check.
-			if (!checkMissionSub(chr, ope, i, evodata[adr + 78 + i * 3], readShort(evodata, adr + 78 + i * 3 + 1)))
+			if (!checkMissionSub(chr, ope, i, evodata[adr + EVD_MISSION + i * 3], readShort(evodata, adr + EVD_MISSION + i * 3 + 1)))
 			{
 				return false;
 			}
@@ -207,18 +207,18 @@ public partial class chara : GameContext
 		case 205:
 			// Both of these cases reuse mi as the loop index over the 210 zukan entries. Only
 			// entries with a state of 40 or more are compared against dt.
-			for (mi = 0; mi < 210; mi++)
+			for (mi = 0; mi < ZUKAN_VOLM; mi++)
 			{
-				if (zukanData[mi][0] >= 40 && zukanData[mi][2] < dt)
+				if (zukanData[mi][0] >= ZENA_DONE && zukanData[mi][ZUKAD_PARF] < dt)
 				{
 					return false;
 				}
 			}
 			return true;
 		case 206:
-			for (mi = 0; mi < 210; mi++)
+			for (mi = 0; mi < ZUKAN_VOLM; mi++)
 			{
-				if (zukanData[mi][0] >= 40 && zukanData[mi][32] < dt)
+				if (zukanData[mi][0] >= ZENA_DONE && zukanData[mi][ZUKAD_LEVEL] < dt)
 				{
 					return false;
 				}
@@ -230,23 +230,23 @@ public partial class chara : GameContext
 			{
 				return false;
 			}
-			return recordData[25] == chr && clearMission == mi;
+			return recordData[REC_YOTARGET] == chr && clearMission == mi;
 		case 225:
 			// Only the high byte of the parameter is used, as an offset from item 280.
 			dt >>= 8;
 			return GameMain.searchItem(dt + 280) >= 0;
 		case 250:
-			if (battlePhase != 4)
+			if (battlePhase != ZB_BATTLE_A)
 			{
 				return false;
 			}
-			return recordData[25] == chr && clearMission == mi;
-		case 255:
+			return recordData[REC_YOTARGET] == chr && clearMission == mi;
+		case EMIS_END:
 			return true;
 		case 208:
 			// Byte 1 of the parameter holds the count of item 4096 that must be held.
 			dt = (dt >> 8) & 0xFF;
-			if (GameMain.checkItemVolmZero(4096) < dt)
+			if (GameMain.checkItemVolmZero(ITEM_KAKERA) < dt)
 			{
 				return false;
 			}
@@ -258,31 +258,31 @@ public partial class chara : GameContext
 			// entry's state must be at least 40 before its value is compared.
 			ope = dt & 0xFF;
 			dt = (dt >> 8) & 0xFF;
-			if (zukanData[ope][0] < 40)
+			if (zukanData[ope][0] < ZENA_DONE)
 			{
 				return false;
 			}
-			return zukanData[ope][2] >= dt;
+			return zukanData[ope][ZUKAD_PARF] >= dt;
 		case 216:
 			ope = dt & 0xFF;
 			dt = (dt >> 8) & 0xFF;
-			if (zukanData[ope][0] < 40)
+			if (zukanData[ope][0] < ZENA_DONE)
 			{
 				return false;
 			}
-			return zukanData[ope][32] >= dt;
+			return zukanData[ope][ZUKAD_LEVEL] >= dt;
 		default:
 			// A negative value in slot 12+mp means this mission slot has already been satisfied.
-			if (zukanData[chr][12 + mp] < 0)
+			if (zukanData[chr][ZUKAD_MISVOL + mp] < 0)
 			{
 				return true;
 			}
-			ope = zukanData[mi][1] + zukanData[chr][12 + mp];
+			ope = zukanData[mi][ZUKAD_COUNT] + zukanData[chr][ZUKAD_MISVOL + mp];
 			if (ope >= dt)
 			{
 				// Once the goal is met, the slot is latched to -1, so later checks pass without
 				// recomputing the sum.
-				zukanData[chr][12 + mp] = -1;
+				zukanData[chr][ZUKAD_MISVOL + mp] = -1;
 				return true;
 			}
 			return false;
@@ -305,13 +305,13 @@ public partial class chara : GameContext
 		OscHelper.offsetSkey(1, 34, 0f, tray, 0f);
 		OscHelper.offsetSkey(2, 34, 0f, tray, 0f);
 		OscHelper.offsetSkey(3, 34, 0f, tray, 0f);
-		skeySet(0, 74);
+		skeySet(0, SKEY_YAN_MODORU);
 		skeySet(1, 67);
-		skeySet(2, 68);
+		skeySet(2, SKEY_YAN_GSHOP);
 		checkZukanBuyKey();
 		// A recipe that is known (state 30 or more) fills only slot 0, with the character itself.
 		// Otherwise the slots are filled from the mission list.
-		if (zukanData[detailChara][0] >= 30)
+		if (zukanData[detailChara][0] >= ZENA_OPEN)
 		{
 			shopArray[0] = detailChara;
 			shopArray[1] = (shopArray[2] = (shopArray[3] = -1));
@@ -322,12 +322,12 @@ public partial class chara : GameContext
 			int adr = calEvoAdress(detailChara);
 			// When byte 77 is 1, every mission type except 200 is listed directly. The list stops
 			// at the 255 terminator.
-			if (evodata[adr + 77] == 1)
+			if (evodata[adr + EVD_CHAMIS] == 1)
 			{
 				for (int i = 0; i < 4; i++)
 				{
-					int mission = evodata[adr + 78 + i * 3];
-					if (mission == 255)
+					int mission = evodata[adr + EVD_MISSION + i * 3];
+					if (mission == EMIS_END)
 					{
 						break;
 					}
@@ -341,8 +341,8 @@ public partial class chara : GameContext
 			{
 				for (int j = 0; j < 4; j++)
 				{
-					int mission = evodata[adr + 78 + j * 3];
-					if (mission == 255)
+					int mission = evodata[adr + EVD_MISSION + j * 3];
+					if (mission == EMIS_END)
 					{
 						break;
 					}
@@ -354,7 +354,7 @@ public partial class chara : GameContext
 					// types of 200 and above are skipped, as are 207 and 208.
 					if (mission >= 210 && mission <= 219)
 					{
-						mission = evodata[adr + 78 + j * 3 + 2];
+						mission = evodata[adr + EVD_MISSION + j * 3 + 2];
 					}
 					else if (mission >= 200)
 					{
@@ -374,7 +374,7 @@ public partial class chara : GameContext
 		{
 			shopArray[k + 4] = 0;
 			int chr = shopArray[k];
-			if (chr != -1 && zukanData[chr][0] >= 30)
+			if (chr != -1 && zukanData[chr][0] >= ZENA_OPEN)
 			{
 				shopArray[k + 4] = getCharaPrice(chr, 1);
 			}
@@ -390,13 +390,13 @@ public partial class chara : GameContext
 		}
 	}
 
-	public int getCharaPrice(int num, int mod)
+	public int getCharaPrice(int chr, int mod)
 	{
 		int total = 0;
-		int adr = calEvoAdress(num);
+		int adr = calEvoAdress(chr);
 		int priceMode = ((mod == 5 || mod == 6) ? 4 : mod);
 		// Entry 0 skips the ingredient tables and returns a fixed price for each mode.
-		if (num == 0)
+		if (chr == 0)
 		{
 			return mod switch
 			{
@@ -409,27 +409,27 @@ public partial class chara : GameContext
 		}
 		for (int i = 0; i < 4; i++)
 		{
-			int item = evodata[adr + 30 + 1 + i];
+			int item = evodata[adr + EVD_GU + 1 + i];
 			if (item >= 128)
 			{
 				break;
 			}
 			// Items 24 to 27 are not counted in the total.
-			if (item < 24 || item > 27)
+			if (item < GUS_TAKOR || item > GUS_TAKORE)
 			{
-				item = GameMain.getItemPrice(item + 256, priceMode);
+				item = GameMain.getItemPrice(item + GU_BASE, priceMode);
 				total += item;
 			}
 		}
 		for (int j = 0; j < 4; j++)
 		{
-			int item = evodata[adr + 39 + 1 + j * 2];
+			int item = evodata[adr + EVD_TOP + 1 + j * 2];
 			if (item == 255)
 			{
 				break;
 			}
-			item = GameMain.getItemPrice(item + 512, priceMode);
-			int count = evodata[adr + 39 + 1 + j * 2 + 1];
+			item = GameMain.getItemPrice(item + TOP_BASE, priceMode);
+			int count = evodata[adr + EVD_TOP + 1 + j * 2 + 1];
 			total += item * count;
 		}
 		// Mode 6 never returns less than 100.
@@ -458,11 +458,11 @@ public partial class chara : GameContext
 			if (i == pt || pt < 0)
 			{
 				int state = zukanData[shopArray[i]][0];
-				if (state >= 40)
+				if (state >= ZENA_DONE)
 				{
 					drawCharaIcon(shopArray[i], 0, -1, 60f, 465f + (float)i * 95f - 10f, 1445f, 80f, 80f, 138, macame, droSete, 20 + i * 5 + 3);
 				}
-				else if (state == 30)
+				else if (state == ZENA_OPEN)
 				{
 					drawCharaIcon(shopArray[i], 1, 0, 60f, 465f + (float)i * 95f - 10f, 1445f, 80f, 80f, 138, macame, droSete, 20 + i * 5 + 3);
 				}
@@ -504,7 +504,7 @@ public partial class chara : GameContext
 		}
 		ExGraph.drawText("合計価格", 300f, 800f, 1445f, 64, 32f, 32f, 12615680, macame, droSete, 3);
 		// The total turns red when it is more than the money held, which is read through decoInt.
-		ExGraph.drawText(selshAll + "G", 610f, 800f, 1445f, 1, 32f, 32f, (decoInt(recordData[5]) < selshAll) ? 16711680 : 6316032, macame, droSete, 4);
+		ExGraph.drawText(selshAll + "G", 610f, 800f, 1445f, 1, 32f, 32f, (decoInt(recordData[REC_GOLD]) < selshAll) ? 16711680 : 6316032, macame, droSete, 4);
 	}
 
 	private void checkZukanBuyKey()
@@ -585,36 +585,35 @@ public partial class chara : GameContext
 		int catSpace = GameMain.checkCatSpace();
 		// recordData is snapshotted so that a purchase which cannot fully fit can be rolled back
 		// completely, with no partial grants.
-		int[] backup = new int[4096];
-		Array.Copy(recordData, 0, backup, 0, 4096);
+		int[] backup = new int[RECDATA_SIZE];
+		Array.Copy(recordData, 0, backup, 0, RECDATA_SIZE);
 		int i;
 		for (i = 0; i < 4 && shopArray[i] >= 0; i++)
 		{
-			int chr = shopArray[i];
 			if (shopArray[i + 4] <= 0 || zukanBuy[i] == 0)
 			{
 				continue;
 			}
-			int adr = calEvoAdress(chr);
+			int adr = calEvoAdress(shopArray[i]);
 			for (int j = 0; j < 4; j++)
 			{
-				int item = evodata[adr + 30 + 1 + j];
+				int item = evodata[adr + EVD_GU + 1 + j];
 				if (item >= 128)
 				{
 					break;
 				}
-				if (GameMain.checkMugenItem(item + 256))
+				if (GameMain.checkMugenItem(item + GU_BASE))
 				{
 					continue;
 				}
-				if (item >= 24 && item <= 27)
+				if (item >= GUS_TAKOR && item <= GUS_TAKORE)
 				{
 					continue;
 				}
-				int space = GameMain.checkHaveSpace(item + 256);
+				int space = GameMain.checkHaveSpace(item + GU_BASE);
 				if (space > 0 && space >= zukanBuy[i])
 				{
-					GameMain.getItem(item + 256, zukanBuy[i]);
+					GameMain.getItem(item + GU_BASE, zukanBuy[i]);
 					continue;
 				}
 				// Setting i to 4 ends both the inner and the outer loops and marks the purchase as
@@ -629,18 +628,18 @@ public partial class chara : GameContext
 			}
 			for (int k = 0; k < 4; k++)
 			{
-				int item = evodata[adr + 39 + 1 + k * 2];
+				int item = evodata[adr + EVD_TOP + 1 + k * 2];
 				if (item >= 255)
 				{
 					break;
 				}
-				if (!GameMain.checkMugenItem(item + 512))
+				if (!GameMain.checkMugenItem(item + TOP_BASE))
 				{
-					int count = evodata[adr + 39 + 1 + k * 2 + 1];
-					int space = GameMain.checkHaveSpace(item + 512);
+					int count = evodata[adr + EVD_TOP + 1 + k * 2 + 1];
+					int space = GameMain.checkHaveSpace(item + TOP_BASE);
 					if (space > 0 && space >= zukanBuy[i] * count)
 					{
-						GameMain.getItem(item + 512, zukanBuy[i] * count);
+						GameMain.getItem(item + TOP_BASE, zukanBuy[i] * count);
 						continue;
 					}
 					i = 4;
@@ -651,7 +650,7 @@ public partial class chara : GameContext
 		}
 		if (result < 0)
 		{
-			Array.Copy(backup, 0, recordData, 0, 4096);
+			Array.Copy(backup, 0, recordData, 0, RECDATA_SIZE);
 			return -1;
 		}
 		// The result is 0 when this purchase used up the last free space in the cat slots, -1 when
@@ -666,19 +665,18 @@ public partial class chara : GameContext
 	private void makeZukanCharaScreen(int ix, bool sw)
 	{
 		int status = AW_CHSTS[ix];
-		int esaChara = detailChara & 0xFF;
 		zukanTouch = -1;
 		zukanGohan = 1;
 		ikuParam = false;
 		detailMode = 0;
 		// zo_sele is always twice slot 50. coroStepMake follows the same rule when it passes
 		// rev*2.
-		zo_sele = zukanData[detailChara][50] * 2;
+		zo_sele = zukanData[detailChara][ZUKAD_SKIN] * 2;
 		for (kaguCursor = 0; kaguCursor < 6; kaguCursor++)
 		{
-			kaguOrg[kaguCursor] = zukanData[detailChara][51 + kaguCursor];
+			kaguOrg[kaguCursor] = zukanData[detailChara][ZUKAD_KAGU + kaguCursor];
 		}
-		kaguOrg[6] = zukanData[detailChara][50];
+		kaguOrg[6] = zukanData[detailChara][ZUKAD_SKIN];
 		makeDroidSetup(droidOya, droZuka, 0, OBT_ZUKAN_CHARA);
 		GameMain.drawCover(droidOya, 1109f, 1119f, 8f, -92f);
 		if (ikuScreen == 0)
@@ -702,18 +700,18 @@ public partial class chara : GameContext
 		OscHelper.offsetSkey(1, 34, 0f, tray, 0f);
 		OscHelper.offsetSkey(2, 34, 0f, tray, 0f);
 		OscHelper.offsetSkey(3, 34, 0f, tray, 0f);
-		skeySet(0, 74);
-		if (battlePhase != 32)
+		skeySet(0, SKEY_YAN_MODORU);
+		if (battlePhase != ZB_RANKING)
 		{
 			skeySet(1, 67);
-			skeySet(2, 68);
+			skeySet(2, SKEY_YAN_GSHOP);
 			skeySetM(6, 16461, "ごはん", 16f, 24f, 24f, 8404992, 8404992);
 			skeySetM(13, 16718, "豆", 24f, 24f, 24f, 8404992, 8404992);
 		}
 		changeKaguKey(ikuScreen);
-		if (battlePhase != 1 && battlePhase != 32)
+		if (battlePhase != 1 && battlePhase != ZB_RANKING)
 		{
-			skeySet(3, 66);
+			skeySet(3, SKEY_YAN_COOK);
 		}
 		OscHelper.offsetSkey(7, 1, 0f, 0f, 5f);
 		OscHelper.offsetSkey(8, 1, 0f, 0f, 10f);
@@ -722,28 +720,28 @@ public partial class chara : GameContext
 		OscHelper.offsetSkey(11, 1, 0f, 0f, 10f);
 		OscHelper.offsetSkey(12, 1, 0f, 0f, 5f);
 		drawGohanMode();
-		if (battlePhase != 32)
+		if (battlePhase != ZB_RANKING)
 		{
-			makeDetailEsa(esaChara);
+			makeDetailEsa(detailChara & 0xFF);
 		}
 		makeDetailStatus(status);
 		float xr;
 		if (detailChara < 256)
 		{
-			if (zukanData[detailChara][32] > 0)
+			if (zukanData[detailChara][ZUKAD_LEVEL] > 0)
 			{
-				xr = (float)zukanData[detailChara][35];
+				xr = (float)zukanData[detailChara][ZUKAD_POSX];
 				// A stored x of 0 is replaced by 220, and the 220 is written back into slot 35.
 				if (xr == 0f)
 				{
-					xr = (float)(zukanData[detailChara][35] = 220);
+					xr = (float)(zukanData[detailChara][ZUKAD_POSX] = CHARA_DET_CEN_X);
 				}
 			}
 			else
 			{
-				xr = 220f;
+				xr = CHARA_DET_CEN_X;
 			}
-			ExGraph.drawZoomImage(matbox[22], xr, calCharaKageY(false), 1457f, 0f, 0f, 256f, 256f, 138, 110f, 35f, macame, droZuka, 19);
+			ExGraph.drawZoomImage(matbox[MAB_KAGE], xr, calCharaKageY(false), 1457f, 0f, 0f, 256f, 256f, 138, 110f, 35f, macame, droZuka, 19);
 			if (ikuMode < 0)
 			{
 				makeFailedChara();
@@ -751,13 +749,13 @@ public partial class chara : GameContext
 		}
 		else
 		{
-			xr = 220f;
+			xr = CHARA_DET_CEN_X;
 		}
 		coutBase = new Color[1][];
 		GameMain.makeCoutAct(1, 16);
 		// In battlePhase 32 the last argument packs slot 2 (the rate, up to 100) plus slot 3 (the level) times 1000. In every
 		// other phase it is -1.
-		metaChara(zukanObject, zo_sele, detailChara, zukanData[detailChara][50], xr, (ikuMode < 0) ? 2000f : 400f, 1360f, 0.8f, zukanData[detailChara][56], 0, -1, (battlePhase == 32) ? (zukanData[detailChara][2] % 1000 + zukanData[detailChara][3] * 1000) : (-1));
+		metaChara(zukanObject, zo_sele, detailChara, zukanData[detailChara][ZUKAD_SKIN], xr, (ikuMode < 0) ? 2000f : 400f, 1360f, 0.8f, zukanData[detailChara][ZUKAD_COSTU], 0, -1, (battlePhase == ZB_RANKING) ? (zukanData[detailChara][ZUKAD_PARF] % 1000 + zukanData[detailChara][3] * 1000) : (-1));
 		AW_DIST[ix] = 1f;
 		zukanObject[6] = new GameObject("TAKONOSIN");
 		setObjectPos(zukanObject[6], 320f, 360f, 905f);
@@ -767,7 +765,7 @@ public partial class chara : GameContext
 		setOyakoDroid(droZuka, 7, droZuka, 23);
 		setOyakoDroid(droZuka, 7, droZuka, 24);
 		setOyakoDroid(droZuka, 7, droZuka, 25);
-		if (battlePhase == 32)
+		if (battlePhase == ZB_RANKING)
 		{
 			ExGraph.makeFreeWindow(10, 150f, 880f + tray, 27f, 480f, 70f, 0, macame, NazuDroids, 0);
 			ExGraph.drawText(rankingName + "の持っているレシピです", 390f, 898f + tray, 25f, DEFD_WIDTH, 2, 24f, 24f, 28f, DIMO_COLOR, macame, NazuDroids, 1);
@@ -1077,7 +1075,7 @@ public partial class chara : GameContext
 		coutBase = new Color[1][];
 		GameMain.makeCoutAct(1, 0);
 		AW_COUNT2[ikuMainAct] = (AW_COUNT1[ikuMainAct] = 80);
-		metaChara(zukanObject, zo_sele, detailChara, zukanData[detailChara][50], ActorPosX[ikuCharaAct], ActorPosY[ikuCharaAct], droZuka[19].activeSelf ? 1360f : 860f, AW_DIST[ikuMainAct] * (float)AW_COUNT1[ikuMainAct] / 100f, zukanData[detailChara][56], 0, ani, -1);
+		metaChara(zukanObject, zo_sele, detailChara, zukanData[detailChara][ZUKAD_SKIN], ActorPosX[ikuCharaAct], ActorPosY[ikuCharaAct], droZuka[19].activeSelf ? 1360f : 860f, AW_DIST[ikuMainAct] * (float)AW_COUNT1[ikuMainAct] / 100f, zukanData[detailChara][ZUKAD_COSTU], 0, ani, -1);
 		defAnime = ani;
 	}
 
@@ -1085,7 +1083,7 @@ public partial class chara : GameContext
 	{
 		coutBase = new Color[1][];
 		GameMain.makeCoutAct(1, 0);
-		metaChara(zukanObject, rev * 2, detailChara, rev, ActorPosX[ikuCharaAct], sw ? ActorPosY[ikuCharaAct] : 2000f, droZuka[19].activeSelf ? 1360f : 860f, 0.8f, sw ? zukanData[detailChara][56] : 0, 0, ani, -1);
+		metaChara(zukanObject, rev * 2, detailChara, rev, ActorPosX[ikuCharaAct], sw ? ActorPosY[ikuCharaAct] : 2000f, droZuka[19].activeSelf ? 1360f : 860f, 0.8f, sw ? zukanData[detailChara][ZUKAD_COSTU] : 0, 0, ani, -1);
 		if (sw)
 		{
 			defAnime = ani;
@@ -1204,7 +1202,7 @@ public partial class chara : GameContext
 		}
 		else if (lv < 0)
 		{
-			lv = zukanData[dt][50];
+			lv = zukanData[dt][ZUKAD_SKIN];
 		}
 		int col = conv & 0xF;
 		int row = (conv >> 4) & 0xF;
@@ -1554,7 +1552,7 @@ public partial class chara : GameContext
 		genGemTimeS[no] = genMisTimeS[no] = GameSub.convTime(st, 0);
 		genGemTimeE[no] = genMisTimeE[no] = GameSub.convTime(en, 0);
 		DateTime d = new DateTime(2000, 1, 1).AddMinutes(Math.Max(0, genMisTimeE[no]));
-		genMisDDE[no] = (d.Year - ABAT_RESULT_BOSS) | (d.Month << 7) | (d.Day << 11) | (d.Hour << 16) | (d.Minute << 21);
+		genMisDDE[no] = (d.Year - 2000) | (d.Month << 7) | (d.Day << 11) | (d.Hour << 16) | (d.Minute << 21);
 		genGem[no] = dat[1];
 		genGemLow[no] = dat[2];
 		genGemMax[no] = Math.Max(dat[2], dat[3]);

@@ -67,11 +67,11 @@ public partial class chara : GameContext {
 		case 1:
 			if(!checkLoad()) return;
 			OscHelper.EnableBanner();
-			playBGM(258, 0);
+			playBGM(BGM_SELECT, 0);
 			AW_PHASE[ix] = (pmode == ZUKAN_MAIN) ? 8 : 16;
 			return;
 		case 1024:	//抜ける
-			setFade(129, 256, 0, -1);
+			setFade(FADEOUT, 256, 0, -1);
 			AW_PHASE[ix]++;
 			return;
 		case 1025:
@@ -79,13 +79,13 @@ public partial class chara : GameContext {
 			killZukanScreen();
 			killDroid(droSete);
 			if(battlePhase == ZB_RANKING) keepZukan(false);
-			CUB[13] = AW_COUNT3[ix] * 20;
+			CUB[CUB_ZUKAN] = AW_COUNT3[ix] * 20;
 			GameMain.seniFix(false, true, true);
 			zukanBusy = AW_COUNT4[ix];
 			killAct(ix);
 			return;
 		case 1536:	//図鑑のバトル
-			setFade(129, 256, 0, -1);
+			setFade(FADEOUT, 256, 0, -1);
 			AW_PHASE[ix]++;
 			return;
 		case 1537:
@@ -110,7 +110,7 @@ public partial class chara : GameContext {
 			if(!checkLoad()) return;
 			if(pmode == ZUKAN_CHARA) remakeChara(ix, false);
 			else makeZukanList(ix);
-			setFade(1, 512, 0, -1);
+			setFade(FADEIN, 512, 0, -1);
 			zukanLevel = false;
 			makeMesBattleAfter();
 			AW_PHASE[ix] = 1552;
@@ -162,8 +162,8 @@ public partial class chara : GameContext {
 					}else if(!checkRecipeVolm(ZENA_DONE, 1)){
 						battlePhase = ZB_NORMAL;
 						TutorialFix.setTutoMesOther(null, TUME_EXP_NGTARGET, -1, 0f, RE_TUMY+tray, 0);
-					}else if((recordData[6] & 0x400) == 0){
-						recordData[6] |= 0x400;	// the first happy points handed out: the teacher tells of them
+					}else if((recordData[REC_HINTBIT] & 0x400) == 0){
+						recordData[REC_HINTBIT] |= 0x400;	// the first happy points handed out: the teacher tells of them
 						TutorialFix.setTutoMesOther(null, TUME_EXP_SETUMEI, -1, 0f, RE_TUMY+tray, 0);
 					}
 				}
@@ -172,7 +172,7 @@ public partial class chara : GameContext {
 				// Back from the tutorial's care lessons (1031): the teacher's gifts.
 				if(tutoPhase == 1031) giveTutoGift();
 				makeZukanList(ix);
-				setFade(1, 512, 0, -1);
+				setFade(FADEIN, 512, 0, -1);
 				AW_PHASE[ix] = 256;
 				return;
 			case 256:
@@ -219,7 +219,7 @@ public partial class chara : GameContext {
 				switch(i){
 				case 1:		//おせわ・レシピ
 					AW_TYPENO[ix] = 1;
-					setFade(129, 256, 0, -1);
+					setFade(FADEOUT, 256, 0, -1);
 					AW_PHASE[ix] = 264;
 					return;
 				case 2:		//作る
@@ -274,7 +274,7 @@ public partial class chara : GameContext {
 			case 17:
 				if(!checkLoad()) return;
 				remakeChara(ix, true);
-				setFade(1, 512, 0, -1);
+				setFade(FADEIN, 512, 0, -1);
 				AW_PHASE[ix]++;
 				return;
 			case 18:	//すべりこみ
@@ -384,7 +384,7 @@ public partial class chara : GameContext {
 				}
 				return;
 			case 272:	//一覧にもどる
-				setFade(129, 256, 0, -1);
+				setFade(FADEOUT, 256, 0, -1);
 				AW_PHASE[ix]++;
 				return;
 			case 273:
@@ -405,7 +405,7 @@ public partial class chara : GameContext {
 					killDroid(droSete);
 					remakeChara(ix, false);
 					AW_PHASE[ix] = 256;
-				}else if((i = checkST(1) ? 10240 : (checkST(2) ? GSHOP_MAIN : 0)) != 0){
+				}else if((i = checkST(1) ? SHOP_MAIN : (checkST(2) ? GSHOP_MAIN : 0)) != 0){
 					playSE(SE_DECIDE, 0);
 					shopTarget = detailChara;
 					AW_COUNT0[ix] = i;
@@ -439,7 +439,7 @@ public partial class chara : GameContext {
 				}
 				return;
 			case 768:	//ショップに寄る
-				setFade(129, 256, 0, -1);
+				setFade(FADEOUT, 256, 0, -1);
 				AW_PHASE[ix]++;
 				return;
 			case 769:
@@ -447,7 +447,7 @@ public partial class chara : GameContext {
 				killZukanScreen();
 				killDroid(droSete);
 				GameMain.seniFix(false, true, false);
-				GameMain.bootShop(AW_COUNT0[ix], (AW_COUNT0[ix] == 10240) ? 1 : 0);
+				GameMain.bootShop(AW_COUNT0[ix], (AW_COUNT0[ix] == SHOP_MAIN) ? 1 : 0);
 				AW_PHASE[ix]++;
 				return;
 			case 770:
@@ -478,7 +478,7 @@ public partial class chara : GameContext {
 					AW_PHASE[ix] = 512;
 				}else{
 					makeAbatScreen();
-					setFade(1, 512, 0, -1);
+					setFade(FADEIN, 512, 0, -1);
 					AW_PHASE[ix] = 256;
 				}
 				return;
@@ -516,7 +516,7 @@ public partial class chara : GameContext {
 			case 512:	//勝ち負けのメッセージ
 				if(droZuka[0] == null){
 					makeAbatScreen();
-					setFade(1, 512, 0, -1);
+					setFade(FADEIN, 512, 0, -1);
 				}
 				makeMesBattleAdvAfter(AW_COUNT0[ix] != 0, townType);
 				clearMission = (AW_COUNT0[ix] != 0) ? 1 : -1;
@@ -531,7 +531,7 @@ public partial class chara : GameContext {
 					sndBuffer[0] = (AW_COUNT0[ix] != 0) ? userID : cvsVID;
 					cvsSubFix = 5;
 					cvsSerial++;
-					GameMain.makeComuSeq(37);
+					GameMain.makeComuSeq(CON_VSBAT);
 					AW_PHASE[ix] = 514;
 				}
 				return;
@@ -578,7 +578,7 @@ public partial class chara : GameContext {
 				keepZukan(true);
 				rankingName = rankName[i];
 				sndBuffer[0] = rankID[i];
-				GameMain.makeComuSeq(8);
+				GameMain.makeComuSeq(CON_GET_USER);
 				AW_PHASE[ix]++;
 				return;
 			case 20:
@@ -720,7 +720,7 @@ public partial class chara : GameContext {
 		if(battlePhase != ZB_RANKING) drawMoneyZukan();
 		OscHelper.skeySetVolm(TBL_POS_ZLIST, 0, -1);
 		for(i = 0; i < 3; i++) OscHelper.offsetSkey(i, 34, 0f, tray, 0f);
-		skeySet(0, 74);
+		skeySet(0, SKEY_YAN_MODORU);
 		if(battlePhase == ZB_NORMAL){
 			skeySetM(1, 49, "みんなのずかん", 20f, 24f, DIMO_COLOR, DIMO_COLOR);
 			skeySetM(2, 49, "ミヤッチ", 24f, 28f, DIMO_COLOR, DIMO_COLOR);
@@ -911,7 +911,7 @@ public partial class chara : GameContext {
 	//図鑑！ つぎのバトルの顔合わせ
 	private void makeAbatScreen(){
 		int my = GameMain.abatHist[Math.Min(abatSerMy, GameMain.abatHist.Length - 1)];
-		int en = GameMain.abatList[abatEnemy * 8];
+		int en = GameMain.abatList[abatEnemy * SIZEOF_ALI];
 		killZukanScreen();
 		ExGraph.makeFreeWindow(DBOX_ROOM_BACK, 320f, 470f, 1400f, 620f, 820f, 138, droidOya, droZuka, 0);
 		ExGraph.drawText((abatSerial + 1) +"戦目", 320f, 120f, 1389f, 10, 32f, 36f, DIMO_COLOR, macame, droZuka, 42);
@@ -924,7 +924,7 @@ public partial class chara : GameContext {
 		drawMoneyZukan();
 		OscHelper.skeySetVolm(SOFTBL_POS_ZUKAN_BUY, 0, 4);
 		for(int i = 0; i < 4; i++) OscHelper.offsetSkey(i, 34, 0f, tray, 0f);
-		skeySet(0, 27);
+		skeySet(0, SKEY_ABAT_KOUSAN);
 		skeySetM(3, 66, "バトル！", 32f, 32f, 8404992, 8404992);
 	}
 
@@ -1139,7 +1139,7 @@ public partial class chara : GameContext {
 			}
 			if(zukanTouch >= 0 && zukanTouch < 12){
 				// A short touch: the fairy speaks, and hands over any presents.
-				playSE(34 + makeRandomInt(3), 2);
+				playSE(VOICE_BASE + makeRandomInt(3), 2);
 				AW_TYPENO[ix] = TANIME_TOUCH;
 				AW_COUNT2[ix] = 30;
 				if(z[ZUKAD_OKURI] > 0){
@@ -1179,8 +1179,8 @@ public partial class chara : GameContext {
 	//図鑑！ バトルモードアフター汎用アイテムなど
 	private void makeMesBattleAfter(){
 		int kind, kata;
-		int zer	= recordData[25];
-		int tale= zukanData[zer][80];
+		int zer	= recordData[REC_YOTARGET];
+		int tale= zukanData[zer][ZUKAD_BAT_CHR];
 		int necoNo		= -1;
 		int necoLen		= 0;
 		int necoStart	= 0;
@@ -1202,42 +1202,42 @@ public partial class chara : GameContext {
 		// Only a loss can show a hint. Each hint has its own bit in recordData[6], set as soon as
 		// the hint is chosen, so each hint appears once. Earlier checks take priority.
 		if(clearMission < 0){	//レアヒント発動チェック
-		 if((recordData[6] & 16777216) ==0
-		 && zukanData[battleData[0]][2] < 90
+		 if((recordData[REC_HINTBIT] & 16777216) ==0
+		 && zukanData[battleData[0]][ZUKAD_PARF] < 90
 		 ){	//ネガティブ・チャームアップ！
-			recordData[6] = recordData[6] | 16777216;
-			necoNo= 110;
-		}else if((recordData[6] & 33554432) ==0
+			recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | 16777216;
+			necoNo= TUME_BATTLE_HINT;
+		}else if((recordData[REC_HINTBIT] & 33554432) ==0
 		 && battleData[16] == (battleData[17]+2)%3
 		 ){	//大事にしてる盾
-			recordData[6] = recordData[6] | 33554432;
-			necoNo= 111;
-		}else if((recordData[6] & 67108864) ==0
-		 && (zukanData[battleData[0]][36]   < zukanData[battleData[0]][37]
-		 || zukanData[battleData[0]][40]   < zukanData[battleData[0]][41])
+			recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | 33554432;
+			necoNo= TUME_BATTLE_HINT + 1;
+		}else if((recordData[REC_HINTBIT] & 67108864) ==0
+		 && (zukanData[battleData[0]][ZUKAD_ONAKA]   < zukanData[battleData[0]][ZUKAD_ONAKA + 1]
+		 || zukanData[battleData[0]][ZUKAD_KIGEN]   < zukanData[battleData[0]][ZUKAD_KIGEN + 1])
 		 ){	//調子悪い
-			recordData[6] = recordData[6] | 67108864;
-			necoNo= 112;
-		}else if((recordData[6] & 134217728) ==0
+			recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | 67108864;
+			necoNo= TUME_BATTLE_HINT + 2;
+		}else if((recordData[REC_HINTBIT] & 134217728) ==0
 		) {
-			recordData[6] = recordData[6] | 134217728;
-			necoNo= 113;
-		}else if((recordData[6] & 268435456) ==0
+			recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | 134217728;
+			necoNo= TUME_BATTLE_HINT + 3;
+		}else if((recordData[REC_HINTBIT] & 268435456) ==0
 		 && (rankdata[calSerNumber(battleData[0], true)] > rankdata[calSerNumber(battleData[2], true)])
 		) {	//レベルが上
-			recordData[6] = recordData[6] | 268435456;
-			necoNo= 114;
-		}else if((recordData[6] & 67108864)==0
+			recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | 268435456;
+			necoNo= TUME_BATTLE_HINT + 4;
+		}else if((recordData[REC_HINTBIT] & 67108864)==0
 		) {	//それ以外練習済み
-			recordData[6] = recordData[6] | 67108864;
-			necoNo= 112;
+			recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | 67108864;
+			necoNo= TUME_BATTLE_HINT + 2;
 		}
 		 if(necoNo >= 0)
 			necoLen = TutorialFix.getTutoMesLine(necoNo) + 1;
 		}
 
 		// Phase 4 records the result under battleChara. The other branches record it under zer.
-		if(battlePhase == 4){	//勝敗メッセージ　デッキ預かり
+		if(battlePhase == ZB_BATTLE_A){	//勝敗メッセージ　デッキ預かり
 			if(clearMission > 0){
 				addBattleRecord(battleChara, 1);
 				mesBuffer = new string[4];
@@ -1317,17 +1317,17 @@ public partial class chara : GameContext {
 				mesBuffer[1] = ("cmd:cc/");
 				mesBuffer[2] = (-battleGold+"GOLDを、失いました……");
 				// The amount is logged as a positive number before the gold is actually removed.
-				GameMain.logGold(30, 2, -battleGold, 1);
+				GameMain.logGold(UG_LOSE, 2, -battleGold, 1);
 				GameMain.getGold(battleGold);
 			}
 		}else if(clearMission > 0){	//勝ち
 			addBattleRecord(zer, 1);
 			
-			kind = zukanData[zer][81];
+			kind = zukanData[zer][ZUKAD_BAT_BSEL];
 			battleItem	= -1;
 
 			if(kind == 1){				//モンスター
-				battleItem = 768;
+				battleItem = ITEM_TICKET;
 				// Layout: slot 0 is the speech, slots 1 to 3 come from addHappyMes(1, true), and
 				// slots 4 to 6 from battleItemMes(4).
 				mesBuffer = new string[7];
@@ -1339,7 +1339,7 @@ public partial class chara : GameContext {
 			}else if(kind != 0){			//ランダム
 				// This is the fallback when there is no prize item or no room for it. Only gold
 				// and happiness are given, so 4 slots are enough.
-				if((battleItem = zukanData[zer][85]) <= 0 || GameMain.checkHaveSpace(battleItem) <=0){
+				if((battleItem = zukanData[zer][ZUKAD_BAT_RES]) <= 0 || GameMain.checkHaveSpace(battleItem) <=0){
 				mesBuffer = new string[4];
 				if(GameMain.limitGold()){
 					mesBuffer[0] = ("私の負けです。");
@@ -1348,13 +1348,13 @@ public partial class chara : GameContext {
 				}
 				addHappyMes(1, true);
 				}else{
-				if((recordData[6] & DIPAW_SKEY) ==0){
-					recordData[6] = recordData[6] | DIPAW_SKEY;	//おまけメッセージ
+				if((recordData[REC_HINTBIT] & (1 << BIT_HINT_KAGET)) ==0){
+					recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | (1 << BIT_HINT_KAGET);	//おまけメッセージ
 					// The bonus message adds slot 7 for "cmd:cc2", and addTutoMes is given start
 					// index 8. That makes 10 slots.
 					mesBuffer = new string[10];
 					mesBuffer[7] = ("cmd:cc2");
-					TutorialFix.addTutoMes(88, 8);
+					TutorialFix.addTutoMes(TUME_KAGUGET, 8);
 				}else
 					mesBuffer = new string[7];
 				if(GameMain.limitGold()){
@@ -1369,11 +1369,11 @@ public partial class chara : GameContext {
 			}else{	//kind == 0
 				battleItem	=-1;
 				int a = 0;
-				kata	= zukanData[zer][84];		 //そういえば前も勝ったね
+				kata	= zukanData[zer][ZUKAD_BAT_SER];		 //そういえば前も勝ったね
 				// Each kata can give its special reward once, tracked by bit kata in
 				// recordData[30]. Kata 2 has no reward, so it always drops to item 768.
-				if((recordData[30] & (1 << kata)) ==0){
-				    recordData[30] = recordData[30] |(1 << kata);
+				if((recordData[REC_BATREW] & (1 << kata)) ==0){
+				    recordData[REC_BATREW] = recordData[REC_BATREW] |(1 << kata);
 					switch(kata){
 					case 0: battleItem = GameMain.getSpecialItem(1280, 1280); break;
 					case 1: battleItem = GameMain.getSpecialItem(1536, 1536); break;
@@ -1384,18 +1384,18 @@ public partial class chara : GameContext {
 				}
 				// If there is no reward, or no inventory space, item 768 is given instead.
 				if(battleItem >= 0 && GameMain.checkHaveSpace(battleItem) > 0){
-					if((recordData[6] & DIPAW_SKEY) ==0){
-						recordData[6] = recordData[6] | DIPAW_SKEY;	//おまけメッセージ
+					if((recordData[REC_HINTBIT] & (1 << BIT_HINT_KAGET)) ==0){
+						recordData[REC_HINTBIT] = recordData[REC_HINTBIT] | (1 << BIT_HINT_KAGET);	//おまけメッセージ
 						a = 2;
 					}
 					mesBuffer = new string[a==0? 7 : 10];
 					if(a > 0){
 						mesBuffer[7] = ("cmd:cc2");
-						TutorialFix.addTutoMes(88, 8);
+						TutorialFix.addTutoMes(TUME_KAGUGET, 8);
 					}
 					GameMain.getItem(battleItem, 1);
 				}else{
-					battleItem = 768;
+					battleItem = ITEM_TICKET;
 					mesBuffer = new string[7];
 					GameMain.getItem(battleItem, 1);
 				}
@@ -1407,7 +1407,7 @@ public partial class chara : GameContext {
 			goldBreak = GameMain.getGoldLim(battleGold);
 		}else{	//負け
 			addBattleRecord(zer, 0);
-			kata=zukanData[zer][83];
+			kata=zukanData[zer][ZUKAD_BAT_DAY];
 			// The loss layout has 4 fixed lines, followed by an optional hint block that starts at
 			// index 4.
 			mesBuffer = new string[4 + necoLen];			 //mesか後頭部か場所か
@@ -1444,7 +1444,7 @@ public partial class chara : GameContext {
 		}
 				mesBuffer[2] = ("cmd:cc/");
 				mesBuffer[3] = (-battleGold+"GOLDを、失いました……");
-				GameMain.logGold(30, 2, -battleGold, 1);
+				GameMain.logGold(UG_LOSE, 2, -battleGold, 1);
 				GameMain.getGold(battleGold);
 		}
 
@@ -1464,9 +1464,9 @@ public partial class chara : GameContext {
 	private int addHappyMes(int poi, bool sw){
 		if(sw)mesBuffer[poi++] = "cmd:cc/";
 		mesBuffer[poi++] = ("cmd:hap");
-		mesBuffer[poi++] = "\n\n\nハッピーポイント"+ (zukanData[battleData[0]][34] + 11)/12 +"をもらいました！";
+		mesBuffer[poi++] = "\n\n\nハッピーポイント"+ (zukanData[battleData[0]][ZUKAD_NEXP] + 11)/12 +"をもらいました！";
 		// Experience is the value at index 34 divided by 12, rounded up: 13 gives (13+11)/12 = 2.
-		addEXP(battleData[0], (zukanData[battleData[0]][34] + 11)/12);
+		addEXP(battleData[0], (zukanData[battleData[0]][ZUKAD_NEXP] + 11)/12);
 		if(onLevelUp(battleData[0]))zukanLevel = true;
 		return poi;
 	}
@@ -1557,8 +1557,8 @@ public partial class chara : GameContext {
 	//図鑑！　バトル勝敗記録
 	private void addBattleRecord(int det, int re){
 		// Index 88 counts battles and index 89 counts wins.
-		zukanData[det][88]++;
-		if(re > 0)zukanData[det][89]++;
+		zukanData[det][ZUKAD_BAT_COU]++;
+		if(re > 0)zukanData[det][ZUKAD_BAT_WIN]++;
 	}
 
 	//アバンバトル
@@ -1571,17 +1571,17 @@ public partial class chara : GameContext {
 		mesBuffer = new string[25];
 		// In versus mode the opponent ID, the current minute and the name (16 entries from index
 		// 516) are stored before the result counters change. The record is then saved.
-		if((battleMode & 8192) !=0) {
+		if((battleMode & BMD_VS_BIT) !=0) {
 			setVBatLog(cvsVID);
-			recordData[513] = GameSub.getNowMin();
-			GameSub.storeName(cvsVName, recordData, 516, 16);
+			recordData[REC_VBATLOG+1] = GameSub.getNowMin();
+			GameSub.storeName(cvsVName, recordData, REC_VBATLOG+4, 16);
 			if(win) {
-				recordData[514]++;
+				recordData[REC_VBATLOG+2]++;
 				mesBuffer[len++] = "cmd:JG2";
 				mesBuffer[len++] = "あなたの勝ちね！";
 				len = makeVBatResMes(len);
 			}else {
-				recordData[515]++;
+				recordData[REC_VBATLOG+3]++;
 				mesBuffer[len++] = "あなたの負けね。";
 				len = makeVBatResMes(len);
 			}
@@ -1593,8 +1593,8 @@ public partial class chara : GameContext {
 
 		// abatList uses 8 entries per enemy. Entry 0 is the enemy character and entry 5 is the
 		// prize.
-		int enety	= GameMain.abatList[abatEnemy * 8];			//8=最大要素数　0=敵キャラ
-		int szsz	= recordData[156 + tow];
+		int enety	= GameMain.abatList[abatEnemy * SIZEOF_ALI];			//8=最大要素数　0=敵キャラ
+		int szsz	= recordData[REC_ABAT_TOWN + tow];
 
 		if(win){	//勝ったとき
 			// The last argument is true only for enemies below 512, so bosses are priced
@@ -1638,7 +1638,7 @@ public partial class chara : GameContext {
 						mesBuffer[len++] = "\n\n\n"+ GameMain.getItemName(battleItem) +"だ！\nでも、持ち物入れがいっぱいだ！";
 						// When the inventory is full, the item is kept in recordData[77] instead
 						// of being dropped.
-						recordData[77] = battleItem;
+						recordData[REC_ABAT_ITEM] = battleItem;
 						//持ち物置き場
 					}
 				}
@@ -1671,7 +1671,7 @@ public partial class chara : GameContext {
 						// A prize is promised only when the entry is positive and there is room
 						// for it. Otherwise battleItem becomes -1, so the item lines further down
 						// are skipped.
-						battleItem = GameMain.abatList[abatEnemy * 8 +5];	//5=賞品
+						battleItem = GameMain.abatList[abatEnemy * SIZEOF_ALI +5];	//5=賞品
 						if(battleItem > 0 && GameMain.checkHaveSpace(battleItem) > 0){
 							mesBuffer[len++] = "やりますね。\nでは賞品です。";
 						}else{
@@ -1702,7 +1702,7 @@ public partial class chara : GameContext {
 					 					mesBuffer[len++] = ("いや、しかし……\n"+
 					 "なに、話が長い？\n" + "仕方ないのう、ほれ\n"+ "賞金"+ battleGold +"GOLDじゃ。"); break;
 					default: 
-						battleItem = GameMain.abatList[abatEnemy * 8 +5];	//5=賞品
+						battleItem = GameMain.abatList[abatEnemy * SIZEOF_ALI +5];	//5=賞品
 						if(battleItem > 0 && GameMain.checkHaveSpace(battleItem) > 0){
 							mesBuffer[len++] = "やりますね。\n賞金"+ battleGold +"GOLDです。\n賞品もありますよ。";
 						}else{
@@ -1766,7 +1766,7 @@ public partial class chara : GameContext {
 			}
 			mesBuffer[len++] = "cmd:cc/";
 			mesBuffer[len++] = (-battleGold+"GOLDを、失いました……");
-			GameMain.logGold(30, 2, -battleGold, 1);
+			GameMain.logGold(UG_LOSE, 2, -battleGold, 1);
 			GameMain.getGold(battleGold);
 			mesBuffer[len++] = "cmd:end";
 		}
@@ -1783,7 +1783,7 @@ public partial class chara : GameContext {
 		for(i = 0; i <= abatSerMy; i++){			//最大３キャラ
 			// Only the low 8 bits of each history entry hold the character index.
 			ati	= GameMain.abatHist[i] & 0xff;			//8bitずつ3種類
-			hap = (zukanData[ati][34] + 11)/12;
+			hap = (zukanData[ati][ZUKAD_NEXP] + 11)/12;
 			addEXP(ati, hap);
 			haph += hap;
 		}
@@ -1795,8 +1795,8 @@ public partial class chara : GameContext {
 
 	//対戦バトル勝敗記録だとー
 	private int makeVBatResMes(int mep){
-		int		win = recordData[514];
-		int		los = recordData[515];
+		int		win = recordData[REC_VBATLOG+2];
+		int		los = recordData[REC_VBATLOG+3];
 		// This is never zero here, because one of the two counters is incremented just before this
 		// call. The rate is kept in tenths of a percent: 3 wins and 1 loss gives 750, which is
 		// shown as 75%.

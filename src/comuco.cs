@@ -120,9 +120,9 @@ public class comuco : GameContext {
 		inCount = 0;
 		wireError = 0;
         if( num == 18 ){
-            comuResult2 = 0;
+            comuResult2 = CORET_NONE;
         }else{
-            comuResult = 0;
+            comuResult = CORET_NONE;
         }
 		StartCoroutine ("Connecting");
 	}
@@ -138,30 +138,30 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userappid", termID);
 				wwwForm.AddField("username", userName);
-				wwwForm.AddField("gender",1+recordData[87]);
+				wwwForm.AddField("gender",1+recordData[REC_SEX]);
 				wwwForm.AddField("os", 1);
                 wwwForm.AddField("osver",osver);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 www = new WWW(url, wwwForm);
                 break;
             case 1:    // プレゼントコード送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
 				wwwForm.AddField("code", comuString[0]);
                 www = new WWW( url, wwwForm );
                 break;
             case 2:
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("scoretype",sndBuffer[0]);
                 www = new WWW( url, wwwForm );
                 break;
             case 3: // 送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
             	int cx, dx;
 				MemoryStream sendMemory = new MemoryStream();
 				BinaryWriter sendBinary = new BinaryWriter(sendMemory);
@@ -173,7 +173,7 @@ public class comuco : GameContext {
 						if( dx >= 40 ){
                             dx = 1;
 							for(;dx < 128;dx++){
-								sendBinary.Write((int)zukanData[cx][dx]);
+								sendBinary.Write(zukanData[cx][dx]);
 							}
 						}
 					}
@@ -189,14 +189,14 @@ public class comuco : GameContext {
             case 4: // フレンド登録送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("friendid",sndBuffer[0]);
                 www = new WWW( url, wwwForm );
                 break;
             case 5: // フレンド登録解除
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("friendid",sndBuffer[0]);
                 www = new WWW( url, wwwForm );
                 break;
@@ -204,7 +204,7 @@ public class comuco : GameContext {
             case 33:	// ランキング情報(33 : dummy)
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("ranktype",(CUB[16] & 1) != 0 ? RANKTYPE_WEEK_ALL : RANKTYPE_DAY_ALL);
                 wwwForm.AddField("scoretype", (CUB[16] & 0x0c) == 0 ? RANKSCORE_RESULTSCORE : ((CUB[16] & 0x0c) == 0x04 ? RANKSCORE_RESULTHP : RANKSCORE_RESULTTANE));
                 wwwForm.AddField("viewtype",(CUB[16] & 2) == 0 ? RANKVIEW_ALL : RANKVIEW_FRIEND );
@@ -216,7 +216,7 @@ public class comuco : GameContext {
                 string sendString = string.Empty;
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 for(dxx = 0;dxx < sndBuffer[0];dxx++){
                     if( dxx == sndBuffer[0] - 1 ){
                         sendString += sndBuffer[1+dxx].ToString();
@@ -233,14 +233,14 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", sndBuffer[0]);
                 wwwForm.AddField("recipeid","all");
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 www = new WWW( url, wwwForm );
                 break;
             case 9:     // フレンド名でフレンド登録送信
             case 41:    // フレンドIDでフレンド登録送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
 				if (urlno == 9) {
 					wwwForm.AddField("friendname", inviteName);
 				} else {
@@ -250,7 +250,7 @@ public class comuco : GameContext {
                 break;
 			case 47:	// データバージョンを要求
                 wwwForm = new WWWForm();
-        		wwwForm.AddField("pgver",178);
+        		wwwForm.AddField("pgver",PROG_VER_H);
 				wwwForm.AddField("os", 1);
                 www = new WWW( url, wwwForm );
                 break;
@@ -258,14 +258,14 @@ public class comuco : GameContext {
             case 44:     // ユーザー名名修正送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("username",comuString[0]);
                 www = new WWW( url, wwwForm );
                 break;
             case 11:     // マスターデータ取得
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("os",1);
                 wwwForm.AddField("category",comuString[0]);
                 www = new WWW( url, wwwForm );
@@ -273,17 +273,17 @@ public class comuco : GameContext {
             case 12:     // バナーデータ取得
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("bannerid",sndBuffer[0]);
                 wwwForm.AddField("bannertype",sndBuffer[1]);
                 wwwForm.AddField("os",1);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 www = new WWW( url, wwwForm );
                 break;
             case 13:     // プレゼントテスト送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("target_userid","24");
                 wwwForm.AddField("itemtype","3");
                 wwwForm.AddField("itemid","4");
@@ -293,14 +293,14 @@ public class comuco : GameContext {
             case 14:     // 招待テスト送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("invite_code","INVITE_CODE_PLACEHOLDER");
                 www = new WWW( url, wwwForm );
                 break;
             case 15:     // 受け取った贈り物ホールド設定テスト送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("autoaccept","0");
                 www = new WWW( url, wwwForm );
                 break;
@@ -311,20 +311,20 @@ public class comuco : GameContext {
 			case 40: // 引継ぎコード取得
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 www = new WWW( url, wwwForm );
               break;
             case 19: // 贈り物受け取りテスト送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 sendRcvPresent(wwwForm);
                 www = new WWW( url, wwwForm );
                 break;
             case 20:     // アイテム購入手続きテスト送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("shopitemid","73");
                 wwwForm.AddField("itemid",sndBuffer[0]);
                 wwwForm.AddField("count",sndBuffer[1]);
@@ -334,7 +334,7 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
                 wwwForm.AddField("id", sndBuffer[2]);
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("shopitemid","73");
                 wwwForm.AddField("itemid",sndBuffer[0]);
                 wwwForm.AddField("count",sndBuffer[1]);
@@ -351,7 +351,7 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
                 wwwForm.AddField("id", sndBuffer[2]);
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 www = new WWW( url, wwwForm );
                 break;
             case 23: // セーブデータ保存
@@ -365,9 +365,9 @@ public class comuco : GameContext {
 				saveMemory.Close();
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("happy",sndBuffer[0]);
-                wwwForm.AddField("gold",decoInt(recordData[5]));
+                wwwForm.AddField("gold",decoInt(recordData[REC_GOLD]));
                 wwwForm.AddBinaryData("data",saveBinaryData);
                 www = new WWW( url, wwwForm );
                 break;
@@ -377,7 +377,7 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
                 wwwForm.AddField("os",1);
                 wwwForm.AddField("osver",osver);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("userappid",termID);
                 wwwForm.AddField("username",userName);
                 wwwForm.AddField("password",encrypt_password);
@@ -388,7 +388,7 @@ public class comuco : GameContext {
                 wwwForm = new WWWForm();
                 wwwForm.AddField("os",1);
                 wwwForm.AddField("osver",osver);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("userappid",termID);
                 wwwForm.AddField("code",userPass);
                 www = new WWW( url, wwwForm );
@@ -396,9 +396,9 @@ public class comuco : GameContext {
             case 25: // 戦いスコア送信
                 wwwForm = new WWWForm();
         		wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("type",sndBuffer[1]);
-                wwwForm.AddField("gold",decoInt(recordData[5]));
+                wwwForm.AddField("gold",decoInt(recordData[REC_GOLD]));
                 wwwForm.AddField("score",sndBuffer[0]);
                 www = new WWW( url, wwwForm );
                 break;
@@ -408,14 +408,14 @@ public class comuco : GameContext {
                 wwwForm.AddField("os",1);
                 wwwForm.AddField("osver",osver);
                 wwwForm.AddField("userappid",termID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 sendKidoku(wwwForm);
                 www = new WWW( url, wwwForm );
                 break;
 		    case 30: // 戦い相手データ取得
                 wwwForm = new WWWForm();
                 wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 wwwForm.AddField("type", sndBuffer[0]);
                 wwwForm.AddField("princess",sndBuffer[1]);
                 www = new WWW( url, wwwForm );
@@ -423,7 +423,7 @@ public class comuco : GameContext {
 		    case 31: // お知らせ既読情報送信
                 wwwForm = new WWWForm();
                 wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
                 sendKidoku(wwwForm);
                 www = new WWW( url, wwwForm );
                 break;
@@ -435,12 +435,12 @@ public class comuco : GameContext {
 			case 38:
                 wwwForm = new WWWForm();
                 wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
 				wwwForm.AddField("userappid",termID);
 				wwwForm.AddField("os", 1);
 				
                 wwwForm.AddField(@"trans_id", recordData[REC_UGTID]);
-                wwwForm.AddField("has_gold", decoInt(recordData[186]));
+                wwwForm.AddField("has_gold", decoInt(recordData[REC_KGOLD]));
 				wwwForm.AddField("log_gold",comuString[0]);
 				
                 Debug.Log(@"SEND DATA:" + comuString[0]);
@@ -450,7 +450,7 @@ public class comuco : GameContext {
 			case 37:
                 wwwForm = new WWWForm();
                 wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
 				switch (cvsSubFix) {
 					case 0:
 		        		wwwForm.AddField("status", 0);						
@@ -471,7 +471,7 @@ public class comuco : GameContext {
 						MemoryStream cvsMemory = new MemoryStream();
 						BinaryWriter cvsBinary = new BinaryWriter(cvsMemory);
 						for (int vx = 0; vx < 16; vx ++) {
-							cvsBinary.Write((int)cvsData[vx]);
+							cvsBinary.Write(cvsData[vx]);
 						}
 						cvsBinary.Flush();
 						cvsBinary.Close();
@@ -503,7 +503,7 @@ public class comuco : GameContext {
 			case 46: // 動画再生終了
                 wwwForm = new WWWForm();
                 wwwForm.AddField("userid", userID);
-                wwwForm.AddField("pgver",178);
+                wwwForm.AddField("pgver",PROG_VER_H);
 				wwwForm.AddField("userappid",termID);
 				wwwForm.AddField("os",1);
 				if (urlno == 45) {
@@ -544,9 +544,9 @@ public class comuco : GameContext {
 				}
 			}
             if( urlno == 18 ){
-                comuResult2 = -100;
+                comuResult2 = CORET_ERROR;
             }else{
-                comuResult = -100;
+                comuResult = CORET_ERROR;
             }
 			comuBusy = false;
 			yield break;
@@ -557,22 +557,22 @@ public class comuco : GameContext {
         if( errorCode != null ) {
             UnityEngine.Debug.Log(www.error);
             if( urlno == 18 ){
-                comuResult2 = -100;
+                comuResult2 = CORET_ERROR;
             }else{
-                comuResult = -100;
+                comuResult = CORET_ERROR;
             }
 		} else {
 			if( urlno == 18 ){
 				int temp = comuResult;
-				comuResult = 1;
+				comuResult = CORET_GOOD;
 				ParseKorotan( www.text, www.bytes );
                 comuResult2 = comuResult;
 				comuResult = temp;
 			}else if( urlno == 12 ){
-				comuResult = 20;
+				comuResult = CORET_RES_GOOD;
 				banaTex = www.texture;
 			}else{
-				comuResult = 1;
+				comuResult = CORET_GOOD;
 				ParseKorotan( www.text, www.bytes );
 			}
 		}
@@ -592,7 +592,7 @@ public class comuco : GameContext {
 	/// <param name="bytes">Bytes.</param>
 	private void ParseKorotan(string text, byte[] bytes){
 		if (text.IndexOf(RESULT_MAINTENANCE) == 0) {
-			comuResult = -200;
+			comuResult = CORET_SV_MENTE;
 			if (text.Length == RESULT_MAINTENANCE.Length) {
 				// 終了予定時刻は無い
 				menteTime = null;
@@ -606,39 +606,39 @@ public class comuco : GameContext {
 			return;
 		}
 		if (text.CompareTo("none") == 0) {
-			comuResult = -20;
+			comuResult = CORET_NO_TARGET;
 			return;
 		}
 		if (text.CompareTo("ng") == 0) {
-			comuResult = -22;
+			comuResult = CORET_NG_WORD;
 			return;
 		}
 		if (text.CompareTo("limit") == 0) {
-			comuResult = -21;
+			comuResult = CORET_SAVE_LIMIT;
 			return;
 		}
 		if (text.CompareTo("error01") == 0) {
-			comuResult = -11;
+			comuResult = CORET_ERROR1;
 			return;
 		}
 		if (text.CompareTo("error02") == 0) {
-			comuResult = -12;
+			comuResult = CORET_ERROR2;
 			return;
 		}
 		if (text.CompareTo("error03") == 0) {
-			comuResult = -13;
+			comuResult = CORET_ERROR3;
 			return;
 		}
 		if (text.CompareTo("error04") == 0) {
-			comuResult = -14;
+			comuResult = CORET_ERROR4;
 			return;
 		}
 		if (text.CompareTo("ban01") == 0) {
-			comuResult = -30;
+			comuResult = CORET_BAN_USER;
 			return;
 		}
 		if (text.CompareTo("ok") == 0 && urlno != 45 && urlno != 46) {
-			comuResult = 10;
+			comuResult = CORET_OK_WORD;
 			return; 
 		}
 		int cx = 0;
@@ -650,7 +650,7 @@ public class comuco : GameContext {
                 break;
             case 39: // フレンドID取得
 				cx = cx + 4;
-                recordData[154] = int.Parse( convertString( bytes, ref(cx) ) );
+                recordData[REC_FID] = int.Parse( convertString( bytes, ref(cx) ) );
 				break;
             case 40: // 引継ぎコード取得
 				cx = cx + 4;
@@ -806,7 +806,7 @@ public class comuco : GameContext {
 				MemoryStream getMemory = new MemoryStream(bytes, cx, bytes.Length - cx);
 				BinaryReader getBinary = new BinaryReader(getMemory);
 				if( !OscHelper.loadStream(getBinary)) {
-					comuResult = 2;
+					comuResult = CORET_DATA_BAD;
 				}
 				getBinary.Close();
 				break;
@@ -832,7 +832,7 @@ public class comuco : GameContext {
 				getOsirase( bytes, ref(cx) );					// お知らせ受取
                 getKomes( bytes, ref(cx) );
 				getPresent( bytes, ref(cx) );
-				recordData[186] = encoInt(convertInt32( bytes, ref(cx) ));
+				recordData[REC_KGOLD] = encoInt(convertInt32( bytes, ref(cx) ));
 				break;
             case 30: // 戦い相手データ取得
                 rcvBuffer[0] = convertInt32( bytes, ref(cx) ); // 親APIID

@@ -20,7 +20,7 @@ public void drawZoomImage(Material mat, float x, float y, float z, float u, floa
     int anc, float tw, float th, GameObject oya, GameObject[] droray, int st) {
   bool centerMode = ((anc & 128) != 0);
 
-  tuneDroid(oya, droray, st, 0);
+  tuneDroid(oya, droray, st, COMPO_SPRITE);
   droray[st].GetComponent<Renderer>().sharedMaterial = mat;
   if(w == 0 && mat.mainTexture != null){
     w = mat.mainTexture.width;
@@ -90,21 +90,21 @@ public void drawZoomImage(Material mat, float x, float y, float z, float u, floa
     }
   }
 
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
 
   // 特殊属性の設定
   if(oya == uicame || (anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
 
-  droray[st].SetActive((anc & 4096) == 0);
+  droray[st].SetActive((anc & ANC_AOFF) == 0);
 }
 
 // 数値表示情報の初期設定
 public void preSetNumber(Material mat, int anc, GameObject oya, GameObject[] droray, int st,
     float[] tbl, float tex, float tey) {
 
-  tuneDroid(oya, droray, st, 1);
+  tuneDroid(oya, droray, st, COMPO_NUMBER);
 
   Number nob = (Number)droray[st].GetComponent(typeof(Number));
   droray[st].GetComponent<Renderer>().sharedMaterial = mat;
@@ -128,7 +128,7 @@ public void preSetNumber(Material mat, int anc, GameObject oya, GameObject[] dro
   }
 
   if(oya == uicame || (anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
 }
 
@@ -142,12 +142,12 @@ public void drawImageNumber(float x, float y, float z, int kt, int dt, int ts, i
   int ss;
 
 // 表示サイズ、テクスチャ位置、文字サイズを取り出す。
-  float otX = (ds >> 16) & PHP_ACTEND;
-  float teX = ds & PHP_ACTEND;
-  float coy = (ts >> 16) & PHP_ACTEND;
-  float csz = ts & PHP_ACTEND;
-  float chs = (sz >> 16) & PHP_ACTEND;
-  float sm = sz & PHP_ACTEND;
+  float otX = (ds >> 16) & 0xFFFF;
+  float teX = ds & 0xFFFF;
+  float coy = (ts >> 16) & 0xFFFF;
+  float csz = ts & 0xFFFF;
+  float chs = (sz >> 16) & 0xFFFF;
+  float sm = sz & 0xFFFF;
   float cht, stps;
   float om = 0;
   float wax = 0;
@@ -249,14 +249,14 @@ public void drawImageNumber(float x, float y, float z, int kt, int dt, int ts, i
 
   posBuf = null;
   droray[st].SetActive(false);
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
   nob.reactionData(31);
 
   if((anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
 
-  droray[st].SetActive((anc & 4096) == 0);
+  droray[st].SetActive((anc & ANC_AOFF) == 0);
 }
 
 // 数値表示用、オプションの表現
@@ -326,12 +326,12 @@ public void makeGauge(int vo, int kt, int onm, int ofm){
 public void setupText(float fsx, float fsy, float ch, int col,
     int anc, GameObject oya, GameObject[] droray, int st){
   
-  tuneDroid(oya, droray, st, 4);
+  tuneDroid(oya, droray, st, COMPO_MOJIDA);
 
   Mojida moj = (Mojida)droray[st].GetComponent(typeof(Mojida));
-  droray[st].GetComponent<Renderer>().sharedMaterial = matbox[4];
-  moj.texSize.x = matbox[4].mainTexture.width;
-  moj.texSize.y = matbox[4].mainTexture.height;
+  droray[st].GetComponent<Renderer>().sharedMaterial = matbox[MAB_TFONT];
+  moj.texSize.x = matbox[MAB_TFONT].mainTexture.width;
+  moj.texSize.y = matbox[MAB_TFONT].mainTexture.height;
 
   if((anc & 32) == 0){
     moj.vertexColor = new Color(((col >> 16) & 0xFF)/510.0f, ((col >> 8) & 0xFF)/510.0f,
@@ -344,7 +344,7 @@ public void setupText(float fsx, float fsy, float ch, int col,
   moj.fosy = fsy;
   moj.crsz = ch;
 
-  if((anc & 16) != 0){
+  if((anc & ANC_WALL) != 0){
     moj.wall = textWall;
     moj.wsz = textWSize;
     moj.wallColor = textWColor;
@@ -402,19 +402,19 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
   float bx, woy, wag, soffx=0;
   float vx1, vx2, vy1, vy2;
   float wax, wix;
-  bool rep = ((anc & 128)==0);
+  bool rep = ((anc & ANC_SLIDE)==0);
   bool wax2 = false;
   
   Mojida moj = (Mojida)droray[st].GetComponent(typeof(Mojida));
 
 // 最大の横幅を計算するらしい
-  if((anc & 64) == 0 || xm > 0){
+  if((anc & ANC_NOSIZE) == 0 || xm > 0){
     lx = getSizeString(str, moj.fosx, moj.fosy, moj.crsz, moj.linew);
 // 指定値が大きければ文字の大きさを変える。
     if(xm > 0 && mesvec2.x > xm){
       wag = xm/mesvec2.x;
       mesvec2.x *= wag;
-      if((anc & 64) == 0){
+      if((anc & ANC_NOSIZE) == 0){
         moj.fosx *= wag;
         jx = 0;
         for(;jx < moj.linew.Length;jx++){
@@ -647,16 +647,16 @@ public void drawTextS(string str, float x, float y, float z, float xm, int anc,
 
 // 平面図形の作成
   if(rep){
-    setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+    setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
   }
   moj.reactionData(31);
 
 // 特殊属性
   if((anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
 
-  droray[st].SetActive((anc & 4096) == 0);
+  droray[st].SetActive((anc & ANC_AOFF) == 0);
 }
 
 // 文字サイズから行を判定する。droray,st
@@ -760,7 +760,7 @@ public int getLongString(string str){
 public void drawFreeMesh(Material mat, float x, float y, float z, float[] dar, int vol, int sw, int anc,
     GameObject oya, GameObject[] droray, int st) {
 
-  tuneDroid(oya, droray, st, 3);
+  tuneDroid(oya, droray, st, COMPO_FREE);
 
   freemesh fmes = (freemesh)droray[st].GetComponent(typeof(freemesh));
   droray[st].GetComponent<Renderer>().sharedMaterial = mat;
@@ -770,15 +770,15 @@ public void drawFreeMesh(Material mat, float x, float y, float z, float[] dar, i
   makeFreeMesh(fmes, dar, vol, sw, anc);
   
 // 平面図形の作成
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
   fmes.reactionData(31);
 
 // 特殊属性
   if(oya == uicame || (anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
 
-  droray[st].SetActive((anc & 4096) == 0);
+  droray[st].SetActive((anc & ANC_AOFF) == 0);
 }
 // dar,vol,sw,anc,nob
 private void makeFreeMesh(freemesh nob, float[] dar, int vol, int sw, int anc){
@@ -887,11 +887,11 @@ public void makeFillWindow(int[] dara, int didx, int sep, float x, float y, floa
   bool rep = ((anc & 128) != 0);
   
 // 初期化
-  tuneDroid(oya, droray, st, 2);
+  tuneDroid(oya, droray, st, COMPO_VARWIN);
   nob = (Varwin)droray[st].GetComponent(typeof(Varwin));
 
   kez = dara[didx];
-  mix = kez & PHP_ACTEND;
+  mix = kez & 0xFFFF;
 // サイズの格納
   wtx = matbox[mix].mainTexture.width;
   htx = matbox[mix].mainTexture.height;
@@ -912,17 +912,17 @@ public void makeFillWindow(int[] dara, int didx, int sep, float x, float y, floa
 // 枠画像サイズ取得
   kez = dara[didx+1];
   tux = kez >> 16;
-  tvx = kez & PHP_ACTEND;
+  tvx = kez & 0xFFFF;
   kez = dara[didx+2];
   osw = kez >> 16;
-  osh = kez & PHP_ACTEND;
+  osh = kez & 0xFFFF;
   kez = dara[didx+3];
   dew = kez >> 16;
-  deh = kez & PHP_ACTEND;
+  deh = kez & 0xFFFF;
 // 枠画像内位置取得
   kez = dara[didx+4];
   ddw = kez >> 16;
-  ddh = kez & PHP_ACTEND;
+  ddh = kez & 0xFFFF;
 // 枠画像分離サイズ取得。
   kix = osw - ddw;
   kex = osh - ddh;
@@ -1141,13 +1141,13 @@ public void makeFillWindow(int[] dara, int didx, int sep, float x, float y, floa
       y += h;
     }
   }
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
   nob.reactionData(15);
 
   if(oya == uicame || (anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
-  droray[st].SetActive((anc & 4096) == 0);
+  droray[st].SetActive((anc & ANC_AOFF) == 0);
 }
 
 public void initDialogSystem(){
@@ -1163,10 +1163,10 @@ public void resetDialog(){
 // 表示用影点描画
 // rgb,al,z,droray,st
 public void makeShadow(int rgb, int al, float z, GameObject[] droray, int st){
-  tuneDroid(uicame, droray, st, 0);
+  tuneDroid(uicame, droray, st, COMPO_SPRITE);
   
 // 平面描画
-  droray[st].GetComponent<Renderer>().sharedMaterial = matbox[0];
+  droray[st].GetComponent<Renderer>().sharedMaterial = matbox[MAB_MONO];
   setMonoColor(droray[st].GetComponent<Renderer>().material, rgb, al);
   setSpriteTex(droray[st], 640, 1412, 1.0f, 1.0f, 0.0f, 0.0f, 1.0f, 1.0f, true);
 // 座標合わせ
@@ -1176,7 +1176,7 @@ public void makeShadow(int rgb, int al, float z, GameObject[] droray, int st){
   droray[st].transform.position = mesvec3;
 
 // 特殊属性
-  droray[st].layer = 10;
+  droray[st].layer = UI_LAYER;
   droray[st].SetActive(true);
 }
 
@@ -1205,11 +1205,11 @@ public void makeFreeWindow(int[] dara, int didx, float x, float y, float z, floa
   bool fh1 = false;
   
 // 初期化
-  tuneDroid(oya, droray, st, 2);
+  tuneDroid(oya, droray, st, COMPO_VARWIN);
   nob = (Varwin)droray[st].GetComponent(typeof(Varwin));
 
   kix8 = dara[didx];
-  mix = kix8 & PHP_ACTEND;
+  mix = kix8 & 0xFFFF;
 // サイズの格納
   wtx = matbox[mix].mainTexture.width;
   htx = matbox[mix].mainTexture.height;
@@ -1218,17 +1218,17 @@ public void makeFreeWindow(int[] dara, int didx, float x, float y, float z, floa
 // 枠画像サイズ取得
   kix8 = dara[didx+1];
   tux = kix8 >> 16;
-  tvx = kix8 & PHP_ACTEND;
+  tvx = kix8 & 0xFFFF;
   kix8 = dara[didx+2];
   osw = kix8 >> 16;
-  osh = kix8 & PHP_ACTEND;
+  osh = kix8 & 0xFFFF;
   kix8 = dara[didx+3];
   kezw1 = kix8 >> 16;
-  kezh1 = kix8 & PHP_ACTEND;
+  kezh1 = kix8 & 0xFFFF;
 // 枠画像内位置取得
   kix8 = dara[didx+4];
   sxw = kix8 >> 16;
-  syh = kix8 & PHP_ACTEND;
+  syh = kix8 & 0xFFFF;
 // 枠画像分離サイズ取得。
   kezw2 = osw - sxw;
   kezh2 = osh - syh;
@@ -1350,13 +1350,13 @@ public void makeFreeWindow(int[] dara, int didx, float x, float y, float z, floa
       y += h;
     }
   }
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
   nob.reactionData(15);
 
   if(oya == uicame || (anc & ANC_UI) != 0) {
-    droray[st].layer = 10;
+    droray[st].layer = UI_LAYER;
   }
-  droray[st].SetActive((anc & 4096) == 0);
+  droray[st].SetActive((anc & ANC_AOFF) == 0);
 }
 
 // 上記の簡易型 サイズは採用条件にあったものになる（ちょっと見栄えが。。）
@@ -1945,7 +1945,7 @@ public void makeGameObject(string name,
   droray[st] = new GameObject(name);
   droray[st].transform.parent = oya.transform;
 
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
 }
 
 // droray,st,name,oya,x,y,z,anc,sz,qa
@@ -1973,26 +1973,26 @@ public void makeModel(string name, float x, float y, float z, int anc,
   if(sz != 0){
     mesvec3.x = mesvec3.y = mesvec3.z = sz;
   }
-  if((anc & 16384) == 0){
+  if((anc & ANC_SLAVE) == 0){
     droray[st].transform.localScale = mesvec3;
   }
 
   if(oya != null){
     droray[st].transform.parent = oya.transform;
   }
-  if((anc & 16384) != 0){
+  if((anc & ANC_SLAVE) != 0){
     droray[st].transform.localScale = mesvec3;
   }
 
-  if((anc & 16384) == 0){
+  if((anc & ANC_SLAVE) == 0){
     droray[st].transform.rotation = qa;
   }else{
     droray[st].transform.localRotation = qa;
   }
 // ターゲット指定
-  setObjectPos(droray[st], x, y, z, ((anc & 16384) != 0));
+  setObjectPos(droray[st], x, y, z, ((anc & ANC_SLAVE) != 0));
   if(oya == uicame || (anc & ANC_UI) != 0) {
-    setLayerChild(droray[st], 10);
+    setLayerChild(droray[st], UI_LAYER);
   }
 }
 

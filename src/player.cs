@@ -97,7 +97,7 @@ public partial class player : GameContext
     {
         // Two entry modes share this method: 16384 runs the kitchen phase step for this frame, and
         // BACKJOB_MAIN runs the background effects that animate alongside it.
-        if (pmode == 16384)
+        if (pmode == GCONT_MAIN)
         { // アクティブ
             // The end request resets every piece before anything else, so no phase step runs on a
             // torn-down griddle.
@@ -133,15 +133,15 @@ public partial class player : GameContext
                     // Bit 65536 is set once the assets are ready. The topping entry in phase 1029
                     // sets it the same way.
                     AW_ASTS[ix] |= 65536;
-                    CUB[4] = 0;
-                    CUB[6] = 0;
+                    CUB[CUB_GUSEL] = 0;
+                    CUB[CUB_FURISEL] = 0;
                     funeVol = 0;
                     // emptyGu is a one-shot hint flag. It is armed only outside the tutorial, only
                     // while bit 0x800 of recordData[6] is clear, and only for a target whose
                     // zukanData level is at least 30 with a zero calConstruction result. Phase 544
                     // shows the hint once, then sets 0x800 so it never comes back.
-                    if (tutoPhase == 0 && (recordData[6] & 2048) == 0 && zukanData[recordData[25]][0] >= 30
-                        && Character.calConstruction(recordData[25]) == 0)
+                    if (tutoPhase == 0 && (recordData[6] & 2048) == 0 && zukanData[recordData[REC_YOTARGET]][0] >= ZENA_OPEN
+                        && Character.calConstruction(recordData[REC_YOTARGET]) == 0)
                     {
                         emptyGu = true;
                     }
@@ -154,9 +154,9 @@ public partial class player : GameContext
                     {
                         // A fresh batch starts with 6 pours of batter. The bar position is
                         // recordData[10] * 34 - 204, so 6 pours gives 0 and 1 pour gives -170.
-                        recordData[10] = 6;
+                        recordData[REC_KIJIS] = 6;
                         bakePhase = 1;
-                        SEB[4] = 40;
+                        SEB[SEB_FIRE] = 40;
                         makeTeppan(ix, -1);
                         // The stage is raised to 1 and saved before the intro plays. Quitting
                         // during the intro therefore resumes in cooking mode, not as a fresh
@@ -177,12 +177,12 @@ public partial class player : GameContext
                         // A resumed session in the middle of a tutorial lesson is moved back to
                         // the start of that lesson's prompt, so the explanation is shown again.
                         if (tutoPhase == 0x102)
-                            tutoPhase = GAP_GO_SET;
+                            tutoPhase = 0x110;
                         else if (tutoPhase == 0x112)
-                            tutoPhase = REC_GENGEM;
+                            tutoPhase = 0x120;
                         if (tutoPhase == 0x100)
-                            TutorialFix.setTutoMes(null, 2, 0x101, 260f + tray);
-                        playBGM(257, 0);
+                            TutorialFix.setTutoMes(null, TUME_IN_KIJI, 0x101, 260f + tray);
+                        playBGM(BGM_GAME, 0);
                     }
                     else if (recordData[4] == 2)
                     {
@@ -215,7 +215,7 @@ public partial class player : GameContext
                     // renTime is reset at the end of phase 1. This gives about 10 frames after the
                     // fade starts before the intro effect plays.
                     if (renTime < 10) return;
-                    playFan(4, 0x101);
+                    playFan(4, BGM_GAME);
                     ExGraph.makeDirectGOB(dropObject, 0, "ANIME/cooking/effect_cooking", droidOya, 320f, 480f, 150f, 1f, quazero);
                     AW_PHASE[ix] += 1;
                     break;
@@ -229,7 +229,7 @@ public partial class player : GameContext
                     break;
                 case 18:
                     zdexStep1--;
-                    int guntu = recordData[35];
+                    int guntu = recordData[REC_ZAKKA_ST];
                     // The row count is capped at 5. The demo table is indexed as guntu * 5 - 5 +
                     // gi, so guntu 1 reads entries 0–4 and guntu 5 reads entries 20–24.
                     guntu = guntu < 5 ? guntu : 5;
@@ -287,7 +287,7 @@ public partial class player : GameContext
                     tepSetMode(ix, 0);
                     if (tutoPhase == 0x100)
                     {
-                        TutorialFix.setTutoMes(null, 2, 0x101, 260f + tray);
+                        TutorialFix.setTutoMes(null, TUME_IN_KIJI, 0x101, 260f + tray);
                         suspYuge();
                     }
                     break;
@@ -318,11 +318,11 @@ public partial class player : GameContext
                         overObjectPos(drobal[15], 2, 0f, 190f - dy + tray, 0f);
                         overObjectPos(drobal[16], 2, 0f, 190f - dy + tray, 0f);
                     }
-                    if (recordData[10] > 0)
+                    if (recordData[REC_KIJIS] > 0)
                     {
                         kijiUse = false;
                         // Same bar position rule as the fresh start: recordData[10] * 34 - 204.
-                        kijiBarX = recordData[10] * 34 - 204;
+                        kijiBarX = recordData[REC_KIJIS] * 34 - 204;
                         float dy = GameSub.calVero(-3f, 2f, zdexStep1);
                         overObjectPos(drobal[25], 4, -223f - dy, 0f, 0f);
                         overObjectPos(drobal[24], 4, kijiBarX - dy, 0f, 0f);
@@ -376,15 +376,15 @@ public partial class player : GameContext
                     // only on frames when no prompt is raised. Prompts with a next-phase argument
                     // move tutoPhase forward on their own.
                     if (tutoStop) return;
-                    if (tutoPhase == GAP_GO_SET)
+                    if (tutoPhase == 0x110)
                     {
-                        TutorialFix.setTutoMes(null, 4, 0x111, 260f + tray);
+                        TutorialFix.setTutoMes(null, TUME_IN_GU, 0x111, 260f + tray);
                         suspYuge();
                         break;
                     }
-                    else if (tutoPhase == REC_GENGEM)
+                    else if (tutoPhase == 0x120)
                     {
-                        TutorialFix.setTutoMes(null, 6, 0x130, 260f + tray);
+                        TutorialFix.setTutoMes(null, TUME_SETU_FIRE, 0x130, 260f + tray);
                         suspYuge();
                         break;
                     }
@@ -394,14 +394,14 @@ public partial class player : GameContext
                         // its next prompt.
                         if (takoState[4] >= 8)
                         {
-                            TutorialFix.setTutoMes(null, 7, DBOX_NBAT_NCOL2, 260f + tray);
+                            TutorialFix.setTutoMes(null, TUME_WANT_TURN, 0x131, 260f + tray);
                             suspYuge();
                             break;
                         }
                     }
-                    else if (tutoPhase == REC_GENSHOP_BUF)
+                    else if (tutoPhase == 0x140)
                     {
-                        TutorialFix.setTutoMes(null, 8, 0x141, 260f + tray);
+                        TutorialFix.setTutoMes(null, TUME_TURN_AFTER, 0x141, 260f + tray);
                         suspYuge();
                         break;
                     }
@@ -419,7 +419,7 @@ public partial class player : GameContext
                         if ((recordData[6] & 0x100) == 0)
                         {
                             recordData[6] |= 0x100;
-                            TutorialFix.setTutoMes(null, 50, -1, 260f + tray);
+                            TutorialFix.setTutoMes(null, TUME_INGAME_RECIPE, -1, 260f + tray);
                             suspYuge();
                             break;
                         }
@@ -512,14 +512,14 @@ public partial class player : GameContext
                                 // The heat slider maps tuX to a value clamped to 0–100 as (tuX -
                                 // 286) / 2.2. tuX 396 gives 50, and tuX 506 or more gives 100.
                                 int gu1 = (int)((tuX - 106f - 180f) / 2.2f);
-                                int gu2 = SEB[4];
-                                SEB[4] = gu1 < 0 ? 0 : gu1 > 100 ? 100 : gu1;
+                                int gu2 = SEB[SEB_FIRE];
+                                SEB[SEB_FIRE] = gu1 < 0 ? 0 : gu1 > 100 ? 100 : gu1;
                                 // The device vibrates only when the value moves from below 75 to
                                 // 75 or above. Staying above 75 does not vibrate again.
-                                if (gu2 < 75 && SEB[4] >= 75)
+                                if (gu2 < 75 && SEB[SEB_FIRE] >= 75)
                                 {
                                     VibrateDevice();
-                                    playSE(10, 2, -1);
+                                    playSE(SE_FIRE, 2, -1);
                                 }
                             }
                             // A tap on the griddle row starts a 10-frame window in which the
@@ -552,7 +552,7 @@ public partial class player : GameContext
                                                     tutoPhase++;
                                                 else
                                                 {
-                                                    TutorialFix.setTutoMes(null, 5, -1, 260f + tray);
+                                                    TutorialFix.setTutoMes(null, TUME_NG_GU, -1, 260f + tray);
                                                     suspYuge();
                                                     curReturn = barHold[0];
                                                     curMode = -1;
@@ -562,7 +562,7 @@ public partial class player : GameContext
                                             }
                                             else if (takoGu[tepa[k]] >= 10)
                                             {
-                                                TutorialFix.setTutoMes(null, 30, -1, 260f + tray);
+                                                TutorialFix.setTutoMes(null, TUME_WARN_GUV, -1, 260f + tray);
                                                 suspYuge();
                                                 curReturn = barHold[0];
                                                 curMode = -1;
@@ -607,7 +607,7 @@ public partial class player : GameContext
                                 {
                                     // Batter goes only into empty cells (state 0) and only while
                                     // pours remain.
-                                    if (takoState[k] == 0 && recordData[10] > 0
+                                    if (takoState[k] == 0 && recordData[REC_KIJIS] > 0
                                         && touchTako(k, 120f))
                                     {
                                         // In tutorial step 0x101 only cell 4 is accepted.
@@ -617,20 +617,20 @@ public partial class player : GameContext
                                                 tutoPhase++;
                                             else
                                             {
-                                                TutorialFix.setTutoMes(null, 3, -1, 260f + tray);
+                                                TutorialFix.setTutoMes(null, TUME_NG_KIJI, -1, 260f + tray);
                                                 suspYuge();
                                                 return;
                                             }
                                         }
                                         // otojuu++ & 1 alternates the sound between variants 1 and
                                         // 2 on each pour.
-                                        playSE(26, 1 + (otojuu++ & 1), -1);
+                                        playSE(SE_TANE, 1 + (otojuu++ & 1), -1);
                                         // The pour index counts up as recordData[10] counts down.
                                         // The first pour is 0 and the sixth is 5, and
                                         // recordData[10] is decremented afterwards.
-                                        dropLiquid(k, 6 - recordData[10], 0);
+                                        dropLiquid(k, 6 - recordData[REC_KIJIS], 0);
                                         yugeStart(k, 0, 10f, 0f);
-                                        recordData[10]--;
+                                        recordData[REC_KIJIS]--;
                                         break;
                                     }
                                 }
@@ -646,10 +646,10 @@ public partial class player : GameContext
                                     {
                                         // During the early tutorial, piece 4 may not be turned
                                         // before it has been seasoned.
-                                        if (tutoPhase > 0 && tutoPhase < REC_GENSHOP_BUF && k == 4 &&
+                                        if (tutoPhase > 0 && tutoPhase < 0x140 && k == 4 &&
                                             takoState[k] < 16 && takoGu[tepa[k]] == 0)
                                         {
-                                            TutorialFix.setTutoMes(null, 33, -1, 260f + tray);
+                                            TutorialFix.setTutoMes(null, TUME_GUIN_NG, -1, 260f + tray);
                                             suspYuge();
                                             break;
                                         }
@@ -658,7 +658,7 @@ public partial class player : GameContext
                                         tacoStart(k, 1, tuX, tuY, zing);
                                         toMode = k;
                                         // recordBake[..][12] counts grabs for each piece.
-                                        recordBake[tepa[k]][12]++;
+                                        recordBake[tepa[k]][BAKED_TAP]++;
                                         break;
                                     }
                                 }
@@ -675,7 +675,7 @@ public partial class player : GameContext
                             // states below 16 are tested.
                             if (takoState[toMode] < 16 && checkTurn(toMode))
                             {
-                                playSE(29, 1 + (otojuu++ & 1), -1);
+                                playSE(SE_TURN, 1 + (otojuu++ & 1), -1);
                                 makeTakoTarget(toMode, true);
                                 takoState[toMode] = 4;
                                 checkYakare(toMode, 1);
@@ -687,7 +687,7 @@ public partial class player : GameContext
                                 {
                                     zdexStep1 = 60;
                                     OscHelper.skeyTouch(0, 3, false);
-                                    AW_PHASE[ix] = GAP_GO_FAILED;
+                                    AW_PHASE[ix] = 528;
                                 }
                             }
                         }
@@ -721,10 +721,10 @@ public partial class player : GameContext
                         overObjectPos(drobal[15], 2, 0f, 190f - dy + tray, 0f);
                         overObjectPos(drobal[16], 2, 0f, 190f - dy + tray, 0f);
                     }
-                    if (recordData[10] > 0)
+                    if (recordData[REC_KIJIS] > 0)
                     {
                         kijiUse = false;
-                        kijiBarX = recordData[10] * 34 - 204;
+                        kijiBarX = recordData[REC_KIJIS] * 34 - 204;
                         float dy = GameSub.calVero(-3f, 2f, 30 - zdexStep1);
                         overObjectPos(drobal[25], 4, -223f - dy, 0f, 0f);
                         overObjectPos(drobal[24], 4, kijiBarX - dy, 0f, 0f);
@@ -741,7 +741,7 @@ public partial class player : GameContext
                         if (tutoPhase > 0 && (recordData[2] & 0x04) == 0)
                         {
                             recordData[2] |= 0x04;
-                            TutorialFix.setTutoMes(null, 10, -1, 260f + tray);
+                            TutorialFix.setTutoMes(null, TUME_FUNE, -1, 260f + tray);
                             suspYuge();
                             break;
                         }
@@ -772,12 +772,12 @@ public partial class player : GameContext
                     if (EVT_DOWN && OscHelper.touchArea(246f, 870f + tray, 300f, 90f))
                     {
                         int gu1 = (int)((tuX - 106f - 180f) / 2.2f);
-                        int gu2 = SEB[4];
-                        SEB[4] = gu1 < 0 ? 0 : gu1 > 100 ? 100 : gu1;
-                        if (gu2 < 75 && SEB[4] >= 75)
+                        int gu2 = SEB[SEB_FIRE];
+                        SEB[SEB_FIRE] = gu1 < 0 ? 0 : gu1 > 100 ? 100 : gu1;
+                        if (gu2 < 75 && SEB[SEB_FIRE] >= 75)
                         {
                             VibrateDevice();
-                            playSE(10, 2, -1);
+                            playSE(SE_FIRE, 2, -1);
                         }
                     }
                     break;
@@ -801,7 +801,7 @@ public partial class player : GameContext
                         // Letting go before 10 frames leaves the piece in state 34 and ends the
                         // lift.
                         takoState[hirota] = 34;
-                        AW_PHASE[ix] = ICO_VSB_BREAKQ;
+                        AW_PHASE[ix] = 800;
                     }
                     break;
                 case 817: // ひっくり返し完了
@@ -815,15 +815,15 @@ public partial class player : GameContext
                     {
                         if (OscHelper.touchArea(0f, 0f + tray, 640f, 240f))
                         {
-                            playSE(22, 1, -1);
+                            playSE(SE_SARA, 1, -1);
                             takoState[hirota] = 49;
                             takoSlide[hirota] = 0;
                             takoBaDlt[hirota] = funeVol;
                             takoTmpX[hirota] = tuX;
                             takoTmpY[hirota] = tuY - 20f;
                             fune[funeVol] = tepa[hirota];
-                            recordBake[tepa[hirota]][14] = funeVol++;
-                            AW_PHASE[ix] = ICO_VSB_BREAKQ;
+                            recordBake[tepa[hirota]][BAKED_INDEX] = funeVol++;
+                            AW_PHASE[ix] = 800;
                             // The tutorial's first piece carried to the plate: its cell is free for another.
                             if (tutoPhase > 0 && (recordData[2] & 0x08) == 0)
                             {
@@ -844,12 +844,12 @@ public partial class player : GameContext
                                 else if (takoState[i] == 0 && touchTako(i, 80f))
                                 {
                                     playSE(16, 1, -1);
-                                    recordBake[tepa[hirota]][14] = i;
+                                    recordBake[tepa[hirota]][BAKED_INDEX] = i;
                                     takoState[i] = 33;
                                     tepa[i] = tepa[hirota];
                                     tatep[tepa[hirota]] = i;
                                     takoState[hirota] = 0;
-                                    AW_PHASE[ix] = ICO_VSB_BREAKQ;
+                                    AW_PHASE[ix] = 800;
                                     jnsw = true;
                                     break;
                                 }
@@ -859,7 +859,7 @@ public partial class player : GameContext
                             if (!jnsw)
                             {
                                 takoState[hirota] = 33;
-                                AW_PHASE[ix] = ICO_VSB_BREAKQ;
+                                AW_PHASE[ix] = 800;
                             }
                         }
                     }
@@ -906,7 +906,7 @@ public partial class player : GameContext
                     suspTeppan(false);
                     killDroid(droDia);
                     GameMain.seniFix(false, true, false);
-                    Character.bootZukan(recordData[25] + 0x1000, 1);
+                    Character.bootZukan(recordData[REC_YOTARGET] + 0x1000, 1);
                     AW_PHASE[ix] += 1;
                     break;
                 case 1538:
@@ -919,7 +919,7 @@ public partial class player : GameContext
                     break;
                 case 1539:
                     if (!checkLoad()) return;
-                    playBGM(257, 0);
+                    playBGM(BGM_GAME, 0);
                     makeTeppan(ix, 2);
                     setFade(1, 512, 0, -1);
                     resumeYuge();
@@ -952,7 +952,7 @@ public partial class player : GameContext
                 case 1028:
                     // Phase values of 256 and above on gamePhase are treated as a scene switch
                     // still in progress.
-                    if (gamePhase >= 256)
+                    if (gamePhase >= GAP_GEND)
                         return;
                     filoSetArray(GameMain.RLT_SIAGE);
                     AW_PHASE[ix] += 1;
@@ -1004,7 +1004,7 @@ public partial class player : GameContext
                     resumeYuge();
                     if (tutoPhase == 0x200)
                     {
-                        TutorialFix.setTutoMes(null, 15, 0x201, 260f + tray);
+                        TutorialFix.setTutoMes(null, TUME_SIAGE_TOP, 0x201, 260f + tray);
                         suspYuge();
                         break;
                     }
@@ -1022,7 +1022,7 @@ public partial class player : GameContext
                     // first, so the menu at 2816 can resume from this state.
                     if (checkST(0))
                     {
-                        playSE(23, 1, -1);
+                        playSE(SE_SCROLL, 1, -1);
                         skeyReset();
                         changeTopHold(-1, true);
                         suspYuge();
@@ -1056,12 +1056,12 @@ public partial class player : GameContext
                             {
                                 recordData[2] |= 0x100;
                                 skeyAgain(1);
-                                TutorialFix.setTutoMes(null, 32, -1, 260f + tray);
+                                TutorialFix.setTutoMes(null, TUME_SIAGE_NG, -1, 260f + tray);
                                 suspYuge();
                                 break;
                             }
                         }
-                        playSE(9, 0, -1);
+                        playSE(SE_DECIDE, 0, -1);
                         // Topping then ends: every steam effect stops and phase 1072 waits for the
                         // topping animations to finish.
                         if (tutoPhase > 0)
@@ -1242,7 +1242,7 @@ public partial class player : GameContext
                     goto case 1088;
                 case 1088:
                     OscHelper.banOff();
-                    int fu1 = recordData[25];
+                    int fu1 = recordData[REC_YOTARGET];
                     // The target's level is captured before checkEvoTako, and the captured value
                     // is used for the messages at 1257.
                     AW_COUNT2[ix] = zukanData[fu1][0];
@@ -1312,7 +1312,7 @@ public partial class player : GameContext
                             {
                                 // A result qualifies when SEB[11] is nonzero, or when the result
                                 // id is at least 5 and that entry's level is below 40.
-                                if (SEB[11] != 0 || (metaResult[i] >= 5 && zukanData[metaResult[i]][0] < 40))
+                                if (SEB[11] != 0 || (metaResult[i] >= 5 && zukanData[metaResult[i]][0] < ZENA_DONE))
                                 {
                                     GameMain.getGoldLim(300);
                                     OscHelper.saveRecord(true);
@@ -1328,7 +1328,7 @@ public partial class player : GameContext
                         {
                             // The review flag uses the same rule, but with a threshold of 2
                             // instead of 5.
-                            if (SEB[11] != 0 || (metaResult[i] >= 2 && zukanData[metaResult[i]][0] < 40))
+                            if (SEB[11] != 0 || (metaResult[i] >= 2 && zukanData[metaResult[i]][0] < ZENA_DONE))
                             {
                                 coroReview = true;
                                 break;
@@ -1344,11 +1344,11 @@ public partial class player : GameContext
                             // Once an entry's level is 40 or more, its field 50 is packed above
                             // the id. For example, id 7 with field 50 = 3 records 7 + 3 * 256 =
                             // 775.
-                            addHist(metaResult[i] + (zukanData[metaResult[i]][0] < 40 ? 0 : zukanData[metaResult[i]][50] * 256));
+                            addHist(metaResult[i] + (zukanData[metaResult[i]][0] < ZENA_DONE ? 0 : zukanData[metaResult[i]][50] * 256));
                         }
                     }
                     int mi = 0;
-                    fu1 = recordData[25];
+                    fu1 = recordData[REC_YOTARGET];
                     // mi counts successes for the fanfare. The tutorial counts all results, level
                     // 30+ targets count a target hit, mission targets count a mission success, and
                     // all others count all results.
@@ -1356,14 +1356,14 @@ public partial class player : GameContext
                     {
                         mi = metaCount;
                     }
-                    else if (zukanData[fu1][0] >= 30)
+                    else if (zukanData[fu1][0] >= ZENA_OPEN)
                     {
                         if (checkYoTarget(fu1, 0) > 0)
                         {
                             mi++;
                         }
                     }
-                    else if (evodata[Character.calEvoAdress(fu1) + 77] == 1)
+                    else if (evodata[Character.calEvoAdress(fu1) + EVD_CHAMIS] == 1)
                     {
                         if (checkMissionCook(fu1))
                         {
@@ -1376,14 +1376,14 @@ public partial class player : GameContext
                     // plays for 144 frames.
                     if (mi == 0)
                     {
-                        playFan(1, 0x104);
+                        playFan(1, BGM_RESULT);
                         AW_COUNT0[ix] = 30;
                         AW_PHASE[ix] = 1096;
                     }
                     else
                     {
                         ExGraph.makeDirectGOB(dropObject, 0, "ANIME/finish/effect_finish", droidOya, 320f, 480f, 150f, 1f, quazero);
-                        playFan(5, 0x104);
+                        playFan(5, BGM_RESULT);
                         AW_COUNT0[ix] = 144;
                         AW_PHASE[ix] = 1096;
                     }
@@ -1472,22 +1472,22 @@ public partial class player : GameContext
                         return;
                     if (AW_COUNT1[ix] == 0)
                     {
-                        playLoopSE(8, 0, -1, true);
+                        playLoopSE(SE_COUNT, 0, -1, true);
                     }
                     AW_COUNT0[ix] = 1;
                     AW_COUNT1[ix]++;
                     // The total counts up over 80 frames as metaTotal * n / 80. With metaTotal 400
                     // at frame 20 the display shows 100. The multiply happens before the divide,
                     // so the last frame shows the exact total.
-                    ExGraph.drawText("" + metaTotal * AW_COUNT1[ix] / 80, RE_TUMY, 810f + tray, 1454f, 1, 48f, 48f, 10506240, macame, drobal, DORES_TOTAL + 1); // 合計
+                    ExGraph.drawText("" + metaTotal * AW_COUNT1[ix] / 80, 570f, 810f + tray, 1454f, 1, 48f, 48f, 10506240, macame, drobal, DORES_TOTAL + 1); // 合計
                     if (AW_COUNT1[ix] < 80) break;
-                    playLoopSE(8, 0, -1, false);
+                    playLoopSE(SE_COUNT, 0, -1, false);
                     // The best score in recordData[85] is raised only when the new total beats it.
-                    if (metaTotal > recordData[85])
+                    if (metaTotal > recordData[REC_HISCORE])
                     {
-                        recordData[85] = metaTotal;
+                        recordData[REC_HISCORE] = metaTotal;
                     }
-                    ExGraph.drawText(recordData[85] + "点", 610f, 785f + tray, 1454f, 1, 24f, 24f, 10506240, macame, drobal, DORES_TOTAL + 2);
+                    ExGraph.drawText(recordData[REC_HISCORE] + "点", 610f, 785f + tray, 1454f, 1, 24f, 24f, 10506240, macame, drobal, DORES_TOTAL + 2);
                     AW_COUNT0[ix] = 48;
                     AW_PHASE[ix]++;
                     break;
@@ -1497,9 +1497,9 @@ public partial class player : GameContext
                     // sprite row is chosen as (metaSyurui - 2) * 52.
                     if (metaSyurui < 2)
                         goto case 1118;
-                    ExGraph.drawZoomImage(matbox[20], 2000f, 845f, 153f, 344f, 552f, 314f, 110f, 138, 314f, 110f, macame, drobal, DORES_TOTAL + 3);
-                    ExGraph.drawZoomImage(matbox[20], -140f, -46f, -1f, 396f + (metaSyurui - 2) * 52f, 490f, 50f, 60f, 16384, 25f, 30f, drobal[DORES_TOTAL + 3], drobal, DORES_TOTAL + 4);
-                    ExGraph.drawZoomImage(matbox[20], 40f, -20f, -1f, 396f + (metaSyurui - 2) * 52f, 490f, 50f, 60f, 16384, 50f, 60f, drobal[DORES_TOTAL + 3], drobal, DORES_TOTAL + 5);
+                    ExGraph.drawZoomImage(matbox[MAB_TEPA], 2000f, 845f, 153f, 344f, 552f, 314f, 110f, 138, 314f, 110f, macame, drobal, DORES_TOTAL + 3);
+                    ExGraph.drawZoomImage(matbox[MAB_TEPA], -140f, -46f, -1f, 396f + (metaSyurui - 2) * 52f, 490f, 50f, 60f, ANC_SLAVE, 25f, 30f, drobal[DORES_TOTAL + 3], drobal, DORES_TOTAL + 4);
+                    ExGraph.drawZoomImage(matbox[MAB_TEPA], 40f, -20f, -1f, 396f + (metaSyurui - 2) * 52f, 490f, 50f, 60f, ANC_SLAVE, 50f, 60f, drobal[DORES_TOTAL + 3], drobal, DORES_TOTAL + 5);
                     zdexStep1 = 20;
                     AW_PHASE[ix]++;
                     break;
@@ -1511,11 +1511,11 @@ public partial class player : GameContext
                     // The total is multiplied by the variety count, and the best score is checked
                     // again.
                     metaTotal *= metaSyurui;
-                    ExGraph.drawText("" + metaTotal, RE_TUMY, 810f + tray, 1454f, 1, 48f, 48f, 10506240, macame, drobal, DORES_TOTAL + 1); // 合計
-                    if (metaTotal > recordData[85])
+                    ExGraph.drawText("" + metaTotal, 570f, 810f + tray, 1454f, 1, 48f, 48f, 10506240, macame, drobal, DORES_TOTAL + 1); // 合計
+                    if (metaTotal > recordData[REC_HISCORE])
                     {
-                        recordData[85] = metaTotal;
-                        ExGraph.drawText(recordData[85] + "点", 610f, 785f + tray, 1454f, 1, 24f, 24f, 10506240, macame, drobal, DORES_TOTAL + 2);
+                        recordData[REC_HISCORE] = metaTotal;
+                        ExGraph.drawText(recordData[REC_HISCORE] + "点", 610f, 785f + tray, 1454f, 1, 24f, 24f, 10506240, macame, drobal, DORES_TOTAL + 2);
                     }
                     AW_COUNT0[ix] = 240;
                     AW_PHASE[ix] += 1;
@@ -1545,20 +1545,20 @@ public partial class player : GameContext
                     goto case 1122;
                 case 1122:
                     chaResult = -1;
-                    fu1 = recordData[25];
+                    fu1 = recordData[REC_YOTARGET];
                     if (tutoPhase > 0)
                     {
                         if (metaCount > 0)
-                            TutorialFix.setTutoMes(null, 20, 1024, 600f + tray);
+                            TutorialFix.setTutoMes(null, TUME_RESULT_OK, 1024, 600f + tray);
                         else
-                            TutorialFix.setTutoMes(null, 17, 1152, 600f + tray);
+                            TutorialFix.setTutoMes(null, TUME_RESULT_NG, 1152, 600f + tray);
                         AW_PHASE[ix] = 1136;
                         break;
                     }
                     int evoAdr = Character.calEvoAdress(fu1);
                     // This branch uses the level captured in phase 1088, at or above 30. Below 40
                     // the message names the entry by number; at 40 or more it names it by text.
-                    if (AW_COUNT2[ix] >= 30)
+                    if (AW_COUNT2[ix] >= ZENA_OPEN)
                     {
                         if (checkYoTarget(fu1, 0) > 0)
                         {
@@ -1567,27 +1567,27 @@ public partial class player : GameContext
                             if (fu1 == 24 && (recordData[2] & 0x40) == 0)
                             {
                                 recordData[2] |= 0x40;
-                                TutorialFix.getTutoMes(115);
+                                TutorialFix.getTutoMes(TUME_COROHIME_MAKE);
                             }
                             else
                             {
                                 if (SEB[8] != 0)
                                 {
-                                    TutorialFix.getTutoMes(149);
-                                    TutorialFix.setTutoMes(null, 149, -1, 600f + tray);
+                                    TutorialFix.getTutoMes(TUME_COROMAO_MAKE);
+                                    TutorialFix.setTutoMes(null, TUME_COROMAO_MAKE, -1, 600f + tray);
                                     AW_PHASE[ix] = 1160;
                                     break;
                                 }
                                 if (fu1 == 39 && (recordData[2] & 0x80) == 0)
                                 {
                                     recordData[2] |= 0x80;
-                                    TutorialFix.getTutoMes(149);
-                                    TutorialFix.setTutoMes(null, 149, -1, 600f + tray);
+                                    TutorialFix.getTutoMes(TUME_COROMAO_MAKE);
+                                    TutorialFix.setTutoMes(null, TUME_COROMAO_MAKE, -1, 600f + tray);
                                     AW_PHASE[ix] = 1160;
                                     break;
                                 }
                                 mesBuffer = new string[1];
-                                if (AW_COUNT2[ix] < 40)
+                                if (AW_COUNT2[ix] < ZENA_DONE)
                                 {
                                     mesBuffer[0] = "お見事！狙い通りに\n" + Character.getCharaNumber(fu1) + "を作れたわね！\nこの子は「" + Character.getCharaText(fu1, 0) + "」\nという名前なのよ。";
                                 }
@@ -1601,7 +1601,7 @@ public partial class player : GameContext
                         else
                         {
                             mesBuffer = new string[2];
-                            if (AW_COUNT2[ix] < 40)
+                            if (AW_COUNT2[ix] < ZENA_DONE)
                             {
                                 mesBuffer[0] = Character.getCharaNumber(fu1) + "を作るのは\n失敗したようね。";
                             }
@@ -1615,7 +1615,7 @@ public partial class player : GameContext
                         AW_PHASE[ix] = 1136;
                         break;
                     }
-                    if (evodata[evoAdr + 77] == 1)
+                    if (evodata[evoAdr + EVD_CHAMIS] == 1)
                     {
                         if (checkMissionCook(fu1))
                         {
@@ -1655,17 +1655,17 @@ public partial class player : GameContext
                     {
                         // The scan resumes at zukanResultSer, so each best-percentage message
                         // appears once. Each message pauses 18 frames before the next.
-                        if (metaNew[ri] == 2 && zukanData[metaResult[ri] & 255][2] < metaParf[ri])
+                        if (metaNew[ri] == 2 && zukanData[metaResult[ri] & 255][ZUKAD_PARF] < metaParf[ri])
                         {
                             break;
                         }
                     }
                     if (ri < 6)
                     {
-                        if ((recordData[2] & ANC_UI) == 0)
+                        if ((recordData[2] & 0x8000) == 0)
                         {
-                            recordData[2] |= ANC_UI;
-                            TutorialFix.getTutoMes(116);
+                            recordData[2] |= 0x8000;
+                            TutorialFix.getTutoMes(TUME_INFO_SWA_PARF);
                         }
                         else
                             TutorialFix.getTutoMes(117);
@@ -1673,7 +1673,7 @@ public partial class player : GameContext
                         // name, the new percentage and the old percentage.
                         GameSub.swapString('_', Character.getCharaName(metaResult[ri]));
                         GameSub.swapString('^', metaParf[ri] + "%");
-                        GameSub.swapString('=', zukanData[metaResult[ri]][2] + "%");
+                        GameSub.swapString('=', zukanData[metaResult[ri]][ZUKAD_PARF] + "%");
                         TutorialFix.setTutoMes(mesBuffer, 0, -1, 600f + tray);
                         zukanResultSer = ri + 1;
                         AW_COUNT0[ix] = 18;
@@ -1687,7 +1687,7 @@ public partial class player : GameContext
                         // These are the same conditions as the gold grant in phase 1090, so the
                         // prompt names the result that earned it.
                         if (metaResult[mr] < 256 && SEB[28] != 0 && getVersion[32] >= 100
-                            && (SEB[11] != 0 || metaResult[mr] >= 5 && zukanData[metaResult[mr]][0] < 40))
+                            && (SEB[11] != 0 || metaResult[mr] >= 5 && zukanData[metaResult[mr]][0] < ZENA_DONE))
                         {
                             break;
                         }
@@ -1696,9 +1696,9 @@ public partial class player : GameContext
                         goto case 1152;
                     intLocal[0] = metaResult[mr];
                     if (!GameMain.limitGold())
-                        TutorialFix.getTutoMes(128);
+                        TutorialFix.getTutoMes(TUME_MUT_NEW_CORO);
                     else
-                        TutorialFix.getTutoMes(141);
+                        TutorialFix.getTutoMes(TUME_MUT_NEW_CORO_FG);
                     GameSub.swapString('_', Character.getCharaName(metaResult[mr]));
                     TutorialFix.setTutoMesOther(mesBuffer, 0, -1, 0f, RE_TUMY + tray, 1);
                     AW_PHASE[ix] = 1144;
@@ -1733,7 +1733,7 @@ public partial class player : GameContext
                 case 1280:
                     if (checkST(0))
                     {
-                        playSE(9, 0, -1);
+                        playSE(SE_DECIDE, 0, -1);
                         setFade(129, -1, 0, -1);
                         AW_PHASE[ix] = 1296;
                         backEffect |= 64;
@@ -1771,7 +1771,7 @@ public partial class player : GameContext
                     if (zukanBusy == 2)
                     {
                         recordData[8]--;
-                        gamePhase = 544;
+                        gamePhase = GAP_GO_REMAKE;
                     }
                     break;
                 case 2048:
@@ -1821,7 +1821,7 @@ public partial class player : GameContext
                     AW_PHASE[ix] += 1;
                     break;
                 case 2081:
-                    if (gamePhase >= 256)
+                    if (gamePhase >= GAP_GEND)
                         return;
                     filoSetArray(GameMain.RLT_COOK);
                     OscHelper.makePipe();
@@ -1839,10 +1839,10 @@ public partial class player : GameContext
                     suspTeppan(false);
                     killDroid(droDia);
                     GameMain.seniFix(false, true, false);
-                    shopTarget = recordData[25];
+                    shopTarget = recordData[REC_YOTARGET];
                     // Phases 2096 and 2112 share this code. 2096 opens the shop with 10240, and
                     // any other value opens GACHA_MAIN.
-                    GameMain.bootShop((ph == 2096) ? 10240 : GACHA_MAIN, (ph == 2096) ? 1 : 0);
+                    GameMain.bootShop((ph == 2096) ? SHOP_MAIN : GACHA_MAIN, (ph == 2096) ? 1 : 0);
                     AW_PHASE[ix] = 2097;
                     break;
                 case 2097:
@@ -1862,7 +1862,7 @@ public partial class player : GameContext
                     setTepKey(true, 69888);
                     // Returning from a sub-screen resumes the phase that was saved in keepPhase.
                     AW_PHASE[ix] = keepPhase;
-                    playBGM(257, 0);
+                    playBGM(BGM_GAME, 0);
                     backEffect = 135;
                     resumeYuge();
                     break;
@@ -1910,7 +1910,7 @@ public partial class player : GameContext
                     else
                     {
                         AW_ASTS[ix] &= ~64;
-                        gamePhase = 260;
+                        gamePhase = GAP_GO_TITLE;
                         AW_PHASE[ix] = 4096;
                     }
                     break;
@@ -1957,7 +1957,7 @@ public partial class player : GameContext
                     AW_PHASE[ix] += 1;
                     break;
                 case 2849:
-                    if (gamePhase >= 256)
+                    if (gamePhase >= GAP_GEND)
                         return;
                     filoSetArray(GameMain.RLT_SIAGE);
                     OscHelper.makePipe();
@@ -1973,8 +1973,8 @@ public partial class player : GameContext
                     if (!checkFade(true)) return;
                     suspSiage();
                     killDroid(droDia);
-                    shopTarget = recordData[25];
-                    GameMain.bootShop((ph == 2864) ? 10240 : GACHA_MAIN, (ph == 2864) ? 1 : 0);
+                    shopTarget = recordData[REC_YOTARGET];
+                    GameMain.bootShop((ph == 2864) ? SHOP_MAIN : GACHA_MAIN, (ph == 2864) ? 1 : 0);
                     AW_PHASE[ix] = 2865;
                     break;
                 case 2865:
@@ -2007,7 +2007,7 @@ public partial class player : GameContext
                     }
                     playBGM(BGM_TOPPING, 0);
                     break;
-                case 3072:
+                case PHP_SIAGE_ZUKAN:
                     changeTopHold(-1, true);
                     suspYuge();
                     for (int i = 0; i < 6; i++)
@@ -2024,7 +2024,7 @@ public partial class player : GameContext
                     suspSiage();
                     killDroid(droDia);
                     GameMain.seniFix(false, true, false);
-                    Character.bootZukan(recordData[25] + 0x1000, 1);
+                    Character.bootZukan(recordData[REC_YOTARGET] + 0x1000, 1);
                     AW_PHASE[ix] += 1;
                     break;
                 case 3074:
@@ -2063,7 +2063,7 @@ public partial class player : GameContext
             {
                 case 0: // 演出共通処理
                     if (tutoStop) return;
-                    if (gamePhase >= 256)
+                    if (gamePhase >= GAP_GEND)
                         return;
                     // 23 is bits 1, 2, 4 and 16. If none of these is set the frame ends here, so
                     // the bit-128 figures run only while one of them is also set, as in 135 = 128
@@ -2111,7 +2111,7 @@ public partial class player : GameContext
                                 case 0:
                                     // Wait timers are scaled by 60/100. For example,
                                     // makeRandomInt(600) + 200 = 500 gives 300 frames.
-                                    chibiCou[i] = (makeRandomInt(ICO_VSB_BREAKQ) + 100) * 60 / 100;
+                                    chibiCou[i] = (makeRandomInt(800) + 100) * 60 / 100;
                                     chibiPhase[i] = 16;
                                     break;
                                 case 16:
@@ -2712,7 +2712,7 @@ public partial class player : GameContext
                     if (takoSlide[k] < 20) break;
                     takoState[k] = 2;
                     // The tutorial's pour lesson goes on once the batter has settled.
-                    if (tutoPhase == 0x102) tutoPhase = GAP_GO_SET;
+                    if (tutoPhase == 0x102) tutoPhase = 0x110;
                     break;
                 case 4:
                     t.transform.rotation = nlerp(getAngle(p), Quaternion.Euler(takoTmpX[k], 0f, 0f), ++takoSlide[k] / 10f);
@@ -2720,7 +2720,7 @@ public partial class player : GameContext
                     takoState[k] = 16;
                     putAngle(p, t.transform.rotation);
                     // The tutorial's turn lesson goes on once the piece has turned.
-                    if (tutoPhase == DBOX_NBAT_NCOL2) tutoPhase = REC_GENSHOP_BUF;
+                    if (tutoPhase == 0x131) tutoPhase = 0x140;
                     break;
                 case 33:
                 case 34:

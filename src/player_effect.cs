@@ -55,7 +55,7 @@ public partial class player : GameContext
                 {
                     takoGuIn[mp] = 0;
                     // The tutorial's filling lesson goes on once the filling is in.
-                    if (tutoPhase == 0x112) tutoPhase = REC_GENGEM;
+                    if (tutoPhase == 0x112) tutoPhase = 0x120;
                     killDroid(dropObject, 1 + mp, 1);
                     killAct(ix);
                     break;

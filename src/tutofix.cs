@@ -976,7 +976,7 @@ public string[][] STB_OPT_MES
     public void setTopMenuTutoMes(string[] str, int ssel, int nph, GameObject[] droray, int st, bool sw) {
         // The top-menu variant draws into droid slots supplied by the caller and starts in phase
         // 256, which waits for the fade to finish before the first line.
-        int tgt = tutoAct = makeAct(20480, 2, 0);
+        int tgt = tutoAct = makeAct(TUTO_MAIN, 2, 0);
         AW_CHRNO[tgt] = 0;
         AW_DROID[tgt] = new GameObject[20];
         AW_COUNT3[tgt] = 0;
@@ -1000,7 +1000,7 @@ public string[][] STB_OPT_MES
     public void setLobbyMes(string[] str) {
         // The lobby variant has no speaker (-1), so the window uses the portrait-less layout and
         // the text is shifted left.
-        int tgt = tutoAct = makeAct(20480, 2, 0);
+        int tgt = tutoAct = makeAct(TUTO_MAIN, 2, 0);
         AW_CHRNO[tgt] = -1;
         AW_DROID[tgt] = new GameObject[20];
         AW_COUNT3[tgt] = 0;
@@ -1031,7 +1031,7 @@ public string[][] STB_OPT_MES
     public void setTutoMesOther(string[] str, int ssel, int nph, float x, float y, int ch, int ki) {
         // Text and marker positions are offsets from the window origin. The marker sits at x+605,
         // y+245.
-        int tgt = tutoAct = makeAct(20480, 2, 0);
+        int tgt = tutoAct = makeAct(TUTO_MAIN, 2, 0);
         AW_CHRNO[tgt] = ch;
         AW_DROID[tgt] = new GameObject[20];
         AW_COUNT3[tgt] = 0;
@@ -1151,7 +1151,7 @@ public string[][] STB_OPT_MES
                 killDroid(AW_DROID[ix], 13, 1);
                 break;
             case 0:
-                ExGraph.drawZoomImage(matbox[6], x + 10.0f, y + 34.0f, 25.8f,
+                ExGraph.drawZoomImage(matbox[MAB_SENSEI], x + 10.0f, y + 34.0f, 25.8f,
                                   0, 0, 250.0f, 300.0f, ANC_UI, 200.0f, 240.0f, uicame, AW_DROID[ix], 13);
                 break;
             case 1:
@@ -1235,7 +1235,7 @@ public string[][] STB_OPT_MES
     //**************************
     // フレーム更新
     public void procTuto(int ix, int pmode, int ph) {
-        if (pmode != 20480) {
+        if (pmode != TUTO_MAIN) {
             return;
         }
         bool sw;
@@ -1349,10 +1349,10 @@ public string[][] STB_OPT_MES
                     makeTutoWindow(5, ix, ActorPosX[ix], ActorPosY[ix], 30.0f);
                 } else
                 if ((va=tutoMes[tutoMesLine].IndexOf("JGL", 4))>=4) {
-                    playFan(3);
+                    playFan(JGL_HAPPY);
                 } else
                 if ((va=tutoMes[tutoMesLine].IndexOf("JG2", 4))>=4) {
-                    playFan(5);
+                    playFan(JGL_WIN);
                 } else
                 if ((va = tutoMes[tutoMesLine].IndexOf("ske", 4)) >= 4) {
                     AW_COUNT2[ix] = 0;
@@ -1365,7 +1365,7 @@ public string[][] STB_OPT_MES
                 if ((va = tutoMes[tutoMesLine].IndexOf("bar", 4)) >= 4) {
                     if (battleItem > 0) {
                         makeTutoWindow(4, ix, ActorPosX[ix], ActorPosY[ix], 30.0f);
-                        if (battleItem >= 1280 && battleItem <= KAGU_END) {
+                        if (battleItem >= KAGU_BASE && battleItem <= KAGU_END) {
                             GameMain.drawMiniKagu(battleItem, 1, ActorPosX[ix] + 320.0f, ActorPosY[ix] + 40.0f, 25.8f, 32906, uicame, AW_DROID[ix], 15);
                         } else {
                             GameMain.drawItemIcon(battleItem, ActorPosX[ix] + 320.0f, ActorPosY[ix] + 40.0f, 25.8f, 138.0f, 138.0f, 32906, uicame, AW_DROID[ix], 15);
@@ -1375,14 +1375,14 @@ public string[][] STB_OPT_MES
                 } else
                 if ((va = tutoMes[tutoMesLine].IndexOf("hap", 4)) >= 4) {
                     makeTutoWindow(4, ix, ActorPosX[ix], ActorPosY[ix], 30.0f);
-                    GameMain.drawItemIcon(3, ActorPosX[ix] + 320.0f, ActorPosY[ix] + 40.0f, 25.8f, 138.0f, 138.0f, 32906, uicame, AW_DROID[ix], 15);
+                    GameMain.drawItemIcon(ITEM_HAPOI, ActorPosX[ix] + 320.0f, ActorPosY[ix] + 40.0f, 25.8f, 138.0f, 138.0f, 32906, uicame, AW_DROID[ix], 15);
                     tutoWindow = 1;
                 } else
                 if ((va = tutoMes[tutoMesLine].IndexOf("abaF", 4)) >= 4) {
                     makeTutoWindow(3, ix, ActorPosX[ix], ActorPosY[ix], 30.0f);
                     // The enemy's first entry in abatList, eight entries per enemy, picks which
                     // portrait sheet and region to draw.
-                    int yo = GameMain.abatList[abatEnemy * 8];
+                    int yo = GameMain.abatList[abatEnemy * SIZEOF_ALI];
                     Material ma = GameMain.getAbatPop(yo, 0);
                     if (yo < 8) {
                         ExGraph.drawZoomImage(ma, ActorPosX[ix] + 320.0f, ActorPosY[ix] + 70.0f, 25.8f, 0, 0, 254.0f, 224.0f, 138 + ((yo == 4) ? 16 : 0) + ANC_UI, 254.0f, 224.0f, uicame, AW_DROID[ix], 15);
@@ -1515,7 +1515,7 @@ public string[][] STB_OPT_MES
             if (!TAP_UP) {
                 return;
             }
-            playSE(27, 0, -1);
+            playSE(SE_TAP, 0, -1);
             killDroid(AW_DROID[ix], 12, 1);
             // Any picture or list panel opened by "bar", "hap", "abaF" or "abaY" is removed on the
             // tap, and the normal window is restored.

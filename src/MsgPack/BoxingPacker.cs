@@ -150,7 +150,7 @@ namespace MsgPack
                 {
                     var kp = elem.GetProperty("Key");
                     var vp = elem.GetProperty("Value");
-                    writer.WriteMapHeader((int)array.Length);
+                    writer.WriteMapHeader(array.Length);
                     // The uint index binds to Array.GetValue(long).
                     for (var i = 0U; i < array.Length; i++)
                     {
@@ -162,7 +162,7 @@ namespace MsgPack
 
                 else
                 {
-                    writer.WriteArrayHeader((int)array.Length);
+                    writer.WriteArrayHeader(array.Length);
                     for (var i = 0U; i < array.Length; i++)
                     {
                         this.Pack(writer, array.GetValue(i));
