@@ -3,7 +3,6 @@ public partial class gameMain : GameContext
 {
 	public void procTitle(int ix,int pmode,int ph)
 	{
-		int ex,fc;
 		int rx=0;
 		float vx;
 		if(pmode==512){
@@ -17,8 +16,8 @@ public partial class gameMain : GameContext
 								ComuController.goDownLoad("cover.txt",0);
 								Material sprimg=new Material(Shader.Find("Particles/Alpha Blended"));
 								sprimg.SetColor("_TintColor",makeColor(0x808080,0));
-								Texture splmat=Resources.Load("zensatra_logo",typeof(Texture)) as Texture;
-								sprimg.mainTexture=splmat;
+								Texture splimg=Resources.Load("zensatra_logo",typeof(Texture)) as Texture;
+								sprimg.mainTexture=splimg;
 								ExGraph.drawZoomImage(sprimg,320.0f,480.0f,9.0f,0.0f,0.0f,0.0f,0.0f,0x808A,0.0f,0.0f,uicame,droDia,0);
 								AW_COUNT0[ix]=0;
 								AW_PHASE[ix]=4;
@@ -94,7 +93,7 @@ public partial class gameMain : GameContext
 							killDroid(droDia,0,1);
 							OscHelper.bannerInit();
 							movePhase=0;
-							nextProcess(0x1000021E);
+							nextProcess(BASE_CLEAR|TITLE_MAIN);
 							break;
 			}		}
 		else if(pmode==TITLE_MAIN_A){
@@ -106,7 +105,7 @@ public partial class gameMain : GameContext
 								AW_PHASE[ix]++;
 								break;
 			case 1:				if(!checkLoad())	break;
-								nextProcess(0x1000021E);
+								nextProcess(BASE_CLEAR|TITLE_MAIN);
 								break;
 			}		}
 		else if(pmode==TITLE_MAIN){
@@ -184,7 +183,7 @@ public partial class gameMain : GameContext
 										AW_COUNT3[ix]=0;
 										}
 									else{
-										ExGraph.drawZoomImage(matbox[23],0f,780+tray,1459f,0f,470f,640f,BCA_RY_ST,0,640f,BCA_RY_ST,macame,droBase,10);
+										ExGraph.drawZoomImage(matbox[23],0f,780+tray,1459f,0f,470f,640f,74f,0,640f,74f,macame,droBase,10);
 										ExGraph.drawText(((AW_COUNT4[ix]==0)?"デイリー！スコアランキング"
 													:((AW_COUNT4[ix]==1)?"デイリー！ハッピーランキング"
 													:"デイリー！タネづくりランキング")),320.0f,785+tray,1458.0f,2,32.0f,40.0f,0xFFFFFF,macame,droBase,11);
@@ -216,9 +215,7 @@ public partial class gameMain : GameContext
 									cutGameSound(false);
 									rx=Character.calSerNumber(AW_COUNT2[ix],true);
 									filoSet(ADD_SOUND+(Character.TBL_VOICE[rx]*3)+1+8);
-									ex=1;
-									fc=(fadeColor==0xFFFFFF)?0x20:0x80;
-									setFade(ex,fc,0,-1);
+									setFade(1,(fadeColor==0xFFFFFF)?0x20:0x80,0,-1);
 									playBGM((SEB[16]==0)?BGM_UTA_NV:BGM_UTA,0);
 									if(TESTSW){
 										ExGraph.setupWall(1,1f,0xFFFFFF);
@@ -249,17 +246,17 @@ public partial class gameMain : GameContext
 									AW_PHASE[ix]=304;
 									break;
 			case 304:
-								// On Android, Home, Escape or the REC_GENSHOP key code opens the
+								// On Android, Home, Escape or the Menu key opens the
 								// quit prompt, and the title stops taking input until the prompt
 								// closes.
 								if( (Application.platform==RuntimePlatform.Android)
 									&&(	(Input.GetKey(KeyCode.Home))
 										||(Input.GetKey(KeyCode.Escape))
-										||(Input.GetKey((KeyCode)REC_GENSHOP))	)){
+										||(Input.GetKey(KeyCode.Menu))	)){
 									inTitle=false;
 									mesBuffer=new string[3] {"アプリを終了します。よろしいですか？","はい","いいえ"};
 									GameMain.makePlaneSelect(mesBuffer,320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,0,0x1103);
-									AW_PHASE[ix]=TAKO_STEPX;
+									AW_PHASE[ix]=312;
 									break;									}
 								GameSub.fuwaSkey(keyfuwa,0,0,3,5,6,300);
 							 	if(checkST(0)){
@@ -306,7 +303,7 @@ public partial class gameMain : GameContext
 									Texture senrevimg=Resources.Load("icon_senrev",typeof(Texture)) as Texture;
 									cancimg.mainTexture=senrevimg;
 									ExGraph.drawZoomImage(cancimg,0.0f,-60f,-4f,0f,0f,0f,0f,0xC08A,0f,0f,AW_DROID[dipaAct][1],AW_DROID[dipaAct],14);
-							 		AW_PHASE[ix]=REC_GENSHOP_BUF;
+							 		AW_PHASE[ix]=320;
 							 		break;
 									}
 								break;
@@ -349,7 +346,7 @@ public partial class gameMain : GameContext
 									if(recordData[REC_UGVOLM]>0){
 										createKlogSend(true);
 										makeComuSeq(38);
-										AW_PHASE[ix]=TOP_MENU;
+										AW_PHASE[ix]=552;
 										break;		}					}
 								goto case 576;
 			case 552:
@@ -369,7 +366,7 @@ public partial class gameMain : GameContext
 								// Any value above 178 in getVersion[2] counts as a newer required
 								// build. The prompt then sends the player to the store address and
 								// quits through phase 624.
-								if(getVersion[2]>178){
+								if(getVersion[2]>PROG_VER_H){
 									mesBuffer=new string[2] {
 									"アプリのバージョンが最新では\nありません。\nアプリを更新してください。\n（確認後、アプリは一度終了します）",
 									"確認"};
@@ -434,12 +431,12 @@ public partial class gameMain : GameContext
 										if(tutoPhase>0 && tutoPhase<128)	{
 											inTitle=false;
 											mesBuffer=new string[5] {"えらんでください","新しくはじめる","以前のつづきから","お問い合わせ",null};
-											makePlaneSelect(mesBuffer,320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,0,ITEM_TICKET_M);
+											makePlaneSelect(mesBuffer,320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,0,769);
 											driveAct(dipaAct);
 											ExGraph.drawText("復活コードを忘れた方は\n「お問い合わせ」へ",0.0f,110f,-4f,
 														 0xC002,24f,24f,32f,DIMO_COLOR,
 														 AW_DROID[dipaAct][1],AW_DROID[dipaAct],13);
-											AW_PHASE[ix]=ITEM_HAPPY;
+											AW_PHASE[ix]=772;
 											break;
 											}
 										intLocal[0]=1;
@@ -451,7 +448,7 @@ public partial class gameMain : GameContext
 										if(dipaRet==1){
 											skeyReset();
 											setFade(129,256,0,-1);
-											pushProc(0x10000228);
+											pushProc(BASE_CLEAR|TOP_MENU);
 											nextProcess(GAME_ESCAPE);
 											break;
 											}
@@ -470,7 +467,7 @@ public partial class gameMain : GameContext
 											goto case 768;
 											}
 										if(dipaRet==1){
-											AW_PHASE[ix]=PHP_TM_GOLD;
+											AW_PHASE[ix]=784;
 											break;	}
 										AW_PHASE[ix]=800;
 										break;
@@ -605,18 +602,18 @@ public partial class gameMain : GameContext
 											break;
 											}
 										OscHelper.limitSave();
-										userID=recordData[3];
-										tutoPhase=recordData[0];
-										userName=GameSub.loadName(recordData,80,16);
+										userID=recordData[REC_USERID];
+										tutoPhase=recordData[REC_TUTO];
+										userName=GameSub.loadName(recordData,REC_NAME,USERNAME_AREA);
 										mesBuffer=new string[2] {"",
 										"確認"};
 										// A nonzero recordData[4] marks an unfinished cooking run
 										// that cannot be carried over in a restore. It is cleared,
 										// and a started tutorial is moved to 128 so the player
 										// lands back at the menu.
-										if(recordData[4]>0){
+										if(recordData[REC_TEPS]>0){
 											mesBuffer[0]="復活できましたが、\n残念ながら調理中のたこやきは\nなくなってしまいました。";
-											recordData[4]=0;
+											recordData[REC_TEPS]=0;
 											if(tutoPhase>0)	tutoPhase=128;
 											}
 										else{
@@ -628,8 +625,8 @@ public partial class gameMain : GameContext
 										// example, with rcvUVol=3 recordData[32] becomes at least
 										// 3*8+20 = 44, and a larger stored value is left
 										// unchanged.
-										rx=(rcvUVol*8)+20;
-										if(recordData[32]<rx)	recordData[32]=rx;
+										rx=(rcvUVol*ADD_SOUKO)+FIRST_SOUKO;
+										if(recordData[REC_ITEM_MAX]<rx)	recordData[REC_ITEM_MAX]=rx;
 										OscHelper.saveRecord(true);
 										AW_PHASE[ix]=816;
 										break;
@@ -654,7 +651,7 @@ public partial class gameMain : GameContext
 											// recordData[154]==0 means the one-time notice about
 											// relaxed name rules has not been shown yet. Fetching
 											// it needs a registered userID.
-											if(userID>0&&recordData[154]==0){
+											if(userID>0&&recordData[REC_FID]==0){
 												makeComuSeq(39);
 												AW_PHASE[ix]=1040;
 												break;	}						}
@@ -671,8 +668,8 @@ public partial class gameMain : GameContext
 																 "またセーブデータの復活に必要なのは\n「名前」と「パスワード」の２つでは\nなく、「復活コード」だけとなります。",
 																 "cmd:fcs",
 																 "それでは……\n引きつづき、よきコロタンライフを！"};
-										if(recordData[4]>0){
-											recordData[4]=0;
+										if(recordData[REC_TEPS]>0){
+											recordData[REC_TEPS]=0;
 											if(tutoPhase>0)	tutoPhase=128;
 											}
 										TutorialFix.setTutoMesOther(mesBuffer,0,-1,0.0f,360.0f,-1,0);
@@ -682,7 +679,7 @@ public partial class gameMain : GameContext
 										goto case 1088;
 			case 1088:					GameSub.fuwaSkey(keyfuwa,0,0,3,5,6,300);
 										Character.renewAllChara();
-										if(recordData[4]>0){
+										if(recordData[REC_TEPS]>0){
 											AW_PHASE[ix]=1280;
 											break;
 											}
@@ -690,12 +687,12 @@ public partial class gameMain : GameContext
 										// leaving the title.
 										if(tutoPhase>128)	tutoPhase=128;
 										setFade(129,256,0,-1);
-										pushProc(0x10000228);
+										pushProc(BASE_CLEAR|TOP_MENU);
 										nextProcess(GAME_ESCAPE);
 										break;
 			case 1280:					GameSub.fuwaSkey(keyfuwa,0,0,3,5,6,300);
-										mesBuffer=new string[3] {(recordData[4]>=16)?"バトルの記録があります。\nその続きから始めますか？":"調理中の記録があります。\nその続きから始めますか？",
-																 "続きから始める",((recordData[4]>=16)?"バトル中の記録を消す":"調理中の記録を消す")};
+										mesBuffer=new string[3] {(recordData[REC_TEPS]>=16)?"バトルの記録があります。\nその続きから始めますか？":"調理中の記録があります。\nその続きから始めますか？",
+																 "続きから始める",((recordData[REC_TEPS]>=16)?"バトル中の記録を消す":"調理中の記録を消す")};
 										GameMain.makePlaneSelect(mesBuffer,320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,0,256);
 										++AW_PHASE[ix];
 										break;
@@ -706,20 +703,20 @@ public partial class gameMain : GameContext
 											// A value below 16 marks a saved cooking run. A value
 											// of 16 or more marks a saved battle, whose state is
 											// restored from recordData[70..76].
-											if(recordData[4]<16){
+											if(recordData[REC_TEPS]<16){
 												Character.setZukanTime();
-												pushProc(0x1000200A);
+												pushProc(BASE_CLEAR|GAME_MAIN);
 												}
 											else{
-												townType=recordData[70];
-												abatEnemy=recordData[71];
-												abatSerMy=recordData[72];
-												abatSerEne=recordData[73];
-												abatSerial=recordData[74];
-												battleData[9]=recordData[76];
+												townType=recordData[REC_ABAT_SELT];
+												abatEnemy=recordData[REC_ABAT_VAR];
+												abatSerMy=recordData[REC_ABAT_SER];
+												abatSerEne=recordData[REC_ABAT_SER+1];
+												abatSerial=recordData[REC_ABAT_SER+2];
+												battleData[9]=recordData[REC_ABAT_HP];
 												battleData[11]=1000;
 												battleAdd=37;
-												abat1P=recordData[75];
+												abat1P=recordData[REC_ABAT_CUR];
 												calTownFunc(townType);
 												calUserBat();
 												rx=loadTownFile(townType);
@@ -733,14 +730,14 @@ public partial class gameMain : GameContext
 													GameMain.makePlaneSelect(mesBuffer,320.0f,850.0f+tray,20.0f,32.0f,32.0f,40.0f,0,256);
 													AW_PHASE[ix]=1286;
 													break;		}
-												pushProc(0x10000228);
-												pushProc(0x10002E00);
+												pushProc(BASE_CLEAR|TOP_MENU);
+												pushProc(BASE_CLEAR|LOBBY_MAIN);
 												}
 											setFade(129,256,0,-1);
 											nextProcess(GAME_ESCAPE);
 											break;
 											}
-										mesBuffer=new string[3] {(recordData[4]>=16)?"本当にバトル中の記録を\n消してもよろしいですか？":"本当に調理中の記録を\n消してもよろしいですか？\n（消費した具材は戻りません）",
+										mesBuffer=new string[3] {(recordData[REC_TEPS]>=16)?"本当にバトル中の記録を\n消してもよろしいですか？":"本当に調理中の記録を\n消してもよろしいですか？\n（消費した具材は戻りません）",
 																 "いいよ！","消しちゃダメ"};
 										GameMain.makePlaneSelect(mesBuffer,320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,0,256);
 										++AW_PHASE[ix];
@@ -755,11 +752,11 @@ public partial class gameMain : GameContext
 			case 1286:					GameSub.fuwaSkey(keyfuwa,0,0,3,5,6,300);
 										if(dipaAct>0)	break;
 										goto case 1288;
-			case 1288:					recordData[4]=0;
+			case 1288:					recordData[REC_TEPS]=0;
 										if(tutoPhase>0)	tutoPhase=128;
 										OscHelper.saveRecord(false);
 										setFade(129,256,0,-1);
-										pushProc(0x10000228);
+										pushProc(BASE_CLEAR|TOP_MENU);
 										nextProcess(GAME_ESCAPE);
 										break;
 			}		}
@@ -772,11 +769,11 @@ public partial class gameMain : GameContext
 								break;
 			case 64:			if(!checkLoad())	break;
 								OscHelper.EnableBanner();
-								playBGM(258,0);
+								playBGM(BGM_SELECT,0);
 								gticket=getGachaticket();
 								Character.setZukanTime();
 								if((tutoPhase>0)&&(recordData[8]<3))	recordData[8]=3;
-								rx=searchItem(REC_GENSHOP);
+								rx=searchItem(319);
 								if(rx>=0){
 									delGuzai(rx+1024-2560);
 									OscHelper.transSit();		}
@@ -837,7 +834,7 @@ public partial class gameMain : GameContext
 											mesvec3.z=1f;
 											mesvec3.x=mesvec3.y=(zdexStep1<10)?1f:(1f-(zdexStep1-10)*0.05f);
 											droBase[8].transform.localScale=mesvec3;
-											vx=	GameSub.calVero(-1.5f,0.5f,(float)zdexStep1,BCA_RZ_ST);
+											vx=	GameSub.calVero(-1.5f,0.5f,(float)zdexStep1,60f);
 											droBase[8].transform.rotation=Quaternion.Euler(0f,0f,-vx);
 											overObjectPos(droBase[8],6,
 														320.0f+	((zdexStep1<10)?0.0f:((zdexStep1-10)*30.0f)),
@@ -868,7 +865,7 @@ public partial class gameMain : GameContext
 												+120;
 									goto case 96;
 			case 96:					actionTopUnder(false,false);
-										playBGM(258,0);
+										playBGM(BGM_SELECT,0);
 										if(gamePhase>=256){
 											bakePhase=4;
 											if(tutoPhase>0){
@@ -904,7 +901,7 @@ public partial class gameMain : GameContext
 												if(limitGold()){
 													TutorialFix.setTopMenuTutoMes(null,140,-1,droBase,5,false);
 													}
-												else if(decoInt(recordData[5])>=getVersion[25]){
+												else if(decoInt(recordData[REC_GOLD])>=getVersion[25]){
 													TutorialFix.setTopMenuTutoMes(null,46,-1,droBase,5,false);
 													}
 												else{
@@ -912,7 +909,7 @@ public partial class gameMain : GameContext
 													getGold(300);
 													}
 												gticket=0;
-												recordData[14]++;
+												recordData[REC_GACHASER]++;
 												}else if(limitGold()){
 													TutorialFix.setTopMenuTutoMes(null,140,-1,droBase,5,false);
 													}else{
@@ -928,14 +925,14 @@ public partial class gameMain : GameContext
 											TMFirst=-1;
 											AW_PHASE[ix]=PHP_TM_TUTO;
 											break;		}
-										if((recordData[6]&4096)==0
+										if((recordData[REC_HINTBIT]&4096)==0
 										&&(zukanData[8][0]>=30)){
 											mconSet(0,2);
 											intLocal[0]=2;
 											goto case 336;		}
 										if((recordData[2]&1048576)!=0
-										&&(recordData[2]&OVS_TRDF)==0){
-											recordData[2]|=OVS_TRDF;
+										&&(recordData[2]&2097152)==0){
+											recordData[2]|=2097152;
 											mconSet(0,4);
 											intLocal[0]=3;
 											goto case 336;		}
@@ -954,7 +951,7 @@ public partial class gameMain : GameContext
 										if(Store.Instance.lagBuy())	rx++;
 										if((outItem=OscHelper.checkSibPhase(20))>=0){
 											OscHelper.saveKakin();
-											AW_PHASE[ix]=GAP_GO_SET;
+											AW_PHASE[ix]=272;
 											break;		}
 										if(rx>0)	OscHelper.saveKakin();
 										if(tutoPhase==0){
@@ -965,11 +962,11 @@ public partial class gameMain : GameContext
 												countCheck=0;
 												shadowModeIcon(false);
 												if(checkYoga()){
-													if((recordData[6]&16384)==0){
+													if((recordData[REC_HINTBIT]&16384)==0){
 														intLocal[0]=0;
 														goto case 340;		}
 													}
-												else if((recordData[6]&49152)!=0){
+												else if((recordData[REC_HINTBIT]&49152)!=0){
 													intLocal[0]=1;
 													goto case 340;		}
 												}		}
@@ -996,7 +993,7 @@ public partial class gameMain : GameContext
 												// Slot CUB[18] is the menu already open, so tapping
 												// it is ignored. During the tutorial only slots 0
 												// and 6 can be used.
-												if(rx!=CUB[18] && OscHelper.touchArea(BCA_RY_ST+rx*82f-50f,518f+tray,100f,110f)){
+												if(rx!=CUB[CUB_KITCH] && OscHelper.touchArea(BCA_RY_ST+rx*82f-50f,518f+tray,100f,110f)){
 													if(tutoPhase>0 && rx!=0 && rx!=6){
 														clearSlideText();
 														TutorialFix.setTopMenuTutoMes(null,105,-1,droBase,5,true);
@@ -1031,7 +1028,7 @@ public partial class gameMain : GameContext
 													break;
 													}		}		}
 										break;
-			case 268:					switch(CUB[18]){
+			case 268:					switch(CUB[CUB_KITCH]){
 										default:
 										break;
 										case 0:
@@ -1049,17 +1046,17 @@ public partial class gameMain : GameContext
 														// The review prompt appears only when getVersion[22]
 														// is at least 100, the player has not reviewed this
 														// prompt version, gold is under the limit, and the
-														// DIPAW_OTOSO flag is set.
-														if(getVersion[22]>=100 && recordData[7]<getVersion[22] && !limitGold() && (recordData[2]&DIPAW_OTOSO)!=0){
+														// tutorial bit 262144 is set.
+														if(getVersion[22]>=100 && recordData[REC_REVIEW_VER]<getVersion[22] && !limitGold() && (recordData[2]&262144)!=0){
 															AW_PHASE[ix]=304;
 															break;		}
-														pushProc(0x10000228);
+														pushProc(BASE_CLEAR|TOP_MENU);
 														pushProc(0x10002A00);
 														setFade(129,256,0,-1);
-														AW_PHASE[ix]=REC_ABAT_HIST;
+														AW_PHASE[ix]=352;
 														break;			}
 													shadowModeIcon(false);
-													if(decoInt(recordData[5])>=getVersion[25]){
+													if(decoInt(recordData[REC_GOLD])>=getVersion[25]){
 														mesBuffer=new string[2] {"あら、あなたはGOLDをけっこう\nもってるじゃない。","アルバイトできるのはGOLDを\nあまりもっていない時だけなのよ。"};
 														clearSlideText();
 														TutorialFix.setTopMenuTutoMes(mesBuffer,0,-1,droBase,5,false);
@@ -1077,15 +1074,15 @@ public partial class gameMain : GameContext
 										case 2:
 													playSE(9,0,-1);
 													if(rx==0){
-														pushProc(0x10000228);
-														pushProc(0x10002E00);
+														pushProc(BASE_CLEAR|TOP_MENU);
+														pushProc(BASE_CLEAR|LOBBY_MAIN);
 														}
 													else{
-														pushProc(0x10000228);
-														pushProc(0x10002E14);
+														pushProc(BASE_CLEAR|TOP_MENU);
+														pushProc(BASE_CLEAR|LOBBY_VSBAT);
 														}
 													setFade(129,256,0,-1);
-													AW_PHASE[ix]=REC_ABAT_HIST;
+													AW_PHASE[ix]=352;
 													break;
 										case 3:
 													if(rx==1 && !checkYoga()){
@@ -1094,8 +1091,8 @@ public partial class gameMain : GameContext
 														TutorialFix.setTopMenuTutoMes(null,132,-1,droBase,5,true);
 														AW_PHASE[ix]=PHP_TM_TUTO;
 														break;			}
-													if(rx==0)	CUB[11]&=~4;
-													else		CUB[11]|= 4;
+													if(rx==0)	CUB[CUB_GACHA]&=~4;
+													else		CUB[CUB_GACHA]|= 4;
 													playSE(9,0,-1);
 													holdVersion[6]=0;
 													holdVersion[7]=0;
@@ -1107,11 +1104,11 @@ public partial class gameMain : GameContext
 														playSE(9,0,-1);
 														if(rx==0){
 															playSE(9,0,-1);
-															AW_PHASE[ix]=REC_GENSHOP_BUF;
+															AW_PHASE[ix]=320;
 															break;			}
 														playSE(9,0,-1);
 														setFade(129,512,0,-1);
-														AW_PHASE[ix]=GAP_GO_SIAGE;
+														AW_PHASE[ix]=296;
 													break;
 										case 5:
 														if(rx==0){
@@ -1131,7 +1128,7 @@ public partial class gameMain : GameContext
 										case 6:
 														if(rx==2){
 															initMutSel(string.Empty,0,2);
-															AW_PHASE[ix]=REC_USEGOLD;
+															AW_PHASE[ix]=384;
 															break;			}
 														if(rx==1){
 															playSE(9,0,-1);
@@ -1139,7 +1136,7 @@ public partial class gameMain : GameContext
 															break;			}
 														playSE(9,0,-1);
 														setFade(129,512,0,-1);
-														AW_PHASE[ix]=REC_GENGEM;
+														AW_PHASE[ix]=288;
 													break;
 										}
 										break;
@@ -1190,14 +1187,14 @@ public partial class gameMain : GameContext
 									break;
 			case 288:				actionTopUnder(false,false);
 									if(!checkFade(true))	break;
-									pushProc(0x20000228);
+									pushProc(ACT_DELETE|TOP_MENU);
 									AW_PHASE[ix]=0;
-									nextProcess(0x2600);
+									nextProcess(SETTEI_MAIN);
 									setePhase=0;
 									break;
 			case 296:				actionTopUnder(false,false);
 									if(!checkFade(true))	break;
-									pushProc(0x20000228);
+									pushProc(ACT_DELETE|TOP_MENU);
 									AW_PHASE[ix]=0;
 									nextProcess(TAKIRO_MAIN);
 									setePhase=0;
@@ -1213,18 +1210,18 @@ public partial class gameMain : GameContext
 									break;
 			case 306:				if(dipaAct>0)	break;
 									if(dipaRet==1){
-										GameMain.getGold(1000);
+										GameMain.getGold(REVIEW_GOLDV);
 										TutorialFix.setTutoMesOther((string[])null,44,-1,0.0f,RE_TUMY+tray,1);
-										recordData[7]=getVersion[22];
+										recordData[REC_REVIEW_VER]=getVersion[22];
 										AW_PHASE[ix]=307;
 										break;
 										}
 									if(dipaRet==2){
-										recordData[7]=getVersion[22];
+										recordData[REC_REVIEW_VER]=getVersion[22];
 										OscHelper.saveRecord(true);
 										}
 									TutorialFix.setTutoMesOther((string[])null,56,-1,0.0f,RE_TUMY+tray,1);
-									AW_PHASE[ix]=TAKO_STEPX;
+									AW_PHASE[ix]=312;
 									break;
 			case 307:				if(tutoStop)	break;
 									OscHelper.saveRecord(true);
@@ -1237,7 +1234,7 @@ public partial class gameMain : GameContext
 									goto case 312;
 			case 312:				if(tutoStop)	break;
 									setFade(129,256,0,-1);
-									pushProc(0x10000228);
+									pushProc(BASE_CLEAR|TOP_MENU);
 									pushProc(0x10002A00);
 									nextProcess(NEXT_SCENE);
 									break;
@@ -1251,7 +1248,7 @@ public partial class gameMain : GameContext
 										AW_PHASE[ix]=256;
 										break;		}
 									setFade(129,256,0,-1);
-									pushProc(0x10000228);
+									pushProc(BASE_CLEAR|TOP_MENU);
 									pushProc(0x10002400);
 									nextProcess(NEXT_SCENE_S);
 									break;
@@ -1263,11 +1260,11 @@ public partial class gameMain : GameContext
 			case 340:				clearSlideText();
 									switch(intLocal[0]){
 									default:	TutorialFix.setTopMenuTutoMes(null,121,-1,droBase,5,false);		break;
-									case 0:		recordData[6]|= 49152;
+									case 0:		recordData[REC_HINTBIT]|= 49152;
 												TutorialFix.setTopMenuTutoMes(null,130,-1,droBase,5,true);		break;
-									case 1:		recordData[6]&=~49152;
+									case 1:		recordData[REC_HINTBIT]&=~49152;
 												TutorialFix.setTopMenuTutoMes(null,131,-1,droBase,5,true);		break;
-									case 2:		recordData[6]|=4096;
+									case 2:		recordData[REC_HINTBIT]|=4096;
 												TutorialFix.setTopMenuTutoMes(null,135,-1,droBase,5,false);		break;
 									}
 									AW_PHASE[ix]=PHP_TM_TUTO;
@@ -1293,10 +1290,10 @@ public partial class gameMain : GameContext
 									break;
 			case 388:				actionTopUnder(false,false);
 									if(--AW_COUNT0[ix]>0)	break;
-									makePlaneDialog("\n\n\n\n300GOLDを\n\u3000受け取りました！\u3000",320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,-1,0,PHP_LOBBY_BATTLE);
+									makePlaneDialog("\n\n\n\n300GOLDを\n\u3000受け取りました！\u3000",320.0f,480.0f,20.0f,32.0f,32.0f,40.0f,-1,0,0x900);
 									driveAct(dipaAct);
 									GameMain.drawItemIcon(16,0f,-40f,-4f,100f,100f,0xC08A,AW_DROID[dipaAct][1],AW_DROID[dipaAct],13);
-									AW_PHASE[ix]=REC_USEGOLD;
+									AW_PHASE[ix]=384;
 									break;
 			case 400:				actionTopUnder(false,false);
 									if(dipaAct>0)	break;
@@ -1317,7 +1314,7 @@ public partial class gameMain : GameContext
 										setFade(129,256,0,-1);
 										tutoPhase=256;
 										recordData[25]=0;
-										pushProc(0x1000200A);
+										pushProc(BASE_CLEAR|GAME_MAIN);
 										nextProcess(GAME_ESCAPE_S);
 										break;			}
 										break;
@@ -1328,8 +1325,8 @@ public partial class gameMain : GameContext
 									drawTalk(TAP_UP,droBase,5,GameSub.ANITBL_SENSEI);
 									if(!checkFade(true))	break;
 									seniFix(false,true,true);
-									AW_PHASE[ix]=ITEM_TICKET_M;
-									bootShop((ph==768)?0x2800:((ph==784)?GSHOP_MAIN:((ph==800)?GACHA_MAIN:REFRI_MAIN)),0);
+									AW_PHASE[ix]=769;
+									bootShop((ph==768)?SHOP_MAIN:((ph==784)?GSHOP_MAIN:((ph==800)?GACHA_MAIN:REFRI_MAIN)),0);
 									break;
 			case 769:				if(shopBusy>=256)	break;
 									safeMemory(500);
@@ -1348,7 +1345,7 @@ public partial class gameMain : GameContext
 			case 1025:				if(zukanBusy>=256)	break;
 									if(zukanBusy==2){
 										recordData[8]--;
-										pushProc(0x1000200A);
+										pushProc(BASE_CLEAR|GAME_MAIN);
 										nextProcess(GAME_ESCAPE);
 										break;
 										}
@@ -1384,7 +1381,7 @@ public partial class gameMain : GameContext
 										closeKlog(true);
 										}
 									goto case 1812;
-			case 1812:				sndBuffer[0]=decoInt(recordData[95]);
+			case 1812:				sndBuffer[0]=decoInt(recordData[REC_KHAPPY]);
 									makeComuSeq(23);
 									AW_PHASE[ix]=1816;
 									break;
@@ -1394,7 +1391,7 @@ public partial class gameMain : GameContext
 									// pending value in recordData[95] is zeroed, so it is never
 									// sent twice.
 									if(ComuController.comuResult<0)	recordData[13]=0;
-									else					recordData[95]=encoInt(0);
+									else					recordData[REC_KHAPPY]=encoInt(0);
 									OscHelper.saveRecord(true);
 									if(ComuController.comuResult<0){
 										mesBuffer=new string[2] {"保存に失敗しました","確認"};
@@ -1433,7 +1430,7 @@ public partial class gameMain : GameContext
 									OscHelper.addCompBGM();
 									resetSound();
 									goto case 1840;
-			case 1840:				pushProc(0x1000020A);
+			case 1840:				pushProc(BASE_CLEAR|TITLE_MAIN_A);
 									nextProcess(GAME_ESCAPE_S);
 									break;
 			case 1856:				if(dipaAct>0)	break;
@@ -1442,7 +1439,7 @@ public partial class gameMain : GameContext
 			case 1280:				actionTopUnder(false,false);
 										if(tutoStop)	break;
 										gamePhase=32;
-										recordData[4]=0;
+										recordData[REC_TEPS]=0;
 										OscHelper.saveRecord(true);
 										AW_PHASE[ix]=128;
 										break;
@@ -1505,8 +1502,8 @@ public partial class gameMain : GameContext
 									break;
 			case 1586:				if(dipaAct>0)	break;
 									if(dipaRet==2)	goto case 1570;
-									GameSub.storeName(userName,recordData,80,16);
-									recordData[87]=intLocal[0];
+									GameSub.storeName(userName,recordData,REC_NAME,USERNAME_AREA);
+									recordData[REC_SEX]=intLocal[0];
 									makeComuSeq(42);
 									AW_PHASE[ix]=1594;
 									break;
@@ -1535,10 +1532,10 @@ public partial class gameMain : GameContext
 			case 1602:				if(coseqAct>0)	break;
 									skeyTrans=false;
 									OscHelper.skeyRenew();
-									recordData[3]=userID;
+									recordData[REC_USERID]=userID;
 									// Registration finishes by saving userID and moving the
 									// tutorial to 128, the post-registration menu stage.
-									recordData[0]=tutoPhase=128;
+									recordData[REC_TUTO]=tutoPhase=128;
 									OscHelper.saveRecord(false);
 									mesBuffer=new string[3] {"「"+userName+"」というのね。",
 															 "cmd:fcs",

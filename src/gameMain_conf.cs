@@ -37,14 +37,14 @@ public partial class gameMain : GameContext {
 			case 1:
 				if(!checkLoad()){return;}
 				makeSeteScreen(0);
-				setFade(1, 512, 0, -1);
+				setFade(FADEIN, 512, 0, -1);
 				setePhase = 256;
 				break;
 			case 256:
 				if(tutoStop){return;}
 				if(checkST(0)){//ＳＴの処理
 					playSE(6, 0, -1);
-					setFade((((1<<7)|(0<<5)|(0<<4))|(0<<3)|(0<<2)|(0<<1)|(1<<0)), 512, 0, -1);
+					setFade(FADEOUT, 512, 0, -1);
 					setePhase++;
 					break;
 				}
@@ -61,7 +61,7 @@ public partial class gameMain : GameContext {
 								return;
 							}
 							if(barArray[0][barPlus[0] + a] < 0){
-								if(OscHelper.touchArea(DEFD_WIDTH, megaAreaY[0], 120, megaAreaH[0])){
+								if(OscHelper.touchArea(440, megaAreaY[0], 120, megaAreaH[0])){
 									if(barTouch[0] == -1){
 										barManag[0][a % barDMax[0]] = -1;
 										barTouch[0] = a;
@@ -95,7 +95,7 @@ public partial class gameMain : GameContext {
 						// Only -1 and -2 rows act as buttons. -3 rows are the bit-toggle grid
 						// handled below.
 						if((b < 0) && (b > -3)){
-							if(OscHelper.touchArea(DEFD_WIDTH, megaAreaY[0], 120, megaAreaH[0])){
+							if(OscHelper.touchArea(440, megaAreaY[0], 120, megaAreaH[0])){
 								playSE(9, 0, -1);
 								barTouch[0] = -1;
 								barManag[0][a % barDMax[0]] = -1;
@@ -109,8 +109,8 @@ public partial class gameMain : GameContext {
 									// switch.
 									return;	//mailは上に行くこと
 								case 11://GOLDのうちわけ
-									h = decoInt(recordData[5]);
-									i = decoInt(recordData[186]);
+									h = decoInt(recordData[REC_GOLD]);
+									i = decoInt(recordData[REC_KGOLD]);
 									// Purchased gold is capped at the total, so the earned share
 									// (h - i) shown below can never go negative.
 									if(i > h){
@@ -146,10 +146,10 @@ public partial class gameMain : GameContext {
 									}
 									return;
 								case 15://ちゅうとりありゃるスキップ
-									recordData[0] = tutoPhase = 128;
+									recordData[REC_TUTO] = tutoPhase = 128;
 									return;
 								case 16://ちゅうとりありゃる復元
-									recordData[0] = tutoPhase = 0;
+									recordData[REC_TUTO] = tutoPhase = 0;
 									return;
 								case 19:	//もみじ
 									break;
@@ -167,8 +167,8 @@ public partial class gameMain : GameContext {
 									return;
 								case 32:	//ぷにさ
 									if(recordData[28] >= 60){recordData[28] -= 60;}
-									for(d=0; d<210; d++){
-										zukanData[d][98] = 0;
+									for(d=0; d<ZUKAN_VOLM; d++){
+										zukanData[d][ZUKAD_ABAT_WAIT] = 0;
 									}
 									return;
 								case 33:	//れしぴ
@@ -215,7 +215,7 @@ public partial class gameMain : GameContext {
 											getItem(ITEM_KANSEI, 1);
 											break;
 										case 11:	//めざめちゃったァ！
-											getItem(REC_GENSHOP, 1);
+											getItem(319, 1);
 											break;
 										default:	//マタタビ～クッキー
 											// This covers codes 4 to 7 and any unlisted code,
@@ -230,8 +230,8 @@ public partial class gameMain : GameContext {
 								case 36:	//Ａアイテム配布
 									for(d=0; d<5; d++){
 										for(int w=1; w<36; w++){
-											int unko = 1280 + w + d * 256;
-											// When there is no room for an item, a gold item is
+											int unko = KAGU_BASE + w + d * 256;
+											// When there is no room for an item, storage is
 											// granted and w is stepped back so the same item is
 											// tried again. The loop moves on only once that item
 											// has been handed out.
@@ -239,7 +239,7 @@ public partial class gameMain : GameContext {
 												getItem(unko, 1);
 											}
 											else{
-												getItem(5, 1);//G
+												getItem(ITEM_SOUKO, 1);//G
 												w--;
 											}
 										}
@@ -250,32 +250,32 @@ public partial class gameMain : GameContext {
 									Caching.CleanCache();
 									return;
 								case 40:	//覧会チケット
-									for(d=0; d<210; d++){
-										zukanData[d][98] = 0;
+									for(d=0; d<ZUKAN_VOLM; d++){
+										zukanData[d][ZUKAD_ABAT_WAIT] = 0;
 									}
 									if(CUB[26] == 0){
 										return;
 									}
 									if(CUB[26] == 1){//全クリ
-										recordData[188] = 0;
+										recordData[REC_ABAT_MAIN] = 0;
 										return;
 									}
 									// Both ranges are cleared first, so slots left over from a
 									// larger earlier CUB[26] do not survive the rebuild.
-									fillArray(recordData, 156, 16, 0);
-									fillArray(recordData, 192, 32, 0);
+									fillArray(recordData, REC_ABAT_TOWN, ABAT_TOWN_VOLM, 0);
+									fillArray(recordData, REC_ABAT_TMAP, 32, 0);
 									y = CUB[26];
 									// Packed layout: 3 in bits 16 and up, y/2 in bits 8 to 15, and
 									// the low bit is 0 only when y is 2. For example, y = 5 gives
 									// (3<<16) + (2<<8) + 1.
-									recordData[188] = (3 << 16) + ((y / 2) << 8) + ((y == 2) ? 0 : 1);
+									recordData[REC_ABAT_MAIN] = (3 << 16) + ((y / 2) << 8) + ((y == 2) ? 0 : 1);
 									// Slots 156 to 156+y/2 are filled. Every slot before the
 									// second-to-last gets 768, and the rest get 256. When y is
 									// odd, the slot at y/2-1 becomes 257 instead, and the sign bit
 									// of its paired entry at 192+2d is set.
 									for(d=0; d<=(y / 2); d++){
-										recordData[156+d] = ((d < (y / 2) - 1) ? 768 : 256);
-										if((d == (y / 2) - 1) && ((y & 1) != 0)){recordData[156+d] = 257; recordData[192 + d * 2] |= int.MinValue;}
+										recordData[REC_ABAT_TOWN+d] = ((d < (y / 2) - 1) ? 768 : 256);
+										if((d == (y / 2) - 1) && ((y & 1) != 0)){recordData[REC_ABAT_TOWN+d] = 257; recordData[REC_ABAT_TMAP + d * 2] |= int.MinValue;}
 									}
 									return;
 								case 43:
@@ -295,10 +295,10 @@ public partial class gameMain : GameContext {
 									// Mode 0 takes the growth value from the growth table at
 									// offset 40. Mode 1 sets growth to 1 and the evolution limit
 									// to 0.
-									zukanData[d][32] = ((CUB[25] == 0) ? growdata[Character.calGrowAdress(d) + 40] : 1);
-									zukanData[d][62] = ((CUB[25] == 0) ? 2 : 0);
-									Character.growSet(d, d, zukanData[d][32], true);//成長値に応じて特殊進化抑制
-									zukanData[d][44] = 1;
+									zukanData[d][ZUKAD_LEVEL] = ((CUB[25] == 0) ? growdata[Character.calGrowAdress(d) + 40] : 1);
+									zukanData[d][ZUKAD_EVOLIM] = ((CUB[25] == 0) ? 2 : 0);
+									Character.growSet(d, d, zukanData[d][ZUKAD_LEVEL], true);//成長値に応じて特殊進化抑制
+									zukanData[d][ZUKAD_OKURI] = 1;
 									zukanData[d][2] = 100;
 									zukanData[d][35] = 220;
 									// Row a-1 is redrawn because the creature's status is shown on
@@ -309,11 +309,11 @@ public partial class gameMain : GameContext {
 								case 2://成長
 									// Growth only advances for a creature with state 40 or higher,
 									// and it stops at 99.
-									if(zukanData[d][0] >= 40 && zukanData[d][32] < 99){
+									if(zukanData[d][0] >= 40 && zukanData[d][ZUKAD_LEVEL] < 99){
 										Character.setRecipeBit(d);//習得
-										zukanData[d][32]++;
-										Character.growSet(d, d, zukanData[d][32], true);//成長値に応じて特殊進化抑制
-										zukanData[d][62] = Character.limitEvo(d, zukanData[d][32], 2);
+										zukanData[d][ZUKAD_LEVEL]++;
+										Character.growSet(d, d, zukanData[d][ZUKAD_LEVEL], true);//成長値に応じて特殊進化抑制
+										zukanData[d][ZUKAD_EVOLIM] = Character.limitEvo(d, zukanData[d][ZUKAD_LEVEL], 2);
 										barManag[0][(a - 1) % barDMax[0]] = -1;
 									}
 									return;
@@ -350,7 +350,7 @@ public partial class gameMain : GameContext {
 									// This keeps charging until field 44 reaches field 45. If
 									// chargeOkuri does not move field 44 forward, the loop does
 									// not end.
-									while(zukanData[d][44] < zukanData[d][45]){
+									while(zukanData[d][ZUKAD_OKURI] < zukanData[d][ZUKAD_OKURI + 1]){
 										Character.chargeOkuri(d, 4, false);
 									}
 									return;
@@ -413,7 +413,7 @@ public partial class gameMain : GameContext {
 									else if((tuX >= 235) && (tuX <= 315)){
 										b = (1<<2) + e - 15 - 5;
 									}
-									else if((tuX >= 365) && (tuX <= DEFD_WIDTH)){
+									else if((tuX >= 365) && (tuX <= 440)){
 										b = ((2<<2)) + e - 15 - 5;
 									}
 									else{
@@ -425,11 +425,11 @@ public partial class gameMain : GameContext {
 									// Both branches flip the same bit of recordData[44]: the first
 									// sets it when it is clear, the second clears it when it is
 									// set.
-									if((recordData[44] & (1 << b)) == 0){
-										recordData[44] |= (1 << b);
+									if((recordData[REC_GTAKOBIT] & (1 << b)) == 0){
+										recordData[REC_GTAKOBIT] |= (1 << b);
 									}
 									else{
-										recordData[44] ^= (1 << b);
+										recordData[REC_GTAKOBIT] ^= (1 << b);
 									}
 								}
 								return;
@@ -571,7 +571,7 @@ public partial class gameMain : GameContext {
 				// next process is queued after returning.
 				if(AW_ACTNO[baseAct] == TOP_MENU && AW_PHASE[baseAct] == 0 && //タイトルでここに来て
 					 tutoPhase == 1)		 {
-					nextProcess(((1<<28)+522));
+					nextProcess(BASE_CLEAR|TITLE_MAIN_A);
 				}
 				break;
 			case 512://記録をキニスル
@@ -596,13 +596,13 @@ public partial class gameMain : GameContext {
 				if(((--AW_COUNT0[ix])) > 0){return;}
 				// This has to be read before initSettingSave and initScenarioSave run, or the
 				// earlier value is lost.
-				a = recordData[32];	//これまでの更新済みを記憶
+				a = recordData[REC_ITEM_MAX];	//これまでの更新済みを記憶
 				OscHelper.initSettingSave();//きーろく
 				OscHelper.initScenarioSave();//きーろく
 				// The scenario reset overwrites recordData[32], so the value read before the reset
 				// is written back, raised to at least 20. For example, 12 becomes 20 and 35 stays
 				// 35.
-				recordData[32] = ((a < 20) ? 20 : a);	//更新済みバージョンはシナリオ初期化で書き換わるので復元
+				recordData[REC_ITEM_MAX] = ((a < FIRST_SOUKO) ? FIRST_SOUKO : a);	//更新済みバージョンはシナリオ初期化で書き換わるので復元
 				OscHelper.saveRecord(true);
 				OscHelper.syncSaveData();
 				mesBuffer = new String[2];
@@ -729,7 +729,7 @@ public partial class gameMain : GameContext {
 				// The accepted name is taken from comuString[0], the value sent to the server, and
 				// is stored in recordData from index 80 for 16 entries.
 				userName = comuString[0];
-				GameSub.storeName(userName, recordData, 80, 16);
+				GameSub.storeName(userName, recordData, REC_NAME, USERNAME_AREA);
 				OscHelper.saveRecord(true);
 				mesBuffer = new String[2];
 				mesBuffer[0] = "「" + intext + "」に\n名前を変更しました！";
@@ -806,14 +806,14 @@ public partial class gameMain : GameContext {
 			case 1:
 				if(!checkLoad()){return;}
 				makeSeteScreen(0);
-				setFade(1, 512, 0, -1);
+				setFade(FADEIN, 512, 0, -1);
 				setePhase = 256;
 				break;
 			case 256:
 				if(tutoStop){return;}
 				if(checkST(0)){//ＳＴの処理
 					playSE(6, 0, -1);
-					setFade((((1<<7)|(0<<5)|(0<<4))|(0<<3)|(0<<2)|(0<<1)|(1<<0)), 512, 0, -1);
+					setFade(FADEOUT, 512, 0, -1);
 					setePhase++;
 					break;
 				}
@@ -838,28 +838,28 @@ public partial class gameMain : GameContext {
 	private void testAddGentei(int pos){
 		// Only slots from 170 upward are tracked. recordData[155] counts the entries held from
 		// index 112, and duplicates are skipped.
-		if (pos < 170) {
+		if (pos < ZUKAN_GENTEI) {
 			return;
 		}
-		for (int i = 0; i < recordData[155]; i++) {
-			if (recordData[112 + i] == pos) {
+		for (int i = 0; i < recordData[REC_GENTEI]; i++) {
+			if (recordData[REC_GENTABLE + i] == pos) {
 				return;
 			}
 		}
-		recordData[112 + recordData[155]++] = pos;
+		recordData[REC_GENTABLE + recordData[REC_GENTEI]++] = pos;
 	}
 
 	private void testDelGentei(int pos){
-		if (pos < 170) {
+		if (pos < ZUKAN_GENTEI) {
 			return;
 		}
 		// Matching entries are removed by shifting later ones down and decrementing the count.
-		for (int i = 0; i < recordData[155]; i++) {
-			if (recordData[112 + i] == pos) {
-				for (int j = i; j < recordData[155] - 1; j++) {
-					recordData[112 + j] = recordData[112 + j + 1];
+		for (int i = 0; i < recordData[REC_GENTEI]; i++) {
+			if (recordData[REC_GENTABLE + i] == pos) {
+				for (int j = i; j < recordData[REC_GENTEI] - 1; j++) {
+					recordData[REC_GENTABLE + j] = recordData[REC_GENTABLE + j + 1];
 				}
-				recordData[155]--;
+				recordData[REC_GENTEI]--;
 			}
 		}
 	}
@@ -888,7 +888,7 @@ public partial class gameMain : GameContext {
 	//設定画面の部品
 	//**********************************************
 	public const int PHP_SETE_NO_NAME	= 1152;	//名前をかえられない知らせ
-	public int[] RLT_OPTION	= {BASE_SOUND,LOAD_IMAGE|(18<<12)|REM_OPTION1,LOAD_IMAGE|(19<<12)|REM_OPTION2};
+	public int[] RLT_OPTION	= {BASE_SOUND,LOAD_IMAGE|(MAB_OPTION<<12)|REM_OPTION1,LOAD_IMAGE|((MAB_OPTION+1)<<12)|REM_OPTION2};
 	//設定の行の名前（15からはテスト用）
 	private string[] STB_SETE = {
 		"ヘルプ","お問い合わせ","BGM","タイトルの歌声","効果音","振動","具材のまとめ買い","ボタン自動かくし",
@@ -921,7 +921,7 @@ public partial class gameMain : GameContext {
 		OscHelper.skeySetVolm(SOFTBL_POS_SETE,0,-1);
 		OscHelper.offsetSkey(0,34,0f,tray,0f);
 		skeySet(0,SKEY_YAN_MODORU);
-		ExGraph.drawZoomImage(matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droSete,0);
+		ExGraph.drawZoomImage(matbox[MAB_OPTION+1],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droSete,0);
 		ExGraph.drawText((seteMode!=0)?"記録":"設定",20f,26f,1440f,0x40,32f,32f,36f,DIMO_COLOR,macame,droSete,1);
 		drawMoneySete();
 		for(i=0 ; i<n ; ++i){

@@ -27,10 +27,9 @@ public partial class gameMain : GameContext
 	};
 
 	// Layout measures shared by the screens: BCA_Y_BT is the width of the wide windows (the close
-	// key of a full-width window sits at that x), BCA_RY_ST the x of the first top-menu slot (and
-	// the height of the ranking band), BCA_RZ_ST how far the confirm button sits above a window's
-	// bottom edge, BCA_VW_ST the inset of a window's corner marks, BCA_VW_EN the left edge of a
-	// full-width text.
+	// key of a full-width window sits at that x), BCA_RY_ST the x of the first top-menu slot,
+	// BCA_RZ_ST how far the confirm button sits above a window's bottom edge, BCA_VW_ST the inset
+	// of a window's corner marks, BCA_VW_EN the left edge of a full-width text.
 	public const float BCA_Y_BT		= 600f;
 	public const float BCA_RY_ST	= 74f;
 	public const float BCA_RZ_ST	= 60f;
@@ -376,8 +375,8 @@ public partial class gameMain : GameContext
 		case 0:
 			// The fairies' sheets too (10..15): between lobby battles the zukan has let them go.
 			filoSetArray(new int[] { LOAD_IMAGE | (MAB_BATTLE << 12) | REM_BATTLE, LOAD_IMAGE | (MAB_BG << 12) | (REM_LOBBY_BG01 + (townType & 7)),
-				LOAD_IMAGE | (10 << 12) | REM_CORO1, LOAD_IMAGE | (11 << 12) | REM_CORO1_2, LOAD_IMAGE | (12 << 12) | REM_CORO2,
-				LOAD_IMAGE | (13 << 12) | REM_CORO2_2, LOAD_IMAGE | (14 << 12) | REM_CORO3, LOAD_IMAGE | (15 << 12) | REM_CORO3_2 });
+				LOAD_IMAGE | (MAB_CORO << 12) | REM_CORO1, LOAD_IMAGE | ((MAB_CORO + 1) << 12) | REM_CORO1_2, LOAD_IMAGE | ((MAB_CORO + 2) << 12) | REM_CORO2,
+				LOAD_IMAGE | ((MAB_CORO + 3) << 12) | REM_CORO2_2, LOAD_IMAGE | ((MAB_CORO + 4) << 12) | REM_CORO3, LOAD_IMAGE | ((MAB_CORO + 5) << 12) | REM_CORO3_2 });
 			OscHelper.makePipe();
 			AW_PHASE[ix] = 1;
 			break;

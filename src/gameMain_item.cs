@@ -13,7 +13,7 @@ public partial class gameMain : GameContext
 	{
 		for (int i = 0; i < recordData[REC_ITEM_ALL]; i++)
 		{
-			if (decoInt(recordData[1024 + i]) == id)
+			if (decoInt(recordData[REC_GUZAI + i]) == id)
 				return i;
 		}
 		return -1;
@@ -23,14 +23,14 @@ public partial class gameMain : GameContext
 	public int searchItem(int id)
 	{
 		int i = itemPos(id);
-		return i < 0 ? -1 : 2560 + i;
+		return i < 0 ? -1 : REC_GUZAIVOL + i;
 	}
 
 	// The count held: 0 when none, -1 when without limit.
 	public int checkItemVolmZero(int id)
 	{
 		int i = itemPos(id);
-		return i < 0 ? 0 : decoCS(recordData[2560 + i]);
+		return i < 0 ? 0 : decoCS(recordData[REC_GUZAIVOL + i]);
 	}
 
 	public bool checkMugenItem(int id)
@@ -45,7 +45,7 @@ public partial class gameMain : GameContext
 
 		for (int i = 0; i < recordData[REC_ITEM_ALL]; i++)
 		{
-			if (decoCS(recordData[2560 + i]) >= 0)
+			if (decoCS(recordData[REC_GUZAIVOL + i]) >= 0)
 				n++;
 		}
 		return selMax(recordData[REC_ITEM_MAX] - n, 0);
@@ -94,18 +94,18 @@ public partial class gameMain : GameContext
 		}
 		if ((i = itemPos(id)) >= 0)
 		{
-			if ((n = decoCS(recordData[2560 + i])) >= 0)
-				recordData[2560 + i] = encoCS(selMin(n + vol, ITEM_STACK));
+			if ((n = decoCS(recordData[REC_GUZAIVOL + i])) >= 0)
+				recordData[REC_GUZAIVOL + i] = encoCS(selMin(n + vol, ITEM_STACK));
 			return;
 		}
 		n = recordData[REC_ITEM_ALL]++;
-		for (i = n; i > 0 && decoInt(recordData[1024 + i - 1]) > id; i--)
+		for (i = n; i > 0 && decoInt(recordData[REC_GUZAI + i - 1]) > id; i--)
 		{
-			recordData[1024 + i] = recordData[1023 + i];
-			recordData[2560 + i] = recordData[2559 + i];
+			recordData[REC_GUZAI + i] = recordData[REC_GUZAI - 1 + i];
+			recordData[REC_GUZAIVOL + i] = recordData[REC_GUZAIVOL - 1 + i];
 		}
-		recordData[1024 + i] = encoInt(id);
-		recordData[2560 + i] = encoCS(selMin(vol, ITEM_STACK));
+		recordData[REC_GUZAI + i] = encoInt(id);
+		recordData[REC_GUZAIVOL + i] = encoCS(selMin(vol, ITEM_STACK));
 		if (id < TOP_BASE)
 			recordData[REC_FURI_ST]++;
 		if (id < ZAKKA_BASE)
@@ -117,23 +117,23 @@ public partial class gameMain : GameContext
 	{
 		int i = itemPos(id), n;
 
-		if (i < 0 || (n = decoCS(recordData[2560 + i])) < 0)
+		if (i < 0 || (n = decoCS(recordData[REC_GUZAIVOL + i])) < 0)
 			return;
 		if (n > vol)
-			recordData[2560 + i] = encoCS(n - vol);
+			recordData[REC_GUZAIVOL + i] = encoCS(n - vol);
 		else
-			delGuzai(1024 + i);
+			delGuzai(REC_GUZAI + i);
 	}
 
 	// Removes the item whose id is at recordData[ad].
 	public void delGuzai(int ad)
 	{
-		int p = ad - 1024, n = --recordData[REC_ITEM_ALL];
+		int p = ad - REC_GUZAI, n = --recordData[REC_ITEM_ALL];
 
 		Array.Copy(recordData, ad + 1, recordData, ad, n - p);
 		Array.Copy(recordData, ad + 1537, recordData, ad + 1536, n - p);
-		recordData[1024 + n] = encoInt(0);
-		recordData[2560 + n] = encoCS(0);
+		recordData[REC_GUZAI + n] = encoInt(0);
+		recordData[REC_GUZAIVOL + n] = encoCS(0);
 		if (p < recordData[REC_FURI_ST])
 			recordData[REC_FURI_ST]--;
 		if (p < recordData[REC_ZAKKA_ST])
@@ -144,8 +144,8 @@ public partial class gameMain : GameContext
 	{
 		for (int i = recordData[REC_ITEM_ALL] - 1; i >= 0; i--)
 		{
-			if (decoCS(recordData[2560 + i]) == 0)
-				delGuzai(1024 + i);
+			if (decoCS(recordData[REC_GUZAIVOL + i]) == 0)
+				delGuzai(REC_GUZAI + i);
 		}
 	}
 
@@ -158,19 +158,19 @@ public partial class gameMain : GameContext
 
 		for (i = 1; i < n; i++)
 		{
-			for (j = i; j > 0 && decoInt(recordData[1023 + j]) > decoInt(recordData[1024 + j]); j--)
+			for (j = i; j > 0 && decoInt(recordData[REC_GUZAI - 1 + j]) > decoInt(recordData[REC_GUZAI + j]); j--)
 			{
-				int a = recordData[1024 + j], b = recordData[2560 + j];
-				recordData[1024 + j] = recordData[1023 + j];
-				recordData[2560 + j] = recordData[2559 + j];
-				recordData[1023 + j] = a;
-				recordData[2559 + j] = b;
+				int a = recordData[REC_GUZAI + j], b = recordData[REC_GUZAIVOL + j];
+				recordData[REC_GUZAI + j] = recordData[REC_GUZAI - 1 + j];
+				recordData[REC_GUZAIVOL + j] = recordData[REC_GUZAIVOL - 1 + j];
+				recordData[REC_GUZAI - 1 + j] = a;
+				recordData[REC_GUZAIVOL - 1 + j] = b;
 			}
 		}
 		recordData[REC_FURI_ST] = recordData[REC_ZAKKA_ST] = 0;
 		for (i = 0; i < n; i++)
 		{
-			j = decoInt(recordData[1024 + i]);
+			j = decoInt(recordData[REC_GUZAI + i]);
 			if (j < TOP_BASE)
 				recordData[REC_FURI_ST]++;
 			if (j < ZAKKA_BASE)

@@ -10,7 +10,7 @@ public partial class gameMain:GameContext {
 	/// </summary>
 	public void procAbat(int ix, int pmode, int ph) {
 		int i, j;
-		if(pmode == 11776) {
+		if(pmode == LOBBY_MAIN) {
 			if(ph > 0) {
 				// From phase 1 on, a pending roAction is handled every frame before the phase
 				// itself runs; phases that leave the lobby clear roAction first so this stops
@@ -20,19 +20,19 @@ public partial class gameMain:GameContext {
 			switch(ph) {
 				case 0:
 					AW_ASTS[ix] |= 64;
-					shopMode = 11776;
+					shopMode = LOBBY_MAIN;
 					
 					// A recordData[4] of 16 or more on entry skips the lobby and resumes the
 					// battle chain at 2368, rebuilding abatHist from the saved history starting at
 					// REC_ABAT_HIST.
-					if(recordData[4] >= 16) {
-						abatVolEne = abatList[abatEnemy*8+2]; abatHist = new int[abatVolMy];
+					if(recordData[REC_TEPS] >= 16) {
+						abatVolEne = abatList[abatEnemy*SIZEOF_ALI+2]; abatHist = new int[abatVolMy];
 						for(i = 0; i < abatHist.Length; i++) abatHist[i] = recordData[REC_ABAT_HIST+i];
-						battleMode = 768;
+						battleMode = BMD_SELECT;
 						goto case 2368;
 					}
 					abat1P = 0; roAction = 0; Character.openAbatWait(); checkMainScenario();
-					battleMode = 256; battleAdd = 0;
+					battleMode = BMD_LOBBY; battleAdd = 0;
 					goto case 16;
 				case 17:
 					if(!checkLoad()) {
@@ -42,8 +42,8 @@ public partial class gameMain:GameContext {
 					// until then the phase stays at 17 and is retried next frame.
 					OscHelper.EnableBanner(); goto case 128;
 				case 128:
-					CUB[12] = 0;
-					if(battleMode == 256) {
+					CUB[CUB_SHOP] = 0;
+					if(battleMode == BMD_LOBBY) {
 						calLobbyList();
 						// battleAdd 2 means returning from the shop or the book, so the variant
 						// screen ids (7, 5, 6) are used instead of 3, 1, 2.
@@ -51,8 +51,8 @@ public partial class gameMain:GameContext {
 					} else {
 						makeLobbyScreen(battleAdd == 2 ? 5 : 1);
 					}
-					zdexStep1 = 50; renTime = 0; playBGM(258, 0);
-					if(battleMode == 512) {
+					zdexStep1 = 50; renTime = 0; playBGM(BGM_SELECT, 0);
+					if(battleMode == BMD_TOWN) {
 						// battleAdd 0 and 20 show the arrival or departure message first (phase
 						// 129) instead of opening the lobby keys.
 						if(battleAdd == 0 || battleAdd == 20) {
@@ -68,8 +68,8 @@ public partial class gameMain:GameContext {
 						} else if(battleAdd == 19) {
 							// The resume flag is cleared and saved before the message, so a crash
 							// here does not reenter the finished battle.
-							recordData[4] = 0; OscHelper.saveRecord(true);
-							if(clearMission < 0 && abatList[abatEnemy*8] < 256) {
+							recordData[REC_TEPS] = 0; OscHelper.saveRecord(true);
+							if(clearMission < 0 && abatList[abatEnemy*SIZEOF_ALI] < 256) {
 								setFade(1, 256, 0, -1);
 								skeyReset(); AW_PHASE[ix] = 129;
 								return;
@@ -87,7 +87,7 @@ public partial class gameMain:GameContext {
 							lobbyDefaultTalk();
 						} else {
 							changeLobbyHold(0, -1, AW_COUNT1[ix], false);
-							if(battleMode == 512) {
+							if(battleMode == BMD_TOWN) {
 								selshStack = AW_COUNT2[ix]; drawAbatSelFairy();
 							}
 						}
@@ -100,7 +100,7 @@ public partial class gameMain:GameContext {
 				case 32:
 					// In the town lobby the town's asset is added to the load list; townType above
 					// 7 falls back to the asset for town 0.
-					filoSetArray(RLT_LOBBY); if(ph == 32 && battleMode == 512) filoSet(268521533+(townType > 7 ? 0 : townType));
+					filoSetArray(RLT_LOBBY); if(ph == 32 && battleMode == BMD_TOWN) filoSet((LOAD_IMAGE|(MAB_BG<<12)|REM_LOBBY_BG01)+(townType > 7 ? 0 : townType));
 					OscHelper.makePipe(); AW_PHASE[ix] = 17; return;
 				case 129:
 					//テロップ
@@ -115,7 +115,7 @@ public partial class gameMain:GameContext {
 					} else {
 						// Enemies whose first word is 256 or more get the "ran away" line; lower
 						// ones get the "went somewhere" line.
-						mesBuffer[0] = abatList[abatEnemy*8] >= 256 ? abatName[abatEnemy]+"は、\nどこかに逃げていった。" : abatName[abatEnemy]+"は、\nどこかにいってしまった。";
+						mesBuffer[0] = abatList[abatEnemy*SIZEOF_ALI] >= 256 ? abatName[abatEnemy]+"は、\nどこかに逃げていった。" : abatName[abatEnemy]+"は、\nどこかにいってしまった。";
 					}
 					GameMain.makePlaneSelect(mesBuffer, 320, 480, 20, 32, 32, 40, 0, 256); AW_PHASE[ix]++; return;
 				case 130:
@@ -123,7 +123,7 @@ public partial class gameMain:GameContext {
 					if(battleAdd == 20) {
 						goto case 132;
 					} else if(battleAdd == 19) {
-						recordData[4] = 0;
+						recordData[REC_TEPS] = 0;
 						winFixAbat(townType, false);
 						goto case 134;
 					}
@@ -131,7 +131,7 @@ public partial class gameMain:GameContext {
 				case 132:
 					// AW_COUNT1 keeps the defeated enemy's first word so phase 144 can pick the
 					// win message and name it.
-					recordData[4] = 0; AW_COUNT1[ix] = abatList[abatEnemy*8]; winFixAbat(townType, true);
+					recordData[REC_TEPS] = 0; AW_COUNT1[ix] = abatList[abatEnemy*SIZEOF_ALI]; winFixAbat(townType, true);
 					calTownFunc(townType);
 					goto case 134;
 				case 134:
@@ -150,19 +150,19 @@ public partial class gameMain:GameContext {
 					// One-time hint: shown only if flag 0x00800000 in recordData[6] is still
 					// clear, the town's status byte equals 1, and the town's 64-bit mask has 12 or
 					// fewer bits set.
-					if((recordData[6] & 0x00800000) == 0 && (recordData[156+townType] & 0xFF00) == 0x0100) {
+					if((recordData[REC_HINTBIT] & 0x00800000) == 0 && (recordData[REC_ABAT_TOWN+townType] & 0xFF00) == 0x0100) {
 						j = 0;
 						for(i = 0; i < 64; i++) {
 							// Each town owns two 32-bit words from recordData[192]; e.g. town 3,
 							// bit 40 reads recordData[199] bit 8.
-							if((recordData[192+townType*2+i/32] & (1 << (i%32))) != 0) {
+							if((recordData[REC_ABAT_TMAP+townType*2+i/32] & (1 << (i%32))) != 0) {
 								j++;
 							}
 						}
 						if(j <= 12) {
 							// The flag is set before the hint is shown, so the hint never appears
 							// twice.
-							recordData[6] |= 0x00800000;
+							recordData[REC_HINTBIT] |= 0x00800000;
 							TutorialFix.setTutoMesOther(null, 137, -1, 0, RE_TUMY+tray, 6); AW_PHASE[ix] = 153; return;
 						}
 					}
@@ -179,7 +179,7 @@ public partial class gameMain:GameContext {
 					}
 					goto case 148;
 				case 148:
-					if(recordData[77] != 0) {
+					if(recordData[REC_ABAT_ITEM] != 0) {
 						TutorialFix.setTutoMesOther(null, 136, -1, 0, RE_TUMY+tray, 6); AW_PHASE[ix] = 149; return;
 					}
 					goto case 160;
@@ -193,7 +193,7 @@ public partial class gameMain:GameContext {
 					}
 					// Forcing battleMode to 256 makes phase 513 leave the lobby instead of
 					// reloading the town lobby.
-					battleMode = 256; goto case 512;
+					battleMode = BMD_LOBBY; goto case 512;
 				case 153:
 					if(tutoStop) {
 						return;
@@ -219,17 +219,17 @@ public partial class gameMain:GameContext {
 					}
 					if(zdexStep1 > 0) return;
 					setOyakoDroid(null, 0, droBase, 5); killDroid(droBase, 39, 1);
-					if(recordData[77] > 0) {
+					if(recordData[REC_ABAT_ITEM] > 0) {
 						// The held gift is handed over only when there is space; otherwise
 						// recordData[77] stays set and the item is offered again on the next
 						// return.
-						if(checkHaveSpace(recordData[77]) > 0) {
-							mesBuffer = new string[1]; mesBuffer[0] = "よう。さっき預かっといた\n"+getItemName(recordData[77])+"を渡しとくぜ。";
-							getItem(recordData[77], 1); recordData[77] = 0;
+						if(checkHaveSpace(recordData[REC_ABAT_ITEM]) > 0) {
+							mesBuffer = new string[1]; mesBuffer[0] = "よう。さっき預かっといた\n"+getItemName(recordData[REC_ABAT_ITEM])+"を渡しとくぜ。";
+							getItem(recordData[REC_ABAT_ITEM], 1); recordData[REC_ABAT_ITEM] = 0;
 							OscHelper.saveRecord(true);
 						} else {
 							mesBuffer = new string[2];
-							mesBuffer[0] = "よう。さっき預かっといた\n"+getItemName(recordData[77])+"を\n渡しとく……";
+							mesBuffer[0] = "よう。さっき預かっといた\n"+getItemName(recordData[REC_ABAT_ITEM])+"を\n渡しとく……";
 							mesBuffer[1] = "なんだ、まだ持てないのか。\nじゃあもうちょい預かっておくよ。";
 						}
 						talkLobby(mesBuffer, 1, 2);
@@ -241,7 +241,7 @@ public partial class gameMain:GameContext {
 					if(tutoStop) {
 						return;
 					}
-					if(recordData[77] != 0) {
+					if(recordData[REC_ABAT_ITEM] != 0) {
 						// A gift still held makes the player leave through 512 instead of staying
 						// in the lobby.
 						goto case 512;
@@ -303,11 +303,11 @@ public partial class gameMain:GameContext {
 					}
 					OscHelper.moveMegaPanel(0); OscHelper.moveGenList(0, true);
 					// In a town, a held strong enemy (first word 768 or more) with no flag in bits
-					// 16 to 23 of its second word goes to REC_GENGEM first; phase 288 then adds
+					// 16 to 23 of its second word goes to phase 288 first; phase 288 then adds
 					// 0x10000 to that word so this path runs only once.
-					if(battleMode == 512 &&
-					   barHold[0] >= 0 && abatList[abatEnemy*8] >= 768 && (abatList[abatEnemy*8+1] & 0xFF0000) == 0) {
-						AW_PHASE[ix] = REC_GENGEM; return;
+					if(battleMode == BMD_TOWN &&
+					   barHold[0] >= 0 && abatList[abatEnemy*SIZEOF_ALI] >= 768 && (abatList[abatEnemy*SIZEOF_ALI+1] & 0xFF0000) == 0) {
+						AW_PHASE[ix] = 288; return;
 					} else if(townTarget && TAP_UP && checkGoLobby()) {
 						townTarget = false;
 					} else {
@@ -315,7 +315,7 @@ public partial class gameMain:GameContext {
 					}
 					goto case 264;
 				case 264:
-					if(battleMode == 256) {
+					if(battleMode == BMD_LOBBY) {
 						goto case 768;
 					}
 					goto case 2048;
@@ -324,9 +324,9 @@ public partial class gameMain:GameContext {
 						return;
 					}
 					lobbySelOff(false);
-					abatList[abatEnemy*8+1] += 0x10000;
+					abatList[abatEnemy*SIZEOF_ALI+1] += 0x10000;
 					saveTownFile(townType);
-					Character.makeMesBattleAdvBoss(abatList[abatEnemy*8], townType, 0);
+					Character.makeMesBattleAdvBoss(abatList[abatEnemy*SIZEOF_ALI], townType, 0);
 					talkLobby(mesBuffer, 1, 2); AW_PHASE[ix] = 2056; return;
 				case 512:
 					OscHelper.saveRecord(false);
@@ -337,22 +337,21 @@ public partial class gameMain:GameContext {
 					if(!checkFade(true)) {
 						return;
 					}
-					if(battleMode == 256) {
+					if(battleMode == BMD_LOBBY) {
 						eraseAbatArray(); eraseRankingArray();
 						nextProcess(GAME_ESCAPE_S);
 					} else {
-						battleMode = 256; battleAdd = 0; OscHelper.cutMaterial(21);
+						battleMode = BMD_LOBBY; battleAdd = 0; OscHelper.cutMaterial(21);
 						AW_PHASE[ix] = 128;
 					}
 					return;
 				case 768:
 					mesBuffer = new string[3];
-					// Selection goes on to ITEM_TICKET_M, which is handled as phase 769.
 					mesBuffer[0] = STB_TOWN_NAME[shopArray[selshItem]*2]+"に行きますか？";
 					mesBuffer[1] = "はい";
 					mesBuffer[2] = "いいえ";
 					GameMain.makePlaneSelect(mesBuffer, 320, 480, 20, 32, 32, 40, 0, 256);
-					AW_PHASE[ix] = ITEM_TICKET_M; return;
+					AW_PHASE[ix] = 769; return;
 				case 769:
 					if(dipaAct > 0) return;
 					if(dipaRet != 1) {
@@ -406,8 +405,8 @@ public partial class gameMain:GameContext {
 					int[] tempA = new int[abatAll+1];
 					int k = 0;
 					for(i = 0; i < abatAll; i++) {
-						if(abatList[i*8] >= 8 && abatList[i*8] < 12) {
-							tempA[k++] = abatList[i*8+1];
+						if(abatList[i*SIZEOF_ALI] >= 8 && abatList[i*SIZEOF_ALI] < 12) {
+							tempA[k++] = abatList[i*SIZEOF_ALI+1];
 						}
 					}
 					tempA[k++] = userID;
@@ -446,7 +445,7 @@ public partial class gameMain:GameContext {
 					if(!checkFade(true)) {
 						return;
 					}
-					battleMode = 512; battleAdd = 0; AW_PHASE[ix] = 32;
+					battleMode = BMD_TOWN; battleAdd = 0; AW_PHASE[ix] = 32;
 					return;
 				case 1024:
 					if(!checkFade(true)) {
@@ -471,7 +470,7 @@ public partial class gameMain:GameContext {
 					ActorPosY[ix] = megaY[0]; AW_COUNT1[ix] = barHold[0];
 					AW_COUNT2[ix] = selshStack; roAction = 0;
 					seniFix(false, true, false);
-					CUB[14] = 0; Character.bootZukan(abat1P+4096, 48);
+					CUB[14] = 0; Character.bootZukan(abat1P+4096, ZB_ABATTLE);
 					AW_PHASE[ix]++; return;
 				case 1281:
 					if(zukanBusy >= 256) {
@@ -500,24 +499,24 @@ public partial class gameMain:GameContext {
 					// Only held enemies of 768 or more go through the boss checks; finding any
 					// other set bit in the town mask gives a refusal message instead of the
 					// battle.
-					if(abatList[abatEnemy*8] >= 512 && abatList[abatEnemy*8] >= 768) {
-						j = abatList[abatEnemy*8+3];
+					if(abatList[abatEnemy*SIZEOF_ALI] >= 512 && abatList[abatEnemy*SIZEOF_ALI] >= 768) {
+						j = abatList[abatEnemy*SIZEOF_ALI+3];
 						for(i = 0; i < 64; i++) {
 							if(i == j) continue;
-							if((recordData[192+townType*2+i/32] & (1 << (i%32))) != 0) {
+							if((recordData[REC_ABAT_TMAP+townType*2+i/32] & (1 << (i%32))) != 0) {
 								break;
 							}
 						}
 						if(i < 64) {
-							Character.makeMesBattleAdvBoss(abatList[abatEnemy*8], townType, 1);
+							Character.makeMesBattleAdvBoss(abatList[abatEnemy*SIZEOF_ALI], townType, 1);
 							talkLobby(mesBuffer, 1, 2); AW_PHASE[ix] = 2056; return;
-						} else if((abatList[abatEnemy*8] & 0xFF) == 6 && zukanData[39][0] < 40) {
-							Character.makeMesBattleAdvBoss(abatList[abatEnemy*8], townType, 7);
+						} else if((abatList[abatEnemy*SIZEOF_ALI] & 0xFF) == 6 && zukanData[39][0] < ZENA_DONE) {
+							Character.makeMesBattleAdvBoss(abatList[abatEnemy*SIZEOF_ALI], townType, 7);
 							talkLobby(mesBuffer, 1, 2); AW_PHASE[ix] = 2056; return;
 						}
 					}
-					abatVolEne = abatList[abatEnemy*8+2];
-					Character.makeMesBattleAdvStart(abatList[abatEnemy*8], townType);
+					abatVolEne = abatList[abatEnemy*SIZEOF_ALI+2];
+					Character.makeMesBattleAdvStart(abatList[abatEnemy*SIZEOF_ALI], townType);
 					talkLobby(mesBuffer, 1, 2); AW_PHASE[ix]++; return;
 				case 2050:
 					if(drawTalkLobby(TAP_UP)) {
@@ -538,11 +537,11 @@ public partial class gameMain:GameContext {
 						return;
 					}
 					roAction = 0; abatSerMy = abatSerEne = abatSerial = 0; abatHist = new int[abatVolMy];
-					battleMode = 768;
+					battleMode = BMD_SELECT;
 					battleAdd = 0; goto case 2368;
 				case 2368:
 					seniFix(false, true, false);
-					Character.bootZukan(abat1P+4096, 48);
+					Character.bootZukan(abat1P+4096, ZB_ABATTLE);
 					AW_PHASE[ix] = 2372; return;
 				case 2372:
 					if(zukanBusy >= 256) {
@@ -551,18 +550,18 @@ public partial class gameMain:GameContext {
 					safeMemory(200);
 					seniFix(false, true, false);
 					if(battleAdd == 19 || battleAdd == 20) {
-						battleMode = 512; AW_PHASE[ix] = 32; return;
+						battleMode = BMD_TOWN; AW_PHASE[ix] = 32; return;
 					} else goto case 2400;
 				case 2400:
 					battleMode = 1024;
-					makeAct(11264, 2, 0); AW_PHASE[ix] = 2408; return;
+					makeAct(BATTLE_MAIN, 2, 0); AW_PHASE[ix] = 2408; return;
 				case 2408:
-					if(battleMode != 1280) {
+					if(battleMode != BMD_AFTER) {
 						return;
 					}
 					// battleAdd 3 replays a battle without moving on to the next opponent.
 					if(battleAdd != 3) abatSerial++;
-					battleMode = 768; goto case 2368;
+					battleMode = BMD_SELECT; goto case 2368;
 			}
 		} else if(pmode == LOBBY_VSBAT) {
 			switch(ph) {
@@ -577,9 +576,9 @@ public partial class gameMain:GameContext {
 					}
 					OscHelper.EnableBanner(); goto case 128;
 				case 128:
-					CUB[12] = 0;
+					CUB[CUB_SHOP] = 0;
 					calLobbyList(); makeLobbyScreen(3);
-					zdexStep1 = 50; renTime = 0; playBGM(258, 0);
+					zdexStep1 = 50; renTime = 0; playBGM(BGM_SELECT, 0);
 					setFade(1, 512, 0, -1);
 					AW_PHASE[ix] = 144; return;
 				case 144:
@@ -706,8 +705,8 @@ public partial class gameMain:GameContext {
 						cvsSerial = 0;
 						// Per-monster column 103 is reset for all 210 entries before every new
 						// versus session.
-						for(j = 0; j < 210; j++) {
-							zukanData[j][103] = 0;
+						for(j = 0; j < ZUKAN_VOLM; j++) {
+							zukanData[j][ZUKAD_VBAT_WAIT] = 0;
 						}
 						if(cvsRule) {
 							battleAdd = 1; AW_PHASE[ix] = 192; return;
@@ -788,7 +787,7 @@ public partial class gameMain:GameContext {
 					// Only the host with an open session sends the close notice before leaving.
 					if(cvsOya && cvsTID > 0) {
 						cvsSubFix = 6;
-						makeComuSeq(37); AW_PHASE[ix] = BGM_TOPPING; return;
+						makeComuSeq(37); AW_PHASE[ix] = 261; return;
 					} else {
 						setFade(129, 256, 0, -1); AW_PHASE[ix] = 512; return;
 					}
@@ -852,18 +851,18 @@ public partial class gameMain:GameContext {
 					abatHist = new int[abatVolMy];
 					// Versus reuses the AI battle path with a single enemy entry built from the
 					// opponent's name.
-					abatList = new int[8]; abatList[0] = 0;
-					abatFairy = new int[1][]; abatFairy[0] = new int[abatVolEne*8];
+					abatList = new int[SIZEOF_ALI]; abatList[0] = 0;
+					abatFairy = new int[1][]; abatFairy[0] = new int[abatVolEne*SIZEOF_ALF];
 					abatFName = new string[1][]; abatFName[0] = new string[abatVolEne];
 					// The enemy's fairies are the other side's team that comms 35 fetched.
 					for(i = 0; i < abatVolEne && i < abatComVolm; i++) {
 						System.Array.Copy(abatComBuf, i*SIZEOF_ACB, abatFairy[0], i*SIZEOF_ALF, SIZEOF_ALF);
 						abatFName[0][i] = Character.getCharaName(abatFairy[0][i*SIZEOF_ALF]);
 					}
-					battleMode = 8704;
+					battleMode = BMD_VSSELECT;
 					battleAdd = 0; goto case 2368;
 				case 2368:
-					seniFix(false, true, false); Character.bootZukan(abat1P+4096, 48);
+					seniFix(false, true, false); Character.bootZukan(abat1P+4096, ZB_ABATTLE);
 					AW_PHASE[ix] = 2372; return;
 				case 2372:
 					if(zukanBusy >= 256) {
@@ -877,13 +876,13 @@ public partial class gameMain:GameContext {
 					} else goto case 2400;
 				case 2400:
 					battleMode = BMD_VSBATTLE;
-					makeAct(11264, 2, 0); AW_PHASE[ix] = 2408; return;
+					makeAct(BATTLE_MAIN, 2, 0); AW_PHASE[ix] = 2408; return;
 				case 2408:
-					if(battleMode != 9216) {
+					if(battleMode != BMD_VSAFTER) {
 						return;
 					}
 					abatSerial++;
-					battleMode = 8704; goto case 2368;
+					battleMode = BMD_VSSELECT; goto case 2368;
 				case 512:
 					if(!checkFade(true)) {
 						return;
@@ -930,10 +929,10 @@ public partial class gameMain:GameContext {
 	public void makeLobbyScreen(int md){
 		if((md&1)!=0){
 			killDroid(droBase);
-			ExGraph.drawZoomImage((battleMode==512 && matbox[21]!=null)?matbox[21]:matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
+			ExGraph.drawZoomImage((battleMode==BMD_TOWN && matbox[21]!=null)?matbox[21]:matbox[19],320f,480f+tray,1460f,0f,0f,640f,960f,138,640f,960f,macame,droBase,0);
 			makeCounter(matbox[20],GameSub.ANITBL_SHOP[0]>>16,GameSub.ANITBL_SHOP[0]&0xFFFF);
 			if((md&4)!=0)	setObjectPos(droBase[39],170f,334f,1452f);
-			ExGraph.drawText((battleMode==512)?STB_TOWN_NAME[townType*2]:((battleMode&BMD_VS_BIT)!=0)?"対戦ロビー":"バトルロビー",20f,26f,1440f,0x40,30f,30f,34f,DIMO_COLOR,macame,droBase,8);
+			ExGraph.drawText((battleMode==BMD_TOWN)?STB_TOWN_NAME[townType*2]:((battleMode&BMD_VS_BIT)!=0)?"対戦ロビー":"バトルロビー",20f,26f,1440f,0x40,30f,30f,34f,DIMO_COLOR,macame,droBase,8);
 			drawMoneyAt(droBase,1,0f);
 		}
 		if((md&2)==0)	return;
@@ -947,7 +946,7 @@ public partial class gameMain:GameContext {
 		GameObject ro=droBase[40+ofd];
 		int k=ofd*4, e=shopArray[ofs];
 		killDroid(droList,k,4);
-		if(battleMode!=512){
+		if(battleMode!=BMD_TOWN){
 			e=recordData[REC_ABAT_TOWN+e]&0xFF00;
 			ExGraph.drawText(STB_TOWN_NAME[shopArray[ofs]*2],30f,22f,-1f,0x4040,28f,28f,32f,DIMO_COLOR,ro,droList,k);
 			if(e!=0)	ExGraph.drawText((e==0x300)?"平和になった":STB_TOWN_NAME[shopArray[ofs]*2+1]+"がいる",590f,30f,-1f,0x4001,22f,22f,26f,(e==0x300)?DIMO_GREEN:DIMO_RED,ro,droList,k+1);
@@ -973,7 +972,7 @@ public partial class gameMain:GameContext {
 	public void lobbySelOn(int pos,bool sw){
 		selshItem=pos;
 		townTarget=false;
-		if(battleMode==512){
+		if(battleMode==BMD_TOWN){
 			abatEnemy=shopArray[pos];
 			selshVolm=ownFairy(-1);
 			if(sw || selshStack>=selshVolm)	selshStack=0;
@@ -1014,13 +1013,13 @@ public partial class gameMain:GameContext {
 			skeySet(5,0);	skeySet(6,0);	skeySet(7,0);
 			return;
 		}
-		skeySetM(5,66,vs?"このルール":(battleMode==512)?"バトル":"行く",32f,32f,0x804000,0x8060);
-		skeySet(6,(battleMode==512 && selshVolm>1)?SKEY_SH_MINUS:0);
-		skeySet(7,(battleMode==512 && selshVolm>1)?SKEY_SH_PLUS:0);
+		skeySetM(5,66,vs?"このルール":(battleMode==BMD_TOWN)?"バトル":"行く",32f,32f,0x804000,0x8060);
+		skeySet(6,(battleMode==BMD_TOWN && selshVolm>1)?SKEY_SH_MINUS:0);
+		skeySet(7,(battleMode==BMD_TOWN && selshVolm>1)?SKEY_SH_PLUS:0);
 	}
 
 	public void lobbyDefaultTalk(){
-		talkLobby((battleMode==512)?STB_TOWN_NAME[townType*2]+"で\nバトルの相手をさがすかい？":((battleMode&BMD_VS_BIT)!=0)?"対戦のルールにする町を\nえらんでくれ。":"いらっしゃい。\nどの町へ行く？",0,2);
+		talkLobby((battleMode==BMD_TOWN)?STB_TOWN_NAME[townType*2]+"で\nバトルの相手をさがすかい？":((battleMode&BMD_VS_BIT)!=0)?"対戦のルールにする町を\nえらんでくれ。":"いらっしゃい。\nどの町へ行く？",0,2);
 	}
 
 	// 何行もの話はチュートリアルの窓で（talkType 1）、一行は吹き出しで

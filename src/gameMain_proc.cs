@@ -20,10 +20,10 @@ public partial class gameMain : GameContext
 			case 0 :
 				// Bit 65536 lets the caller choose the object slot count through AW_COUNT1.
 				// Otherwise 23 slots are used, which covers indices 11 and 12 used below.
-				AW_DROID[P.ix] = new GameObject[(AW_CHSTS[P.ix] & 65536) != 0 ? AW_COUNT1[P.ix] : 23];
+				AW_DROID[P.ix] = new GameObject[(AW_CHSTS[P.ix] & 65536) != 0 ? AW_COUNT1[P.ix] : DOPARES_VOLM];
 				goto case 1;
 			case 1 :
-				AW_ASTS [P.ix] |= 65536;
+				AW_ASTS [P.ix] |= AD_WANTEND;
 				ExGraph.getSizeString(AW_STRING[P.ix][0], AW_SDX[P.ix], AW_SDY[P.ix], AW_ANGLE[P.ix], null);
 				float		cpx = mesvec2.x;
 				int			f = AW_CHSTS[P.ix];
@@ -40,33 +40,33 @@ public partial class gameMain : GameContext
 				}
 				AW_SCY[P.ix] = ActorPosY[P.ix];
 				AW_SCX[P.ix] = AW_DY[P.ix];
-				makeDiaWindow(3, ActorPosX[P.ix], ActorPosY[P.ix], AW_PZ[P.ix], AW_DX[P.ix], AW_DY[P.ix], AW_DROID[P.ix], 0, (f & DIPAW_WIIN) != 0 ? 0 : f & 256);
+				makeDiaWindow(3, ActorPosX[P.ix], ActorPosY[P.ix], AW_PZ[P.ix], AW_DX[P.ix], AW_DY[P.ix], AW_DROID[P.ix], 0, (f & DIPAW_WIIN) != 0 ? 0 : f & DIPAW_SHADOW);
 				ExGraph.setupWall(-1, 1, 0xe0a060);
 				ExGraph.drawText(
-						AW_STRING[P.ix][0], (f & 16384) == 0 ? ActorPosX[P.ix] : ActorPosX[P.ix] - cpx * .5f, ActorPosY[P.ix] - AW_SDY[P.ix] * .25f, AW_PZ[P.ix] - 3, (f & 3) >= 2 ? 0 : AW_DX[P.ix] - ((f & 1024) == 0 ? 60 : 120),
-						0x10 + ((AW_CHSTS[P.ix] & 16384) == 0 ? 32778 : 32776), AW_SDX[P.ix], AW_SDY[P.ix], AW_ANGLE[P.ix], DIMO_COLOR, uicame, AW_DROID[P.ix], 11
+						AW_STRING[P.ix][0], (f & DIPAW_LEFT) == 0 ? ActorPosX[P.ix] : ActorPosX[P.ix] - cpx * .5f, ActorPosY[P.ix] - AW_SDY[P.ix] * .25f, AW_PZ[P.ix] - 3, (f & 3) >= 2 ? 0 : AW_DX[P.ix] - ((f & DIPAW_BAT) == 0 ? 60 : 120),
+						0x10 + ((AW_CHSTS[P.ix] & DIPAW_LEFT) == 0 ? 32778 : 32776), AW_SDX[P.ix], AW_SDY[P.ix], AW_ANGLE[P.ix], DIMO_COLOR, uicame, AW_DROID[P.ix], DOPA_TEXT
 						);
 				// A key area is opened when any close/tap flag is set. Bit 1073741824 records this
 				// so that teardown calls skeyOverEnd only then.
 				if ((f & 134400) != 0)
 				{
-					AW_CHSTS[P.ix] |= 1073741824;
+					AW_CHSTS[P.ix] |= DIPAWS_SKEY;
 					skeyOverStart(AW_PZ[P.ix] - 5);
 					OscHelper.skeySetVolm(null, skeyArea, 8);
 					AW_CHRNO[P.ix] = skeyArea;
 
-					if ((f & 1024) != 0)
+					if ((f & DIPAW_BAT) != 0)
 					{
-						skeySet(skeyArea, 84);
+						skeySet(skeyArea, SKEY_DIA_CLOSE);
 						OscHelper.moveSkey(skeyArea, 6, (f & 3) < 2 ? ActorPosX[P.ix] + AW_DX[P.ix] * .5f - 40 : BCA_Y_BT, ActorPosY[P.ix] - AW_DY[P.ix] * .5f + 40, 0);
 					}
 				}
-				if ((f & 2048) != 0)
+				if ((f & DIPAW_TAP) != 0)
 				{
 					ExGraph.drawZoomImage(matbox[5], (AW_CHSTS[P.ix] & 3) < 2 ? ActorPosX[P.ix] + AW_DX[P.ix] * .5f - BCA_VW_ST : 605, ActorPosY[P.ix] + AW_DY[P.ix] * .5f - BCA_VW_ST, AW_PZ[P.ix] - 3,
-							400, 338, 60, 60, 32906, 40, 40, uicame, AW_DROID[P.ix], 12);
-					AW_DROID[P.ix][12].transform.Rotate(new Vector3(0, 0, 90));
-					eneOff(AW_DROID[P.ix], 12, 1);
+							400, 338, 60, 60, 32906, 40, 40, uicame, AW_DROID[P.ix], DOPA_TAP);
+					AW_DROID[P.ix][DOPA_TAP].transform.Rotate(new Vector3(0, 0, 90));
+					eneOff(AW_DROID[P.ix], DOPA_TAP, 1);
 				}
 				AW_COUNT1[P.ix] = 0;
 				AW_PHASE[P.ix] = 256;
@@ -78,16 +78,16 @@ public partial class gameMain : GameContext
 				AW_PHASE[P.ix] = 256;
 				goto case 256;
 			case 256 :
-				eneActive(AW_DROID[P.ix], 12, 1, (dTiming % 30 < 20));
+				eneActive(AW_DROID[P.ix], DOPA_TAP, 1, (dTiming % 30 < 20));
 
 				// A close key press ends the dialog unless bit 2 of AW_COUNT1 blocks input.
-				if ((AW_CHSTS[P.ix] & 1024) != 0 && checkST(AW_CHRNO[P.ix]) && (AW_COUNT1[P.ix] & 2) == 0)
+				if ((AW_CHSTS[P.ix] & DIPAW_BAT) != 0 && checkST(AW_CHRNO[P.ix]) && (AW_COUNT1[P.ix] & 2) == 0)
 				{
 					playSE((AW_CHSTS[P.ix] & DIPAW_OTOSO) == 0 ? 6 : AW_ARRAY[P.ix][0]);
 					diaErase(P.ix);
 					break;
 				}
-				if (AW_COUNT2[P.ix] < 0 || (AW_CHSTS[P.ix] & 2048) != 0)
+				if (AW_COUNT2[P.ix] < 0 || (AW_CHSTS[P.ix] & DIPAW_TAP) != 0)
 				{
 					if (TAP_TON)
 					{
@@ -105,8 +105,8 @@ public partial class gameMain : GameContext
 				}
 				diaErase(P.ix);
 				break;
-			case	65535:
-				if ((AW_CHSTS[P.ix] & 1073741824) != 0)
+			case	PHP_ACTEND:
+				if ((AW_CHSTS[P.ix] & DIPAWS_SKEY) != 0)
 					skeyOverEnd();
 				// A child dialog frees its slot in the master. A top-level one clears the global
 				// dipaAct.
@@ -127,10 +127,10 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case 0 :
-				AW_DROID[P.ix] = new GameObject[(r & 65536) != 0 ? AW_COUNT1[P.ix] : 23];
+				AW_DROID[P.ix] = new GameObject[(r & 65536) != 0 ? AW_COUNT1[P.ix] : DOPARES_VOLM];
 				goto case 1;
 			case 1 :
-				AW_ASTS [P.ix] |= 65536;
+				AW_ASTS [P.ix] |= AD_WANTEND;
 				if (AW_STRING[P.ix][0] != null)
 					ExGraph.getSizeString(AW_STRING[P.ix][0], AW_SDX[P.ix], AW_SDY[P.ix], AW_ANGLE[P.ix], null);
 				else
@@ -141,9 +141,9 @@ public partial class gameMain : GameContext
 				if (AW_STRING[P.ix][0] == null)
 				{
 					AW_DX[P.ix] = DEFD_WIDTH;
-					AW_DY[P.ix] = (r & 1024) == 0 ? 30.0f : 60.0f;
+					AW_DY[P.ix] = (r & DIPAW_BAT) == 0 ? 30.0f : 60.0f;
 				}
-				else if ((r & 512) != 0)
+				else if ((r & DIPAW_MIDAN) != 0)
 				{
 					AW_DX[P.ix] = DEFD_WIDTH;
 					AW_DY[P.ix] = 70;
@@ -173,9 +173,9 @@ public partial class gameMain : GameContext
 				// of extra rows: one per option in a column, one fewer when options sit in a pair
 				// (4096), two fewer in a row of three (8192).
 				i = (AW_COUNT2[P.ix] = AW_STRING[P.ix].Length) - 1;
-				if ((r & 4096) != 0)
+				if ((r & DIPAW_YOKOS) != 0)
 					i--;
-				else if ((r & 8192) != 0)
+				else if ((r & DIPAW_YOKO3) != 0)
 					i -= 2;
 				// Each extra row adds 90 units plus a margin of 20. For example, 3 strings in a
 				// column give i=2, ch=200 and posi=-100. A lone message gives ch=0.
@@ -197,30 +197,30 @@ public partial class gameMain : GameContext
 				if ((r & 1048576) != 0 && plx != 0)
 					AW_DX[P.ix] = plx;
 
-				makeDiaWindow((r & 512) == 0 ? 3 : 7, ActorPosX[P.ix], AW_SCY[P.ix], AW_PZ[P.ix], AW_DX[P.ix], AW_SCX[P.ix], AW_DROID[P.ix], 0, (r & DIPAW_WIIN) != 0 ? 0 : r & 256);
+				makeDiaWindow((r & DIPAW_MIDAN) == 0 ? 3 : 7, ActorPosX[P.ix], AW_SCY[P.ix], AW_PZ[P.ix], AW_DX[P.ix], AW_SCX[P.ix], AW_DROID[P.ix], 0, (r & DIPAW_WIIN) != 0 ? 0 : r & DIPAW_SHADOW);
 				if (AW_STRING[P.ix][0] != null)
 				{
-					if ((r & 512) == 0)
+					if ((r & DIPAW_MIDAN) == 0)
 					{
 						ExGraph.setupWall(-1, 1, 0xe0a060);
 						ExGraph.drawText(
-								AW_STRING[P.ix][0], (r & 16384) == 0 ? ActorPosX[P.ix] : ActorPosX[P.ix] - cpx * .5f, ActorPosY[P.ix] + posi - AW_SDY[P.ix] * .25f, AW_PZ[P.ix] - 3,
-								(r & 1048576) != 0 && plx > 0 ? plx - 60 : (r & 3) == 2 ? 520 : (r & 3) == 3 ? 580 : AW_DX[P.ix] - ((r & 1024) == 0 ? 60 : 120),
-								0x50 + ((r & 16384) == 0 ? 32778 : 32776), AW_SDX[P.ix], AW_SDY[P.ix], AW_ANGLE[P.ix], DIMO_COLOR, uicame, AW_DROID[P.ix], 11
+								AW_STRING[P.ix][0], (r & DIPAW_LEFT) == 0 ? ActorPosX[P.ix] : ActorPosX[P.ix] - cpx * .5f, ActorPosY[P.ix] + posi - AW_SDY[P.ix] * .25f, AW_PZ[P.ix] - 3,
+								(r & 1048576) != 0 && plx > 0 ? plx - 60 : (r & 3) == 2 ? 520 : (r & 3) == 3 ? 580 : AW_DX[P.ix] - ((r & DIPAW_BAT) == 0 ? 60 : 120),
+								0x50 + ((r & DIPAW_LEFT) == 0 ? 32778 : 32776), AW_SDX[P.ix], AW_SDY[P.ix], AW_ANGLE[P.ix], DIMO_COLOR, uicame, AW_DROID[P.ix], DOPA_TEXT
 								);
 					}
 					else
 						drawDiaMidasi(AW_STRING[P.ix][0], 40, 40, 40, AW_DROID[P.ix], 0);
 				}
 
-				AW_CHSTS[P.ix] |= 1073741824;
+				AW_CHSTS[P.ix] |= DIPAWS_SKEY;
 				skeyOverStart(AW_PZ[P.ix] - 5);
 				OscHelper.skeySetVolm(null, skeyArea, 8);
 				AW_CHRNO[P.ix] = skeyArea;
 
-				if ((r & 1024) != 0)
+				if ((r & DIPAW_BAT) != 0)
 				{
-					skeySet(skeyArea, 84);
+					skeySet(skeyArea, SKEY_DIA_CLOSE);
 					OscHelper.moveSkey(skeyArea, 6, (r & 3) < 2 ? ActorPosX[P.ix] + AW_DX[P.ix] * .5f - 40 : BCA_Y_BT, ActorPosY[P.ix] + posi - AW_DY[P.ix] * .5f, 0);
 				}
 				for (i = 1; i < AW_STRING[P.ix].Length; i++)
@@ -228,13 +228,13 @@ public partial class gameMain : GameContext
 					float		r1, g1, b1;
 
 					// AW_ARRAY is laid out as [0] = n, then per-option flags from [1], sound
-					// numbers from [n+1] and packed colors from [2n+1]. Bit 4 of an option's flags
-					// selects its own color, and a zero color falls back to the default.
-					if ((r & DIPAW_OTOSO) != 0 && AW_ARRAY[P.ix] != null && (AW_ARRAY[P.ix][i + 1] & 4) != 0 && AW_ARRAY[P.ix][AW_ARRAY[P.ix][0] * 2 + i + 1] != 0)
+					// numbers from [n+1] and packed font sizes from [2n+1]. Bit 4 of an option's flags
+					// selects its own sizes, and a zero value falls back to the default.
+					if ((r & DIPAW_OTOSO) != 0 && AW_ARRAY[P.ix] != null && (AW_ARRAY[P.ix][i + 1] & DIPAA_FONT) != 0 && AW_ARRAY[P.ix][AW_ARRAY[P.ix][0] * 2 + i + 1] != 0)
 					{
 						int		fi = AW_ARRAY[P.ix][AW_ARRAY[P.ix][0] * 2 + i + 1];
 
-						// The color is packed as 0xRRGGBB. For example, 0x40c060 gives r1=64,
+						// The sizes are packed as 0xRRGGBB. For example, 0x40c060 gives r1=64,
 						// g1=192, b1=96.
 						r1 = (fi >> 16) & 0xff;
 						g1 = (fi >> 8) & 0xff;
@@ -242,20 +242,20 @@ public partial class gameMain : GameContext
 					}
 					else
 						r1 = g1 = b1 = 32;
-					if ((r & 12288) == 0)
+					if ((r & (DIPAW_YOKOS | DIPAW_YOKO3)) == 0)
 					{
 						if (AW_STRING[P.ix][i] != null)
-							skeySetM(skeyArea + i, 85, AW_STRING[P.ix][i], r1, g1, b1, 310, 0x206030, 0x206030);
+							skeySetM(skeyArea + i, SKEY_DIA_BUT, AW_STRING[P.ix][i], r1, g1, b1, 310, 0x206030, 0x206030);
 						OscHelper.moveSkey(skeyArea + i, 6, 320, ActorPosY[P.ix] + posi + AW_DY[P.ix] * .5f + 30 + (i - 1) * 90, 0);
 					}
-					else if ((r & 4096) != 0)
+					else if ((r & DIPAW_YOKOS) != 0)
 					{
-						int		sz = 86;
+						int		sz = SKEY_DIA_BUT2;
 						float	d1 = 150, d2 = 200;
 
 						if (AW_DX[P.ix] < 580)
 						{
-							sz = 87;
+							sz = SKEY_DIA_BUT3;
 							d1 = 120;
 							d2 = 150;
 						}
@@ -267,7 +267,7 @@ public partial class gameMain : GameContext
 					else
 					{
 						if (AW_STRING[P.ix][i] != null)
-							skeySetM(skeyArea + i, 87, AW_STRING[P.ix][i], r1, g1, b1, 160, 0x206030, 0x206030);
+							skeySetM(skeyArea + i, SKEY_DIA_BUT3, AW_STRING[P.ix][i], r1, g1, b1, 160, 0x206030, 0x206030);
 						OscHelper.moveSkey(skeyArea + i, 6, i == 1 ? 120 : i == 2 ? 320 : 520, ActorPosY[P.ix] + posi + AW_DY[P.ix] * .5f + 30, 0);
 					}
 				}
@@ -302,16 +302,16 @@ public partial class gameMain : GameContext
 							// In per-option mode, flag bit 1 makes an option inert. Flag bit 2
 							// plays that option's own sound, if not negative, instead of the
 							// default.
-							if ((fl & 1) != 0)
+							if ((fl & DIPAA_OFF) != 0)
 								continue;
-							if ((fl & 2) != 0)
+							if ((fl & DIPAA_OTO) != 0)
 							{
 								if (AW_ARRAY[P.ix][AW_ARRAY[P.ix][0] + 1 + i] >= 0)
 									playSE(AW_ARRAY[P.ix][AW_ARRAY[P.ix][0] + 1 + i]);
 								break;
 							}
 						}
-						playSE((r & 12288) == 0 ? i == 0 ? 6 : 9 : (r & 8192) == 0 ? i == 0 || i == 2 ? 6 : 9 : i == 0 || i == 3 ? 6 : 9);
+						playSE((r & (DIPAW_YOKOS | DIPAW_YOKO3)) == 0 ? i == 0 ? 6 : 9 : (r & DIPAW_YOKO3) == 0 ? i == 0 || i == 2 ? 6 : 9 : i == 0 || i == 3 ? 6 : 9);
 						break;
 					}
 				}
@@ -329,8 +329,8 @@ public partial class gameMain : GameContext
 					dipaRet = i;
 				diaErase(P.ix);
 				break;
-			case	65535:
-				if ((AW_CHSTS[P.ix] & 1073741824) != 0)
+			case	PHP_ACTEND:
+				if ((AW_CHSTS[P.ix] & DIPAWS_SKEY) != 0)
 					skeyOverEnd();
 				if (AW_MASTER[P.ix] > 0)
 				{
@@ -347,7 +347,7 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case	0 :
-				AW_ASTS[P.ix] |= 65536;
+				AW_ASTS[P.ix] |= AD_WANTEND;
 				AW_COUNT1[P.ix] = 0;
 				AW_PHASE[P.ix] = 1;
 				break;
@@ -364,7 +364,7 @@ public partial class gameMain : GameContext
 				killDroid(AW_DROID[P.ix], 1, AW_DROID[P.ix].Length - 1);
 				goto case 100;
 			case 100 :
-				AW_ASTS[P.ix] |= 65536;
+				AW_ASTS[P.ix] |= AD_WANTEND;
 
 				Color	crl = AW_DROID[P.ix][0].GetComponent<Renderer>().material.GetColor("_TintColor");
 				AW_COUNT2[P.ix] = getColorRGB(crl, 1);
@@ -384,7 +384,7 @@ public partial class gameMain : GameContext
 				setMonoColor(AW_DROID[P.ix][0].GetComponent<Renderer>().material, AW_COUNT2[P.ix], AW_COUNT3[P.ix] * AW_COUNT1[P.ix] / 10);
 				break;
 
-			case	65535:
+			case	PHP_ACTEND:
 				if (AW_MASTER[P.ix] > 0)
 				{
 					AW_SLAVE[AW_MASTER[P.ix]] = 0;
@@ -399,7 +399,7 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case 0 :
-				AW_DROID[P.ix] = new GameObject[(AW_CHSTS[P.ix] & 65536) != 0 ? AW_COUNT1[P.ix] : 23];
+				AW_DROID[P.ix] = new GameObject[(AW_CHSTS[P.ix] & 65536) != 0 ? AW_COUNT1[P.ix] : DOPARES_VOLM];
 				ExGraph.makeShadow(0, 0, AW_PZ[P.ix], AW_DROID[P.ix], 0);
 
 				AW_COUNT0[P.ix] = 0;
@@ -470,11 +470,11 @@ public partial class gameMain : GameContext
 				AW_SDX[P.ix] = 544;
 				ActorPosY[P.ix] = 180;
 				AW_DY[P.ix] = 680;
-				makeDiaWindow(15, 320, ActorPosY[P.ix] + AW_DY[P.ix] * .5f, 27, AW_DX[P.ix], AW_DY[P.ix], AW_DROID[P.ix], 0, 256);
+				makeDiaWindow(15, 320, ActorPosY[P.ix] + AW_DY[P.ix] * .5f, 27, AW_DX[P.ix], AW_DY[P.ix], AW_DROID[P.ix], 0, DIPAW_SHADOW);
 				drawDiaMidasi("お知らせ", 40, 40, 40, AW_DROID[P.ix], 0);
 
 				AW_SCY[P.ix] = AW_DY[P.ix] * .5f - BCA_RZ_ST;
-				ExGraph.drawZoomImage(matbox[1], 0, AW_SCY[P.ix], -.4f, 354, 284, 164, 60, 49290, 164, 60, AW_DROID[P.ix][1], AW_DROID[P.ix], 11);
+				ExGraph.drawZoomImage(matbox[1], 0, AW_SCY[P.ix], -.4f, 354, 284, 164, 60, 49290, 164, 60, AW_DROID[P.ix][DOPA_OYA], AW_DROID[P.ix], 11);
 				AW_SCY[P.ix] += ActorPosY[P.ix] + AW_DY[P.ix] * .5f + BCA_VW_ST;
 				ExGraph.drawText(AW_COUNT2[P.ix] == 0 ? osiraseTitle[AW_COUNT1[P.ix]] : komesTitle[AW_COUNT1[P.ix]], 320 - AW_SDX[P.ix] * .5f, ActorPosY[P.ix] + 40, 25, AW_SDX[P.ix], 0x8040, 32, 32, 40, DIMO_COLOR, uicame, AW_DROID[P.ix], 13);
 				ExGraph.drawText("－－－－－－－－－－－－－－－－－－", 320, ActorPosY[P.ix] + 150, 25, 0x8002, 32, 40, 0x40ff40, AW_DROID[P.ix], 14);
@@ -506,7 +506,7 @@ public partial class gameMain : GameContext
 				// single page.
 				if (miniosiVolm == 1 || AW_ARRAY[P.ix][AW_COUNT1[P.ix]] != 0)
 				{
-					skeySetM(skeyArea + 1 + 1, 600, "確認", 36, 36, 36, 0xffffff, 0x40c060);
+					skeySetM(skeyArea + 1 + 1, (SKA_WALL | SKEY_OSI_CEN), "確認", 36, 36, 36, 0xffffff, 0x40c060);
 					OscHelper.moveSkey(skeyArea + 1 + 1, 6, 320, AW_SCY[P.ix] + 3, 0);
 				}
 
@@ -514,12 +514,12 @@ public partial class gameMain : GameContext
 				{
 					if (AW_COUNT4[P.ix] > 0)
 					{
-						skeySet(skeyArea + 1, 89);
+						skeySet(skeyArea + 1, SKEY_OSI_BACK);
 						OscHelper.moveSkey(skeyArea + 1, 6, 320 - AW_DX[P.ix] * .5f + 50, AW_SCY[P.ix] + 5, 0);
 					}
 					if (AW_COUNT4[P.ix] < miniosiVolm - 1)
 					{
-						skeySet(skeyArea + 1 + 2, 90);
+						skeySet(skeyArea + 1 + 2, SKEY_OSI_NEXT);
 						OscHelper.moveSkey(skeyArea + 1 + 2, 6, 320 + AW_DX[P.ix] * .5f - 50, AW_SCY[P.ix] + 5, 0);
 					}
 				}
@@ -596,10 +596,10 @@ public partial class gameMain : GameContext
 				ActorPosY[P.ix] = 180;
 				AW_DY[P.ix] = 680;
 				AW_SDX[P.ix] = 544;
-				makeDiaWindow(15, 320, ActorPosY[P.ix] + AW_DY[P.ix] * .5f, 27, AW_DX[P.ix], AW_DY[P.ix], AW_DROID[P.ix], 0, 256);
+				makeDiaWindow(15, 320, ActorPosY[P.ix] + AW_DY[P.ix] * .5f, 27, AW_DX[P.ix], AW_DY[P.ix], AW_DROID[P.ix], 0, DIPAW_SHADOW);
 				drawDiaMidasi("お知らせ", 40, 40, 40, AW_DROID[P.ix], 0);
 				AW_SCY[P.ix] = AW_DY[P.ix] * .5f - BCA_RZ_ST;
-				ExGraph.drawZoomImage(matbox[1], 0, AW_SCY[P.ix], -.4f, 354, 284, 164, 60, 49290, 164, 60, AW_DROID[P.ix][1], AW_DROID[P.ix], 11);
+				ExGraph.drawZoomImage(matbox[1], 0, AW_SCY[P.ix], -.4f, 354, 284, 164, 60, 49290, 164, 60, AW_DROID[P.ix][DOPA_OYA], AW_DROID[P.ix], 11);
 				AW_SCY[P.ix] += ActorPosY[P.ix] + AW_DY[P.ix] * .5f + BCA_VW_ST;
 				ExGraph.drawText(AW_COUNT2[P.ix] == 0 ? osiraseTitle[AW_COUNT1[P.ix]] : komesTitle[AW_COUNT1[P.ix]], 320 - AW_SDX[P.ix] * .5f, ActorPosY[P.ix] + 40, 25, AW_SDX[P.ix], 0x8040, 32, 32, 40, DIMO_COLOR, uicame, AW_DROID[P.ix], 13);
 				ExGraph.drawText("－－－－－－－－－－－－－－－－－－", 320, ActorPosY[P.ix] + 150, 25, 0x8002, 32, 40, 0x40ff40, AW_DROID[P.ix], 14);
@@ -607,7 +607,7 @@ public partial class gameMain : GameContext
 
 				banaTex = null;
 				ComuController.ConnectStart(12);
-				gbanTime = DLEV_TAKO;
+				gbanTime = 1200;
 
 				AW_PHASE[P.ix] = 1036;
 				break;
@@ -619,7 +619,7 @@ public partial class gameMain : GameContext
 				{
 					killDroid(AW_DROID[P.ix], 12, 1);
 
-					AW_PHASE[P.ix] = PHP_SETE_NO_NAME;
+					AW_PHASE[P.ix] = 1152;
 					break;
 				}
 				if (ComuController.comuResult == 0)
@@ -628,7 +628,7 @@ public partial class gameMain : GameContext
 				{
 					killDroid(AW_DROID[P.ix], 12, 1);
 
-					AW_PHASE[P.ix] = PHP_SETE_NO_NAME;
+					AW_PHASE[P.ix] = 1152;
 					break;
 				}
 
@@ -701,35 +701,33 @@ public partial class gameMain : GameContext
 
 				mesBuffer[0] += "\n\n\n\n\n\n\n引きつぎなどに使うので\n大切に保管し、第三者へ教えたり\n公開したりしないでください。";
 				mesBuffer[1] = "確認";
-				makePlaneSelect(mesBuffer, 320, 480, 25, 32, 32, 40, P.ix, BGM_SHOP);
+				makePlaneSelect(mesBuffer, 320, 480, 25, 32, 32, 40, P.ix, 259);
 				i = AW_SLAVE[P.ix];
 
 				driveAct(i);
 				AW_CHRNO[P.ix] = skeyArea;
 				ExGraph.setupWall(-1, 1, 0xe0a060);
-				ExGraph.drawText(con_rescode, 0, col, -1, 49170, 48, 48, 48, DIMO_COLOR, AW_DROID[i][1], AW_DROID[i], 13);
+				ExGraph.drawText(con_rescode, 0, col, -1, 49170, 48, 48, 48, DIMO_COLOR, AW_DROID[i][DOPA_OYA], AW_DROID[i], 13);
 
 				if (by != 0)
 				{
-					ExGraph.drawText("※設定画面でいつでも確認できます。", 0, by, -1, 49170, 32, 32, 40, DIMO_COLOR, AW_DROID[i][1], AW_DROID[i], 14);
+					ExGraph.drawText("※設定画面でいつでも確認できます。", 0, by, -1, 49170, 32, 32, 40, DIMO_COLOR, AW_DROID[i][DOPA_OYA], AW_DROID[i], 14);
 				}
 
 				skeySet(skeyArea + 2, 18);
 				OscHelper.moveSkey(skeyArea + 2, 6, 200, axbot, 0f);
 
 				skeySet(skeyArea + 3, 18);
-				OscHelper.moveSkey(skeyArea + 3, 6, DEFD_WIDTH, axbot, 0f);
+				OscHelper.moveSkey(skeyArea + 3, 6, 440, axbot, 0f);
 
 				Material		matc = new Material(Shader.Find("Unlit/Transparent"));
 				matc.color = Color.white;
-				Texture			texc = Resources.Load("Image/mail", typeof(Texture)) as Texture;
-				matc.mainTexture = texc;
+				matc.mainTexture = Resources.Load("Image/mail", typeof(Texture)) as Texture;
 				ExGraph.drawZoomImage(matc, 0, 0, -1, 0, 0, 0, 0, 49290, 120, 120, sob[(skeyArea + 2) * 4], AW_DROID[i], 15);
 
 				Material		matd = new Material(Shader.Find("Unlit/Transparent"));
 				matd.color = Color.white;
-				Texture			texd = Resources.Load("Image/camera", typeof(Texture)) as Texture;
-				matd.mainTexture = texd;
+				matd.mainTexture = Resources.Load("Image/camera", typeof(Texture)) as Texture;
 				ExGraph.drawZoomImage(matd, 0, 0, -1, 0, 0, 0, 0, 49290, 120, 120, sob[(skeyArea + 3) * 4], AW_DROID[i], 16);
 
 				AW_PHASE[P.ix] = 256;
@@ -830,16 +828,16 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case	0 :
-				AW_ASTS[P.ix] |= 65536;
-				AW_DROID[P.ix] = new GameObject[23];
+				AW_ASTS[P.ix] |= AD_WANTEND;
+				AW_DROID[P.ix] = new GameObject[DOPARES_VOLM];
 
 				i = AW_COUNT4[P.ix];
 				// Rows 0 and 1 have three share buttons (index 2 is not used) and row 2 is a
 				// reward prompt. AW_COUNT2 is the gold amount shown.
-				ActorPosY[P.ix] = i < 2 ? DEFD_WIDTH : 300;
+				ActorPosY[P.ix] = i < 2 ? 440f : 300;
 				AW_DY[P.ix] = i < 2 ? 400 : AW_COUNT2[P.ix] > 0 ? 610 : 550;
 
-				makeDiaWindow(3, 320, ActorPosY[P.ix] + AW_DY[P.ix] * .5f, 31, 560, AW_DY[P.ix], AW_DROID[P.ix], 0, 256);
+				makeDiaWindow(3, 320, ActorPosY[P.ix] + AW_DY[P.ix] * .5f, 31, 560, AW_DY[P.ix], AW_DROID[P.ix], 0, DIPAW_SHADOW);
 				ExGraph.drawText(
 						i < 2 ? "どれでつぶやきますか？" : "「たこやきコロタン」のことを\n" + userName + "のお友だちにも\n広めてもらえませんか？",
 				320, ActorPosY[P.ix] + (i < 2 ? 30 : 100), 28, 0x8002, 32, 32, 40, DIMO_COLOR, uicame, AW_DROID[P.ix], 11);
@@ -860,14 +858,14 @@ public partial class gameMain : GameContext
 
 				float		cy = ActorPosY[P.ix] + (i < 2 ? 180 : 330);
 
-				skeySet(skeyArea, 18);
-				skeySet(skeyArea + 1, 18);
-				skeySet(skeyArea + 3, 18);
+				skeySet(skeyArea, SKEY_TUBU);
+				skeySet(skeyArea + 1, SKEY_TUBU);
+				skeySet(skeyArea + 3, SKEY_TUBU);
 				OscHelper.moveSkey(skeyArea, 6, 160, cy, 0);
 				OscHelper.moveSkey(skeyArea + 1, 6, 320, cy, 0);
 				OscHelper.moveSkey(skeyArea + 3, 6, 480, cy, 0);
 
-				skeySetM(skeyArea + 4, 85, i < 2 ? "つぶやかない" : "広めない", 32, 32, 0x206030, 0x206030);
+				skeySetM(skeyArea + 4, SKEY_DIA_BUT, i < 2 ? "つぶやかない" : "広めない", 32, 32, 0x206030, 0x206030);
 				OscHelper.moveSkey(skeyArea + 4, 6, 320, cy + 130, 0);
 
 				Material[]		mat = new Material[4];
@@ -877,8 +875,7 @@ public partial class gameMain : GameContext
 
 					mat[i] = new Material(Shader.Find("Unlit/Transparent"));
 					mat[i].color = Color.white;
-					Texture		tex = Resources.Load("Image/" + STB_MUTICON[i], typeof(Texture)) as Texture;
-					mat[i].mainTexture = tex;
+					mat[i].mainTexture = Resources.Load("Image/" + STB_MUTICON[i], typeof(Texture)) as Texture;
 					ExGraph.drawZoomImage(mat[i], 0, 0, -1, 0, 0, 0, 0, 49290, 120, 120, sob[(skeyArea + i) * 4], AW_DROID[P.ix], 13 + i);
 				}
 				AW_PHASE[P.ix] = 256;
@@ -931,7 +928,7 @@ public partial class gameMain : GameContext
 				killAct(P.ix);
 				break;
 
-			case	65535 :
+			case	PHP_ACTEND :
 				dipaAct = 0;
 				break;
 			}
@@ -941,7 +938,7 @@ public partial class gameMain : GameContext
 			switch (ph)
 			{
 			case	0 :
-				AW_ASTS[P.ix] |= 65536;
+				AW_ASTS[P.ix] |= AD_WANTEND;
 				AW_DROID[P.ix] = new GameObject[1];
 
 				AW_COUNT3[P.ix] = 0;
@@ -951,7 +948,7 @@ public partial class gameMain : GameContext
 				goto case 128;
 			case	128 :
 				AW_SLAVE[P.ix] = 0;
-				if ((AW_CHSTS[P.ix] & 2048) == 0)
+				if ((AW_CHSTS[P.ix] & COSEQW_TRANS) == 0)
 				{
 					drawComuKuru(AW_DROID[P.ix]);
 					noTouch = true;
@@ -980,7 +977,7 @@ public partial class gameMain : GameContext
 				actionComuKuru(AW_DROID[P.ix]);
 				if (ComuController.comuBusy)
 					break;
-				if ((AW_CHSTS[P.ix] & 2048) == 0)
+				if ((AW_CHSTS[P.ix] & COSEQW_TRANS) == 0)
 				{
 					killDroid(AW_DROID[P.ix]);
 					noTouch = false;
@@ -1010,9 +1007,9 @@ public partial class gameMain : GameContext
 				mesBuffer[0] = "通信に失敗しました。\nやり直しますか？\n（いいえならアプリを終了します）";
 				mesBuffer[1] = "はい";
 				mesBuffer[2] = "いいえ";
-				makePlaneSelect(mesBuffer, 320, 480, 9, 32, 32, 40, P.ix, BGM_SHOP);
+				makePlaneSelect(mesBuffer, 320, 480, 9, 32, 32, 40, P.ix, 259);
 
-				AW_PHASE[P.ix] = GAP_GO_FAILED;
+				AW_PHASE[P.ix] = 528;
 				break;
 
 			case	528 :
@@ -1036,15 +1033,15 @@ public partial class gameMain : GameContext
 				mesBuffer = new string[2];
 				mesBuffer[0] = (matbox[5] != null ? "\n\n" : "") + "サーバーメンテナンスです。\n確認後にアプリを終了します。";
 				mesBuffer[1] = "確認";
-				makePlaneSelect(mesBuffer, 320, 480, 9, 32, 32, 40, P.ix, BGM_SHOP);
+				makePlaneSelect(mesBuffer, 320, 480, 9, 32, 32, 40, P.ix, 259);
 
 				driveAct(AW_SLAVE[P.ix]);
 				if (matbox[5] != null)
 				{
-					ExGraph.drawZoomImage(matbox[5], 0, -126, -4, 920, 424, 104, 104, 49290, 104, 104, AW_DROID[AW_SLAVE[P.ix]][1], AW_DROID[AW_SLAVE[P.ix]], 13);
+					ExGraph.drawZoomImage(matbox[5], 0, -126, -4, 920, 424, 104, 104, 49290, 104, 104, AW_DROID[AW_SLAVE[P.ix]][DOPA_OYA], AW_DROID[AW_SLAVE[P.ix]], 13);
 				}
 
-				AW_PHASE[P.ix] = PHP_TM_GOLD;
+				AW_PHASE[P.ix] = 784;
 				break;
 			case	784 :
 				if (AW_SLAVE[P.ix] > 0)
@@ -1057,11 +1054,11 @@ public partial class gameMain : GameContext
 				mesBuffer = new string[2];
 				mesBuffer[0] = "あなたのユーザー登録が\n無効になっています。\n確認後にアプリを終了します。";
 				mesBuffer[1] = "確認";
-				makePlaneSelect(mesBuffer, 320, 480, 9, 32, 32, 40, P.ix, BGM_SHOP);
-				AW_PHASE[P.ix] = PHP_TM_GOLD;
+				makePlaneSelect(mesBuffer, 320, 480, 9, 32, 32, 40, P.ix, 259);
+				AW_PHASE[P.ix] = 784;
 				break;
 
-			case	65535:
+			case	PHP_ACTEND:
 				coseqAct = 0;
 				break;
 			}
@@ -1094,7 +1091,7 @@ public partial class gameMain : GameContext
 					// failure.
 					StartCoroutine(corocoroBox(P.ix, AW_ARRAY[P.ix][ax * 6] >= 0));
 
-					AW_PHASE[P.ix] = GAP_GO_SET;
+					AW_PHASE[P.ix] = 272;
 					break;
 				}
 
@@ -1157,7 +1154,7 @@ public partial class gameMain : GameContext
 				}
 				goto case 256;
 
-			case	65535:
+			case	PHP_ACTEND:
 				coutAct = 0;
 				break;
 			}
@@ -1216,7 +1213,7 @@ public partial class gameMain : GameContext
 		if ((anc & DIPAW_SHADOW) != 0)
 			ExGraph.makeShadow(0, 152, z + 2, droray, st);
 		if ((type & 1) != 0)
-			ExGraph.makeFreeWindow(DBOX_ND_ABACK, x, y, z, w, h, 0x808A, uicame, droray, st + 1);
+			ExGraph.makeFreeWindow(DBOX_ND_ABACK, x, y, z, w, h, 0x808A, uicame, droray, st + DOPA_OYA);
 		if ((type & 2) != 0)
 			ExGraph.makeFreeWindow(DBOX_ND_BWAKU, x, y, z - .2f, w - 16, h - 16, 0x808A, uicame, droray, st + 2);
 		if ((type & 4) != 0)
@@ -1229,8 +1226,8 @@ public partial class gameMain : GameContext
 	public void drawDiaMidasi(string str, float fsx, float fsy, float ch, GameObject[] droray, int st)
 	{
 		ExGraph.getSizeString(str, fsx, fsy, ch, null);
-		ExGraph.makeFreeWindow(DBOX_ND_MIDASI, 0, -diaH * .5f, -.5f, mesvec2.x + 96, mesvec2.y + 32, 0xC08A, droray[st + 1], droray, st + DOPA_MIDASI);
-		ExGraph.drawText(str, 0, -diaH * .5f, -1, 0xC00A, fsx, fsy, ch, DIMO_WHITE, droray[st + 1], droray, st + DOPA_MIDASI + 1);
+		ExGraph.makeFreeWindow(DBOX_ND_MIDASI, 0, -diaH * .5f, -.5f, mesvec2.x + 96, mesvec2.y + 32, 0xC08A, droray[st + DOPA_OYA], droray, st + DOPA_MIDASI);
+		ExGraph.drawText(str, 0, -diaH * .5f, -1, 0xC00A, fsx, fsy, ch, DIMO_WHITE, droray[st + DOPA_OYA], droray, st + DOPA_MIDASI + 1);
 	}
 
 	// The dialog closes its keys now and fades out as DIALOG_ERASE; dipaAct (or the master's

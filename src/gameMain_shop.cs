@@ -13,13 +13,13 @@ public partial class gameMain : GameContext {
 		int i, cnt, id, va;
 		// Gold shop, premium shop and storage share one phase flow; the prize machine has its own
 		// flow below.
-		if( pmode == 10240 || pmode == GSHOP_MAIN || pmode == REFRI_MAIN ){
+		if( pmode == SHOP_MAIN || pmode == GSHOP_MAIN || pmode == REFRI_MAIN ){
 			switch( ph ){
 			case 0:
 				AW_ASTS[ix] |= 64;
 				shopMode = pmode;
 				AW_PHASE[ix] = 8;
-				if( shopMode == 10240 ){
+				if( shopMode == SHOP_MAIN ){
 					// The premium shop first runs comms sequence 47 and a data update in phase 4,
 					// so it starts at phase 4 while the other two go straight to phase 8.
 					filoSetArray( RLT_SHOP );
@@ -46,8 +46,8 @@ public partial class gameMain : GameContext {
 				if( !checkLoad() ) return;
 				OscHelper.EnableBanner();
 				sshop_Change = false;
-				CUB[12] = 0;
-				if( shopMode == 10240 ){
+				CUB[CUB_SHOP] = 0;
+				if( shopMode == SHOP_MAIN ){
 					fixGenShop();
 					shopVolm = 0;
 					// Gold shop list: rotating entries come first, taken only from buffer slots
@@ -62,7 +62,7 @@ public partial class gameMain : GameContext {
 							if( Character.checkNewTaco( id ) ){
 								// Items passing checkNewTaco stay hidden until their bit in
 								// recordData[44] is set; with id 280 that is bit 4.
-								if( (recordData[44] & (0x01<<(4+id-280))) == 0 ) continue;
+								if( (recordData[REC_GTAKOBIT] & (0x01<<(4+id-280))) == 0 ) continue;
 							}
 							shopArray[shopVolm] = id;
 							va = getItemPrice( id, 0 );
@@ -92,7 +92,7 @@ public partial class gameMain : GameContext {
 							shopAtr[shopVolm++] = 0;
 						}else{
 							shopVArray[shopVolm] = (100-svnshop_Dis[i])*va/100;
-							shopAtr[shopVolm++] = DIPAW_SKEY;
+							shopAtr[shopVolm++] = 0x00020000;
 						}
 					}
 					// Finds the first item with id 512..767 so key 4 can jump to that group.
@@ -142,7 +142,7 @@ public partial class gameMain : GameContext {
 							shopAtr[shopVolm++] = 0;
 						}else{
 							shopVArray[shopVolm] = (100-svsshop_Dis[i])*va/100;
-							shopAtr[shopVolm++] = DIPAW_SKEY;
+							shopAtr[shopVolm++] = 0x00020000;
 						}
 					}
 					for( i=0; i<shopVolm; i++ ){
@@ -154,10 +154,10 @@ public partial class gameMain : GameContext {
 				}else{					// Refrigelator
 					// Storage lists the stored ingredients; the jump goes to the first id of 768
 					// or more.
-					shopVolm = recordData[33];
+					shopVolm = recordData[REC_ITEM_ALL];
 					AW_COUNT3[ix] = 0;
 					for( i=0; i<shopVolm; i++ ){
-						if( decoInt(recordData[1024+i]) >= 768 ) break;
+						if( decoInt(recordData[REC_GUZAI+i]) >= 768 ) break;
 					}
 					if( shopVolm < 5 ){
 						i = 0;
@@ -233,7 +233,7 @@ public partial class gameMain : GameContext {
 				if( Store.Instance.lagBuy() ) cnt++;
 				if( (outItem=OscHelper.checkSibPhase(20)) >= 0 ){
 					OscHelper.saveKakin ();
-					AW_PHASE[ix] = GAP_GO_SET;
+					AW_PHASE[ix] = 272;
 					break;
 				}else if( cnt > 0 ){
 					OscHelper.saveKakin ();
@@ -325,9 +325,7 @@ public partial class gameMain : GameContext {
 								skeySet( 4, 0 );
 								skeySetM( 8, 66, "はい", 32.0f, 32.0f, 0x00804000, 0x8060 );
 								skeySetM( 9, 66, "いいえ", 32.0f, 32.0f, 0x00804000, 0x8060 );
-								// REC_GENSHOP_BUF is used here as the phase number of the yes/no
-								// confirmation; the only confirm handler shown is case 320.
-								AW_PHASE[ix] = REC_GENSHOP_BUF;
+								AW_PHASE[ix] = 320;
 							}else{
 								playSE( 9, 0 );
 								itemSelOff( false );
@@ -339,7 +337,7 @@ public partial class gameMain : GameContext {
 								skeySet( 4, 0 );
 								skeySetM( 8, 66, "はい", 32.0f, 32.0f, 0x00804000, 0x8060 );
 								skeySetM( 9, 66, "いいえ", 32.0f, 32.0f, 0x00804000, 0x8060 );
-								AW_PHASE[ix] = REC_GENSHOP_BUF;
+								AW_PHASE[ix] = 320;
 							}
 							return;
 						}
@@ -474,7 +472,7 @@ public partial class gameMain : GameContext {
 						skeyReset();
 						// Rotating entries whose closing minute has passed are refused at confirm
 						// time, because the list was built before they closed.
-						if( (shopAtr[barHold[0]] & 0x00010000) != 0 && recordData[REC_GENSHOP_BUF+(shopAtr[barHold[0]]&PHP_ACTEND)*4+3] < GameSub.getNowMin() ){
+						if( (shopAtr[barHold[0]] & 0x00010000) != 0 && recordData[REC_GENSHOP_BUF+(shopAtr[barHold[0]]&0xFFFF)*4+3] < GameSub.getNowMin() ){
 							playSE( 9, 1 );
 							// barManag maps a display slot (index modulo barDMax) to a row; the
 							// slot is cleared only if it still belongs to this row.
@@ -498,14 +496,14 @@ public partial class gameMain : GameContext {
 						// Storage sale: the gold cap is checked before the count changes, so a
 						// warning can follow the sale.
 						goldBreak = getGoldLim( selshAll );
-						cnt = (int) decoCS( barVArray[0][barVPlus[0]+barHold[0]] );
+						cnt = decoCS( barVArray[0][barVPlus[0]+barHold[0]] );
 						i = cnt-selshVolm;
 						// Selling the whole stack deletes the entry and rebuilds the list;
 						// otherwise only the count is stored again.
 						if( (i) == 0 ){
 							delGuzai( barPlus[0]+barHold[0] );
 							OscHelper.transSit ();
-							shopVolm = recordData[33];
+							shopVolm = recordData[REC_ITEM_ALL];
 							initShopList( 1 );
 						}else{
 							barVArray[0][barVPlus[0]+barHold[0]] = encoCS(i);
@@ -535,16 +533,16 @@ public partial class gameMain : GameContext {
 					// First-time hint after a purchase fills the category, chosen by whether
 					// recordData[32] is at least 228; each first message is shown once, using a
 					// flag bit in recordData[6].
-					if( recordData[32]>=228 ){
-						if( (recordData[6]&OVS_TRDF) == 0 ){
-							recordData[6] |= OVS_TRDF;
+					if( recordData[REC_ITEM_MAX]>=SOUKO_MAX ){
+						if( (recordData[REC_HINTBIT]&(1<<BIT_HINT_FULLDM)) == 0 ){
+							recordData[REC_HINTBIT] |= (1<<BIT_HINT_FULLDM);
 							TutorialFix.setTutoMes( null, 35, -1, 260 );
 						}else{
 							TutorialFix.setTutoMes( null, 28, -1, 260 );
 						}
 					}else{
-						if( (recordData[6]&0x2000) == 0 ){
-							recordData[6] |= 0x2000;
+						if( (recordData[REC_HINTBIT]&0x2000) == 0 ){
+							recordData[REC_HINTBIT] |= 0x2000;
 							TutorialFix.setTutoMes( null, 34, -1, 260 );
 						}else{
 							TutorialFix.setTutoMes( null, 28, -1, 260 );
@@ -565,7 +563,7 @@ public partial class gameMain : GameContext {
 
 			case 336:
 				// Item 6 is the restore token; it runs a restore instead of a purchase.
-				if( selshItem == 6 ){			// リストアトークン
+				if( selshItem == ITEM_RESTORE ){			// リストアトークン
 					initBuySeq( "リストア処理中です\nしばらくお待ちください", 260, 1 );
 					AW_PHASE[ix] = 416;
 				}else{
@@ -575,7 +573,7 @@ public partial class gameMain : GameContext {
 						mesBuffer[1] = "確認";
 						mesBuffer[0] = "購入処理が終わっていない\nアイテムが多量にあるため\n新たな購入ができません。";
 						GameMain.makePlaneSelect( mesBuffer, 320, 480, 20, 32, 32, 40, 0, 256 );
-						AW_PHASE[ix] = REC_ABAT_HIST;
+						AW_PHASE[ix] = 352;
 					}else{
 						sndBuffer[0] = selshItem;
 						sndBuffer[1] = 1;
@@ -617,7 +615,7 @@ public partial class gameMain : GameContext {
 					mesBuffer[0] = getItemName(selshItem)+"の\n購入はもう少し時間が\nかかりそうです。";
 					mesBuffer[1] = "確認";
 					GameMain.makePlaneSelect( mesBuffer, 320, 480, 20, 32, 32, 40, 0, 256 );
-					AW_PHASE[ix] = REC_ABAT_HIST;
+					AW_PHASE[ix] = 352;
 				}
 				break;
 			case 344:
@@ -675,12 +673,12 @@ public partial class gameMain : GameContext {
 			case 384:							// 購入OK時の処理
 				playSE( 21, 1 );
 				getItem( selshItem, selshVolm );
-				if( pmode == 10240 ){
+				if( pmode == SHOP_MAIN ){
 					logGold( 10, selshItem, selshPrice, selshVolm );
 					getGold(-selshAll);
 				}
 				if( (shopAtr[barHold[0]] & 0x00010000) != 0 ){
-					i = shopAtr[barHold[0]] & PHP_ACTEND;
+					i = shopAtr[barHold[0]] & 0xFFFF;
 					// Rotating stock is reduced by the quantity bought and never goes below zero.
 					if( (recordData[REC_GENSHOP_BUF+i*4+2] -= selshVolm) < 0 ) recordData[REC_GENSHOP_BUF+i*4+2] = 0;
 				}
@@ -704,9 +702,9 @@ public partial class gameMain : GameContext {
 					if( restoreVolm > 0 ){
 						// Restored purchases raise recordData[32] to at least 20 plus 8 for each
 						// restored item: 3 items give 44. It is never lowered.
-						i = restoreVolm*8+20;
-						if( recordData[32] < i ){
-							recordData[32] = i;
+						i = restoreVolm*ADD_SOUKO+FIRST_SOUKO;
+						if( recordData[REC_ITEM_MAX] < i ){
+							recordData[REC_ITEM_MAX] = i;
 							OscHelper.saveRecord(true);
 						}
 					}
@@ -714,13 +712,13 @@ public partial class gameMain : GameContext {
 					mesBuffer[1] = "確認";
 					mesBuffer[0] = "リストアが完了しました。";
 					GameMain.makePlaneSelect( mesBuffer, 320, 480, 20, 32, 32, 40, 0, 256 );
-					AW_PHASE[ix] = REC_ABAT_HIST;
+					AW_PHASE[ix] = 352;
 				}else{
 					mesBuffer = new string[2];
 					mesBuffer[1] = "確認";
 					mesBuffer[0] = "リストアに失敗しました。";
 					GameMain.makePlaneSelect( mesBuffer, 320, 480, 20, 32, 32, 40, 0, 256 );
-					AW_PHASE[ix] = REC_ABAT_HIST;
+					AW_PHASE[ix] = 352;
 				}
 				break;
 
@@ -753,8 +751,8 @@ public partial class gameMain : GameContext {
 					// pending value in recordData[95], clearing it first.
 					if( shopMode == GSHOP_MAIN && sshop_Change ){
 						recordData[13] = GameSub.getNowMin();
-						sndBuffer[0] = decoInt( recordData[95] );
-						recordData[95] = encoInt(0);
+						sndBuffer[0] = decoInt( recordData[REC_KHAPPY] );
+						recordData[REC_KHAPPY] = encoInt(0);
 						OscHelper.saveRecord( true );
 						makeComuSeq( 23 );
 						AW_PHASE[ix] = 1040;
@@ -798,8 +796,8 @@ public partial class gameMain : GameContext {
 			case 4128:
 				if( shopMode == GSHOP_MAIN && sshop_Change ){
 					recordData[13] = GameSub.getNowMin();
-					sndBuffer[0] = decoInt( recordData[95] );
-					recordData[95] = encoInt(0);
+					sndBuffer[0] = decoInt( recordData[REC_KHAPPY] );
+					recordData[REC_KHAPPY] = encoInt(0);
 					OscHelper.saveRecord( true );
 					makeComuSeq( 23 );
 					// Phases 4096/4112/4128 go to +128 to wait for comms, or +256 to wait for the
@@ -828,7 +826,7 @@ public partial class gameMain : GameContext {
 				seniFix( false, true, false );
 				AW_PHASE[ix] = 0;
 				safeMemory(200);
-				AW_ACTNO[ix] = shopMode = ( ph == 4352 ? 10240 : ( ph == 4368 ? GSHOP_MAIN : REFRI_MAIN ) );
+				AW_ACTNO[ix] = shopMode = ( ph == 4352 ? SHOP_MAIN : ( ph == 4368 ? GSHOP_MAIN : REFRI_MAIN ) );
 				break;
 			}
 		}else if( pmode == GACHA_MAIN ){
@@ -836,7 +834,7 @@ public partial class gameMain : GameContext {
 			if( ph>0 && gbanPhase > 0 ) actionGban();
 			switch( ph ){
 			case 0:
-				if( (CUB[11]&0x0004) == 0 ){
+				if( (CUB[CUB_GACHA]&0x0004) == 0 ){
 					// Bit 0x0004 of CUB[11] picks the recipe machine, which draws from a different
 					// banner set.
 					gbanner = makeRandomInt( getVersion[16]+(isKakera()?1:0) );
@@ -857,7 +855,7 @@ public partial class gameMain : GameContext {
 				setFade( 1, 512, 0, -1 );
 				playBGM( BGM_SHOP, 0 );
 				renTime = 0;
-				AW_DIST[ix] = (CUB[11]&0x0004)==0?360:420;
+				AW_DIST[ix] = (CUB[CUB_GACHA]&0x0004)==0?360:420;
 				AW_COUNT2[ix] = 0;
 				AW_COUNT3[ix] = GameSub.calVeroTime( 1200, -12, 4 );
 				AW_PHASE[ix] = 16;
@@ -867,13 +865,13 @@ public partial class gameMain : GameContext {
 				actionKanban( ix );
 				if( AW_COUNT3[ix]>0 ) overObjectPos( droBase[19], 2, 0, GameSub.calVero( -12, 4, --AW_COUNT3[ix] )+GMACHINE_Y, 0 );
 				if( AW_COUNT3[ix]==0 && AW_COUNT2[ix]==3 ){
-					if( CUB[11] >= 0x0004 ){
+					if( CUB[CUB_GACHA] >= 0x0004 ){
 						countCheck = 0;
 						drawOnYoga();
 					}
 					gbanPhase = 256;
 					// Prizes held from an earlier spin must be handed out before new input.
-					if( recordData[16] > 0 ){
+					if( recordData[REC_GBUFFER] > 0 ){
 						AW_PHASE[ix] = 2048;
 					}else{
 						setGachaKey();
@@ -901,9 +899,9 @@ public partial class gameMain : GameContext {
 				cnt = vive( 20, 1 );
 				OscHelper.offsetSkey( 7, 2, 0, -cnt, 0 );
 				OscHelper.offsetSkey( 8, 2, 0, -cnt, 0 );
-				if( CUB[11] >= 0x0004 ){
-					// In recipe mode the display is redrawn every DLEV_TAKO+1 frames.
-					if( ++countCheck > DLEV_TAKO ){
+				if( CUB[CUB_GACHA] >= 0x0004 ){
+					// In recipe mode the display is redrawn every 1201 frames.
+					if( ++countCheck > 1200 ){
 						countCheck = 0;
 						drawOnYoga();
 					}
@@ -928,7 +926,7 @@ public partial class gameMain : GameContext {
 					// Keys 3/7 and 4/8 switch the machine; pressing the side that is already shown
 					// only plays a refusal sound.
 					skeyAgain(3);
-					if( (CUB[11]&0x0004) != 0 ){
+					if( (CUB[CUB_GACHA]&0x0004) != 0 ){
 						playSE( 23, 1 );
 						skeySet( 7, 0 );
 						AW_PHASE[ix] = 256;
@@ -938,7 +936,7 @@ public partial class gameMain : GameContext {
 					}
 				}else if( checkST( 4 ) || checkST( 8 ) ){
 					skeyAgain(4);
-					if( (CUB[11]&0x0004) == 0 ){
+					if( (CUB[CUB_GACHA]&0x0004) == 0 ){
 						skeySet( 8, 0 );
 						playSE( 23, 1 );
 						AW_PHASE[ix] = 256;
@@ -950,17 +948,17 @@ public partial class gameMain : GameContext {
 					playSE( 9, 0 );
 					skeyReset();
 					// Held prizes block a spin.
-					if( recordData[16] > 0 ){
-						AW_PHASE[ix] = PHP_LOBBY_BATTLE;
+					if( recordData[REC_GBUFFER] > 0 ){
+						AW_PHASE[ix] = 2304;
 					}else{
-						if( CUB[11] < 4 ){
-							cnt = checkItemVolmZero( 768 );
+						if( CUB[CUB_GACHA] < 4 ){
+							cnt = checkItemVolmZero( ITEM_TICKET );
 							// Ordinary spin: a ticket is used first, gold only when there is no
 							// ticket; with neither, the shortage dialog is shown.
-							if( cnt == 0 && decoInt(recordData[5]) < gaprice[0] ){
+							if( cnt == 0 && decoInt(recordData[REC_GOLD]) < gaprice[0] ){
 								AW_PHASE[ix] = 2560;
 							}else if( cnt > 0 ){
-								minusItem( 768, 1 );
+								minusItem( ITEM_TICKET, 1 );
 								AW_PHASE[ix] = 512;
 							}else{
 								logGold( 20, 1, gaprice[0], 1 );
@@ -972,7 +970,7 @@ public partial class gameMain : GameContext {
 							// first.
 							if( !checkYoga() ){
 								AW_PHASE[ix] = 112;
-							}else if( decoInt(recordData[5]) < calGaPrice(2) ){
+							}else if( decoInt(recordData[REC_GOLD]) < calGaPrice(2) ){
 								AW_PHASE[ix] = 2560;
 							}else{
 								logGold( 21, 1, calGaPrice(2), 1 );
@@ -1007,7 +1005,7 @@ public partial class gameMain : GameContext {
 			case 256:
 				skeyTrans = true;
 				OscHelper.skeyRenew ();
-				AW_DIST[ix] = (CUB[11]&0x0004)==0?420:360;
+				AW_DIST[ix] = (CUB[CUB_GACHA]&0x0004)==0?420:360;
 				AW_COUNT2[ix] = 0;
 				AW_COUNT3[ix] = 0;
 				AW_PHASE[ix]++;
@@ -1019,8 +1017,8 @@ public partial class gameMain : GameContext {
 				ActorPosY[ix] = GameSub.calVero( -12, 4, ++AW_COUNT3[ix] )+GMACHINE_Y;
 				overObjectPos( droBase[19], 2, 0, ActorPosY[ix], 0 );
 				if( ActorPosY[ix] >= 1200 ){
-					CUB[11] ^= 0x0004;
-					ExGraph.drawZoomImage( matbox[20], 320, ActorPosY[ix], 1458, (CUB[11]<4?0:200), 0, 200, 360, 138, 200, 360, macame, droBase, 19 );
+					CUB[CUB_GACHA] ^= 0x0004;
+					ExGraph.drawZoomImage( matbox[20], 320, ActorPosY[ix], 1458, (CUB[CUB_GACHA]<4?0:200), 0, 200, 360, 138, 200, 360, macame, droBase, 19 );
 					AW_PHASE[ix]++;
 				}
 				break;
@@ -1032,7 +1030,7 @@ public partial class gameMain : GameContext {
 				}
 				if( AW_COUNT3[ix]==0 && AW_COUNT2[ix]==3 ){
 					checkGachaMode();
-					drawTicketGacha( CUB[11]&0x4 );
+					drawTicketGacha( CUB[CUB_GACHA]&0x4 );
 					skeyTrans = false;
 					OscHelper.skeyRenew ();
 					setGachaKey();
@@ -1044,14 +1042,14 @@ public partial class gameMain : GameContext {
 			case 513:
 				intLocal[1] = 0;
 				if( ph == 512 ){
-					drawTicketGacha( CUB[11]&0x4 );
+					drawTicketGacha( CUB[CUB_GACHA]&0x4 );
 				}else{
 					drawMoneyGacha ();
 				}
 				checkGachaMode();
 				// recordData[12] gets a random 2 or 3 when it is zero.
-				if( recordData[12] == 0 ){
-					recordData[12] = makeRandomInt( 2 )+2;
+				if( recordData[REC_SIKOMI] == 0 ){
+					recordData[REC_SIKOMI] = makeRandomInt( 2 )+2;
 				}
 				// Prize list: recordData[16] is the count, 17.. are item ids and 20.. are amounts.
 				switch( ( cnt = makeGachaItem( checkGachaTable() ) ) ){
@@ -1065,7 +1063,7 @@ public partial class gameMain : GameContext {
 					}else{
 						recordData[20] = volmGacha(id)*3;
 					}
-					recordData[16] = 1;
+					recordData[REC_GBUFFER] = 1;
 					break;
 				case 1:
 					for( i=0; i<2; i++ ){
@@ -1081,7 +1079,7 @@ public partial class gameMain : GameContext {
 						// Extra draws get 1.5 times the amount in integer maths: 5 becomes 7.
 						recordData[20+i] = recordData[20+i]*15/10;
 					}
-					recordData[16] = i;
+					recordData[REC_GBUFFER] = i;
 					break;
 				case 2:
 					for( i=0; i<3; i++ ){
@@ -1093,16 +1091,16 @@ public partial class gameMain : GameContext {
 							break;
 						}
 					}
-					recordData[16] = i;
+					recordData[REC_GBUFFER] = i;
 					break;
 				case 3:
 					id = searchGacha( nGachaVolm, sGachaVolm, makeRandomInt( sGachaRate ) );
 					recordData[17] = gact_ID[id];
 					recordData[20] = volmGacha(id);
-					recordData[16] = 1;
+					recordData[REC_GBUFFER] = 1;
 					break;
 				case 4:
-					recordData[16] = 1;
+					recordData[REC_GBUFFER] = 1;
 					i = 100;
 					// Up to 100 tries to avoid the same recipe as last time; after that a repeat
 					// is allowed.
@@ -1116,13 +1114,13 @@ public partial class gameMain : GameContext {
 					recordData[20] = 1;
 					break;
 				case 10:
-					recordData[16] = 1;
-					if( gachaItem>=4096 && gachaItem<ITEM_KZANGAI ){
+					recordData[REC_GBUFFER] = 1;
+					if( gachaItem>=ITEM_KAKERA && gachaItem<ITEM_KZANGAI ){
 						// Fragment prizes store the generic fragment id 4096 and an amount taken
 						// from the table by the high byte.
 						id = GameSub.TBL_KAKERA_VOLM[(gachaItem>>8)-16];
 						recordData[20] = id;
-						recordData[17] = 4096;
+						recordData[17] = ITEM_KAKERA;
 					}else{
 						recordData[17] = gachaItem;
 						recordData[20] = 1;
@@ -1132,15 +1130,13 @@ public partial class gameMain : GameContext {
 				sweepGachaItem ();
 				ExGraph.makeDirectGOB( zukanObject, 0, "ANIME/gacha/effect_gacha", droidOya, 320, 2000, 650, 1, quazero );
 				GameObject oya = zukanObject[0].transform.Find( "case_model" ).gameObject;
-				Texture texture = Resources.Load("ANIME/gacha/gacha_effect_tx0"+((CUB[11]&0x4)/4+1), typeof(Texture2D)) as Texture2D;
+				Texture texture = Resources.Load("ANIME/gacha/gacha_effect_tx0"+((CUB[CUB_GACHA]&0x4)/4+1), typeof(Texture2D)) as Texture2D;
 				oya.GetComponent<Renderer>().material.mainTexture = texture;
 				zukanObject[0].GetComponent<Animation>().Play("gacha_A");
 				setObjectPos( zukanObject[0], 320, 480, 650 );
 				ActorPosY[ix] = 1200;
 				overObjectPos( droBase[19], 2, 0, ActorPosY[ix], 0 );
-				// GAP_GO_FAILED is used as the phase number for the reveal animation wait; the
-				// only handler shown for it is case 528.
-				AW_PHASE[ix] = GAP_GO_FAILED;
+				AW_PHASE[ix] = 528;
 				AW_COUNT0[ix] = 60;
 				break;
 			case 528:
@@ -1157,7 +1153,7 @@ public partial class gameMain : GameContext {
 				oyaObject = zukanObject[0].transform.Find( "case_model" ).gameObject;
 				oyaObject.SetActive( false );				// コロガチャの非表示
 
-				drawTicketGacha( CUB[11]&0x4 );
+				drawTicketGacha( CUB[CUB_GACHA]&0x4 );
 				zukanObject[6] = zukanObject[0].transform.Find( "memo" ).gameObject;
 				AW_COUNT1[ix] = 0;
 				AW_COUNT0[ix] = 1;
@@ -1165,11 +1161,11 @@ public partial class gameMain : GameContext {
 				break;
 			case 544:
 				if( (--AW_COUNT0[ix]) > 0 ) return;
-				cnt = recordData[16];
+				cnt = recordData[REC_GBUFFER];
 				// Layout row offset: 0 for one prize, 1 for two, 3 for three.
 				cnt = ( cnt<2 ? 0 : (cnt==2 ? 1 : 3) );
 				id = recordData[17+AW_COUNT1[ix]];
-				if( id >= 1280 && id <= KAGU_END ){
+				if( id >= KAGU_BASE && id <= KAGU_END ){
 					AW_COUNT2[ix] = 1;
 					drawMiniKagu( id, 2, TBL_GACHA_ITEM_POS[cnt+AW_COUNT1[ix]], 2000, -10, 0x0000408A, zukanObject[6], droBase, 20+AW_COUNT1[ix] );
 				}else{
@@ -1189,9 +1185,9 @@ public partial class gameMain : GameContext {
 				overObjectPos( droBase[20+AW_COUNT1[ix]], 10, 0, AW_COUNT2[ix]==0?150:200, 0 );
 				if( AW_DIST[ix] >= 1.6f ){
 					id = recordData[17+AW_COUNT1[ix]];
-					if( (id&0xFF00)==ITEM_RECIPE || (id>=1280 && id <= KAGU_END) ){
+					if( (id&0xFF00)==ITEM_RECIPE || (id>=KAGU_BASE && id <= KAGU_END) ){
 						ExGraph.drawText( getItemName(id), 0, 210+AW_COUNT2[ix]*140, -10, 0x00004002, 32, 32, 40, 0x00402000, zukanObject[6], droBase, 23+AW_COUNT1[ix] );
-					}else if( id>=4096 && id<4096+256 ){
+					}else if( id>=ITEM_KAKERA && id<ITEM_KAKERA+256 ){
 						ExGraph.drawText( getItemName(id)+"が\n "+recordData[20+AW_COUNT1[ix]]+"個！", 0, 280, -10, 0x00004002, 32, 32, 40, 0x00402000, zukanObject[6], droBase, 23+AW_COUNT1[ix] );
 					}else{
 						ExGraph.drawText( getItemName(id)+"が "+recordData[20+AW_COUNT1[ix]]+"個！", 150, 210+AW_COUNT1[ix]*70+AW_COUNT2[ix]*140, -10, 0x00004001, 32, 32, 40, 0x00402000, zukanObject[6], droBase, 23+AW_COUNT1[ix] );
@@ -1206,7 +1202,7 @@ public partial class gameMain : GameContext {
 				if( AW_COUNT2[ix] > 0 && droBase[20+AW_COUNT1[ix]+1] != null ) droBase[20+AW_COUNT1[ix]+1].transform.localScale = mesvec3;
 				if( AW_DIST[ix] == 1 ){
 					// Reveals each prize in turn, waiting 12 frames between them.
-					if( ( ++AW_COUNT1[ix] ) < recordData[16] ){
+					if( ( ++AW_COUNT1[ix] ) < recordData[REC_GBUFFER] ){
 						AW_COUNT0[ix] = 12;
 						AW_PHASE[ix] = 544;
 					}else{
@@ -1222,7 +1218,7 @@ public partial class gameMain : GameContext {
 				intLocal[0] = 0;
 				id = recordData[17];
 				if( (id&0xFF00) == ITEM_RECIPE ){
-					if( (CUB[11]&0x0004) == 0 ){
+					if( (CUB[CUB_GACHA]&0x0004) == 0 ){
 						recordData[107] = 0;
 					}
 					// A recipe that is already held (zukan value at least 30) is swapped for a
@@ -1238,7 +1234,7 @@ public partial class gameMain : GameContext {
 						}else if( id < 0xFA ){
 							recordData[17] = ITEM_OSEWA;
 						}else{
-							id = getSpecialItem( 1280, PHP_LOBBY_BATTLE );
+							id = getSpecialItem( KAGU_BASE, 2304 );
 							if( id < 0 ){
 								recordData[17] = ITEM_OSEWA;
 							}else{
@@ -1247,12 +1243,12 @@ public partial class gameMain : GameContext {
 						}
 						// On the recipe machine recordData[110] counts repeats in a row and a new
 						// recipe resets it; the count lowers the next price.
-						if( (CUB[11]&0x0004) != 0 ){
-							recordData[110]++;
+						if( (CUB[CUB_GACHA]&0x0004) != 0 ){
+							recordData[REC_YGDOUBLE]++;
 							drawTicketGacha(0x0004);
 						}
-					}else if( (CUB[11]&0x0004) != 0 ){
-						recordData[110]=0;
+					}else if( (CUB[CUB_GACHA]&0x0004) != 0 ){
+						recordData[REC_YGDOUBLE]=0;
 						drawTicketGacha(0x0004);
 					}
 				}
@@ -1267,7 +1263,7 @@ public partial class gameMain : GameContext {
 					id = recordData[17];
 					if( intLocal[0] != 0 ){
 						intLocal[1] = 1;
-						if( (CUB[11]&0x0004) == 0 ){
+						if( (CUB[CUB_GACHA]&0x0004) == 0 ){
 							mesBuffer = new string[2];
 							mesBuffer[0] = "珍しい物を引き当てたと\n思ったけど、そのレシピは\nもう持っているのね。";
 							mesBuffer[1] = "それなら代わりに\nこれをあげるわ。";
@@ -1277,20 +1273,20 @@ public partial class gameMain : GameContext {
 						}
 						TutorialFix.setTutoMesOther( mesBuffer, 0, -1, 0, RE_TUMY+tray, 0 );
 						AW_PHASE[ix] = 564;
-					}else if( AW_COUNT2[ix] == 1 && (recordData[6]&DIPAW_SKEY) == 0 ){
-						recordData[6] |= DIPAW_SKEY;
+					}else if( AW_COUNT2[ix] == 1 && (recordData[REC_HINTBIT]&(1<<BIT_HINT_KAGET)) == 0 ){
+						recordData[REC_HINTBIT] |= (1<<BIT_HINT_KAGET);
 						TutorialFix.setTutoMesOther( (string[])null, 88, -1, 0, RE_TUMY+tray, 2 );
 						AW_PHASE[ix] = 566;
-					}else if( id == ITEM_OSEWA && (recordData[6]&0x0001) == 0 ){
-						recordData[6] |= 0x0001;
+					}else if( id == ITEM_OSEWA && (recordData[REC_HINTBIT]&0x0001) == 0 ){
+						recordData[REC_HINTBIT] |= 0x0001;
 						TutorialFix.setTutoMesOther( (string[])null, 123, -1, 0, RE_TUMY+tray, 2 );
 						AW_PHASE[ix] = 566;
-					}else if( id == ITEM_SODATI && (recordData[6]&0x0002) == 0 ){
-						recordData[6] |= 0x0002;
+					}else if( id == ITEM_SODATI && (recordData[REC_HINTBIT]&0x0002) == 0 ){
+						recordData[REC_HINTBIT] |= 0x0002;
 						TutorialFix.setTutoMesOther( (string[])null, 124, -1, 0, RE_TUMY+tray, 2 );
 						AW_PHASE[ix] = 566;
-					}else if( id == ITEM_KANSEI && (recordData[6]&0x0004) == 0 ){
-						recordData[6] |= 0x0004;
+					}else if( id == ITEM_KANSEI && (recordData[REC_HINTBIT]&0x0004) == 0 ){
+						recordData[REC_HINTBIT] |= 0x0004;
 						TutorialFix.setTutoMesOther( (string[])null, 125, -1, 0, RE_TUMY+tray, 2 );
 						AW_PHASE[ix] = 566;
 					}else if( (id&0xFF00)==ITEM_RECIPE && (i=Character.needNewTaco(id&0xFF))>=0 ){
@@ -1298,7 +1294,7 @@ public partial class gameMain : GameContext {
 						// 0xFF03 means both legendary ingredients are needed; the bits set here
 						// unlock them in the gold shop (see the filter in case 8).
 						if( i == 0xFF03 ){
-							if( ((recordData[44]>>0)&0x03)<3 || ((recordData[44]>>8)&0x03)<3 ){
+							if( ((recordData[REC_GTAKOBIT]>>0)&0x03)<3 || ((recordData[REC_GTAKOBIT]>>8)&0x03)<3 ){
 								mesBuffer = new string[5];
 								mesBuffer[0] = "あらまあ、すごいレシピを\n手に入れたわね！";
 								mesBuffer[1] = "そのレシピは、明石だこと\n三原だこという、伝説の\nたこが必要よ。";
@@ -1306,18 +1302,18 @@ public partial class gameMain : GameContext {
 								mesBuffer[3] = "さらに、三原だこは超進化\nした妖精でないとプレゼント\nしてくれないようね。\nたまに例外はあるけど。";
 								mesBuffer[4] = "ここはがんばって、妖精を\n育てるしかないわね！";
 							}
-							recordData[44] |= 0x0030;
-							recordData[44] |= 0x0300;
+							recordData[REC_GTAKOBIT] |= 0x0030;
+							recordData[REC_GTAKOBIT] |= 0x0300;
 						}else{
-							if( ( (recordData[44]>>(i-280)) & 0x01)==0 || ( (recordData[44]>>(8+i-280)) & 0x01)==0 ){
+							if( ( (recordData[REC_GTAKOBIT]>>(i-280)) & 0x01)==0 || ( (recordData[REC_GTAKOBIT]>>(8+i-280)) & 0x01)==0 ){
 								mesBuffer = new string[4];
 								mesBuffer[0] = "あらまあ、すごいレシピを\n手に入れたわね！";
 								mesBuffer[1] = "そのレシピは、"+getItemName( i )+"って\nいう伝説のたこが必要よ。";
 								mesBuffer[2] = "それはたこやき妖精から\nもらえるのだけれども\n"+( i == 280 ? "進化" : "超進化" )+"した妖精でないと\nプレゼントしてくれないの。";
 								mesBuffer[3] = "まあ、がんばって、妖精を\n育てるしかないわね！";
 							}
-							recordData[44] |= (1<<(4+i-280));
-							recordData[44] |= (1<<(8+i-280));
+							recordData[REC_GTAKOBIT] |= (1<<(4+i-280));
+							recordData[REC_GTAKOBIT] |= (1<<(8+i-280));
 						}
 						if( mesBuffer != null ){
 							TutorialFix.setTutoMesOther( mesBuffer, 0, -1, 0, RE_TUMY+tray, 0 );
@@ -1344,7 +1340,7 @@ public partial class gameMain : GameContext {
 			case 568:
 				// The discount message is shown only while the price table still has a lower step
 				// to reach.
-				if( intLocal[1] != 0 && (CUB[11]&0x0004)!=0 && (recordData[110]-1) < TBL_GAPRICE_DOWN.Length-1 ){
+				if( intLocal[1] != 0 && (CUB[CUB_GACHA]&0x0004)!=0 && (recordData[REC_YGDOUBLE]-1) < TBL_GAPRICE_DOWN.Length-1 ){
 					mesBuffer = new string[1];
 					mesBuffer[0] = "レシピがかぶって、だいぶ\nへこんでるみたいだから\n特別に次回は、"+calGaPrice(4)+"Gで\nできるようにしてあげるわ。";
 					TutorialFix.setTutoMesOther( mesBuffer, 0, -1, 0, RE_TUMY+tray, 0 );
@@ -1364,13 +1360,13 @@ public partial class gameMain : GameContext {
 				AW_PHASE[ix] = 576;
 				break;
 			case 576:
-				if( (ActorPosY[ix]-=BCA_RZ_ST) < GMACHINE_Y ) ActorPosY[ix] = GMACHINE_Y;
+				if( (ActorPosY[ix]-=60) < GMACHINE_Y ) ActorPosY[ix] = GMACHINE_Y;
 				overObjectPos( droBase[19], 2, 0, ActorPosY[ix], 0 );
 				if( zukanObject[0].GetComponent<Animation>().isPlaying ) return;
 				if( ActorPosY[ix] > GMACHINE_Y ) return;
 				killDroid( droBase, 20, 6 );
 				killDroid( zukanObject, 0, 1 );
-				if( recordData[16]>0 ){
+				if( recordData[REC_GBUFFER]>0 ){
 					AW_PHASE[ix] = 0x0300;
 				}else{
 					setGachaKey();
@@ -1381,7 +1377,7 @@ public partial class gameMain : GameContext {
 			case 768:			// 出せないアイテム
 			case 784:			// 出せないアイテム（コロガチャ）
 				// Window height grows by 80 for each held item: 3 items give 440.
-				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, droDia, droDiaIX );
+				makeDiaWindow( 3, 320, 200+(200+recordData[REC_GBUFFER]*80)/2, 27, BCA_Y_BT, 200+recordData[REC_GBUFFER]*80, droDia, droDiaIX );
 				droDiaIX += 13;
 				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, droDia, droDiaIX );
 				if( ph == 768 ){
@@ -1389,7 +1385,7 @@ public partial class gameMain : GameContext {
 				}else{
 					ExGraph.drawTextS( "以下のアイテムは\nまだ持ちきれないようです。\n引き続きこちらで預かります。", 320, 230, 23, 0, 0x00008002, droDia, droDiaIX );
 				}
-				for( i=0; i<recordData[16]; i++ ){
+				for( i=0; i<recordData[REC_GBUFFER]; i++ ){
 					drawItemIcon( recordData[17+i], 120, 400+i*80, 23, 70, 70, 0x0000808A, macame, droBase, 20+i );
 					tmpstr = getStringItemGacha( recordData[17+i], recordData[20+i] );
 					ExGraph.drawText( tmpstr, 160, 380+i*80, 23, 0x00008040, (tmpstr.Length>=10)?28:32, 32, 40, DIMO_COLOR, macame, droBase, 23+i );
@@ -1408,11 +1404,11 @@ public partial class gameMain : GameContext {
 				break;
 
 			case 2048:			// 預かってたアイテム表示
-				makeDiaWindow( 3, 320, 200+(200+recordData[16]*80)/2, 27, BCA_Y_BT, 200+recordData[16]*80, droDia, droDiaIX );
+				makeDiaWindow( 3, 320, 200+(200+recordData[REC_GBUFFER]*80)/2, 27, BCA_Y_BT, 200+recordData[REC_GBUFFER]*80, droDia, droDiaIX );
 				droDiaIX += 13;
 				ExGraph.setupText( 32, 32, 40, DIMO_COLOR, ANC_UI, uicame, droDia, droDiaIX );
 				ExGraph.drawTextS( "前回のガチャで、以下のアイテムは\n受け取れずに残っていたので、\nこれからお渡しします。", 320, 230, 23, 0, 0x00008002, droDia, droDiaIX );
-				for( i=0; i<recordData[16]; i++ ){
+				for( i=0; i<recordData[REC_GBUFFER]; i++ ){
 					drawItemIcon( recordData[17+i], 120, 400+i*80, 23, 70, 70, 0x0000808A, macame, droBase, 20+i );
 					tmpstr = getStringItemGacha( recordData[17+i], recordData[20+i] );
 					ExGraph.drawText( tmpstr, 160, 380+i*80, 23, 0x00008040, (tmpstr.Length>=10)?28:32, 32, 40, DIMO_COLOR, macame, droBase, 23+i );
@@ -1427,9 +1423,9 @@ public partial class gameMain : GameContext {
 					moveGachaItem();
 					drawMoneyGacha();
 					OscHelper.saveRecord( true );
-					if( recordData[16] > 0 ){
+					if( recordData[REC_GBUFFER] > 0 ){
 						// Items that still do not fit after hand-out lead to a further notice.
-						AW_PHASE[ix] = PHP_TM_GOLD;
+						AW_PHASE[ix] = 784;
 					}else{
 						setGachaKey();
 						AW_PHASE[ix] = 32;
@@ -1448,7 +1444,7 @@ public partial class gameMain : GameContext {
 				break;
 
 			case 2560:			// ゴールド不足
-				if( CUB[11] < 4 ){
+				if( CUB[CUB_GACHA] < 4 ){
 					makePlaneDialog( "チケットか、"+gaprice[0]+" GOLDがないと\nガチャはできません。", 320, 480, 20, 32, 32, 48, -1, 0, 0x00000903 );
 				}else{
 					makePlaneDialog( calGaPrice(2)+" GOLDがないと\n妖精レシピガチャはできません。", 320, 480, 20, 32, 32, 48, -1, 0, 0x00000903 );
@@ -1507,7 +1503,7 @@ public partial class gameMain : GameContext {
 		OscHelper.skeySetVolm(SOFTBL_POS_SHOP,0,-1);
 		for(int i=0 ; i<5 ; ++i)	OscHelper.offsetSkey(i,34,0f,tray,0f);
 		skeySet(0,SKEY_YAN_MODORU);
-		skeySet(1,(shopMode==10240)?SKEY_YAN_GSHOP:SKEY_YAN_SHOP);
+		skeySet(1,(shopMode==SHOP_MAIN)?SKEY_YAN_GSHOP:SKEY_YAN_SHOP);
 		skeySet(2,rf?SKEY_YAN_GSHOP:SKEY_YAN_MOTI);
 		skeySet(3,SKEY_SH_JUMP1);
 		skeySet(4,SKEY_SH_JUMP2);
@@ -1565,8 +1561,8 @@ public partial class gameMain : GameContext {
 			ExGraph.drawText("売値 "+getItemPrice(id,PRIM_SEL)+"G",590f,30f,-1f,0x4001,24f,24f,28f,DIMO_COLOR,ro,droList,k+3);
 			return;
 		}
-		ExGraph.drawText(shopVArray[ofs]+((shopMode==GSHOP_MAIN)?"円":"G"),590f,30f,-1f,0x4001,26f,26f,30f,((at&DIPAW_SKEY)!=0)?DIMO_RED:DIMO_COLOR,ro,droList,k+2);
-		if((at&0x00010000)!=0)	ExGraph.drawText("期間限定　のこり"+recordData[REC_GENSHOP_BUF+(at&PHP_ACTEND)*4+2]+"個",90f,44f,-1f,0x4040,20f,20f,24f,DIMO_RED,ro,droList,k+3);
+		ExGraph.drawText(shopVArray[ofs]+((shopMode==GSHOP_MAIN)?"円":"G"),590f,30f,-1f,0x4001,26f,26f,30f,((at&0x00020000)!=0)?DIMO_RED:DIMO_COLOR,ro,droList,k+2);
+		if((at&0x00010000)!=0)	ExGraph.drawText("期間限定　のこり"+recordData[REC_GENSHOP_BUF+(at&0xFFFF)*4+2]+"個",90f,44f,-1f,0x4040,20f,20f,24f,DIMO_RED,ro,droList,k+3);
 		else					killDroid(droList,k+3,1);
 	}
 
@@ -1638,15 +1634,15 @@ public partial class gameMain : GameContext {
 		}else{
 			selshPrice=shopVArray[pos];
 			selshMax=(shopMode==GSHOP_MAIN)?1:(selshStack>0)?sp:((sp>0)?1:0);
-			if(shopMode==10240 && selshPrice>0)	selshMax=selMin(selshMax,decoInt(recordData[REC_GOLD])/selshPrice);
-			if((shopAtr[pos]&0x00010000)!=0)	selshMax=selMin(selshMax,recordData[REC_GENSHOP_BUF+(shopAtr[pos]&PHP_ACTEND)*4+2]);
+			if(shopMode==SHOP_MAIN && selshPrice>0)	selshMax=selMin(selshMax,decoInt(recordData[REC_GOLD])/selshPrice);
+			if((shopAtr[pos]&0x00010000)!=0)	selshMax=selMin(selshMax,recordData[REC_GENSHOP_BUF+(shopAtr[pos]&0xFFFF)*4+2]);
 		}
 		selshMax=clamp(selshMax,0,99);
 		if(sw || selshVolm>selshMax)	selshVolm=(selshMax>0)?1:0;
 		drawBuyVolm(true);
 		if(!sw)	return;
 		if(selshMax>0)	talkTenin(getItemName(id)+((shopMode==REFRI_MAIN)?"を売りますか？":"ですね。"),1,1);
-		else			talkTenin(getItemName(id)+"は\n"+((shopMode==REFRI_MAIN)?"売れません。":(shopMode==10240 && sp>0)?"GOLDが足りないようです。":"今は買えません。"),1,1);
+		else			talkTenin(getItemName(id)+"は\n"+((shopMode==REFRI_MAIN)?"売れません。":(shopMode==SHOP_MAIN && sp>0)?"GOLDが足りないようです。":"今は買えません。"),1,1);
 	}
 
 	// 選んだ道具の表示とキーを消す。swなら店の人のあいさつにもどす

@@ -12,7 +12,7 @@ namespace UnityEngine {
 
 	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
-	public enum KeyCode { None = 0, Escape = 27, Home = 278 }
+	public enum KeyCode { None = 0, Escape = 27, Home = 278, Menu = 319 }
 
 	public static class Application {
 		internal static string dataPath;
