@@ -3069,7 +3069,7 @@ public class MainController : GameContext
         adCurrent[num].Reload();
     }
 
-        public void EnableBanner()
+        public void banOn()
         {
             if( !via.bannerArea ) bannerOn(0,180);
         }

@@ -66,7 +66,7 @@ public partial class chara : GameContext {
 			return;
 		case 1:
 			if(!checkLoad()) return;
-			OscHelper.EnableBanner();
+			OscHelper.banOn();
 			playBGM(BGM_SELECT, 0);
 			AW_PHASE[ix] = (pmode == ZUKAN_MAIN) ? 8 : 16;
 			return;

@@ -768,7 +768,7 @@ public partial class gameMain : GameContext
 								AW_PHASE[ix]=64;
 								break;
 			case 64:			if(!checkLoad())	break;
-								OscHelper.EnableBanner();
+								OscHelper.banOn();
 								playBGM(BGM_SELECT,0);
 								gticket=getGachaticket();
 								Character.setZukanTime();

@@ -18,7 +18,7 @@ public partial class gameMain : GameContext {
 			switch(setePhase){
 			case 0:
 				if(!checkFade(true)){return;}
-				OscHelper.EnableBanner();
+				OscHelper.banOn();
 				b = AW_ACTNO[ix];
 				// When the base action carries bit 16, its action number is put back to baseOld
 				// before seniFix runs; the caller's own action number is saved in b and restored
@@ -795,7 +795,7 @@ public partial class gameMain : GameContext {
 			switch(setePhase){
 			case 0://全部終わった
 				if(!checkFade(true)){return;}
-				OscHelper.EnableBanner();
+				OscHelper.banOn();
 				seteMode = 1;
 				seniFix(false, true, false);
 				killDroid(droSete);

@@ -181,7 +181,7 @@ public partial class gameMain : GameContext
 		case 1:
 			if (!checkLoad())
 				break;
-			OscHelper.EnableBanner();
+			OscHelper.banOn();
 			skeyReset();
 			OscHelper.skeySetVolm(null, 0, 4);
 			skeySet(0, SKEY_YAN_MODORU);
@@ -302,7 +302,7 @@ public partial class gameMain : GameContext
 		case 1:
 			if (!checkLoad())
 				break;
-			OscHelper.EnableBanner();
+			OscHelper.banOn();
 			ExGraph.drawZoomImage(matbox[MAB_TANE], 0, tray, DLEV_BG, 0, 0, 640, 960, 0, 640, 960, macame, droBase, 0);
 			ExGraph.drawZoomImage(matbox[MAB_TANE + 1], 320, 560 + tray, DLEV_BASE, 0, 0, 320, 240, 0x808A, 320, 240, macame, droBase, 1);
 			skeyReset();

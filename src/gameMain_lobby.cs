@@ -40,7 +40,7 @@ public partial class gameMain:GameContext {
 					}
 					// Runs only once checkLoad reports the resources queued in phase 16/32 are in;
 					// until then the phase stays at 17 and is retried next frame.
-					OscHelper.EnableBanner(); goto case 128;
+					OscHelper.banOn(); goto case 128;
 				case 128:
 					CUB[CUB_SHOP] = 0;
 					if(battleMode == BMD_LOBBY) {
@@ -574,7 +574,7 @@ public partial class gameMain:GameContext {
 					if(!checkLoad()) {
 						return;
 					}
-					OscHelper.EnableBanner(); goto case 128;
+					OscHelper.banOn(); goto case 128;
 				case 128:
 					CUB[CUB_SHOP] = 0;
 					calLobbyList(); makeLobbyScreen(3);

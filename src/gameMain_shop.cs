@@ -44,7 +44,7 @@ public partial class gameMain : GameContext {
 				// Only the premium shop runs a data update, so only it has to wait for one here.
 				if( shopMode == GSHOP_MAIN && OscHelper.moveDataUpdate() ) return;
 				if( !checkLoad() ) return;
-				OscHelper.EnableBanner();
+				OscHelper.banOn();
 				sshop_Change = false;
 				CUB[CUB_SHOP] = 0;
 				if( shopMode == SHOP_MAIN ){
@@ -850,7 +850,7 @@ public partial class gameMain : GameContext {
 				break;
 			case 1:
 				if( !checkLoad() ) return;
-				OscHelper.EnableBanner();
+				OscHelper.banOn();
 				makeGachaScreen( ix );
 				setFade( 1, 512, 0, -1 );
 				playBGM( BGM_SHOP, 0 );

@@ -1033,7 +1033,7 @@ public partial class player : GameContext
                         }
                         backEffect = 0;
                         gameSave();
-                        OscHelper.EnableBanner();
+                        OscHelper.banOn();
                         AW_PHASE[ix] = 2816;
                         break;
                     }
@@ -1462,7 +1462,7 @@ public partial class player : GameContext
                         // Scoring waits for every plate's flag to go negative.
                         if (siageFlag[i] >= 0) return;
                     }
-                    OscHelper.EnableBanner();
+                    OscHelper.banOn();
                     AW_COUNT1[ix] = 0;
                     AW_COUNT0[ix] = 30;
                     AW_PHASE[ix] = 1110;
