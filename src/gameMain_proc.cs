@@ -225,7 +225,7 @@ public partial class gameMain : GameContext
 				}
 				for (i = 1; i < AW_STRING[P.ix].Length; i++)
 				{
-					float		r1, g1, b1;
+					float		fsx1, fsy1, cr1;
 
 					// AW_ARRAY is laid out as [0] = n, then per-option flags from [1], sound
 					// numbers from [n+1] and packed font sizes from [2n+1]. Bit 4 of an option's flags
@@ -234,18 +234,18 @@ public partial class gameMain : GameContext
 					{
 						int		fi = AW_ARRAY[P.ix][AW_ARRAY[P.ix][0] * 2 + i + 1];
 
-						// The sizes are packed as 0xRRGGBB. For example, 0x40c060 gives r1=64,
-						// g1=192, b1=96.
-						r1 = (fi >> 16) & 0xff;
-						g1 = (fi >> 8) & 0xff;
-						b1 = (fi) & 0xff;
+						// The sizes are packed a byte each. For example, 0x40c060 gives fsx1=64,
+						// fsy1=192, cr1=96.
+						fsx1 = (fi >> 16) & 0xff;
+						fsy1 = (fi >> 8) & 0xff;
+						cr1 = (fi) & 0xff;
 					}
 					else
-						r1 = g1 = b1 = 32;
+						fsx1 = fsy1 = cr1 = 32;
 					if ((r & (DIPAW_YOKOS | DIPAW_YOKO3)) == 0)
 					{
 						if (AW_STRING[P.ix][i] != null)
-							skeySetM(skeyArea + i, SKEY_DIA_BUT, AW_STRING[P.ix][i], r1, g1, b1, 310, 0x206030, 0x206030);
+							skeySetM(skeyArea + i, SKEY_DIA_BUT, AW_STRING[P.ix][i], fsx1, fsy1, cr1, 310, 0x206030, 0x206030);
 						OscHelper.moveSkey(skeyArea + i, 6, 320, ActorPosY[P.ix] + posi + AW_DY[P.ix] * .5f + 30 + (i - 1) * 90, 0);
 					}
 					else if ((r & DIPAW_YOKOS) != 0)
@@ -261,13 +261,13 @@ public partial class gameMain : GameContext
 						}
 
 						if (AW_STRING[P.ix][i] != null)
-							skeySetM(skeyArea + i, sz, AW_STRING[P.ix][i], r1, g1, b1, d2, 0x206030, 0x206030);
+							skeySetM(skeyArea + i, sz, AW_STRING[P.ix][i], fsx1, fsy1, cr1, d2, 0x206030, 0x206030);
 						OscHelper.moveSkey(skeyArea + i, 6, i == 1 ? 320 - d1 : 320 + d1, ActorPosY[P.ix] + posi + AW_DY[P.ix] * .5f + 30, 0);
 					}
 					else
 					{
 						if (AW_STRING[P.ix][i] != null)
-							skeySetM(skeyArea + i, SKEY_DIA_BUT3, AW_STRING[P.ix][i], r1, g1, b1, 160, 0x206030, 0x206030);
+							skeySetM(skeyArea + i, SKEY_DIA_BUT3, AW_STRING[P.ix][i], fsx1, fsy1, cr1, 160, 0x206030, 0x206030);
 						OscHelper.moveSkey(skeyArea + i, 6, i == 1 ? 120 : i == 2 ? 320 : 520, ActorPosY[P.ix] + posi + AW_DY[P.ix] * .5f + 30, 0);
 					}
 				}
@@ -672,20 +672,20 @@ public partial class gameMain : GameContext
 
 				goto case 16;
 			case 16 :
-				float		col = 0, axbot = 0, by = 0;
+				float		cy = 0, axbot = 0, by = 0;
 
 				switch (AW_COUNT2[P.ix])
 				{
 				case 0 :
 					mesBuffer = new string[2];
 					mesBuffer[0] = "復活コード";
-					col = -200;
+					cy = -200;
 					axbot = 420;
 					break;
 				case 1 :
 					mesBuffer = new string[3];
 					mesBuffer[0] = "あなたの復活コードです。";
-					col = -260;
+					cy = -260;
 					by = 240;
 					axbot = 365;
 					break;
@@ -693,7 +693,7 @@ public partial class gameMain : GameContext
 				default :
 					mesBuffer = new string[3];
 					mesBuffer[0] = "復活に成功しました。\nこれが新しい復活コードです。";
-					col = -240;
+					cy = -240;
 					by = 260;
 					axbot = 380;
 					break;
@@ -707,7 +707,7 @@ public partial class gameMain : GameContext
 				driveAct(i);
 				AW_CHRNO[P.ix] = skeyArea;
 				ExGraph.setupWall(-1, 1, 0xe0a060);
-				ExGraph.drawText(con_rescode, 0, col, -1, 49170, 48, 48, 48, DIMO_COLOR, AW_DROID[i][DOPA_OYA], AW_DROID[i], 13);
+				ExGraph.drawText(con_rescode, 0, cy, -1, 49170, 48, 48, 48, DIMO_COLOR, AW_DROID[i][DOPA_OYA], AW_DROID[i], 13);
 
 				if (by != 0)
 				{
