@@ -3483,7 +3483,7 @@ public const int AD_WANTEND		= 0x10000;
 		mesIndex = mesLength = 0;
 	}
 
-	public void filoSetArray(int[] i) { for (int volm = 0; volm < i.Length; volm++) filoSet(i[volm]); }
+	public void filoSetArray(int[] ar) { for (int i = 0; i < ar.Length; i++) filoSet(ar[i]); }
 	/// <summary>
 	/// This is a 64-entry ring buffer; the mask wraps fileEnd. Sixty-four requests queued before
 	/// any are read would be indistinguishable from an empty buffer.
